@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members; code naming this type gets nothing from it.
+/// </summary>
+public class HaiMaSdk
+{
+}

@@ -1,0 +1,75 @@
+public class SPlatform
+{
+    /// <summary>
+    /// Values are stored as ints in config and channel.txt, so existing numbers must not change.
+    /// Ranges: 1xx iOS, 2xx Android, 6xx/8xx regional, 90x English iOS, 91x English Android.
+    /// </summary>
+    public enum SdkType
+    {
+        sdkTest = 100,
+        sdkTuyoo = 101,
+        sdk91 = 102,
+        sdkpp = 103,
+        sdkTB = 104,
+        devTest = 105,
+        sdkDL = 106,
+        sdkKY = 107,
+        appStore = 108,
+        sdkAs = 109,
+        sdkItools = 110,
+        sdkXY = 111,
+        sdkHaiMa = 112,
+        sdkZalmevia = 601,
+        sdkZalmevia_TH = 801,
+        sdkEfunENG_NZ_IOS = 901,
+        sdkEfunENG_SG_IOS = 902,
+        sdkEfunENG_US_IOS = 903,
+        sdkEfunENG_DE_IOS = 904,
+        sdkEfunENG_UK_IOS = 905,
+        sdkTuyoo_Android = 201,
+        sdkXiaoMi_Android = 202,
+        sdk360_Android = 203,
+        sdkUC_Android = 204,
+        sdkXiaoMi_Android_zsjq = 205,
+        sdk91_Android = 206,
+        sdkDownjoy_Andorid = 207,
+        sdkJinShan_Android = 208,
+        sdkAnZhi_Android = 209,
+        sdkDuoKu_Android = 210,
+        sdkWdj_Android = 211,
+        sdkMuZhiWan_Android = 212,
+        sdkJL_Android = 213,
+        sdk49You_Android = 214,
+        sdkOppo_Android = 215,
+        sdkHuaWei_Android = 216,
+        sdkPPS_Android = 217,
+        sdkEWan_Android = 218,
+        sdkTX_Android = 220,
+        sdkLenove_Android = 219,
+        sdkWanPu_Android = 221,
+        sdkKuGoo_Android = 223,
+        sdk37Wan_1_Android = 224,
+        sdk37Wan_2_Android = 225,
+        sdk37Wan_3_Android = 226,
+        sdkLeWan_Android = 227,
+        sdkVIVO_Android = 228,
+        sdkPPTV_Android = 229,
+        sdkTX_dls_Android = 230,
+        sdkTaoYoxi_Android = 231,
+        sdkKuGoo_ZhuanFu_Android =232,
+        sdkTX_ZhuanFu_Android = 233,
+        sdkDianyoo_Android = 237,	
+        //-601 ios zalmevia
+        sdkZalmevia_Android = 602,
+        sdkZalmevia_Android_TH = 802,
+        sdkEfunENG_NZ_Android = 911,
+        sdkEfunENG_SG_Android = 912,
+        sdkEfunENG_US_Android = 913,
+        sdkEfunENG_DE_Android = 914,
+        sdkEfunENG_UK_Android = 915,
+        /// <summary>
+        /// Upper bound, kept above every real id.
+        /// </summary>
+        Max = 916,
+    }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+//  SDK接入中间层
+public class SdkConector : MonoBehaviour
+{
+}
