@@ -1,4 +1,11 @@
 public class AnimData {
+    /// <summary>
+    /// Name hashes of states set without UMecAnimCtrl.Play (same names as UMecAnimCtrl.InitHashs).
+    /// </summary>
+    public static class Hash {
+        public static readonly int Fight = UnityEngine.Animator.StringToHash("Idle_" + UIdle.Fight);
+    }
+
     public UState State { get { return mState; } }
     public int Act { get { return mAct; } }
     public float NormalizedTime { get { return mNormalizedTime; } }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using CYDATO;
-using ECS;
 
 /// <summary>
 /// Singleton for shared client helpers: opens feature screens by id and posts player, login and

@@ -1,5 +1,4 @@
 using System;
-using ECS;
 using UnityEngine;
 
 /// <summary>

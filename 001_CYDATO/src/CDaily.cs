@@ -1,4 +1,3 @@
-using ECS;
 using ProtoBuf;
 using System;
 using CYDATO;

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 
-using table;
 using SoulProtocol;
 
 public class CDynamicAct : LSingleton<CDynamicAct>
@@ -25,7 +24,7 @@ public class CDynamicAct : LSingleton<CDynamicAct>
 		if(LSingleton<MDynamicAct>.Instance.mDynamicActs.ContainsKey(EDynamicActType.MOONCAKE) || LSingleton<MDynamicAct>.Instance.mDynamicActs.ContainsKey(EDynamicActType.National_Activity) 
 		   || LSingleton<MDynamicAct>.Instance.mDynamicActs.ContainsKey(EDynamicActType.Act_Tmp_One) || LSingleton<MDynamicAct>.Instance.mDynamicActs.ContainsKey(EDynamicActType.Virgo_Box)
 		   || LSingleton<MDynamicAct>.Instance.mDynamicActs.ContainsKey(EDynamicActType.Stone_Sale))
-			UILib.CYDATO.MainSingleton<UIMain>.Instance.Refresh();
+			CYDATO.MainSingleton<UIMain>.Instance.Refresh();
     }
 
     public void OnRefresh(byte[] msg)
@@ -36,7 +35,7 @@ public class CDynamicAct : LSingleton<CDynamicAct>
         // reads the new state.
         if (dRef.id == (uint)EDynamicActType.MOONCAKE || dRef.id == (uint)EDynamicActType.National_Activity || dRef.id == (uint)EDynamicActType.Act_Tmp_One || dRef.id == (uint)EDynamicActType.Virgo_Box
 		   || dRef.id == (uint)EDynamicActType.Stone_Sale)
-            UILib.CYDATO.MainSingleton<UIMain>.Instance.Refresh();
+            CYDATO.MainSingleton<UIMain>.Instance.Refresh();
     }
 
     public void ReqDynActState()

@@ -1,5 +1,3 @@
-using Module;
-using table;
 using SoulProtocol;
 
 public class CEffect : LSingleton<CEffect>
@@ -19,7 +17,7 @@ public class CEffect : LSingleton<CEffect>
         {
             case TYPE.SCREEN_LABEL:
                 // args must be an ETodoScreenLabel here, or the cast throws.
-                UILib.CYDATO.UISingleton<UIScreenLabel>.Instance.Show((ETodoScreenLabel)args, cb);
+                CYDATO.UISingleton<UIScreenLabel>.Instance.Show((ETodoScreenLabel)args, cb);
                 break;
 
             case TYPE.STORY:

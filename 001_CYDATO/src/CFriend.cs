@@ -1,5 +1,5 @@
 using CYDATO;
-using SCommon;
+using static SCommon;
 using SoulProtocol;
 using System.Collections.Generic;
 using UnityEngine;

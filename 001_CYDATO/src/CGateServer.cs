@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using PD.SDK;
 
 //gate server常用命令：协议，封装
 public class CGateServer : LSingleton<CGateServer>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SoulProtocol;
-using com.Pak;
 using UnityEngine;
 using CYDATO;
 

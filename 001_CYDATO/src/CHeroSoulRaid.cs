@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SoulProtocol;
-using com.Pak;
 using CYDATO;
 //猎魂祭坛客户端逻辑功能集合类
 class CHeroSoulRaid :LSingleton<CHeroSoulRaid>

@@ -1010,7 +1010,7 @@ public class CHerosoul : LSingleton < CHerosoul >
     /// <param name="id"></param>
     /// <param name="lv"></param>
     /// <returns></returns>
-    public int GetCombat(int id, int lv)
+    public int GetCombat(int id, int lv = 1)
     {
         // A throwaway Soul carries only id and level, which is all GetCombat reads.
         return GetCombat(new Soul() { id = id, level = lv });

@@ -4,9 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using CYDATO;
-using SCommon;
+using static SCommon;
 using SoulProtocol;
-using Common;
 using LitJson;
 using UnityEngine;
 

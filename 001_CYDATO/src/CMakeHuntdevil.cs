@@ -1,7 +1,6 @@
 using System;
 using SoulProtocol;
 using ProtoBuf;
-using Lang4AnyProject;
 
 
 /// <summary>

@@ -1,6 +1,5 @@
 using ProtoBuf;
 using SoulProtocol;
-using Lang4AnyProject;
 
 /// <summary>
 /// Handles the dungeon's start data, entry checks and server replies to an entry attempt.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SoulProtocol.UseItemMsg;
+using static SoulProtocol.UseItemMsg;
 using CYDATO;
 
 //开宝箱特效

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using Protocol;
 using ProtoBuf;
 using SoulProtocol;
-using EventID = SGF.EventID;
-using ActorID = SGF.ActorID;
 
 
 public class CPartner : LSingleton<CPartner>
@@ -299,7 +296,7 @@ public class CPartner : LSingleton<CPartner>
 		// must always be set together.
 		LSingleton<MRole>.Instance.ePartner.startTime = LUtil.GetTime();
 
-		LSingleton<MRole>.Instance.ePartner.trainRemainTime = (uint)msg.remain;
+		LSingleton<MRole>.Instance.ePartner.trainRemainTime = (int)msg.remain;
 
 		LSingleton<MRole>.Instance.eEconomy.token = (uint)msg.token;
 
@@ -329,7 +326,7 @@ public class CPartner : LSingleton<CPartner>
 
 		LSingleton<MRole>.Instance.ePartner.startTime = LUtil.GetTime();
 
-		LSingleton<MRole>.Instance.ePartner.trainRemainTime = (uint)msg.remain;
+		LSingleton<MRole>.Instance.ePartner.trainRemainTime = (int)msg.remain;
 
 		LSingleton<MRole>.Instance.ePartner.trainCount = msg.train_count;
 
@@ -377,7 +374,7 @@ public class CPartner : LSingleton<CPartner>
 
 		LSingleton<MRole>.Instance.ePartner.startTime = LUtil.GetTime();
 
-		LSingleton<MRole>.Instance.ePartner.trainRemainTime = (uint)msg.remain;
+		LSingleton<MRole>.Instance.ePartner.trainRemainTime = (int)msg.remain;
 
 		CYDATO.UISingleton<UIPartner>.Instance.TrainRefresh();
 	}

@@ -48,7 +48,7 @@ public class CPata : LSingleton<CPata>
 
         LSingleton<MPata>.Instance.MyRank = (int)rsp.rank;
         LSingleton<MPata>.Instance.YtdHightest = (int)rsp.ytd_hightest;
-        LSingleton<MPata>.Instance.YtdGot = (int)rsp.ytd_got;
+        LSingleton<MPata>.Instance.YtdGot = rsp.ytd_got != 0;
         LSingleton<MPata>.Instance.DayHightest = (int)rsp.day_hightest;
 
         LSingleton<MPata>.Instance.MaxLevel = (int)rsp.max_level;

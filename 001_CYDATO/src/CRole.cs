@@ -570,7 +570,7 @@ public class CRole : LSingleton<CRole>
 	{
 		// Outside the city, or before the scene is entered, mPreLvl is left unchanged. The effect
 		// then plays on a later call, once the level differs and the player is in the city.
-		if (mPreLvl == MRole.Instance.eActor.level || LSingleton<MScene>.Instance.SceneType != EScene.City || !LSingleton<MScene>.Instance.isEnter)
+		if (mPreLvl == MRole.Instance.eActor.level || LSingleton<MScene>.Instance.SceneType != ESceneType.City || !LSingleton<MScene>.Instance.isEnter)
 			return;
 
 		mPreLvl = (int)MRole.Instance.eActor.level;

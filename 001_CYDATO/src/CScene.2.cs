@@ -1,11 +1,7 @@
-using IFramework;
 using System.Collections.Generic;
-using Config;
 using UnityEngine;
 using SoulProtocol;
-using SEarthEngine;
-using IFramework.UI;
-using SCommon;
+using static SCommon;
 using System;
 //对actor的管理
 public partial class CScene : LSingleton<CScene>

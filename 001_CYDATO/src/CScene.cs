@@ -1,17 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
-using IFramework;
-using Config;
 using System;
 using UnityEngine;
-using SEarthEngine;
 using SoulProtocol;
-using SCommon;
-using IFramework.UI;
 using ProtoBuf;
 using CYDATO;
-using iCanDraw;
-using UIParticle;
 
 public partial class CScene : LSingleton<CScene>
 {

@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Collections;
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 using SoulProtocol;
 using Utility;
-using lcl;
 using LitJson;
 
 /// <summary>

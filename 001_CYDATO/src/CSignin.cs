@@ -1,7 +1,4 @@
 using UnityEngine;
-using lcl;
-using Func;
-using Func.Enum;
 using SoulProtocol;
 using Utility;
 

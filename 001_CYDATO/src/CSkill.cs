@@ -11,9 +11,9 @@ public class CSkill : LSingleton<CSkill>
 {
     public void Register()
     {
-        LSingleton<MessageDispatcher>.Instance.Register((int)SMsgDefine.MSG_ROLESKILL_INFO,
+        LSingleton<MessageDispatcher>.Instance.Register(SMsgDefine.MSG_ROLESKILL_INFO,
             new MessageDispatcher.MessageDispatcherDelegate(OnSkillInfo));
-        LSingleton<MessageDispatcher>.Instance.Register((int)SMsgDefine.MSG_ROLESKILL_UPGRADE,
+        LSingleton<MessageDispatcher>.Instance.Register(SMsgDefine.MSG_ROLESKILL_UPGRADE,
             new MessageDispatcher.MessageDispatcherDelegate(OnUpgrade));
     }
 
@@ -93,7 +93,7 @@ public class CSkill : LSingleton<CSkill>
         mDoWhenRecieveInfo = doWhenRecieveInfo;
 
         RoleSkillInfoReq req = new RoleSkillInfoReq();
-        LSingleton<CGateServer>.Instance.RequestT<RoleSkillInfoReq>(req, (int)SMsgDefine.MSG_ROLESKILL_INFO);
+        LSingleton<CGateServer>.Instance.RequestT<RoleSkillInfoReq>(req, SMsgDefine.MSG_ROLESKILL_INFO);
     }
     
     /// <summary>
@@ -242,7 +242,7 @@ public class CSkill : LSingleton<CSkill>
         req.own_id = ownID;
         req.upgrade_id = upgradeId;
         req.upgrade_lv = upgradeLv;
-        LSingleton<CGateServer>.Instance.RequestT<RoleSkillUpgradeReq>(req, (int)SMsgDefine.MSG_ROLESKILL_UPGRADE);
+        LSingleton<CGateServer>.Instance.RequestT<RoleSkillUpgradeReq>(req, SMsgDefine.MSG_ROLESKILL_UPGRADE);
     }
 
     uint mUpgradeOwnID;
@@ -332,7 +332,7 @@ public class CSkill : LSingleton<CSkill>
         RoleSkillEquipReq req = new RoleSkillEquipReq();
         req.index = equipIndex;
         req.skillID = skillID;
-        LSingleton<CGateServer>.Instance.RequestT<RoleSkillEquipReq>(req, (int)SMsgDefine.MSG_ROLESKILL_EQUIP);
+        LSingleton<CGateServer>.Instance.RequestT<RoleSkillEquipReq>(req, SMsgDefine.MSG_ROLESKILL_EQUIP);
     }
 
     /// <summary>

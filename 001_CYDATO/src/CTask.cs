@@ -369,7 +369,7 @@ public class CTask : LSingleton<CTask>
     /// Applies one progress event to every current task in Progress state whose kind matches the
     /// event type. A single event can move several tasks at once.
     /// </summary>
-    public void ChangeProgress(ETaskNumType type, int objId, int addValue)
+    public void ChangeProgress(ETaskNumType type, int objId, int addValue = 1)
     {        
         List<TaskProgress> list = LSingleton<MTask>.Instance.GetCurrentTask(true);
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LYNetwork;
 using SoulProtocol;
 using CYDATO;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using LYNetwork;
 using SoulProtocol;
 using CYDATO;
 
@@ -85,7 +84,7 @@ public class CTrackItem : LSingleton<CTrackItem>
         public FUIManage backUi;
         public object backArg;
 
-        public TrackArg(uint id, FUIManage back, object arg)
+        public TrackArg(uint id, FUIManage back, object arg = null)
         {
             trackId = id;
             backUi = back;

@@ -16,7 +16,7 @@ public class CTrigger : LSingleton<CTrigger>
         DoEvent(eventRsp.id);
     }
 
-    public List<ECsvTodo> Trigger(ETriggerType triggerType, int index, object arg = null)
+    public List<ECsvTodo> Trigger(ETriggerType triggerType, int index = 0, object arg = null)
     {
         List<ECsvTodo> todos = new List<ECsvTodo>();
         List<ECsvTrigger> triggers = LSingleton<MTask>.Instance.GetTriggers(triggerType, index);

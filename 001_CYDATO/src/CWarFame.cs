@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SoulProtocol;
 using ProtoBuf;
-using Lang4AnyProject;
 
 #region 跨服战的消息处理
 /// <summary>
@@ -469,7 +468,7 @@ public class CWarFame : LSingleton<CWarFame>
                 OnSoureEnter, null, null,
                 "",
                 LSingleton<MCsv>.Instance.Str("war_fame_25"),
-                LSingleton<MCsv>.Instance.Str("war_fame_26"), Lang4AnyProject.NoMoreTipType.Default, false);
+                LSingleton<MCsv>.Instance.Str("war_fame_26"), NoMoreTipType.Default, false);
         }
     }
 

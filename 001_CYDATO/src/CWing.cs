@@ -1,7 +1,6 @@
 using UnityEngine;
 using SoulProtocol;
 using ProtoBuf;
-using Lang4AnyProject;
 
 /// <summary>
 /// Handles wing messages: getting the wing, raising its level and raising its stage.

@@ -20,6 +20,7 @@ public class EAvatar {
         public uint level = 0;
         public uint advance = 0;
         public Renderer render;
+        public SkinnedMeshRenderer renderTo;    //换装时接收网格和骨骼的蒙皮
         public Transform xform;
         public AssetHandler hanlder;
         public Dictionary<Bind, AssetHandler[]> fxs = new Dictionary<Bind, AssetHandler[]>();

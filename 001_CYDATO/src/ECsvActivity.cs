@@ -1,10 +1,8 @@
 using System;
 using LitJson;
-using Msg;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using UObject = UnityEngine.Object;
-using Protocol;
 
 //活动表(client)，对应activity.csv
 public class ECsvActivity : ECsvBase

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using LitJson;
-using Msg;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using UObject = UnityEngine.Object;
-using Protocol;
 
 //角色表(client)，对应actor.csv
 public class ECsvActor : ECsvBase

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using LitJson;
-using Msg;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using UObject = UnityEngine.Object;
-using Protocol;
 using ProtoBuf;
 
 //角色别名(client)，对应actoravatar.csv

@@ -1,10 +1,8 @@
 using System;
 using LitJson;
-using Msg;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using UObject = UnityEngine.Object;
-using Protocol;
 
 //图集icon(client)，对应atlas_icon.csv
 public class ECsvAtlas_Icon : ECsvBase

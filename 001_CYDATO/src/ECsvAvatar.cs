@@ -1,10 +1,8 @@
 using System;
 using LitJson;
-using Msg;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using UObject = UnityEngine.Object;
-using Protocol;
 using ProtoBuf;
 
 //动作别名(client)，对应avatar.csv

@@ -1,9 +1,7 @@
 using LitJson;
-using MathLib;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Utility;
 
 /// <summary>
 /// A generic row that keeps any column in a dictionary by name. Only "id" and "sid" are also stored

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using LC = LanguageCode;
 
 /// <summary>
 /// 天赋数据csv对象

@@ -2,7 +2,6 @@ using UnityEngine;
 using LitJson;
 using System.Collections.Generic;
 
-using LC = LanguageCode;
 
 /// <summary>
 /// 任务数据csv对象

@@ -1,7 +1,6 @@
 using UnityEngine;
 using LitJson;
 
-using LC = LanguageCode;
 
 /// <summary>
 /// 评分时间赋值csv对象

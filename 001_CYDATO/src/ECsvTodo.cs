@@ -3,7 +3,6 @@ using LitJson;
 using System;
 using System.Collections.Generic;
 
-using LC = LanguageCode;
 
 /// <summary>
 /// 节点触发todocsv对象

@@ -1,4 +1,3 @@
-using LC = LanguageCode;
 
 /// <summary>
 /// 任务追踪截取物品csv对象

@@ -1,4 +1,3 @@
-using LC = LanguageCode;
 
 /// <summary>
 /// 试炼挑战层数数据csv对象

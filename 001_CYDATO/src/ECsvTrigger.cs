@@ -2,7 +2,6 @@ using LitJson;
 using System;
 using System.Collections.Generic;
 
-using LC = LanguageCode;
 
 /// <summary>
 /// 副本战斗信息触发csv对象

@@ -1,4 +1,3 @@
-using LC = LanguageCode;
 
 /// <summary>
 /// UILoading加载界面提示数据csv对象

@@ -1,11 +1,13 @@
 using UnityEngine;
-using SoulGame;
 
 public enum HDT_CARD_STATE
 {
     CLOSE,
     CREATING,
     OPEND,
+    FIGHTING,               //战斗中
+    FINISHED,               //已完成
+    MAKING = CREATING,      //组队中 (UIHuntdevil_card 的写法)
 }
 
 /// <summary>

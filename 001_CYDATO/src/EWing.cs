@@ -1,4 +1,6 @@
-public class EWing
+using SoulGame;
+
+public class EWing : ISerializable
 {
     public uint level;
     public uint exp;
@@ -6,6 +8,16 @@ public class EWing
     public uint showPro;
     public uint days;
 	public uint times;
+
+    public EWing()
+    {
+        stage = 0;
+        level = 0;
+        exp = 0;
+        showPro = 0;
+        days = 0;
+        times = 0;
+    }
 
     public EWing(uint level, uint exp, uint stage, uint showPro, uint days, uint times)
     {
@@ -37,4 +49,33 @@ public class EWing
         }
     }
 
+    #region ISerializable 成员
+
+    /// <summary>
+    /// The write order here must match FromBinary exactly, or every field after the change will be
+    /// read wrongly.
+    /// </summary>
+    public byte[] ToBinary()
+    {
+        Serializer s = new Serializer();
+        s.Put(stage);
+        s.Put(level);
+        s.Put(exp);
+        s.Put(showPro);
+        s.Put(days);
+        s.Put(times);
+        return s.Data;
+    }
+
+    public void FromBinary(byte[] data)
+    {
+        Serializer s = new Serializer(data);
+        s.Get(out stage);
+        s.Get(out level);
+        s.Get(out exp);
+        s.Get(out showPro);
+        s.Get(out days);
+        s.Get(out times);
+    }
+    #endregion
 }

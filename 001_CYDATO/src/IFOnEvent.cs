@@ -2,6 +2,41 @@ using UnityEngine;
 using CYDATO;
 
 /// <summary>
+/// Base of the IFOn* relays that FUITool.AddEvent puts on an object: each one receives its engine
+/// message and calls OnEvent(ReceiveObj, Arguments, value).
+/// </summary>
+public class IFOnEvent : MonoBehaviour
+{
+    /// <summary>
+    /// Set by every UI event this frame; the finger gestures skip the frame while it is set and
+    /// clear it.
+    /// </summary>
+    public static bool IsUiEvent = false;
+
+    public FEventHandle OnEvent;
+    public object ReceiveObj;
+    public object Arguments;
+
+    protected void BeginEventCallBack()
+    {
+        IsUiEvent = true;
+    }
+
+    /// <summary>
+    /// Tells the game's side (click sounds and the like) which event ran, named after the relay
+    /// class: IFOnPress is OnPress.
+    /// </summary>
+    protected void AfterEventCallBack(object backArg)
+    {
+        if (FUITool.cydaToBase == null)
+            return;
+        FEventType type;
+        if (System.Enum.TryParse(GetType().Name.Substring(2), out type))
+            FUITool.cydaToBase.FEventCallBack(type, backArg);
+    }
+}
+
+/// <summary>
 /// Each relay's handler method is invoked by its name, so renaming that method stops the event from
 /// arriving.
 /// </summary>

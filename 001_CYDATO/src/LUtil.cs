@@ -15,6 +15,7 @@ using LitJson;
 
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Core;
+using CompressionLevel = ICSharpCode.SharpZipLib.Zip.Compression.Deflater.CompressionLevel;
 
 using System.Globalization;
 
@@ -484,7 +485,7 @@ public class LUtil
 		UnityEngine.Debug.LogError(log);
 	}
 
-	public static bool Verify( bool boolCondition, string errorString )
+	public static bool Verify( bool boolCondition, string errorString = "Verify failed" )
 	{
 		if( !boolCondition )
 		{

@@ -470,33 +470,8 @@ public class MCsv : LSingleton<MCsv>
 		return data.value;
 	}
 
-	/// <summary>
-	/// "sid"转字符串
-	/// </summary>
-	/// <returns>The string.</returns>
-	/// <param name="key">sid值.</param>
-	/// <param name="replace">替换的值.</param>
-	public string Str(string key, string replace)
-	{
-		string ret = "";
-		ECsvString data = LSingleton<MCsv>.Instance.Get<ECsvString>(key);
-		if (data == null)
-		{
-			LUtil.LogWarning("String Csv key not exist , key = " + key);
-			return ret;
-		}
-		ret = data.value;
-		// Replaces only the "{0}" placeholder; a null or empty replacement leaves the text
-		// unchanged.
-		if (replace != null && replace.Length>0)
-		{
-			ret = ret.Replace ("{0}", replace);
-		}	
-		return ret;
-	}
-
 	//中文转成 id 查询字符串
-	public string Str(string key, string[] replace = null)
+	public string Str(string key, params string[] replace)
 	{
 		string ret = "";
 		ECsvString data = LSingleton<MCsv>.Instance.Get<ECsvString>(key);

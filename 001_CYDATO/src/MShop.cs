@@ -1,4 +1,3 @@
-using GCGame.Table;
 using System;
 using System.Collections.Generic;
 
@@ -21,6 +20,18 @@ public class MShop : LSingleton<MShop>
         Fashion = 3,    //时装
 
         Vip = 4,
+    }
+
+    /// <summary>
+    /// Kind of a shop row (EShopItem.itemType): -1 a function such as the month card (ECsvFunction
+    /// row, see CShop), 2 an item (ECsvItem row); avatars and diamond top-ups use the others.
+    /// </summary>
+    public enum ItemType
+    {
+        Item = -1,      //月卡等功能
+        Avatar = 1,     //时装
+        Item2 = 2,      //道具
+        Diamond = 3,    //钻石充值
     }
 
     Dictionary<MShop.Type, Dictionary<uint, EShopItem>> shops = new Dictionary<Type, Dictionary<uint, EShopItem>>();

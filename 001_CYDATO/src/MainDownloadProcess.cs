@@ -387,7 +387,7 @@ public class MainDownloadProcess : MonoBehaviour
 			boostZipDownloader.Dispose();
 			yield break;
 		}
-		LUtil.MD5.ComputeMD5Parameters md5Result = new LUtil.MD5.ComputeMD5Parameters();
+		LUtil.MD5.ComputeMD5Parameters md5Result = null;
 		LUtil.Log("Zip download done, computing md5");
 
 

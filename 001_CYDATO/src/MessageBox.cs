@@ -314,7 +314,7 @@ public class UIMessageBox : ErrorSingleton<UIMessageBox>
 	/// </summary>
 	int mMultiLineWidth = 0;
 	
-    public void CreateMessageBox(string message, FEventHandle sureCallBack, object callBackParm = null, string title = "", string btnText = "" , int multiLine = 0) 
+    public void CreateMessageBox(string message, FEventHandle sureCallBack = null, object callBackParm = null, string title = "", string btnText = "" , int multiLine = 0) 
 	{
 		mHintMessage = message;
 		mSureCallBack = sureCallBack;

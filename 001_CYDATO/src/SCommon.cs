@@ -19,6 +19,7 @@ public class SCommon
     {
         scene = 0,
         interaction,
+        RDF_Rank,
     }
 
     public enum STAGE_REWARD

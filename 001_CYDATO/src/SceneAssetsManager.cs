@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using LitJson;
-using U3D_Render;
 
 
 public class PrefabDepsData

@@ -1366,7 +1366,7 @@ public class UIBattle : MainSingleton<UIBattle>
 
             // Ticks every 0.1 s, so the displayed combo climbs toward the real value one step per
             // tick.
-            FUITool.AddEvent(comboBase, FEventType.OnUpdate, OnComboShow).Times = 0.1f;
+            ((IFOnUpdate)FUITool.AddEvent(comboBase, FEventType.OnUpdate, OnComboShow)).Times = 0.1f;
             if (isInit) comboBase.SetActive(false);
         }
         else if (!comboBase.activeSelf)

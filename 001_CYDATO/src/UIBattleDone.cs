@@ -1,5 +1,4 @@
 using CYDATO;
-using IFAsset;
 using System;
 using UnityEngine;
 using SoulProtocol;

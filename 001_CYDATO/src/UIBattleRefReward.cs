@@ -48,7 +48,7 @@ public class UIBattleRefReward : LSingleton<UIBattleRefReward> {
     /// equipment gets its own button with count 1, while other items show their count on one
     /// button.
     /// </summary>
-    public GameObject CreateRewardList(GameObject itemsPanel, Dictionary<uint, int> itemIds, Vector3 localPos, float offset, Dictionary<uint, int> vipdrop=null) {
+    public GameObject CreateRewardList(GameObject itemsPanel, Dictionary<uint, int> itemIds, Vector3 localPos, float offset = 10f, Dictionary<uint, int> vipdrop=null) {
         GameObject item_base = CYDATO.FUITool.AddEmptyObject(itemsPanel, "itemBase");
         item_base.transform.localPosition = new Vector3(10, 0, 0);
         Vector3 pos = localPos;

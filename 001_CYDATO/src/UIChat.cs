@@ -1066,7 +1066,7 @@ public class UIChat : UISingleton<UIChat>
                 case CChat.TALK_TYPE.SPEAK:
                     // The music volume is lowered to 0.2 while recording. A successful private
                     // voice send raises it to 0.8.
-                    Speaker.StartRecord(8000, (int)Define.SAMPLING_FREQUENCY);
+                    Speaker.StartRecord((int)Define.SAMPLING_FREQUENCY);
                     mBtnSend.Text = LSingleton<MCsv>.Instance.Str("send_release");
                     mSprRecording.Active = true;
                     UIChat_Cancel.Instance.CreateUI();                    

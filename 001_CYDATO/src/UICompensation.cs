@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using CYDATO;
 using UnityEngine;
+using Pivot = UIWidget.Pivot;
 
 /// <summary>
 /// Offers three ways to recover a missed sign-in day: free at 80%, gold at 100% or diamond at 200%

@@ -1,4 +1,5 @@
 using CYDATO;
+using Pivot = UIWidget.Pivot;
 
 /// <summary>
 /// 倒计时读秒

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using CYDATO;
 using LitJson;
+using Pivot = UIWidget.Pivot;
 
 /// <summary>
 /// Region picker; the choice is kept in PlayerPrefs as the int key "country".

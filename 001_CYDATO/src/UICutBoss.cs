@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using CYDATO;
-using EditorAnimation;
-using MTask;
 
 /// <summary>
 /// Slice minigame against one boss: an invisible trigger cube follows the swipe in world space, and

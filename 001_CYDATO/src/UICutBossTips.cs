@@ -1,6 +1,5 @@
 using UnityEngine;
 using CYDATO;
-using MTask;
 
 /// <summary>
 /// 切割boss 屏幕上提示积分 铜钱的界面

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using XUtliPoolLib;
 
 
 /// <summary>
@@ -1462,7 +1461,7 @@ public class UIEquipment : CYDATO.UISingleton<UIEquipment>
                 CYDATO.ErrorSingleton<UIHintWindow>.Instance.CreateHintWindow(str, new CYDATO.FEventHandle(OnSureForge), obj);
                 return;
             }
-            CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.Partner : CEquipment.ItemOwner.Role;
+            CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.partner : CEquipment.ItemOwner.role;
             LSingleton<CEquipment>.Instance.Forge(packId, ownerType);
             return;
         }
@@ -1480,7 +1479,7 @@ public class UIEquipment : CYDATO.UISingleton<UIEquipment>
         Menu m = (Menu)param[0];
         int index = (int)param[1];
         uint produceId = (uint)param[2];
-        CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.Partner : CEquipment.ItemOwner.Role;
+        CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.partner : CEquipment.ItemOwner.role;
         LSingleton<CEquipment>.Instance.Forge(index, ownerType, produceId);
     }
     public void OnForgeMenuChange(object ReceiveObj, object Arguments, object backArg)
@@ -2433,7 +2432,7 @@ public class UIEquipment : CYDATO.UISingleton<UIEquipment>
                     new Vector4(284.1f, -200, 641.4f, 410), new Vector2(5, 5), CYDATO.FUIScrollGroup.STYLE.VERTICLE);
                 // pop
                 mInlayPopObj = CYDATO.FUITool.AddEmptyObject(mRightPanel.GameObj, "popObj");
-                CYDATO.FUIPanel t = new CYDATO.FUIPanel(mInlayPopObj, "poplistPanel");
+                CYDATO.FUIPanel t = new CYDATO.FUIPanel(mInlayPopObj, "poplistPanel", Vector3.one);
                 t.LocalPosition = new Vector3(-90, 200, 0);
                 CYDATO.FUIButton b = new CYDATO.FUIButton(t.GameObj, 9083, 3065, "", -1);
                 b.MiddleSprite.LocalPosition = new Vector3(75, 0);
@@ -2579,7 +2578,7 @@ public class UIEquipment : CYDATO.UISingleton<UIEquipment>
             return;
         Menu m = (Menu)(mRefineItemIndex / 100000000);
         int packId = mRefineItemIndex - 100000000 * (mRefineItemIndex / 100000000);
-        CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.Partner : CEquipment.ItemOwner.Role;
+        CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.partner : CEquipment.ItemOwner.role;
         LSingleton<CEquipment>.Instance.Refine(packId, ownerType);
     }
 
@@ -2966,7 +2965,7 @@ public class UIEquipment : CYDATO.UISingleton<UIEquipment>
     {
         Menu m = (Menu)(mStarupItemIndex / 100000000);
         int packId = mStarupItemIndex - 100000000 * (mStarupItemIndex / 100000000);
-        CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.Partner : CEquipment.ItemOwner.Role;
+        CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.partner : CEquipment.ItemOwner.role;
         LSingleton<CEquipment>.Instance.Starup(packId, ownerType);
     }
 

@@ -57,7 +57,7 @@ public class UIEquipmentTips : TipsSingleton<UIEquipmentTips>
         LUtil.UseVariable(part);
         Int32 career = 0;
         if (SCommon.IsPartnerEquipment(mItem.typeId))
-            career = (Int32)Avatar.Part.partner;
+            career = (Int32)SCommon.Career.partner;
         else
             career = SCommon.GetItemCareer(mItem.typeId);
         LUtil.UseVariable(career);

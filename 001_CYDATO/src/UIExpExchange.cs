@@ -3,7 +3,6 @@ using System;
 using System.IO;
 
 using UnityEngine;
-using Logic;
 using LumenWorks.Framework.IO.Csv;
 using Utility;
 

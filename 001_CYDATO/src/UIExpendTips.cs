@@ -2,11 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using Games.LogicObj;
-using Games.GlobeDefine;
-using Games.Item;
 using CYDATO;
-using GCGame.Table;
 
 /// <summary>
 /// Queues currency tips and plays them one at a time, reusing a single panel and its digit sprites

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using CYDATO;
-using GameLib;
 using LitJson;
 using Hashtable = System.Collections.Hashtable;
 
@@ -1293,7 +1292,7 @@ public class UIExplore : UISingleton<UIExplore>
 
         FUITool.AddCollider(itemButtonBase);
 
-        ItemPressCallArg callArg = new ItemPressCallArg(ItemId);
+        ItemPressCallArg callArg = new ItemPressCallArg(ItemId, null, null);
         FUITool.AddEvent(itemButtonBase, FEventType.OnClick, CYDATOEx.OnClickItem, callArg, null);
     }
 

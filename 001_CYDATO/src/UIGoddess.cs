@@ -1,6 +1,5 @@
 using UnityEngine;
 using CYDATO;
-using Data;
 
 public class UIGoddess : CYDATO.UISingleton<UIGoddess>
 {

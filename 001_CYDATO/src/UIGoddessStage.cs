@@ -549,7 +549,7 @@ public class UIGoddessStage : UIGoddessPageBase
 
     public void ShowUpstageFX()
     {
-        mStageUpFx = AssetHandler.Create(85, new Vector3(0f, 0f, -317f), Vector3.zero, WindowParent.transform);
+        mStageUpFx = AssetHandler.Create(85, new Vector3(0f, 0f, -317f), Vector3.zero, WindowParent.transform, -1.0f);
         AssetManager<FxManager>.Instance.ReqSpawn (this.mStageUpFx);
     }
 

@@ -4,7 +4,6 @@ using System.Text;
 using UnityEngine;
 using CYDATO;
 using SoulProtocol;
-using SoulProtocol.mod_role;
 
 /// <summary>
 /// 公会建筑界面
@@ -14,7 +13,7 @@ public class UIGuildBuild : UISingleton<UIGuildBuild>
     /// <summary>
     /// 建筑类型
     /// </summary>
-    protected enum GUILD_BUILD_TYPE
+    public enum GUILD_BUILD_TYPE
     {
         GUILD_BUILD_CASTLE = 0,     //议事厅
         GUILD_BUILD_CAMP,           //军营

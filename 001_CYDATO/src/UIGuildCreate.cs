@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using ProtoCmd;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using CYDATO;
-using MuGame;
 
 public class UIGuildCreate : UISingleton<UIGuildCreate>
 {
@@ -359,7 +356,7 @@ public class UIGuildCreate : UISingleton<UIGuildCreate>
             // the rest; a guild member sees no button.
             if (!LSingleton<MGuild>.Instance.IsInGuild())
             {
-                EGuildRequestData dd = LSingleton<MGuild>.Instance.GetRoleData();
+                EGuildRole dd = LSingleton<MGuild>.Instance.GetRoleData();
                 if (dd.request_join.ContainsKey(eworldGuild.guild_id))
                 {
                     a = new UIGuildLine(m_sgWorldGuild,nCount, eworldGuild, QuitJoinGuild, SelectGuild, JOIN_STATE_TYPE.JOIN_STATE_NO);

@@ -1,9 +1,6 @@
 using System;
-using ProtoCmd;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using CYDATO;
-using MuGame;
 
 /// <summary>
 /// Dialog to name and create a guild, with the creation conditions listed.

@@ -1,4 +1,3 @@
-using MuGame;
 using CYDATO;
 using UnityEngine;
 public class UIGuildMain : MainSingleton<UIGuildMain>

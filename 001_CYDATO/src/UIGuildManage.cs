@@ -35,7 +35,7 @@ public class UIGuildManage : CYDATO.UISingleton<UIGuildManage>
 
         // Jobs compare by enum order: values at or below GUILD_JOBS_VICE open the member page, all
         // others the request page.
-        if (member.jobs <= GUILD_JOBS.GUILD_JOBS_VICE)
+        if (member.jobs <= GUILD_JOB_TYPE.GUILD_JOB_VICE_PRESIDENT)
             m_ListView.SetPageType(GUILD_MAMAGE_PAGE.MANAGE_PAGE_MEMBER);
         else
             m_ListView.SetPageType(GUILD_MAMAGE_PAGE.MANAGE_PAGE_REQUEST);
@@ -575,7 +575,7 @@ public class UIGuildManage : CYDATO.UISingleton<UIGuildManage>
                 EGuildMemData member = LSingleton<MGuild>.Instance.GetMemData(LSingleton<MGuild>.Instance.GetRoleData().role_id);
                 if (member == null)
                         return;
-                if(member.jobs <= GUILD_JOBS.GUILD_JOBS_VICE && m_ipNoticeText.text != ""){
+                if(member.jobs <= GUILD_JOB_TYPE.GUILD_JOB_VICE_PRESIDENT && m_ipNoticeText.text != ""){
                     LSingleton<CGuild>.Instance.SendGuildOp(OP_GUILD_TYPE.OP_GUILD_TYPE_NOTICE, 0, m_ipNoticeText.text);
                 }
             }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Text;
 using CYDATO;
+using Pivot = UIWidget.Pivot;
  
 /// <summary>
 /// Guild donation screen: gold and diamond inputs, guild funds, the player's standing and a
@@ -146,7 +147,7 @@ public class UIGuildPresent : UISingleton<UIGuildPresent>
 		}
 		
 		// The second argument selects the currency: 1 for gold here, 2 for diamonds below.
-		LSingleton<CGuild>.Instance.SendBuildOp( OP_GUILD_BUILD_TYPE.OP_GUILD_BUILD_TYPE_PRESENTED, 1, nCount, "" );
+		LSingleton<CGuild>.Instance.SendBuildOp( SoulProtocol.OP_GUILD_BUILD_TYPE.OP_GUILD_BUILD_TYPE_PRESENTED, 1, nCount, "" );
 	
 	}
 	
@@ -181,7 +182,7 @@ public class UIGuildPresent : UISingleton<UIGuildPresent>
 			return;
 		}
 		
-		LSingleton<CGuild>.Instance.SendBuildOp( OP_GUILD_BUILD_TYPE.OP_GUILD_BUILD_TYPE_PRESENTED, 2, nCount, "" );
+		LSingleton<CGuild>.Instance.SendBuildOp( SoulProtocol.OP_GUILD_BUILD_TYPE.OP_GUILD_BUILD_TYPE_PRESENTED, 2, nCount, "" );
 	}
 	
 	protected override void OnDestoryUI()

@@ -1,5 +1,6 @@
 using UnityEngine;
 using CYDATO;
+using Pivot = UIWidget.Pivot;
 
 /// <summary>
 /// Rename dialog for a guild; Show stores the current name for the prompt before building the UI.

@@ -1,5 +1,6 @@
 using UnityEngine;
 using CYDATO;
+using Pivot = UIWidget.Pivot;
  
 /// <summary>
 /// Guild war panel: round number, personal and guild ranks, state timer, three ranking tabs and
@@ -124,10 +125,10 @@ public class UIGuildWar: UISingleton<UIGuildWar>
 			mBtnEnterBattle.Text = LSingleton<MCsv>.Instance.Str("gw_22");
 		}
 		
-		mBtnBest.Enable = LSingleton<MGuild>.Instance.WarState == GUILD_WAR_STATE.OVER;
+		mBtnBest.Enable = LSingleton<MGuild>.Instance.WarState == SoulProtocol.GUILD_WAR_STATE.OVER;
 		// The time label is set here only once the war is over; before that the per-frame update
 		// keeps it current.
-		if( LSingleton<MGuild>.Instance.WarState == GUILD_WAR_STATE.OVER )
+		if( LSingleton<MGuild>.Instance.WarState == SoulProtocol.GUILD_WAR_STATE.OVER )
 		{
 			mLbTime.text = LSingleton<CGuildWar>.Instance.GetFullStateDesc();
 		}

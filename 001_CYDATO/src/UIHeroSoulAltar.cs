@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using CYDATO;
-using KeyCodeSys;
-using LogicSys;
 
 /// <summary>
 /// Soul altar window with three tabs whose order matches TableType, since OnChange casts the tab

@@ -1,6 +1,4 @@
-using LogicSys;
 using CYDATO;
-using KeyCodeSys;
 
 /// <summary>
 /// Pop-up that absorbs the experience stored in altar AltarIndex into one chosen hero soul; set

@@ -1,7 +1,5 @@
 using UnityEngine;
 using CYDATO;
-using KeyCodeSys;
-using LogicSys;
 
 /// <summary>
 /// Pop-up to activate an experience altar for the first time with gold or diamonds; OnPress refuses

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using PD.Event;
-using PD.SDK;
 using CYDATO;
-using CaldeRex.Tutorial;
 using SoulProtocol;
 
 /// <summary>

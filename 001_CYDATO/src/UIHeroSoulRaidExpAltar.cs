@@ -1,10 +1,5 @@
-using CaldeRex.Tutorial;
 using System;
-using StoneAgeGameProto;
-using StoneAgeProtoEnum;
 using UnityEngine;
-using PD.SDK;
-using SLGD.Protocol;
 using CYDATO;
 using SoulProtocol;
 
@@ -74,22 +69,22 @@ internal class UIHeroSoulRaidExpAltar
 
             // The cooldown and stored-exp labels sit 93 units left of the altar's center line.
             float leftInfoDivOffsetX = altarCenterLineX - 93;
-            element.CoolDownTime = new FUILabel(parent, string.Empty, 10101815, pivot : UIWidget.Pivot.Center);
+            element.CoolDownTime = new FUILabel(parent, string.Empty, 10101815, UIWidget.Pivot.Center);
             element.CoolDownTime.LocalPosition = new Vector3(leftInfoDivOffsetX, 197f);
 
-            element.ExpStored = new FUILabel(parent, string.Empty, 10101815, pivot: UIWidget.Pivot.Center);
+            element.ExpStored = new FUILabel(parent, string.Empty, 10101815, UIWidget.Pivot.Center);
 			element.ExpStored.LocalPosition = new Vector3(leftInfoDivOffsetX, 161);
 
 
             //下部信息Div
-            FUILabel revisedLabel = new FUILabel(parent, string.Empty, 10102315, pivot: UIWidget.Pivot.TopLeft);
+            FUILabel revisedLabel = new FUILabel(parent, string.Empty, 10102315, UIWidget.Pivot.TopLeft);
             revisedLabel.LocalPosition = new Vector3(altarCenterLineX, -200f);
             element.Desc = revisedLabel;
 
 			//升级按钮
 			element.ActivateOrUpgradeButton = FUI.OneSpriteButtonWidthId(parent, 3072, new FVector4(134, 63, altarCenterLineX, -257));
 			element.ActivateOrUpgradeButton.AddEvent(FEventType.OnPress, OnActivateOrUpgrade, index);
-			element.ButtonLabel = new FUILabel(element.ActivateOrUpgradeButton.GameObj, string.Empty, 11102315, pivot: UIWidget.Pivot.TopLeft);
+			element.ButtonLabel = new FUILabel(element.ActivateOrUpgradeButton.GameObj, string.Empty, 11102315, UIWidget.Pivot.TopLeft);
 
 			// The slot is filled only if no widget creation threw. Otherwise it stays null and
 			// every sync pass skips it.
@@ -280,7 +275,7 @@ internal class UIHeroSoulRaidExpAltar
             currentUIElement.CanAbsorbBackground.Active = false;
 
             if (currentUIElement.CanAbsorbLabel != null) currentUIElement.CanAbsorbLabel.Destroy();
-            currentUIElement.CanAbsorbLabel = new FUILabel(currentUIElement.Background.GameObj, string.Empty, 10101015, pivot : UIWidget.Pivot.TopLeft);
+            currentUIElement.CanAbsorbLabel = new FUILabel(currentUIElement.Background.GameObj, string.Empty, 10101015, UIWidget.Pivot.TopLeft);
             currentUIElement.CanAbsorbLabel.Active = true;
             currentUIElement.CanAbsorbLabel.LocalPosition = new Vector3(0, -currentUIElement.Background.LocalScal.y / 2f + 36);
             currentUIElement.CanAbsorbLabel.text = string.Empty;

@@ -2,7 +2,6 @@ using CYDATO;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using FIECS;
 
 // 合魂左侧单个魂animotor控制
 // 1、修改数据，开始动画

@@ -684,7 +684,7 @@ public class UIHerosoulEx : UISingleton<UIHerosoulEx>
         new FUILabel(panel.GameObj, LSingleton<MCsv>.Instance.Str("herosoul_record11") + ":", 10101715, new FVector2(180, 35),
                      UIWidget.Pivot.Center);
 
-        FUILeftRowLayout skillLayout = new FUILeftRowLayout(panel.GameObj, "skillLayout");
+        FUILeftRowLayout skillLayout = new FUILeftRowLayout(panel.GameObj, "skillLayout", Vector3.zero, Vector2.zero);
 
         skillLayout.Add<FUILabel>(new FUILabel(panel.GameObj, LSingleton<MCsv>.Instance.Str("skill_wushuang_rune") + ":",
                                                10101815));

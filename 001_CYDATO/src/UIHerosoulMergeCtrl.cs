@@ -1,7 +1,5 @@
 using CYDATO;
 using UnityEngine;
-using UIObjectPoolWrapper;
-using FIECS;
 
 // 使用于进度条动画，动画播放结束回调
 public class UIHerosoulMergeCtrl : MonoBehaviour

@@ -1,7 +1,6 @@
 using LitJson;
 using System.Collections.Generic;
 using UnityEngine;
-using UILib;
 using CYDATO;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using CYDATO;
 using UnityEngine;
-using Utility.Log;
-using GameLib;
 
 public class UIHuntdevil : UISingleton<UIHuntdevil>
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using CYDATO;
-using Logic.Net;
 
 
 /// <summary>
@@ -246,8 +245,8 @@ public class UIHunterRank : TipsSingleton<UIHunterRank>
             }
             FUI.SpriteWithId(go, 14010, UIWidget.Pivot.Center, new FVector4(960, 2, 0, -37));
 
-            go.AddCollider();
-            go.AddEvent(FEventType.OnClick, OnRankSelect, kvp.Value.mActor);
+            FUITool.AddCollider(go);
+            FUITool.AddEvent(go, FEventType.OnClick, OnRankSelect, kvp.Value.mActor);
 
             if (kvp.Key == lastChooseRank)
             {

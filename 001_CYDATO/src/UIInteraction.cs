@@ -40,7 +40,7 @@ public class UIInteraction : UISingleton<UIInteraction>
     {
         // The main UI is hidden while this screen is open and restored in OnClose.
         MainSingleton<UIMain>.Instance.Active = false;
-        mBasePanel = FUI.NoSpritePanel(UIAnchor.Side.Center, "base obj", new FVector4(1280, 720));
+        mBasePanel = FUI.NoSpritePanel(Center, "base obj", new FVector4(1280, 720));
         CreateUiFrame();
         string[] labels = new string[]{
             LSingleton<MCsv>.Instance.Str("InteractionText0"),
@@ -719,21 +719,21 @@ public class UIInteraction : UISingleton<UIInteraction>
             {
                 fontId = firstId;
 
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501002, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501002, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
                 obj.transform.localRotation = quar;
             }
             else if (rank == 2)
             {
                 fontId = twoId;
 
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501003, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501003, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
                 obj.transform.localRotation = quar;
             }
             else if (rank == 3)
             {
                 fontId = threeId;
 
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501004, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501004, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
                 obj.transform.localRotation = quar;
             }
             
@@ -909,19 +909,19 @@ public class UIInteraction : UISingleton<UIInteraction>
             if (info.partner_rank == 1)
             {
                 fontId = firstId;
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501002, UIWidget.Pivot.Center, new FVector4(0,0,16,10)).gameObject;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501002, UIWidget.Pivot.Center, new FVector4(0,0,16,10)).GameObj;
                 obj.transform.localRotation = quar;
             }
             else if (info.partner_rank == 2)
             {
                 fontId = twoId;
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501003, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501003, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
                 obj.transform.localRotation = quar;
             }
             else if (info.partner_rank == 3)
             {
                 fontId = threeId;
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501004, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501004, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
                 obj.transform.localRotation = quar;
             }            
                         
@@ -1090,21 +1090,21 @@ public class UIInteraction : UISingleton<UIInteraction>
             {
                 fontId = firstId;
 
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501002, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501002, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
                 obj.transform.localRotation = quar;
             }
             else if (info.rank == 2)
             {
                 fontId = twoId;
 
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501003, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501003, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
                 obj.transform.localRotation = quar;
             }
             else if (info.rank == 3)
             {
                 fontId = threeId;
 
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501004, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501004, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
                 obj.transform.localRotation = quar;
             }
             

@@ -1,7 +1,4 @@
 using System;
-using GCGame.Table;
-using Games.GlobeDefine;
-using Games.Item;
 using UnityEngine;
 using CYDATO;
 

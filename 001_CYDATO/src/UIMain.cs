@@ -1,7 +1,5 @@
-using AssetLib;
 using CYDATO;
 using LitJson;
-using SdkLib;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -1463,7 +1461,7 @@ public class UIMain : CYDATO.MainSingleton<UIMain>
         widgets[Widget.Role] = roleButton;
         FUISprite expSprite = FUI.SpriteWithId(TopLeft, 1014, UIWidget.Pivot.Left, new FVector4(0, 0, 130, -60));
         expSprite.Type = UISprite.Type.Filled;
-        expSprite.FillDirection = UISprite.FillDirection.Horizontally;
+        expSprite.FillDirection = UISprite.FillDirection.Horizontal;
         widgets[Widget.Exp] = expSprite;
         FUIButton vipButton = FUI.TwoSpriteButtonWidthId(TopLeft, 1017, 1015, new FVector4(0, 0, 51, -125));
         vipButton.MiddleSprite.LocalPosition = new Vector3(-18.0f, 0.0f, 0.0f);

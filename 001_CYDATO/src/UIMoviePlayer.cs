@@ -1,5 +1,3 @@
-using Config;
-using GameLibAsset;
 using CYDATO;
 using LitJson;
 using System.Collections.Generic;

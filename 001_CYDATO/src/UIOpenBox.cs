@@ -100,7 +100,7 @@ public class UIOpenBox : UISingleton<UIOpenBox>
             FUITool.AddCollider(itemObj);
             // The cast only carries the index. OnSelectItem casts it back to int, and the value
             // must stay a valid m_boxID index.
-            FUITool.AddEvent(itemObj, FEventType.OnClick, OnSelectItem, (GUILD_BUILD_TYPE)i);
+            FUITool.AddEvent(itemObj, FEventType.OnClick, OnSelectItem, (UIGuildBuild.GUILD_BUILD_TYPE)i);
             UI_BoxGroup.AddObject(itemObj);
         }
         UI_SelectBtn = new FUIButton(UI_BoxGroup.GameObj, 14500, 14500);

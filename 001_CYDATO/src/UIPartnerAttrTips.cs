@@ -1,6 +1,5 @@
 using CYDATO;
 using UnityEngine;
-using TableTool;
 /// <summary>
 /// Tip window listing the partner's base stats in two blocks, each laid out two columns per row.
 /// </summary>

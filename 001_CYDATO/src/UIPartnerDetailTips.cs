@@ -39,9 +39,9 @@ public class UIPartnerDetailTips : TipsSingleton<UIPartnerDetailTips>
 
     protected override void OnCreateUI() 
     {
-        WindowParent.AddEvent(FEventType.OnPress, OnPressDestory);      //底板监听关闭事件
+        FUITool.AddEvent(WindowParent, FEventType.OnPress, OnPressDestory);      //底板监听关闭事件
         Vector3 v = FUITool.GetScreenScal();            //获取整体比例
-        mBaseCover = Center.SpriteWithId(5010, UIWidget.Pivot.TopLeft, new FVector4(v.x, v.y, 0, 0));        //用精灵当底板  可以整体加透明度 淡出整体
+        mBaseCover = FUI.SpriteWithId(Center, 5010, UIWidget.Pivot.TopLeft, new FVector4(v.x, v.y, 0, 0));        //用精灵当底板  可以整体加透明度 淡出整体
         mBaseCover.Alpha = 0.7f;                                 //添加透明度
         mBasePanel = new FUIPanel(Center, "tipsPanel", 3070);        //创建主面板
         mBasePanel.LocalScal = new Vector3(628, 640);

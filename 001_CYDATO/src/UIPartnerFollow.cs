@@ -1,3 +1,5 @@
+using UnityEngine;
+
 public class UIPartnerFollow : UMecAnimCtrl
 {
     private const float dist2meet = 1.5f;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CYDATO;
 using UnityEngine;
-using TableTool;
 
 /// <summary>
 /// Soul-equipment window: the right side lists the soul package filtered by star, the left side

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CYDATO;
 using UnityEngine;
-using TableTool;
 /// <summary>
 /// Popup describing one partner skill, with a main or secondary label.
 /// </summary>

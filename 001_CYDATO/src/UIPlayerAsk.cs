@@ -1,4 +1,3 @@
-using System.Runtime.Remoting.Messaging;
 using CYDATO;
 using UnityEngine;
 using System.Collections;

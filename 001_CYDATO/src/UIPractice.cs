@@ -96,7 +96,7 @@ public class UIPractice : TipsSingleton<UIPractice>
         else if (flag == -1) new FUILabel(mUp, MCsv.Instance.Str("PracticeText4"), 12102315, new FVector2(0,250),UIWidget.Pivot.TopLeft);
         else new FUILabel(mUp, string.Format(MCsv.Instance.Str("PracticeText5"),flag), 12102315, new FVector2(-100,250),UIWidget.Pivot.Center).AddEvent(FEventType.OnUpdate, OnUpdate, flag);
         // stage_color is expected to be 1 to 3, since it indexes the three-entry mFrame array.
-        FUIButton stateButton = new FUIButton(mUp, mSceneLine.icon, mFrame[mSceneLine.stage_color-1], "", -1);
+        FUIButton stateButton = new FUIButton(mUp, mSceneLine.icon, mFrame[(int)mSceneLine.stage_color-1], "", -1);
         stateButton.LocalPosition = new Vector3(-135, 115);
         new FUILabel(stateButton.GameObj, mSceneLine.name, 11161510, new FVector2(150, -75),UIWidget.Pivot.Right);
         string[] name = {MCsv.Instance.Str("common"), MCsv.Instance.Str("hard"), MCsv.Instance.Str("elite")};
@@ -353,7 +353,7 @@ public class UIPractice : TipsSingleton<UIPractice>
             if (ep10 * 10 > MRole.Instance.eEconomy.ep)
             {
                 mEpCostLabel.text = string.Format("[ff0000]{0}/{1}[-]", MRole.Instance.eEconomy.ep, ep10 * 10);
-                (UIRes.UISingleRes as UIRes).ShowEVBuyTips();
+                UIRes.UISingleRes.ShowEVBuyTips();
             }
             // have enough ep for multi practice
             else mEpCostLabel.text = string.Format("{0}/{1}", MRole.Instance.eEconomy.ep, ep10 * 10);
@@ -436,7 +436,7 @@ public class UIPractice : TipsSingleton<UIPractice>
             if (ep10 > MRole.Instance.eEconomy.ep)
             {
                 mEpCostLabel.text = string.Format("[ff0000]{0}/{1}[-]", MRole.Instance.eEconomy.ep, ep10);
-                (UIRes.UISingleRes as UIRes).ShowEVBuyTips();
+                UIRes.UISingleRes.ShowEVBuyTips();
             }
             else mEpCostLabel.text = string.Format("{0}/{1}", MRole.Instance.eEconomy.ep, ep10);
         }
@@ -450,7 +450,7 @@ public class UIPractice : TipsSingleton<UIPractice>
         if (mMulti) count = 10;
         // Stamina is checked for the full count before anything is sent.
         if (mStageLine.ep * count > MRole.Instance.eEconomy.ep) {
-            (UIRes.UISingleRes as UIRes).ShowEVBuyTips();
+            UIRes.UISingleRes.ShowEVBuyTips();
             return;
         }
         // Once all free attempts are used, a diamond confirmation is shown first.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using CYDATO;
-using GCGame.Table;
 using LitJson;
 
 
@@ -344,7 +343,7 @@ public class UIRes
 					break;
                 case EN_RES_TYPE.GW_EXCHANGE:
                 {
-                    GuildPlayerInfo guilddata = LSingleton<MGuild>.Instance.GetGuildData();
+                    EGuild guilddata = LSingleton<MGuild>.Instance.GetGuildData();
 					lbVal.text = guilddata.exchange.ToString();
 					break;
                 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UILib;
 /*
  * 使用根据游戏类型划分
  * 1, 广场、回城      AUTO_OVERLOOK_FOLLOW = 0,           //俯视跟随

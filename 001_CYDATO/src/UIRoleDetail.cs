@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using CYDATO;
 using UnityEngine;
-using SCommon;
-using SPacket;
+using static SCommon;
 
 public class UIRoleDetail : UISingleton<UIRoleDetail>
 {

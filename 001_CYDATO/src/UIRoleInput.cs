@@ -3,7 +3,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 
-using SCommon;
+using static SCommon;
 
 public class UIRoleInput : MonoBehaviour
 {
@@ -391,7 +391,7 @@ public class UIRoleInput : MonoBehaviour
     }
 
     /// <summary> 停止固定技能辅助 </summary>
-    public void StopSkillAssist(bool fire)
+    public void StopSkillAssist(bool fire = false)
     {
         if (fire)
         {

@@ -89,7 +89,7 @@ public class UIRoleSkill_Active : LSingleton<UIRoleSkill_Active>
                 // The button Name holds the skill id as text. SetSkill, SetSelectedSkill and
                 // lookups parse or compare it, so it must stay a plain number.
                 btn.Name = skillID.ToString();
-                skillIcon = CYDATO.FUISprite.Create(btn.GameObj, csv.ico, pivot: UIWidget.Pivot.TopLeft);
+                skillIcon = CYDATO.FUISprite.Create(btn.GameObj, csv.ico, UIWidget.Pivot.TopLeft);
                 skillIcon.LocalScal = new Vector3(78, 78, 1);
                 btn.setMiddleOnlyStyle(skillIcon);
                 lb = new CYDATO.FUILabel(btn.GameObj, "test", (int)IFont.EType.FT_Gray12,
@@ -105,7 +105,7 @@ public class UIRoleSkill_Active : LSingleton<UIRoleSkill_Active>
         }
 
         //apply and set pos
-        mSprSelectedSkill = CYDATO.FUISprite.Create(mGo, 12010, pivot: UIWidget.Pivot.TopLeft);
+        mSprSelectedSkill = CYDATO.FUISprite.Create(mGo, 12010, UIWidget.Pivot.TopLeft);
         mSprSelectedSkill.TweenScale(new Vector3(150, 150, 1), 0.3f);
 
         //set button to upgrade and set
@@ -124,7 +124,7 @@ public class UIRoleSkill_Active : LSingleton<UIRoleSkill_Active>
             mBtnUpgradeSkills[i] = new CYDATO.FUIButton(mGoUpgrade, 12011, "");
             btn = mBtnUpgradeSkills[i];
             btn.LocalPosition = new Vector3(-450 + 191 * i, -196);
-            skillIcon = CYDATO.FUISprite.Create(btn.GameObj, 1640001, pivot: UIWidget.Pivot.TopLeft);
+            skillIcon = CYDATO.FUISprite.Create(btn.GameObj, 1640001, UIWidget.Pivot.TopLeft);
             skillIcon.LocalScal = new Vector3(78, 78, 1);
             btn.setMiddleOnlyStyle(skillIcon);
             lb = new CYDATO.FUILabel(btn.GameObj, "", (int)IFont.EType.FT_Gray12,
@@ -153,7 +153,7 @@ public class UIRoleSkill_Active : LSingleton<UIRoleSkill_Active>
         }
         // The selection frame starts on slot 0 and is re-parented whenever a level slot is chosen.
         mSprSelectedUpgradeSkill = CYDATO.FUISprite.Create(mBtnUpgradeSkills[0].GameObj, 12012,
-            pivot: UIWidget.Pivot.TopLeft);
+            UIWidget.Pivot.TopLeft);
         #endregion
 
         #region describe
@@ -779,7 +779,7 @@ public class UIRoleSkill_Active : LSingleton<UIRoleSkill_Active>
                 // that.
                 if (skillIcon == null)
                 {
-                    skillIcon = CYDATO.FUISprite.Create(mBtnSetSkills[i].GameObj, skillCSV.ico, pivot: UIWidget.Pivot.TopLeft);
+                    skillIcon = CYDATO.FUISprite.Create(mBtnSetSkills[i].GameObj, skillCSV.ico, UIWidget.Pivot.TopLeft);
                     skillIcon.LocalScal = new Vector3(78, 78, 1);
                     mBtnSetSkills[i].setMiddleOnlyStyle(skillIcon);
                 }
@@ -906,7 +906,7 @@ public class UIRoleSkill_Active : LSingleton<UIRoleSkill_Active>
         {
             if (mCsvSelectedSkill == null)
             {
-                CYDATO.ErrorSingleton<UIMessageBox>.Instance.CreateMessageBox(LSingleton<MCsv>.Instance.Str("skill_set_select"), messageType: CYDATO.FUIButton.ButtonType.Non);
+                CYDATO.ErrorSingleton<UIMessageBox>.Instance.CreateMessageBox(LSingleton<MCsv>.Instance.Str("skill_set_select"));
             }
             else
             {

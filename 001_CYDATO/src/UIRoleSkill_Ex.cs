@@ -106,7 +106,7 @@ public class UIRoleSkill_Ex : LSingleton<UIRoleSkill_Ex>
         mLBNeedSpirit = new FUILabel(mGoUpgrade, LSingleton<MCsv>.Instance.Str("need_spirit") + ":", 10101815, new FVector2(100.0f, -150.0f), UIWidget.Pivot.Center);
         mLBNeedSpiritContent = new FUILabel(mGoUpgrade, "", 10102315, new FVector2(195.0f, -150.0f), UIWidget.Pivot.Center);
 
-        FUIButton btUpgrade = new FUIButton(mGoUpgrade, (uint)EFUIDefaultAtlasIconID.ANNIU, LSingleton<MCsv>.Instance.Str("skill_shengjiWushuang"), 11102315);
+        FUIButton btUpgrade = new FUIButton(mGoUpgrade, (int)EFUIDefaultAtlasIconID.ANNIU, LSingleton<MCsv>.Instance.Str("skill_shengjiWushuang"), 11102315);
         btUpgrade.LocalPosition = new Vector3(449, -255);
         btUpgrade.AddEvent(FEventType.OnClick, OnClickUpgrade);
 
@@ -119,10 +119,10 @@ public class UIRoleSkill_Ex : LSingleton<UIRoleSkill_Ex>
 
         // The arrow buttons are handed to the scroll group with a direction so it can page the
         // rune strip left and right.
-        btUpgrade = new FUIButton(mGoRune, (uint)EFUIDefaultAtlasIconID.ARROW_LEFT, "",-1);
+        btUpgrade = new FUIButton(mGoRune, (int)EFUIDefaultAtlasIconID.ARROW_LEFT, "",-1);
         btUpgrade.LocalPosition = new Vector3(32, 23);
         mSGRunes.ContainButton(btUpgrade, Direction.Left);
-        btUpgrade = new FUIButton(mGoRune, (uint)EFUIDefaultAtlasIconID.ARROW_RIGHT, "",-1);
+        btUpgrade = new FUIButton(mGoRune, (int)EFUIDefaultAtlasIconID.ARROW_RIGHT, "",-1);
         btUpgrade.LocalPosition = new Vector3(555, 23);
         mSGRunes.ContainButton(btUpgrade, Direction.Right);
 
@@ -136,7 +136,7 @@ public class UIRoleSkill_Ex : LSingleton<UIRoleSkill_Ex>
         mLBRuneEffect = new FUILabel(mGoRune, "...", 10102315, new FVector2(190.0f, -170.0f), UIWidget.Pivot.Center);
         LUtil.UseVariable(mLBRuneEffect);
         //返回
-        btUpgrade = new FUIButton(mGoRune, (uint)EFUIDefaultAtlasIconID.ANNIU, LSingleton<MCsv>.Instance.Str("role_back"),12101612);
+        btUpgrade = new FUIButton(mGoRune, (int)EFUIDefaultAtlasIconID.ANNIU, LSingleton<MCsv>.Instance.Str("role_back"),12101612);
         btUpgrade.LocalPosition = new Vector3(434.4f, -276.5f);
         btUpgrade.AddEvent(FEventType.OnClick, OnClickReturn);
 

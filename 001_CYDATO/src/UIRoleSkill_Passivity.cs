@@ -101,14 +101,14 @@ public class UIRoleSkill_Passivity : LSingleton<UIRoleSkill_Passivity>
             mBtnSkills.Add(btSkill);
         }
 
-        btSkill = new FUIButton(mGo, (uint)EFUIDefaultAtlasIconID.ARROW_LEFT, "",-1);
+        btSkill = new FUIButton(mGo, (int)EFUIDefaultAtlasIconID.ARROW_LEFT, "",-1);
         btSkill.LocalPosition = new Vector3(-550, -48);
         mSGSkills.ContainButton(btSkill, Direction.Left);
-        btSkill = new FUIButton(mGo, (uint)EFUIDefaultAtlasIconID.ARROW_RIGHT,"",-1);
+        btSkill = new FUIButton(mGo, (int)EFUIDefaultAtlasIconID.ARROW_RIGHT,"",-1);
         btSkill.LocalPosition = new Vector3(10, -48);
         mSGSkills.ContainButton(btSkill, Direction.Right);
 
-        btSkill = new FUIButton(mGo, (uint)EFUIDefaultAtlasIconID.ANNIU, LSingleton<MCsv>.Instance.Str("skill_shengji"), 12101612);
+        btSkill = new FUIButton(mGo, (int)EFUIDefaultAtlasIconID.ANNIU, LSingleton<MCsv>.Instance.Str("skill_shengji"), 12101612);
         btSkill.LocalPosition = new Vector3(350, -265);
         btSkill.AddEvent(FEventType.OnClick, OnClickUpgrade);
 

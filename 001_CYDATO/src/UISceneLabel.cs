@@ -12,7 +12,7 @@ public class UISceneLabel : LSingleton<UISceneLabel>
         ShowSceneName(str);
     }
 
-    public void ShowByIntId(int intId, string[] replace = null)
+    public void ShowByIntId(int intId, params string[] replace)
     {
         string str = LSingleton<MCsv>.Instance.StrByIntId(intId, replace);
         ShowSceneName(str);

@@ -60,7 +60,7 @@ public class UIScreenLabel : UISingleton<UIScreenLabel>
     {
         showOver = false;
 
-        ETodoScreenLabel screenLabel = new ETodoScreenLabel(param);
+        ETodoScreenLabel screenLabel = new ETodoScreenLabel(param, 0);
         Show(screenLabel, new CEffect.OnEvent(OnShowOver));
     }
 

@@ -1,6 +1,7 @@
 using System;
 using CYDATO;
 using UnityEngine;
+using Pivot = UIWidget.Pivot;
 
 /// <summary>
 /// Confirmation dialog for buying one shop item or a batch; shopItem is always the first selected

@@ -2,6 +2,7 @@ using System;
 using CYDATO;
 using UnityEngine;
 using LitJson;
+using Pivot = UIWidget.Pivot;
 
 /// <summary>
 /// Daily sign-in calendar of 15 days per cycle; the main UI is hidden while it is open.

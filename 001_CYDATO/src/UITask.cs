@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using CYDATO;
-using PCustom;
 using System;
-using UITasks;
 public class UITask : UISingleton<UITask>
 {
     public enum MainButton

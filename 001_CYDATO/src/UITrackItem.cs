@@ -153,9 +153,9 @@ public class UITrackItem : TipsSingleton<UITrackItem>
         }
 
         FUI.SpriteWithId(Center, (int)GBar.BarBlodG, UIWidget.Pivot.TopLeft, new FVector4(380,50,0,164));
-        FUI.Label(Center, evItem.name, (uint)FontType.Yellow_25, UIWidget.Pivot.TopLeft, new FVector2(0,164));
+        FUI.Label(Center, evItem.name, (int)FontType.Yellow_25, UIWidget.Pivot.TopLeft, new FVector2(0,164));
 
-        FUI.Label(Center, MCsv.Instance.Str("ItemAccess"), (uint)FontType.GreenD_18, UIWidget.Pivot.TopLeft, new FVector2(-156,110));
+        FUI.Label(Center, MCsv.Instance.Str("ItemAccess"), (int)FontType.GreenD_18, UIWidget.Pivot.TopLeft, new FVector2(-156,110));
 
         //滚动组
         FUIScrollGroup scroll = new FUIScrollGroup(Center, Vector2.zero, new Vector4(0,-90, 600,340), new Vector2(0, 10), FUIScrollGroup.STYLE.VERTICLE);
@@ -541,13 +541,13 @@ public class UITrackItem : TipsSingleton<UITrackItem>
             FUI.SpriteWithId(OneLine, icon, UIWidget.Pivot.TopLeft, scal);
         }
         // Stage rows start further left to leave room for the star badge.
-        FUILabel label = FUI.Label(OneLine, desc, isOpen ? (uint)FontType.Yellow_25 : (uint)FontType.Blue_20, UIWidget.Pivot.Center, new FVector2(par.type == TrackType.instance ? -120 : -106, 3));
+        FUILabel label = FUI.Label(OneLine, desc, isOpen ? (int)FontType.Yellow_25 : (int)FontType.Blue_20, UIWidget.Pivot.Center, new FVector2(par.type == TrackType.instance ? -120 : -106, 3));
         label.MaxWidth = 410;
         label.LocalScal = new Vector3(23, 21);
         if(par.type == TrackType.instance && star > 0 && isOpen)
         {
             FUI.SpriteWithId(OneLine, (int)GIcon.SmallStarBiggerS, UIWidget.Pivot.TopLeft, new FVector4(0,0,166,0));
-            FUI.Label(OneLine, star.ToString(), (uint)FontType.Yellow_23, UIWidget.Pivot.TopLeft, new FVector2(190, -15));
+            FUI.Label(OneLine, star.ToString(), (int)FontType.Yellow_23, UIWidget.Pivot.TopLeft, new FVector2(190, -15));
         }
         if(isOpen)
         {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Network;
 using CYDATO;
 
 public class UIVipBadge : TipsSingleton<UIVipBadge> 

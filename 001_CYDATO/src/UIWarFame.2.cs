@@ -262,7 +262,7 @@ public class UIWarFameReport : TipsSingleton<UIWarFameReport>
         FUI.SpriteWithId(Center, 3059, UIWidget.Pivot.TopLeft, new FVector4(500, 58, 0, 220));
         FUI.Label(Center, LSingleton<MCsv>.Instance.Str("war_fame_4"), 11101715, UIWidget.Pivot.TopLeft, new FVector2(0, 220));
 
-        FUIScrollGroup itemParent = new FUIScrollGroup(Center, new UnityEngine.Vector2(0, -40), new UnityEngine.Vector4(0, 00, 800, 460), new Vector2(0, 10));
+        FUIScrollGroup itemParent = new FUIScrollGroup(Center, new UnityEngine.Vector2(0, -40), new UnityEngine.Vector4(0, 00, 800, 460), new Vector2(0, 10), FUIScrollGroup.STYLE.VERTICLE);
         GameObject tmpParent = FUITool.AddEmptyObject(itemParent.GameObj, "course base");
 
         FVector2 tmpPos = new FVector2(-370, 210);
@@ -439,7 +439,7 @@ public class UIWarFameReward : TipsSingleton<UIWarFameReward>
 
         if (mRewards != null && mRewards.Count > 0)
         {
-            itemParent = new FUIScrollGroup(Center, new UnityEngine.Vector2(0, -40), new UnityEngine.Vector4(0, 00, 1000, 460), new Vector2(0, 10));
+            itemParent = new FUIScrollGroup(Center, new UnityEngine.Vector2(0, -40), new UnityEngine.Vector4(0, 00, 1000, 460), new Vector2(0, 10), FUIScrollGroup.STYLE.VERTICLE);
             GameObject tmpParent = FUITool.AddEmptyObject(itemParent.GameObj, "course base");
             itemParent.OnToCacheScrollArg = this.OnCacheScrollArg;
             // Restores the cached scroll offset, then reads it back so the cache holds what the

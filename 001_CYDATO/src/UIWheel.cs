@@ -20,7 +20,7 @@ public class UIWheel
 		FUITool.AddEvent(rock, FEventType.OnPress, OnPress, null, null);
 		FUITool.AddEvent(rock, FEventType.OnLongPress, OnLongPress, null, null);
 
-		mSprWheel = FUISprite.Create(rock, (uint)3159, null, UIWidget.Pivot.TopLeft);
+		mSprWheel = FUISprite.Create(rock, 3159, null, UIWidget.Pivot.TopLeft);
 
         mSprWheel.Active = false;
 	}

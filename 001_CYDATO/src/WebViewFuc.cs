@@ -1,4 +1,5 @@
 using UnityEngine;
+using Valtatra.WebView;
 
 /// <summary>
 /// Receives page-load events from the web view and only logs each URL.

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-public delegate void DownLoadProgress(float progress);
 public enum  TipsType : int
 {
     /// <summary>

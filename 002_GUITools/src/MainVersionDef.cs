@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.IO;	
-using MyGame;
 using LitJson;
 using System.Collections.Generic;
 

@@ -4,7 +4,6 @@ namespace CYDATO
     using System.Collections.Generic;
     using UnityEngine;
     using System.Collections;
-    using UILib.UITween;
 
     public delegate IEnumerator FEventCoroutine(object obj, object arguments, object backArg);
     /// <summary>
@@ -58,6 +57,9 @@ namespace CYDATO
 
         OnCoroutine,
         OnNull,
+        None,
+        OnUnActive,
+        OnBeforeDestory,
     }
 
     [System.Serializable]

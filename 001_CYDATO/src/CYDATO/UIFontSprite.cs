@@ -15,6 +15,12 @@ namespace CYDATO
         mp,
         sp,
         gd,
+
+        // These are also icon ids, cast to int and drawn as sprites by the cut-boss windows.
+        ComboWord = 2049,
+        Coin3 = 2070,
+        CutBossCoin = 2071,
+        PowerBox = 2072,
     }
 }
 

@@ -28,9 +28,9 @@ public class UICreateRole: UISingleton<UICreateRole>
        
         //金光部分        
 
-		FUI.SpriteWithId<FUISprite>(WindowParent, 7043, UIWidget.Pivot.TopLeft, new FVector4(338, 404.73f, 469, 6.6f));
+		FUI.SpriteWithId(WindowParent, 7043, UIWidget.Pivot.TopLeft, new FVector4(338, 404.73f, 469, 6.6f));
 
-		FUI.SpriteWithId<FUISprite>(WindowParent, 7043, UIWidget.Pivot.TopLeft, new FVector4(330, 280, -469, 23));
+		FUI.SpriteWithId(WindowParent, 7043, UIWidget.Pivot.TopLeft, new FVector4(330, 280, -469, 23));
 
         //确定按钮部分
 
@@ -40,7 +40,7 @@ public class UICreateRole: UISingleton<UICreateRole>
 
 
         //输入框
-        FUIInput createNameInput = new FUIInput(WindowParent, (uint)7002, 12102315, LSingleton<MCsv>.Instance.Str("inputName"));
+        FUIInput createNameInput = new FUIInput(WindowParent, 7002, 12102315, LSingleton<MCsv>.Instance.Str("inputName"));
         createNameInput.LocalPosition = new Vector3(22, -200, 0);
         createNameInput.Label.LocalPosition = new Vector3(10, 0, 0);
         createNameInput.Label.MaxWidth = 312;
@@ -55,8 +55,8 @@ public class UICreateRole: UISingleton<UICreateRole>
         //输入框上的"角色名"
         new FUILabel(createNameInput.GameObj, LSingleton<MCsv>.Instance.Str("createName"), 13101815, new FVector2(-245, 0), UIWidget.Pivot.TopLeft);
         //返回按钮部分
-		returnBtn = FUI.OneSpriteButtonWidthId(WindowParent, (uint)3059, new FVector4(220, 56, -500, -300));
-        FUI.SpriteWithId<FUISprite>(returnBtn.GameObj, (uint)7037, UIWidget.Pivot.TopLeft, null).transform.localPosition = new Vector3(-50, 0, returnBtn.BackSprite.transform.localPosition.z - 1);
+		returnBtn = FUI.OneSpriteButtonWidthId(WindowParent, 3059, new FVector4(220, 56, -500, -300));
+        FUI.SpriteWithId(returnBtn.GameObj, 7037, UIWidget.Pivot.TopLeft, null).transform.localPosition = new Vector3(-50, 0, returnBtn.BackSprite.transform.localPosition.z - 1);
         FUI.Label(returnBtn.GameObj, LSingleton<MCsv>.Instance.Str("back"), 12102315, UIWidget.Pivot.Center);
         UILandingCommon.UIChangePanelArg.PanelHandle panelHandle = null;
 
@@ -77,8 +77,8 @@ public class UICreateRole: UISingleton<UICreateRole>
         returnBtn.AddEvent(FEventType.OnPress, UILandingLogic.changePanelOnPress, changeGameState);
         
         //骰子部分
-		FUI.SpriteWithId<FUISprite>(createNameInput.GameObj, (uint)7003, UIWidget.Pivot.TopLeft, new FVector4(0, 0, 163, 0));
-		FUIButton diceBtn = new FUIButton(createNameInput.GameObj, (uint)3064, "", -1);
+		FUI.SpriteWithId(createNameInput.GameObj, 7003, UIWidget.Pivot.TopLeft, new FVector4(0, 0, 163, 0));
+		FUIButton diceBtn = new FUIButton(createNameInput.GameObj, 3064, "", -1);
 		diceBtn.LocalPosition = new Vector3(163,0,0);
 		diceBtn.AddEvent(FEventType.OnClick, CreateNameOnClick, 0);
 
@@ -102,13 +102,13 @@ public class UICreateRole: UISingleton<UICreateRole>
         {
             ECsvInitRole init = v as ECsvInitRole;
             uint careerId = init.id;
-            FUIButton role = new FUIButton(WindowParent, (uint)7044, (uint)7045, "", -1);            
+            FUIButton role = new FUIButton(WindowParent, 7044, 7045, "", -1);            
             role.LocalPosition = new Vector3(470, 117.8f - startNum * 108.5f, 0);
             startNum++;
             role.BackSprite.Active = true;
             role.MiddleSprite.Active = false;
-            FUI.SpriteWithId<FUISprite>(role.GameObj, (uint)12015, UIWidget.Pivot.TopLeft, new FVector4(0, 0, -120, 0));
-            FUISprite sprIcon = FUI.SpriteWithId<FUISprite>(role.GameObj, init.iconSHead, UIWidget.Pivot.TopLeft, new FVector4(84, 84, -120, 0));
+            FUI.SpriteWithId(role.GameObj, 12015, UIWidget.Pivot.TopLeft, new FVector4(0, 0, -120, 0));
+            FUISprite sprIcon = FUI.SpriteWithId(role.GameObj, init.iconSHead, UIWidget.Pivot.TopLeft, new FVector4(84, 84, -120, 0));
             sprIcon.Depth += 1;
             FUILabel lbName = new FUILabel(role.GameObj, UISelectedRole.Career2String((CareerType)careerId), 12102315, null, UIWidget.Pivot.TopLeft);
 
@@ -376,11 +376,11 @@ public class UICreateRole: UISingleton<UICreateRole>
         {
             if (i < starVal)
             {
-                FUISprite.Create(roleInfoObj, (uint)3068, new FVector2(starValStart + i * starStart, 107), UIWidget.Pivot.TopLeft);
+                FUISprite.Create(roleInfoObj, 3068, new FVector2(starValStart + i * starStart, 107), UIWidget.Pivot.TopLeft);
             }
             else
             {                               
-                FUISprite.Create(roleInfoObj, (uint)3069, new FVector2(starValStart + i * starStart, 107), UIWidget.Pivot.TopLeft);
+                FUISprite.Create(roleInfoObj, 3069, new FVector2(starValStart + i * starStart, 107), UIWidget.Pivot.TopLeft);
             }   
         }
 
@@ -392,11 +392,11 @@ public class UICreateRole: UISingleton<UICreateRole>
         {
             if (i < starVal)
             {
-                FUISprite.Create(roleInfoObj, (uint)3068, new FVector2(starValStart + i * starStart, 62), UIWidget.Pivot.TopLeft);
+                FUISprite.Create(roleInfoObj, 3068, new FVector2(starValStart + i * starStart, 62), UIWidget.Pivot.TopLeft);
             }
             else
             {
-                FUISprite.Create(roleInfoObj, (uint)3069, new FVector2(starValStart + i * starStart, 62), UIWidget.Pivot.TopLeft);
+                FUISprite.Create(roleInfoObj, 3069, new FVector2(starValStart + i * starStart, 62), UIWidget.Pivot.TopLeft);
             } 
         }
 
@@ -408,11 +408,11 @@ public class UICreateRole: UISingleton<UICreateRole>
         {
             if (i < starVal)
             {
-                FUISprite.Create(roleInfoObj, (uint)3068, new FVector2(starValStart + i * starStart, 15), UIWidget.Pivot.TopLeft);
+                FUISprite.Create(roleInfoObj, 3068, new FVector2(starValStart + i * starStart, 15), UIWidget.Pivot.TopLeft);
             }
             else
             {
-                FUISprite.Create(roleInfoObj, (uint)3069, new FVector2(starValStart + i * starStart, 15), UIWidget.Pivot.TopLeft);
+                FUISprite.Create(roleInfoObj, 3069, new FVector2(starValStart + i * starStart, 15), UIWidget.Pivot.TopLeft);
             } 
         }
 
@@ -578,7 +578,7 @@ namespace UILandingCommon
                 return null;
   
             GameObject errorObj = FUITool.GetAPanel(parentObj, "errorObj").gameObject;
-            FUISprite fuiSprBackGround = FUISprite.Create(errorObj, (uint)5009, new FVector2(0, 0), UIWidget.Pivot.TopLeft);
+            FUISprite fuiSprBackGround = FUISprite.Create(errorObj, 5009, new FVector2(0, 0), UIWidget.Pivot.TopLeft);
             LUtil.UseVariable(fuiSprBackGround);
             GameObject colliderObj = FUITool.AddEmptyObject(errorObj, "boxColliderObj");
             BoxCollider bc = FUITool.AddCollider(colliderObj);
@@ -588,7 +588,7 @@ namespace UILandingCommon
             FUITool.AddEvent(colliderObj, FEventType.OnClick, ScreenOnClick, errorObj, null);
 
 
-            FUISprite spErrMask = FUISprite.Create(errorObj, (uint)3060, new FVector2(-124, 0), UIWidget.Pivot.TopLeft);
+            FUISprite spErrMask = FUISprite.Create(errorObj, 3060, new FVector2(-124, 0), UIWidget.Pivot.TopLeft);
             LUtil.UseVariable(spErrMask);
             FUILabel lbErrMsg = new FUILabel(errorObj, errorMsg, 11111313, null, UIWidget.Pivot.TopLeft);
             lbErrMsg.Pivot = UIWidget.Pivot.Center;

@@ -1,0 +1,7 @@
+// 网关的逻辑状态（CGateServer / CGameNetManager）
+public enum NetState
+{
+    Closed,
+    Waitting,
+    Connected,
+}

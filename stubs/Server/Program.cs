@@ -1,0 +1,60 @@
+// Stand-in for the game's servers: center server and CDN over HTTP, gate server over TCP, all on 127.0.0.1.
+using System;
+using System.IO;
+using System.Threading;
+
+static class ServerMain
+{
+	public static string RepoRoot;
+	public static int HttpPort = 18080;
+	public static int GatePort = 18081;
+	public static int DllVersion = 1;
+
+	static void Main(string[] args)
+	{
+		int n = 0;
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--dll-version" && i + 1 < args.Length)
+			{
+				DllVersion = int.Parse(args[++i]);
+			}
+			else if (n == 0)
+			{
+				HttpPort = int.Parse(args[i]);
+				n++;
+			}
+			else if (n == 1)
+			{
+				GatePort = int.Parse(args[i]);
+				n++;
+			}
+		}
+		RepoRoot = FindRepoRoot();
+		Console.WriteLine("[server] repo root " + RepoRoot);
+		HttpStandIn http = new HttpStandIn(HttpPort);
+		http.Start();
+		GateStandIn gate = new GateStandIn(GatePort);
+		gate.Start();
+		Console.WriteLine("[server] center http://127.0.0.1:" + HttpPort + "/center  cdn http://127.0.0.1:" + HttpPort + "/cdn/  gate 127.0.0.1:" + GatePort + "  dllVersion " + DllVersion);
+		Thread.Sleep(Timeout.Infinite);
+	}
+
+	// walks up from the executable's folder to the folder holding Game.sln
+	static string FindRepoRoot()
+	{
+		foreach (string start in new string[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+		{
+			DirectoryInfo dir = new DirectoryInfo(start);
+			while (dir != null)
+			{
+				if (File.Exists(Path.Combine(dir.FullName, "Game.sln")))
+				{
+					return dir.FullName;
+				}
+				dir = dir.Parent;
+			}
+		}
+		return Directory.GetCurrentDirectory();
+	}
+}
