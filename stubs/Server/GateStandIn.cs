@@ -1,5 +1,8 @@
-// Stand-in for the gate server (TCP): accepts the client and speaks the framing of the client's LNSocketMsg.
+// Stand-in for the gate server (TCP): accepts the client and speaks the framing of the client's LNSocketMsg
+// (LNPacket + Encrypt, linked from the client's sources); login-stage messages and the heartbeat.
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -28,8 +31,93 @@ class GateStandIn
 		while (true)
 		{
 			TcpClient client = listener.AcceptTcpClient();
-			Console.WriteLine("[gate] client " + client.Client.RemoteEndPoint);
-			client.Close();
+			GateSession session = new GateSession(client);
+			Thread t = new Thread(session.Run);
+			t.IsBackground = true;
+			t.Start();
+		}
+	}
+}
+
+// one client connection
+partial class GateSession
+{
+	// a key sent with KeyMsg after auth (--gate-key); empty = none sent
+	public static string SendKey = "";
+
+	TcpClient client;
+	NetworkStream stream;
+	string name;
+	byte[] box = Encrypt.create_box("defaultkey");
+	bool encrypt = false;
+	readonly object sendLock = new object();
+	long order;
+
+	public GateSession(TcpClient client)
+	{
+		this.client = client;
+		name = client.Client.RemoteEndPoint.ToString();
+	}
+
+	public void Run()
+	{
+		Console.WriteLine("[gate] " + name + " connected");
+		try
+		{
+			client.NoDelay = true;
+			stream = client.GetStream();
+			while (true)
+			{
+				ushort id;
+				ushort seq;
+				byte[] body;
+				if (!LNPacket.Read(stream, box, encrypt, out id, out seq, out body))
+				{
+					break;
+				}
+				Console.WriteLine("[gate] " + name + " <- " + id + " (" + body.Length + "B, order " + seq + ")");
+				try
+				{
+					Handle(id, body);
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine("[gate] " + name + " message " + id + " failed: " + e);
+				}
+			}
+		}
+		catch (Exception e)
+		{
+			Console.WriteLine("[gate] " + name + " " + e.Message);
+		}
+		Console.WriteLine("[gate] " + name + " closed");
+		client.Close();
+	}
+
+	public void Send(ushort id, byte[] body)
+	{
+		lock (sendLock)
+		{
+			byte[] frame = LNPacket.Pack(id, order++, body, box, encrypt);
+			stream.Write(frame, 0, frame.Length);
+		}
+		Console.WriteLine("[gate] " + name + " -> " + id + " (" + (body == null ? 0 : body.Length) + "B)");
+	}
+
+	public void Send<T>(ushort id, T msg)
+	{
+		using (MemoryStream ms = new MemoryStream())
+		{
+			ProtoBuf.Serializer.Serialize<T>(ms, msg);
+			Send(id, ms.ToArray());
+		}
+	}
+
+	static T Parse<T>(byte[] body)
+	{
+		using (MemoryStream ms = new MemoryStream(body ?? new byte[0]))
+		{
+			return ProtoBuf.Serializer.Deserialize<T>(ms);
 		}
 	}
 }

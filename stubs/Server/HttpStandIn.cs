@@ -51,7 +51,9 @@ class HttpStandIn
 			{
 				string act;
 				form.TryGetValue("act", out act);
-				note = "act=" + act;
+				string user;
+				form.TryGetValue("user_id", out user);
+				note = "act=" + act + (string.IsNullOrEmpty(user) ? "" : " user_id=" + user);
 				body = Encoding.UTF8.GetBytes(center.Handle(act, form));
 				ctx.Response.ContentType = "application/json; charset=utf-8";
 			}

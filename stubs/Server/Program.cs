@@ -19,6 +19,10 @@ static class ServerMain
 			{
 				DllVersion = int.Parse(args[++i]);
 			}
+			else if (args[i] == "--gate-key" && i + 1 < args.Length)
+			{
+				GateSession.SendKey = args[++i];
+			}
 			else if (n == 0)
 			{
 				HttpPort = int.Parse(args[i]);

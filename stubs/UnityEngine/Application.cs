@@ -23,19 +23,31 @@ namespace UnityEngine
 
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
-		static LogCallback s_registered;
+		public static event LogCallback logMessageReceivedThreaded;
+		static LogCallback s_registered, s_registeredThreaded;
+		internal static int s_mainThreadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
 		public static void RegisterLogCallback(LogCallback handler) { s_registered = handler; }
-		public static void RegisterLogCallbackThreaded(LogCallback handler) { s_registered = handler; }
+		public static void RegisterLogCallbackThreaded(LogCallback handler) { s_registeredThreaded = handler; }
+		// the plain callbacks hear the main thread's logs only, as in the engine
+		[ThreadStatic] static bool s_inLog;
 		internal static void RaiseLog(string condition, string stack, LogType type)
 		{
+			if (s_inLog) return;
+			s_inLog = true;
 			try
 			{
-				LogCallback h = s_registered;
+				LogCallback h = s_registeredThreaded;
+				if (h != null) h(condition, stack, type);
+				h = logMessageReceivedThreaded;
+				if (h != null) h(condition, stack, type);
+				if (System.Threading.Thread.CurrentThread.ManagedThreadId != s_mainThreadId) return;
+				h = s_registered;
 				if (h != null) h(condition, stack, type);
 				h = logMessageReceived;
 				if (h != null) h(condition, stack, type);
 			}
 			catch (Exception) { }
+			finally { s_inLog = false; }
 		}
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }

@@ -268,8 +268,10 @@ namespace UnityEngine
 	public sealed partial class ParticleSystem : Component
 	{
 		bool m_playing, m_paused;
-		public bool isPlaying { get { return m_playing; } }
-		public bool isStopped { get { return !m_playing && !m_paused; } }
+		float m_startedAt;
+		// a system that does not loop stops after its duration and the last particles' lifetime
+		public bool isPlaying { get { if (m_playing && !loop && Time.time >= m_startedAt + startDelay + duration + startLifetime) m_playing = false; return m_playing; } }
+		public bool isStopped { get { return !isPlaying && !m_paused; } }
 		public bool isPaused { get { return m_paused; } }
 		public bool playOnAwake { get; set; } = true;
 		public bool loop { get; set; } = true;
@@ -290,7 +292,7 @@ namespace UnityEngine
 		public ParticleSystemSimulationSpace simulationSpace { get; set; }
 		public uint randomSeed { get; set; }
 		public void Play() { Play(true); }
-		public void Play(bool withChildren) { m_playing = true; m_paused = false; }
+		public void Play(bool withChildren) { if (!m_playing) m_startedAt = Time.time; m_playing = true; m_paused = false; }
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { m_playing = false; m_paused = false; }
 		public void Pause() { Pause(true); }
@@ -301,8 +303,8 @@ namespace UnityEngine
 		public void Simulate(float t, bool withChildren) { }
 		public void Simulate(float t, bool withChildren, bool restart) { }
 		public void Emit(int count) { }
-		public bool IsAlive() { return m_playing; }
-		public bool IsAlive(bool withChildren) { return m_playing; }
+		public bool IsAlive() { return isPlaying; }
+		public bool IsAlive(bool withChildren) { return isPlaying; }
 	}
 	public sealed partial class ParticleSystemRenderer : Renderer
 	{

@@ -22,6 +22,7 @@ namespace UnityEngine
 		// Sets the paths and resets Time.
 		public static void Init(string dataPath, string persistentDataPath)
 		{
+			Application.s_mainThreadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
 			Application.s_dataPath = Path.GetFullPath(dataPath).Replace('\\', '/').TrimEnd('/');
 			Application.s_persistentDataPath = Path.GetFullPath(persistentDataPath).Replace('\\', '/').TrimEnd('/');
 			Application.s_temporaryCachePath = Application.s_persistentDataPath + "/cache";
