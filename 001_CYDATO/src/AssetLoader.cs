@@ -196,6 +196,11 @@ public class AssetLoader : MonoBehaviour
 				if (obj == null && !string.IsNullOrEmpty(name))
 				{
 					obj = placeholder(name, typeof(GameObject));
+					// A character's model carries the capsule its actor is hit and picked by.
+					if (dir == SConfig.LocalCharacterAssetDir && ((GameObject)obj).GetComponent<CapsuleCollider>() == null)
+					{
+						((GameObject)obj).AddComponent<CapsuleCollider>();
+					}
 				}
 				result[name] = obj;
 			}

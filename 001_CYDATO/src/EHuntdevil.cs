@@ -7,7 +7,6 @@ public enum HDT_CARD_STATE
     OPEND,
     FIGHTING,               //战斗中
     FINISHED,               //已完成
-    MAKING = CREATING,      //组队中 (UIHuntdevil_card 的写法)
 }
 
 /// <summary>

@@ -19,6 +19,10 @@ public class EWing : ISerializable
         times = 0;
     }
 
+    /// <summary>
+    /// Parameters come in the order level, exp, stage, which differs from the binary order
+    /// (ToBinary writes stage first). MWing.Init passes them this way.
+    /// </summary>
     public EWing(uint level, uint exp, uint stage, uint showPro, uint days, uint times)
     {
         this.level = level;

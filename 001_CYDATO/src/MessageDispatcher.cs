@@ -60,6 +60,7 @@ public class MessageDispatcher : LSingleton<MessageDispatcher>
 		LSingleton<CDynamicAct>.Instance.Register();
 		LSingleton<CFameHall>.Instance.Register();
 		LSingleton<CHeroSoulRaid>.Instance.Register();
+		LSingleton<CGoddess>.Instance.Register();
 	}
 
     public delegate void MessageDispatcherDelegate(byte[] bytes);

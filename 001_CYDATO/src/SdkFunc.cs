@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class SdkFunc : LSingleton<SdkFunc>
+public class SdkFunc
 {
     public delegate void BtnOnPress();
 
@@ -269,6 +269,23 @@ public class SdkFunc : LSingleton<SdkFunc>
         IdAndKey[915]["appkey"] = "FB_APP_KEY";
 		
     }
+    /// <summary>
+    /// Created lazily on first access without locking, so it is meant to be used from the Unity
+    /// main thread only.
+    /// </summary>
+    private static SdkFunc instance_ = null;
+    public static SdkFunc Instance
+    {
+        get
+        {
+            if (instance_ == null)
+            {
+                instance_ = LSingleton<SdkFunc>.Instance;
+            }
+            return instance_;
+        }
+    }
+
     /// <summary>
     /// SConfig.sdktype must be a key in IdAndKey or the indexer throws. Every entry has appid and
     /// appkey, though some of them are empty strings.

@@ -224,7 +224,7 @@ public class UIHuntdevil_card
             case HDT_CARD_STATE.FINISHED:
                 ErrorSingleton<UIMessageBox>.Instance.CreateMessageBox(MCsv.Instance.Str("hdt_finished"));
                 break;
-            case HDT_CARD_STATE.MAKING:
+            case HDT_CARD_STATE.CREATING:
                 LSingleton<CMakeTeam>.Instance.ReqEnterTeam(card.TeamId);
                 break;
             case HDT_CARD_STATE.CLOSE:

@@ -118,7 +118,7 @@ partial class GateSession
 					r.nick = nick;
 					r.career = req.career;
 					r.serverId = serverId;
-					r.sceneId = StandInState.OpenSceneId;
+					r.sceneId = StandInState.FirstSceneId;
 					account.roles.Add(r);
 					account.roleServers.Add(serverId);
 				}

@@ -44,12 +44,14 @@ partial class GateSession
 {
 	// a key sent with KeyMsg after auth (--gate-key); empty = none sent
 	public static string SendKey = "";
+	// bodies go through Encrypt both ways (--gate-encrypt), for a client whose LNSocketMsg has IS_encrypt set
+	public static bool Encrypted = false;
 
 	TcpClient client;
 	NetworkStream stream;
 	string name;
 	byte[] box = Encrypt.create_box("defaultkey");
-	bool encrypt = false;
+	bool encrypt = Encrypted;
 	readonly object sendLock = new object();
 	long order;
 

@@ -23,6 +23,10 @@ static class ServerMain
 			{
 				GateSession.SendKey = args[++i];
 			}
+			else if (args[i] == "--gate-encrypt")
+			{
+				GateSession.Encrypted = true;
+			}
 			else if (n == 0)
 			{
 				HttpPort = int.Parse(args[i]);

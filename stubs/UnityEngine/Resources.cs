@@ -117,6 +117,15 @@ namespace UnityEngine
 			if (kind == typeof(GameObject) && (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type)))
 			{
 				GameObject go = Placeholders.Prefab(name, typeof(Component).IsAssignableFrom(type) ? type : null);
+				// a placeholder prefab's lines after the first name the UnityEngine components it carries
+				string[] lines = File.ReadAllLines(file);
+				for (int i = 1; i < lines.Length; i++)
+				{
+					Type t = typeof(Object).Assembly.GetType("UnityEngine." + lines[i].Trim());
+					if (t == null || go.GetComponent(t) != null) continue;
+					Renderer r = go.AddComponent(t) as Renderer;
+					if (r != null) r.sharedMaterial = new Material();
+				}
 				return typeof(Component).IsAssignableFrom(type) ? (Object)go.GetComponent(type) : go;
 			}
 			if (kind != null && type.IsAssignableFrom(kind)) return Placeholders.Blank(kind, name);

@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using CYDATO;
+using UnityEngine;
+using Xunit;
+
+// The UI framework (001_CYDATO/src/CYDATO) in-process on the engine stand-in: buttons built as the
+// screens build them, clicked as NGUI's camera delivers a tap, tweened and run frame by frame.
+[Collection("Engine")]
+public class UiFrameworkTests : IDisposable
+{
+	const float FrameSeconds = 1f / 30f;
+	readonly string persistent = Path.Combine(Path.GetTempPath(), "uitest-" + Guid.NewGuid().ToString("N"));
+	readonly GameObject window;
+
+	// The game's bridge with its art loaded by a loader of its own, as TestResources sets up the UI
+	// without the rest of Main.
+	class Bridge : CYDATOEx
+	{
+		public AssetLoader Loader;
+
+		public override UnityEngine.Object LoadUI(string name, bool isLoadBack = false)
+		{
+			return Loader.LoadUI(name, isLoadBack);
+		}
+	}
+
+	public UiFrameworkTests()
+	{
+		EngineHost.Reset();
+		EngineHost.Init(Path.Combine(Programs.Root, "Assets"), persistent);
+		AppConf.Init(new AppConf.InitParam { PersistentDataPath = Application.persistentDataPath });
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		FUITool.Init(new Bridge { Loader = camera.AddComponent<AssetLoader>() });
+		LSingleton<MIcon>.Instance.InitIconAtlas();
+
+		window = FUITool.AddEmptyObject(FUITool.UIBase, "test window");
+		window.AddComponent<UIPanel>();
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		Directory.Delete(persistent, true);
+	}
+
+	// Two icons of Atlas_Icon.csv, as UIRotateDress builds its item buttons.
+	FUIButton Button()
+	{
+		FUIButton button = new FUIButton(window, 3072, 3222, "", -1);
+		Assert.NotNull(button.BackSprite);
+		Assert.NotNull(button.MiddleSprite);
+		return button;
+	}
+
+	static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			EngineHost.Frame(FrameSeconds);
+		}
+	}
+
+	[Fact]
+	public void AClickRunsTheButtonsClickHandlerOnceWithItsReceiverAndArgument()
+	{
+		FUIButton button = Button();
+		object saved = new object();
+		int calls = 0;
+		object receiver = null, argument = null;
+		button.AddEvent(FEventType.OnClick, (obj, arg, back) => { calls++; receiver = obj; argument = arg; }, saved);
+		Frames(1);
+
+		GameObject go = button.GameObj;
+		UICamera.selectedObject = go;
+		UICamera.Notify(go, "OnPress", true);
+		UICamera.Notify(go, "OnPress", false);
+		UICamera.Notify(go, "OnClick", null);
+		Frames(2);
+
+		Assert.Equal(1, calls);
+		Assert.Same(button, receiver);
+		Assert.Same(saved, argument);
+	}
+
+	[Fact]
+	public void AnAlphaTweenFadesEveryWidgetAndCallsItsFinishHandlerOnce()
+	{
+		FUIButton button = Button();
+		object saved = new object();
+		int calls = 0;
+		object argument = null;
+		button.TweenAlpha(0f, 0.5f, 0f, (tween, arg) => { calls++; argument = arg; }, saved);
+
+		Frames(5);
+		Assert.Equal(0, calls);
+
+		Frames(30);
+		Assert.Equal(1, calls);
+		Assert.Same(saved, argument);
+		UIWidget[] widgets = button.GameObj.GetComponentsInChildren<UIWidget>();
+		Assert.Equal(2, widgets.Length);
+		foreach (UIWidget w in widgets)
+		{
+			Assert.Equal(0f, w.alpha);
+		}
+	}
+}
