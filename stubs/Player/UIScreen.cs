@@ -95,7 +95,8 @@ public static class UIScreen
 		}
 		GameObject go = input.gameObject;
 		UICamera.selectedObject = go;
-		UICamera.Notify(go, "OnInput", text ?? "");
+		// fills the field: what it held is erased first, as a touch keyboard's edit box does
+		UICamera.Notify(go, "OnInput", new string('\b', input.text.Length) + (text ?? ""));
 		UICamera.Notify(go, "OnInput", "\n");
 		if (UICamera.selectedObject == go) UICamera.selectedObject = null;
 		return true;

@@ -201,7 +201,14 @@ namespace UnityEngine
 	public sealed partial class AssetBundle : Object
 	{
 		readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
+		// a placeholder bundle file's lines after the first name the assets it holds
+		readonly string[] m_names = new string[0];
 		internal AssetBundle(string name) { this.name = name ?? ""; }
+		internal AssetBundle(string name, byte[] data) : this(name)
+		{
+			string[] lines = System.Text.Encoding.UTF8.GetString(data ?? new byte[0]).Split('\n');
+			if (lines.Length > 1 && lines[0].StartsWith("placeholder")) m_names = Array.FindAll(lines, l => l.Trim() != "" && l != lines[0]);
+		}
 		public AssetBundle() { }
 
 		public Object mainAsset { get { return Load(name, typeof(GameObject)); } }
@@ -224,7 +231,7 @@ namespace UnityEngine
 		public AssetBundleRequest LoadAssetAsync(string n, Type type) { return new AssetBundleRequest(Load(n, type)); }
 		public AssetBundleRequest LoadAssetAsync(string n) { return new AssetBundleRequest(Load(n, typeof(Object))); }
 		public Object[] LoadAll() { return new Object[] { mainAsset }; }
-		public Object[] LoadAll(Type type) { return new Object[] { Load(name, type) }; }
+		public Object[] LoadAll(Type type) { return m_names.Length == 0 ? new Object[] { Load(name, type) } : Array.ConvertAll(m_names, n => Load(n.Trim(), type)); }
 		public Object[] LoadAllAssets() { return LoadAll(); }
 		public string[] GetAllAssetNames() { return new string[0]; }
 		public void Unload(bool unloadAllLoadedObjects)
@@ -234,11 +241,11 @@ namespace UnityEngine
 			m_destroyed = true;
 		}
 
-		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return new AssetBundleCreateRequest(new AssetBundle("bundle")); }
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle("bundle"); }
-		public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? new AssetBundle(Path.GetFileNameWithoutExtension(path)) : null; }
+		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return new AssetBundleCreateRequest(new AssetBundle("bundle", binary)); }
+		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle("bundle", binary); }
+		public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? new AssetBundle(Path.GetFileNameWithoutExtension(path), File.ReadAllBytes(path)) : null; }
 		public static AssetBundle LoadFromFile(string path) { return CreateFromFile(path); }
-		public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle("bundle"); }
+		public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle("bundle", binary); }
 		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return CreateFromMemory(binary); }
 	}
 }

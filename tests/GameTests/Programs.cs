@@ -56,6 +56,7 @@ public sealed class Programs : IDisposable
 
 	public void StartPlayer()
 	{
+		lock (playerLog) playerLog.Clear();
 		player = Start("Player", "\"" + Persistent + "\" \"" + Assets + "\"", playerLog);
 	}
 
