@@ -20,13 +20,13 @@ public class NetworkTests
 		{
 			programs.StartServer(encrypt ? new[] { "--gate-encrypt" } : new string[0]);
 
-			TransferSceneMsg reply = TransferScene(programs.GatePort, encrypt, 1, 20);
+			TransferSceneMsg reply = TransferScene(programs.GatePort, encrypt, 1000, 20);
 			Assert.NotNull(reply);
-			Assert.Equal(1u, reply.scene_id);
+			Assert.Equal(1000u, reply.scene_id);
 			Assert.Equal(10f, reply.pos.x);
 
-			TransferSceneMsg mismatched = TransferScene(programs.GatePort, !encrypt, 1, 3);
-			Assert.True(mismatched == null || mismatched.scene_id != 1, "the other side's frames were read as if not encrypted");
+			TransferSceneMsg mismatched = TransferScene(programs.GatePort, !encrypt, 1000, 3);
+			Assert.True(mismatched == null || mismatched.scene_id != 1000, "the other side's frames were read as if not encrypted");
 		}
 	}
 
