@@ -10,7 +10,9 @@ public class LauncherTests
 		using (Programs programs = new Programs())
 		{
 			programs.StartServer();
-			string log = programs.RunPlayer("wait 8", "quit");
+			programs.StartPlayer();
+			programs.PlayerLogOnce("StartGamePlugin end", 90);
+			string log = programs.FinishPlayer();
 
 			Assert.Contains("act=getCenterUrl", log);
 			Assert.Contains("AppConf.UrlCDN_Platform_Switch_Dir: http://127.0.0.1:" + programs.HttpPort + "/cdn/android/s1/", log);
@@ -26,7 +28,9 @@ public class LauncherTests
 		using (Programs programs = new Programs())
 		{
 			programs.StartServer("--dll-version", "2");
-			string log = programs.RunPlayer("wait 8", "quit");
+			programs.StartPlayer();
+			programs.PlayerLogOnce("StartGamePlugin end", 90);
+			string log = programs.FinishPlayer();
 
 			Assert.Contains("dll2.zip", log);
 			Assert.Contains("start plugin, full_name: GameLib.a:StartGamePlugin", log);

@@ -43,14 +43,6 @@ public sealed class Programs : IDisposable
 		}
 	}
 
-	// Runs the Player with the given commands on its standard input; returns what it printed.
-	public string RunPlayer(params string[] commands)
-	{
-		StartPlayer();
-		Send(commands);
-		return FinishPlayer();
-	}
-
 	Process player;
 	readonly StringBuilder playerLog = new StringBuilder();
 
