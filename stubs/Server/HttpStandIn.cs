@@ -170,18 +170,19 @@ class HttpStandIn
 		}
 	}
 
-	// CDN: android/Version.txt (dllVersion from the command line), android/<switch>/dll<N>.zip made from
-	// Assets/StreamingAssets/dll, other files from stubs/Server/cdn/
+	// CDN: it holds what the package ships in Assets/StreamingAssets: android/Version.txt (with
+	// dllVersion from the command line), android/<switch>/dll<N>.zip made from its dll/ folder, and
+	// under android/<switch>/ its other files (the file list, the resources)
 	byte[] Cdn(string rel)
 	{
-		string cdnRoot = Path.Combine(ServerMain.RepoRoot, "stubs", "Server", "cdn");
+		string assets = Path.Combine(ServerMain.RepoRoot, "Assets", "StreamingAssets");
 		if (rel.Contains(".."))
 		{
 			return null;
 		}
 		if (rel == "android/Version.txt")
 		{
-			string text = File.ReadAllText(Path.Combine(cdnRoot, "android", "Version.txt"));
+			string text = File.ReadAllText(Path.Combine(assets, "Version.txt"));
 			LitJson.JsonData json = LitJson.JsonMapper.ToObject(text);
 			json["dllVersion"] = ServerMain.DllVersion.ToString();
 			return Encoding.UTF8.GetBytes(json.ToJson());
@@ -191,8 +192,9 @@ class HttpStandIn
 		{
 			return DllZip();
 		}
-		string file = Path.Combine(cdnRoot, rel.Replace('/', Path.DirectorySeparatorChar));
-		if (File.Exists(file))
+		string[] parts = rel.Split(new char[] { '/' }, 3);
+		string file = parts.Length == 3 && parts[0] == "android" ? Path.Combine(assets, parts[2].Replace('/', Path.DirectorySeparatorChar)) : null;
+		if (file != null && File.Exists(file))
 		{
 			return File.ReadAllBytes(file);
 		}
