@@ -117,11 +117,10 @@ namespace UnityEngine
 			if (kind == typeof(GameObject) && (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type)))
 			{
 				GameObject go = Placeholders.Prefab(name, typeof(Component).IsAssignableFrom(type) ? type : null);
-				// a placeholder prefab's lines after the first name the UnityEngine components it carries
-				string[] lines = File.ReadAllLines(file);
-				for (int i = 1; i < lines.Length; i++)
+				// a placeholder prefab names the UnityEngine components it carries
+				foreach (string component in Placeholders.Listed(File.ReadAllBytes(file)))
 				{
-					Type t = typeof(Object).Assembly.GetType("UnityEngine." + lines[i].Trim());
+					Type t = typeof(Object).Assembly.GetType("UnityEngine." + component);
 					if (t == null || go.GetComponent(t) != null) continue;
 					Renderer r = go.AddComponent(t) as Renderer;
 					if (r != null) r.sharedMaterial = new Material();
@@ -137,6 +136,16 @@ namespace UnityEngine
 	// Blank assets of a requested type, for asset bundles and Resources.
 	internal static class Placeholders
 	{
+		// the lines after a placeholder file's first ("placeholder ...") name what it holds
+		internal static string[] Listed(byte[] data)
+		{
+			string[] lines = System.Text.Encoding.UTF8.GetString(data ?? new byte[0]).Split('\n');
+			if (!lines[0].StartsWith("placeholder")) return new string[0];
+			List<string> names = new List<string>();
+			for (int i = 1; i < lines.Length; i++) if (lines[i].Trim() != "") names.Add(lines[i].Trim());
+			return names.ToArray();
+		}
+
 		internal static GameObject Prefab(string name, Type component)
 		{
 			GameObject go = new GameObject(name, true);
@@ -201,14 +210,10 @@ namespace UnityEngine
 	public sealed partial class AssetBundle : Object
 	{
 		readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
-		// a placeholder bundle file's lines after the first name the assets it holds
+		// a placeholder bundle file names the assets it holds
 		readonly string[] m_names = new string[0];
 		internal AssetBundle(string name) { this.name = name ?? ""; }
-		internal AssetBundle(string name, byte[] data) : this(name)
-		{
-			string[] lines = System.Text.Encoding.UTF8.GetString(data ?? new byte[0]).Split('\n');
-			if (lines.Length > 1 && lines[0].StartsWith("placeholder")) m_names = Array.FindAll(lines, l => l.Trim() != "" && l != lines[0]);
-		}
+		internal AssetBundle(string name, byte[] data) : this(name) { m_names = Placeholders.Listed(data); }
 		public AssetBundle() { }
 
 		public Object mainAsset { get { return Load(name, typeof(GameObject)); } }
@@ -231,7 +236,7 @@ namespace UnityEngine
 		public AssetBundleRequest LoadAssetAsync(string n, Type type) { return new AssetBundleRequest(Load(n, type)); }
 		public AssetBundleRequest LoadAssetAsync(string n) { return new AssetBundleRequest(Load(n, typeof(Object))); }
 		public Object[] LoadAll() { return new Object[] { mainAsset }; }
-		public Object[] LoadAll(Type type) { return m_names.Length == 0 ? new Object[] { Load(name, type) } : Array.ConvertAll(m_names, n => Load(n.Trim(), type)); }
+		public Object[] LoadAll(Type type) { return m_names.Length == 0 ? new Object[] { Load(name, type) } : Array.ConvertAll(m_names, n => Load(n, type)); }
 		public Object[] LoadAllAssets() { return LoadAll(); }
 		public string[] GetAllAssetNames() { return new string[0]; }
 		public void Unload(bool unloadAllLoadedObjects)

@@ -154,16 +154,7 @@ namespace CYDATO
         /// </summary>
         public static GameObject AddEmptyObject(GameObject parent, string name)
         {
-            GameObject go = new GameObject(name);
-            if (parent != null)
-            {
-                go.transform.parent = parent.transform;
-                go.layer = parent.layer;
-            }
-            go.transform.localPosition = Vector3.zero;
-            go.transform.localRotation = Quaternion.identity;
-            go.transform.localScale = Vector3.one;
-            return go;
+            return ChangeParent(new GameObject(name), parent);
         }
 
         /// <summary>
