@@ -1,24 +1,39 @@
 // Stands in for the host part of Unity: the player program that opens the launch scene and runs
 // its frames. The touch screen is replaced by commands on standard input, one per line:
 //   screen | click <label text or object name> | type <text> | wait <seconds> | quit
-// Arguments: <persistent data folder> [<Assets folder>, by default the repository's].
+// Arguments: <persistent data folder> [<Assets folder>, by default the repository's]
+// [--account <name>: the account the device's platform SDK logs in, player1 by default].
+// A command a job needs beyond these is a static Command_<verb>(string arg) of this class, in a file
+// of its own.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
-public static class PlayerMain
+public static partial class PlayerMain
 {
 	const float FrameSeconds = 1f / 30f;
 
 	static int Main(string[] args)
 	{
+		string account = null;
+		int at = Array.IndexOf(args, "--account");
+		if (at >= 0 && at + 1 < args.Length)
+		{
+			account = args[at + 1];
+			args = Array.FindAll(args, a => a != "--account" && a != account);
+		}
 		string persistent = args.Length > 0 ? Path.GetFullPath(args[0]) : Path.Combine(Path.GetTempPath(), "player-data");
 		Directory.CreateDirectory(persistent);
 		Start(args.Length > 1 ? Path.GetFullPath(args[1]) : FindAssets(), persistent);
+		if (account != null)
+		{
+			((AndroidJavaSide)JavaSide.Current).UserName = account;
+		}
 
 		BlockingCollection<string> commands = new BlockingCollection<string>();
 		Thread reader = new Thread(() =>
@@ -98,7 +113,14 @@ public static class PlayerMain
 			case "quit":
 				return false;
 			default:
-				Console.WriteLine("commands: screen | click <text or name> | type <text> | wait <seconds> | quit");
+				MethodInfo command = typeof(PlayerMain).GetMethod("Command_" + verb, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+				if (command == null)
+				{
+					Console.WriteLine("commands: screen | click <text or name> | type <text> | wait <seconds> | quit");
+					return true;
+				}
+				command.Invoke(null, new object[] { arg });
+				Frame();
 				return true;
 		}
 	}

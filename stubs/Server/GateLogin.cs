@@ -175,6 +175,7 @@ partial class GateSession
 					SendError(RSP_ERROR_CODE, ERR_NO_ROLE, "no role " + req.roleId);
 					return;
 				}
+				inWorld = false;
 				EnterGameMsg msg = new EnterGameMsg();
 				msg.objId = (uint)role.id;
 				msg.nick = role.nick;
@@ -182,8 +183,8 @@ partial class GateSession
 				msg.speed = 5000;
 				msg.curPos = Pos(role.sceneId);
 				msg.avatar = DefaultAvatar();
-				msg.ep = 100;
-				msg.epmax = 100;
+				msg.ep = (uint)role.ep;
+				msg.epmax = (uint)role.epmax;
 				msg.epcount = 0;
 				msg.epcountmax = 5;
 				msg.eptotal = 100;
@@ -201,6 +202,7 @@ partial class GateSession
 				if (role != null)
 				{
 					role.sceneId = req.scene_id;
+					EnterWorld();
 				}
 			}
 			break;
@@ -227,7 +229,15 @@ partial class GateSession
 			Send(MSG_HeartBeat, new HeartBeatMsg());
 			break;
 		default:
-			Console.WriteLine("[gate] " + name + " no handler for " + id);
+			Action<byte[]> handler;
+			if (handlers.TryGetValue(id, out handler))
+			{
+				handler(body);
+			}
+			else
+			{
+				Console.WriteLine("[gate] " + name + " no handler for " + id);
+			}
 			break;
 		}
 	}

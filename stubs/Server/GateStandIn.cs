@@ -55,15 +55,48 @@ partial class GateSession
 	readonly object sendLock = new object();
 	long order;
 
+	// the sessions open now, for what one role's act sends to another
+	public static readonly List<GateSession> All = new List<GateSession>();
+
+	// each job group's handlers by message id, and what it pushes once the role is in the world;
+	// each group adds its own in its Register method, in its own file
+	readonly Dictionary<ushort, Action<byte[]>> handlers = new Dictionary<ushort, Action<byte[]>>();
+	readonly List<Action> onEnterWorld = new List<Action>();
+
+	partial void RegisterMainScreen();
+	partial void RegisterWorld();
+	partial void RegisterFight();
+	partial void RegisterGrowth();
+	partial void RegisterHeroes();
+	partial void RegisterShop();
+	partial void RegisterEvents();
+	partial void RegisterSocial();
+	partial void RegisterGuild();
+	partial void RegisterModes();
+	partial void RegisterDevice();
+
 	public GateSession(TcpClient client)
 	{
 		this.client = client;
 		name = client.Client.RemoteEndPoint.ToString();
+		RegisterRole();
+		RegisterMainScreen();
+		RegisterWorld();
+		RegisterFight();
+		RegisterGrowth();
+		RegisterHeroes();
+		RegisterShop();
+		RegisterEvents();
+		RegisterSocial();
+		RegisterGuild();
+		RegisterModes();
+		RegisterDevice();
 	}
 
 	public void Run()
 	{
 		Console.WriteLine("[gate] " + name + " connected");
+		lock (All) All.Add(this);
 		try
 		{
 			client.NoDelay = true;
@@ -93,6 +126,7 @@ partial class GateSession
 			Console.WriteLine("[gate] " + name + " " + e.Message);
 		}
 		Console.WriteLine("[gate] " + name + " closed");
+		lock (All) All.Remove(this);
 		client.Close();
 	}
 

@@ -2,7 +2,8 @@
 using System;
 using System.Collections.Generic;
 
-class StandInRole
+// each job group keeps what it needs of the role in its own part of this class
+partial class StandInRole
 {
 	public int id;
 	public string nick;
@@ -12,6 +13,17 @@ class StandInRole
 	public DateTime deleteAt = DateTime.MinValue;	// MinValue = not being deleted
 	public uint sceneId;
 	public bool firstEnterDone;
+	// money as UpEconomyMsg carries it, a new role's purse to start
+	public int gold = StandInState.StartGold;
+	public int diamond = StandInState.StartDiamond;
+	public int ep = 100;
+	public int epmax = 100;
+	public int exp;
+	// bag items by package id (PT_pack 1000 + slot); worn gear 3001..3006
+	public List<SoulProtocol.Item> bag = new List<SoulProtocol.Item>();
+	public List<SoulProtocol.Item> worn = new List<SoulProtocol.Item>();
+	// the functions the role has open (Function.csv ids)
+	public HashSet<int> funcs = new HashSet<int>();
 }
 
 class StandInAccount
@@ -32,6 +44,9 @@ static class StandInState
 	// opening battle (SCommon.OPEN_SCENE_ID) needs the battle side of the server, which this has not
 	public const uint FirstSceneId = 1000;
 	public const int ServerCount = 8;
+	public const int StartGold = 10000;
+	public const int StartDiamond = 100;
+	public const int BagSize = 60;
 	public const int ServerPageSize = 6;
 
 	static Dictionary<string, StandInAccount> byToken = new Dictionary<string, StandInAccount>();

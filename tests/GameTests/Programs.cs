@@ -15,6 +15,7 @@ public sealed class Programs : IDisposable
 	public readonly int GatePort = FreePort();
 	public readonly string Assets;
 	public readonly string Persistent;
+	readonly string account;
 	Process server;
 	readonly StringBuilder serverLog = new StringBuilder();
 
@@ -26,6 +27,16 @@ public sealed class Programs : IDisposable
 		Copy(Path.Combine(Root, "Assets"), Assets);
 		string config = Path.Combine(Assets, "StreamingAssets", "config.txt");
 		File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:18080", "127.0.0.1:" + HttpPort));
+	}
+
+	// A second Player on the same stand-in and Assets copy, with its own persistent folder and account.
+	public Programs(Programs first, string account)
+	{
+		HttpPort = first.HttpPort;
+		GatePort = first.GatePort;
+		Assets = first.Assets;
+		Persistent = first.Persistent + "-" + account;
+		this.account = account;
 	}
 
 	public void StartServer(params string[] extra)
@@ -49,7 +60,8 @@ public sealed class Programs : IDisposable
 	public void StartPlayer()
 	{
 		lock (playerLog) playerLog.Clear();
-		player = Start("Player", "\"" + Persistent + "\" \"" + Assets + "\"", playerLog);
+		read = 0;
+		player = Start("Player", "\"" + Persistent + "\" \"" + Assets + "\"" + (account == null ? "" : " --account " + account), playerLog);
 	}
 
 	public void Send(params string[] commands)
@@ -65,6 +77,31 @@ public sealed class Programs : IDisposable
 	{
 		Until(() => Log(playerLog).Contains(text), seconds);
 		return Log(playerLog);
+	}
+
+	int read;
+
+	// What the Player printed since the last call, once the text appears in it or the time is out.
+	public string Next(string text, int seconds)
+	{
+		Until(() => Log(playerLog).IndexOf(text, read, StringComparison.Ordinal) >= 0, seconds);
+		string log = Log(playerLog);
+		int end = log.IndexOf(text, read, StringComparison.Ordinal);
+		end = end < 0 ? log.Length : end + text.Length;
+		string since = log.Substring(read, end - read);
+		read = end;
+		return since;
+	}
+
+	// The README's walk of a new user: log in, create a role with the name, and enter UIMain.
+	public string ToMainScreen(string roleName)
+	{
+		StartPlayer();
+		Next("CreateUI:UILogin", 90);
+		Send("wait 1", "click landing_login");
+		Next("CreateUI:UICreateRole", 60);
+		Send("wait 3", "type " + roleName, "click landing_login");
+		return Next("CreateUI:UIMain", 90);
 	}
 
 	public string FinishPlayer()
