@@ -15,13 +15,9 @@ public sealed class MainScreenRun : IDisposable
 		Programs.Send("wait 2");
 	}
 
-	// Runs the commands, then `screen`, and returns what the Player printed up to its end (the
-	// usage line an unknown command prints marks it).
 	public string Screen(params string[] commands)
 	{
-		Programs.Send(commands);
-		Programs.Send("screen", "end");
-		return Programs.Next("commands: screen", 60).Replace("\r", "");
+		return MainScreenTests.Screen(Programs, commands);
 	}
 
 	public void Dispose()
@@ -32,7 +28,7 @@ public sealed class MainScreenRun : IDisposable
 	}
 }
 
-// The main screen's function buttons, from Function.csv and the open functions the stand-in sends.
+// The main screen: its function buttons, the hubs, settings.
 public class MainScreenTests : IClassFixture<MainScreenRun>
 {
 	readonly MainScreenRun run;
@@ -42,17 +38,32 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 		this.run = run;
 	}
 
-	// Function.csv rows: id, title, main_pos, isInitOpen.
-	static List<string[]> Functions()
+	// Runs the commands, then `screen`, and returns what the Player printed up to its end (the
+	// usage line an unknown command prints marks it).
+	public static string Screen(Programs programs, params string[] commands)
 	{
-		List<string[]> rows = new List<string[]>();
+		programs.Send(commands);
+		programs.Send("screen", "end");
+		return programs.Next("commands: screen", 60).Replace("\r", "");
+	}
+
+	// Closes the window opened from UIMain by its close button (one of two icons).
+	public static string Back(Programs programs)
+	{
+		return Screen(programs, "click None_3222_-1_-1", "click None_3056_-1_-1", "wait 1");
+	}
+
+	// Function.csv rows: id, title, main_pos, isInitOpen.
+	static Dictionary<int, string[]> Functions()
+	{
+		Dictionary<int, string[]> rows = new Dictionary<int, string[]>();
 		string[] lines = File.ReadAllLines(Path.Combine(Programs.Root, "Assets", "StreamingAssets", "asset", "csv", "Function.csv"));
 		List<string> head = new List<string>(lines[0].Split(','));
 		for (int i = 1; i < lines.Length; i++)
 		{
 			string[] c = lines[i].Split(',');
 			if (c.Length < head.Count) continue;
-			rows.Add(new[] { c[head.IndexOf("id")], c[head.IndexOf("title")], c[head.IndexOf("main_pos")], c[head.IndexOf("isInitOpen")] });
+			rows[int.Parse(c[0])] = new[] { c[0], c[head.IndexOf("title")], c[head.IndexOf("main_pos")], c[head.IndexOf("isInitOpen")] };
 		}
 		return rows;
 	}
@@ -63,7 +74,7 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 		// the top row at once, the rest in the slide-out panel its handle opens
 		string screen = run.Screen("click None_1049_-1_-1", "wait 0.5");
 		int shown = 0;
-		foreach (string[] f in Functions())
+		foreach (string[] f in Functions().Values)
 		{
 			bool placed = int.Parse(f[2]) > 0 && f[3] == "1";
 			Assert.True(placed == screen.Contains("button: " + f[1] + "  [None_"), f[1]);
@@ -72,13 +83,42 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 		Assert.True(shown >= 10);
 
 		Assert.Contains("window UIBase/UISystem", run.Screen("click 设置", "wait 1"));
-		run.Screen("click None_3222_-1_-1", "wait 1");
+		Back(run.Programs);
 		Assert.Contains("window UIBase/UIActivityEnter", run.Screen("click 活动入口", "wait 1"));
-		run.Screen("click None_3222_-1_-1", "wait 1");
+		Back(run.Programs);
 
 		// a new role has no partner: the button only tells so
 		string tip = run.Screen("click None_1049_-1_-1", "wait 0.5", "click 侍魂", "wait 0.3");
 		Assert.Contains("window PanelBase/error tips\n  label: Tips: 先打开侍魂界面,召唤一个侍魂吧", tip);
 		Assert.DoesNotContain("CreateUI:UIPartner", tip);
+	}
+
+	[Fact]
+	public void TheHubsListTheirOpenFunctionsAndEachCardOpensItsFunction()
+	{
+		Dictionary<int, string[]> f = Functions();
+		// the battle button (no label) opens the battle hub: its nine modes, titled from the table
+		string battle = run.Screen("click None_3301_-1_-1", "wait 1");
+		Assert.Contains("window UIBase/UIBattleEnter", battle);
+		foreach (int id in new[] { 35, 34, 40, 36, 37, 39, 41, 33, 42 })
+		{
+			Assert.Contains("label: " + f[id][1] + "\n  button: opentime / all_day  [None_33" + id + "_-1_-1]", battle);
+		}
+		Assert.Contains("window UIBase/UIQualifying", run.Screen("click None_3334_-1_-1", "wait 1"));
+		Back(run.Programs);
+		Assert.Contains("window UIBase/UIWarFame", run.Screen("click None_3301_-1_-1", "wait 1", "click None_3341_-1_-1", "wait 1"));
+		Back(run.Programs);
+
+		// the activity hub: sign-in, daily, star-soul tasks, Venus love, fame hall
+		string activity = run.Screen("click 活动入口", "wait 1");
+		Assert.Contains("window UIBase/UIActivityEnter", activity);
+		foreach (int id in new[] { 27, 28, 29, 30, 31 })
+		{
+			Assert.Contains("label: " + f[id][1] + "\n  button: [None_33" + id + "_-1_-1]", activity);
+		}
+		Assert.Contains("window UIBase/UIStarSoulTask", run.Screen("click None_3329_-1_-1", "wait 1"));
+		Back(run.Programs);
+		Assert.Contains("window UIBase/UIFameHall", run.Screen("click 活动入口", "wait 1", "click None_3331_-1_-1", "wait 1"));
+		Back(run.Programs);
 	}
 }
