@@ -183,6 +183,8 @@ public static class UIScreen
 			string text = ButtonText(go);
 			if (text.Length > 0) sb.Append(text).Append("  [").Append(go.name).Append(']');
 			else sb.Append('[').Append(go.name).Append(']');
+			string shows = Repainted(go);
+			if (shows.Length > 0) sb.Append(" (shows ").Append(shows).Append(')');
 			UICheckbox cb = go.GetComponent<UICheckbox>();
 			if (cb != null) sb.Append(cb.isChecked ? " (checked)" : " (unchecked)");
 			Collider col = go.GetComponent<Collider>();
@@ -204,6 +206,25 @@ public static class UIScreen
 		{
 			DescribeTree(child.gameObject, win, focus, sb, indent);
 		}
+	}
+
+	/// <summary>
+	/// The pictures of the button's sprites that no longer show the icon they are named after (a
+	/// toggle's state), joined by " / "; empty when none changed.
+	/// </summary>
+	static string Repainted(GameObject button)
+	{
+		List<string> shown = new List<string>();
+		foreach (UIWidget w in button.GetComponentsInChildren<UIWidget>())
+		{
+			string id = w.gameObject.name;
+			if (id.Length == 0 || !int.TryParse(id, out _)) continue;
+			UITexture tex = w as UITexture;
+			UISprite sprite = w as UISprite;
+			string picture = tex != null && tex.mainTexture != null ? tex.mainTexture.name : sprite != null ? sprite.spriteName : "";
+			if (!string.IsNullOrEmpty(picture) && picture != id && !picture.EndsWith("_" + id)) shown.Add(picture);
+		}
+		return string.Join(" / ", shown.ToArray());
 	}
 
 	static void DescribeButtonsOnly(GameObject go, GameObject win, GameObject focus, StringBuilder sb, string indent)

@@ -121,4 +121,42 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 		Assert.Contains("window UIBase/UIFameHall", run.Screen("click 活动入口", "wait 1", "click None_3331_-1_-1", "wait 1"));
 		Back(run.Programs);
 	}
+
+	[Fact]
+	public void SettingsStayAfterARestartChangeRoleGoesToLoginAndQuitEndsTheProgram()
+	{
+		Programs player = new Programs(run.Programs, "settings");
+		player.ToMainScreen("Setter");
+		// music, sound, graphics and view: each press shows its other state
+		string set = Screen(player, "wait 2", "click None_1049_-1_-1", "wait 0.5", "click 设置", "wait 1");
+		Assert.Contains("button: system0  [None_1047_3203_-1]\n", set);
+		set = Screen(player, "click system0", "click system1", "click system4", "click system5", "wait 0.5");
+		Assert.Contains("button: system0  [None_1047_3203_-1] (shows icon_3210)", set);
+		Assert.Contains("button: system1  [None_1047_3204_-1] (shows icon_3211)", set);
+		Assert.Contains("button: system4  [None_1047_3207_-1] (shows icon_3212)", set);
+		Assert.Contains("button: system5  [None_1047_3208_-1] (shows icon_3214)", set);
+		// unstuck while not stuck: the code's message, the role stays
+		Assert.Contains("window PanelBase/error tips\n  label: not_errorpos", Screen(player, "click system2", "wait 0.3"));
+		// quit asks first, then the program ends through Application.Quit
+		Assert.Contains("window ErrorBase/UIHintWindow", Screen(player, "click system8", "wait 0.5"));
+		player.Send("click 确定", "wait 1");
+		Assert.Contains("Application.Quit", player.FinishPlayer());
+
+		// the same device again: the settings read back as they were left
+		player.StartPlayer();
+		player.Next("CreateUI:UILogin", 90);
+		player.Send("wait 1", "click landing_login");
+		player.Next("CreateUI:UISelectedRole", 60);
+		player.Send("wait 2", "click landing_login");
+		player.Next("CreateUI:UIMain", 90);
+		set = Screen(player, "wait 2", "click None_1049_-1_-1", "wait 0.5", "click 设置", "wait 1");
+		foreach (string shown in new[] { "system0  [None_1047_3210_-1]", "system1  [None_1047_3211_-1]", "system4  [None_1047_3212_-1]", "system5  [None_1047_3214_-1]" })
+		{
+			Assert.Contains("button: " + shown + "\n", set);
+		}
+		// change role: back to the login screen
+		Assert.Contains("window UIBase/UILogin", Screen(player, "click system3", "wait 3"));
+		player.Send("quit");
+		player.FinishPlayer();
+	}
 }
