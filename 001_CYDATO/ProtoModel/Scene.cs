@@ -280,7 +280,7 @@ namespace SoulProtocol
 		[ProtoMember(1)]
 		public uint id;
 		[ProtoMember(2)]
-		public int infos;
+		public List<PSkill.Info> infos = new List<PSkill.Info>();
 		[ProtoMember(3)]
 		public uint slot;
 

@@ -26,11 +26,17 @@ public class MRole : LSingleton<MRole>
 	public int roleCount = 0;				/// 账号下的角色数
 
 	/// <summary>
-	/// The role actor; the same object as eActor.
+	/// The role actor in the scene: in a battle field the copy the battle loads there
+	/// (MBattle.eActor, which the battle's messages fill), elsewhere eActor.
 	/// </summary>
 	public EActor eRole
 	{
-		get { return eActor; }
+		get
+		{
+			if (LSingleton<MScene>.Instance.IsBattleField && LSingleton<MBattle>.Instance.eActor != null)
+				return LSingleton<MBattle>.Instance.eActor;
+			return eActor;
+		}
 	}
 
 	public bool IsRole(uint id)

@@ -127,7 +127,7 @@ namespace UnityEngine
 		public static LightmapsMode lightmapsMode { get; set; }
 	}
 
-	// no physics simulation: casts hit nothing
+	// no physics simulation: casts hit nothing (overlap queries: PhysicsOverlap.cs)
 	public partial class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
@@ -156,8 +156,6 @@ namespace UnityEngine
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { return false; }
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return new Collider[0]; }
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }
 		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
 		public static bool CheckSphere(Vector3 position, float radius) { return false; }
 		public static void IgnoreLayerCollision(int layer1, int layer2) { }
