@@ -118,13 +118,7 @@ namespace UnityEngine
 			{
 				GameObject go = Placeholders.Prefab(name, typeof(Component).IsAssignableFrom(type) ? type : null);
 				// a placeholder prefab names the UnityEngine components it carries
-				foreach (string component in Placeholders.Listed(File.ReadAllBytes(file)))
-				{
-					Type t = typeof(Object).Assembly.GetType("UnityEngine." + component);
-					if (t == null || go.GetComponent(t) != null) continue;
-					Renderer r = go.AddComponent(t) as Renderer;
-					if (r != null) r.sharedMaterial = new Material();
-				}
+				Placeholders.Carry(go, Placeholders.Listed(File.ReadAllBytes(file)));
 				return typeof(Component).IsAssignableFrom(type) ? (Object)go.GetComponent(type) : go;
 			}
 			if (kind != null && type.IsAssignableFrom(kind)) return Placeholders.Blank(kind, name);
@@ -144,6 +138,18 @@ namespace UnityEngine
 			List<string> names = new List<string>();
 			for (int i = 1; i < lines.Length; i++) if (lines[i].Trim() != "") names.Add(lines[i].Trim());
 			return names.ToArray();
+		}
+
+		// adds the named UnityEngine components a placeholder prefab carries
+		internal static void Carry(GameObject go, IEnumerable<string> components)
+		{
+			foreach (string component in components)
+			{
+				Type t = typeof(Object).Assembly.GetType("UnityEngine." + component);
+				if (t == null || go.GetComponent(t) != null) continue;
+				Renderer r = go.AddComponent(t) as Renderer;
+				if (r != null) r.sharedMaterial = new Material();
+			}
 		}
 
 		internal static GameObject Prefab(string name, Type component)
@@ -210,10 +216,21 @@ namespace UnityEngine
 	public sealed partial class AssetBundle : Object
 	{
 		readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
-		// a placeholder bundle file names the assets it holds
+		// a placeholder bundle file names the assets it holds, a line each: the name, then the
+		// UnityEngine components a prefab of that name carries (the ground's MeshCollider)
 		readonly string[] m_names = new string[0];
+		readonly Dictionary<string, string[]> m_carries = new Dictionary<string, string[]>();
 		internal AssetBundle(string name) { this.name = name ?? ""; }
-		internal AssetBundle(string name, byte[] data) : this(name) { m_names = Placeholders.Listed(data); }
+		internal AssetBundle(string name, byte[] data) : this(name)
+		{
+			m_names = Placeholders.Listed(data);
+			for (int i = 0; i < m_names.Length; i++)
+			{
+				string[] words = m_names[i].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				m_names[i] = words[0];
+				m_carries[words[0]] = new ArraySegment<string>(words, 1, words.Length - 1).ToArray();
+			}
+		}
 		public AssetBundle() { }
 
 		public Object mainAsset { get { return Load(name, typeof(GameObject)); } }
@@ -225,6 +242,8 @@ namespace UnityEngine
 			Object o;
 			if (m_assets.TryGetValue(key, out o) && o) return o;
 			o = Placeholders.Blank(type, Path.GetFileNameWithoutExtension(n ?? ""));
+			string[] carries;
+			if (o is GameObject && m_carries.TryGetValue(n ?? "", out carries)) Placeholders.Carry((GameObject)o, carries);
 			m_assets[key] = o;
 			return o;
 		}
