@@ -32,13 +32,17 @@ public static class UIScreen
 
 	/// <summary>
 	/// Presses and releases the front-most reachable button whose label text (or, failing that,
-	/// object name) is target: OnPress(true), OnPress(false), then OnClick. False when there is
+	/// object name) is target: OnPress(true), OnPress(false), then OnClick. "text#n" takes the n-th
+	/// button with that text in screen order, for rows whose buttons share it. False when there is
 	/// none.
 	/// </summary>
 	public static bool Click(string target)
 	{
 		if (string.IsNullOrEmpty(target) || !TouchOn()) return false;
 		string want = target.Trim();
+		int nth, hash = want.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(want.Substring(hash + 1), out nth) && nth > 0) want = want.Substring(0, hash);
+		else nth = 1;
 		List<GameObject> buttons = new List<GameObject>();
 		foreach (GameObject win in Reachable())
 		{
@@ -47,7 +51,7 @@ public static class UIScreen
 		GameObject hit = null;
 		foreach (GameObject b in buttons)
 		{
-			if (string.Equals(ButtonText(b), want, StringComparison.OrdinalIgnoreCase)) { hit = b; break; }
+			if (string.Equals(ButtonText(b), want, StringComparison.OrdinalIgnoreCase) && --nth == 0) { hit = b; break; }
 		}
 		if (hit == null)
 		{

@@ -68,6 +68,8 @@ public class AndroidJavaSide : IJavaSide
 				UnitySendMessage("Main Camera", "SwitchAccountSuccess", Session);
 				break;
 			case "SdkPay":
+				// the platform's pay sheet, shown as a line; it is never paid
+				Console.WriteLine("[device] SdkPay " + string.Join(" | ", Array.ConvertAll(args ?? new object[0], a => Convert.ToString(a))) + ": unpaid");
 				UnitySendMessage("Main Camera", "PayFail", "unpaid");
 				break;
 			case "SdkUid":

@@ -117,10 +117,12 @@ namespace UnityEngine
 			if (kind == typeof(GameObject) && (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type)))
 			{
 				GameObject go = Placeholders.Prefab(name, typeof(Component).IsAssignableFrom(type) ? type : null);
-				// a placeholder prefab names the UnityEngine components it carries
+				// a placeholder prefab names the components it carries (UnityEngine's, or another
+				// loaded library's such as NGUI's UIAtlas)
 				foreach (string component in Placeholders.Listed(File.ReadAllBytes(file)))
 				{
 					Type t = typeof(Object).Assembly.GetType("UnityEngine." + component);
+					foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies()) if (t == null) t = a.GetType(component);
 					if (t == null || go.GetComponent(t) != null) continue;
 					Renderer r = go.AddComponent(t) as Renderer;
 					if (r != null) r.sharedMaterial = new Material();
