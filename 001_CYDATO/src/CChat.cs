@@ -224,8 +224,15 @@ public class CChat : LSingleton<CChat>
         VoiceMsg msg = ProtobufNet.Deserialize<VoiceMsg>(msgByte);
         if (msg == null || msg.voice == null)
             return;
-        // The voice is AMR-NB as sent by StopRecord; the client has an encoder only.
-        LUtil.LogWarning("voice " + msg.id + "/" + msg.index + ": " + msg.voice.Length + " bytes of AMR-NB, no decoder to play it");
+        // The voice is AMR-NB as StopRecord sent it: decoded to 8 kHz samples and played once.
+        short[] pcm = AMRNBDecoder.decode(msg.voice);
+        float[] data = new float[pcm.Length];
+        for (int i = 0; i < pcm.Length; i++)
+            data[i] = pcm[i] / 32768f;
+        AudioClip clip = AudioClip.Create("voice", pcm.Length, 1, (int)Define.SAMPLING_FREQUENCY, false, false);
+        clip.SetData(data, 0);
+        AudioSource.PlayClipAtPoint(clip, Vector3.zero, LSingleton<MAudio>.Instance.VoiceVolume);
+        Debug.Log("voice " + msg.id + "/" + msg.index + " plays " + clip.length + "s");
     }
 
     #endregion

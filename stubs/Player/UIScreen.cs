@@ -37,7 +37,20 @@ public static class UIScreen
 	/// </summary>
 	public static bool Click(string target)
 	{
-		if (string.IsNullOrEmpty(target) || !TouchOn()) return false;
+		GameObject hit = Find(target);
+		if (hit == null) return false;
+
+		UICamera.selectedObject = hit;
+		UICamera.Notify(hit, "OnPress", true);
+		UICamera.Notify(hit, "OnPress", false);
+		UICamera.Notify(hit, "OnClick", null);
+		return true;
+	}
+
+	/// <summary>The front-most reachable button whose label text, object name, or part of its text is target.</summary>
+	public static GameObject Find(string target)
+	{
+		if (string.IsNullOrEmpty(target) || !TouchOn()) return null;
 		string want = target.Trim();
 		List<GameObject> buttons = new List<GameObject>();
 		foreach (GameObject win in Reachable())
@@ -64,13 +77,7 @@ public static class UIScreen
 				if (text.Length > 0 && text.IndexOf(want, StringComparison.OrdinalIgnoreCase) >= 0) { hit = b; break; }
 			}
 		}
-		if (hit == null) return false;
-
-		UICamera.selectedObject = hit;
-		UICamera.Notify(hit, "OnPress", true);
-		UICamera.Notify(hit, "OnPress", false);
-		UICamera.Notify(hit, "OnClick", null);
-		return true;
+		return hit;
 	}
 
 	/// <summary>

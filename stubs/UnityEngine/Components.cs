@@ -92,7 +92,21 @@ namespace UnityEngine
 		public PhysicMaterial material { get; set; }
 		public PhysicMaterial sharedMaterial { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
+		// The UI is laid out in pixels with no depth to speak of: a box collider is hit where the ray's
+		// line crosses the rectangle of its box (x and y in its own space), whatever the distance.
+		// Other colliders are never hit.
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		{
+			hitInfo = new RaycastHit();
+			BoxCollider box = this as BoxCollider;
+			if (box == null || !enabled) return false;
+			Matrix4x4 toLocal = transform.worldToLocalMatrix;
+			Vector3 o = toLocal.MultiplyPoint3x4(ray.origin), d = toLocal.MultiplyVector(ray.direction);
+			Vector3 p = Math.Abs(d.z) < 1e-9f ? o : o + d * ((box.center.z - o.z) / d.z);
+			if (Math.Abs(p.x - box.center.x) > Math.Abs(box.size.x) * 0.5f || Math.Abs(p.y - box.center.y) > Math.Abs(box.size.y) * 0.5f) return false;
+			hitInfo = new RaycastHit { point = transform.TransformPoint(p), collider = this };
+			return true;
+		}
 		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
 	}
 	public partial class BoxCollider : Collider

@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: Random, SystemInfo, QualitySettings, RenderSettings, Physics, Profiler,
-// Microphone, Handheld, Gizmos, LightmapSettings (device and rendering settings, inert).
+// Handheld, Gizmos, LightmapSettings (device and rendering settings, inert).
 using System;
 using System.Collections.Generic;
 
@@ -177,17 +177,6 @@ namespace UnityEngine
 		public static uint GetMonoUsedSize() { return usedHeapSize; }
 		public static void BeginSample(string name) { }
 		public static void EndSample() { }
-	}
-
-	// no microphone on this device
-	public sealed partial class Microphone
-	{
-		public static string[] devices { get { return new string[0]; } }
-		public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) { return null; }
-		public static void End(string deviceName) { }
-		public static bool IsRecording(string deviceName) { return false; }
-		public static int GetPosition(string deviceName) { return 0; }
-		public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq) { minFreq = 0; maxFreq = 0; }
 	}
 
 	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }

@@ -1,3 +1,5 @@
+// Stand-in for the voice encoder's constant tables (GameLib's AMRNBEncoder reads them): the ones below are
+// computed or generated here, as its own comment says.
 using System;
 
 /// <summary>

@@ -1,0 +1,89 @@
+using System;
+using Xunit;
+
+// Two players on one stand-in, each in the main city: Alice (account player1) and Bob (player2).
+public sealed class SocialPlayers : IDisposable
+{
+	public readonly Programs Alice = new Programs();
+	public readonly Programs Bob;
+
+	public SocialPlayers()
+	{
+		Alice.StartServer();
+		Bob = new Programs(Alice, "player2");
+		Alice.ToMainScreen("Alice");
+		Bob.ToMainScreen("Bob");
+	}
+
+	public void Dispose()
+	{
+		foreach (Programs p in new[] { Alice, Bob })
+		{
+			try
+			{
+				p.Send("quit");
+				p.FinishPlayer();
+			}
+			catch (Exception)
+			{
+			}
+		}
+		Alice.Dispose();
+	}
+}
+
+// Chat, friends, duel, mail and rankings between two Players on one stand-in.
+public class SocialTests : IClassFixture<SocialPlayers>
+{
+	readonly Programs alice, bob;
+
+	public SocialTests(SocialPlayers players)
+	{
+		alice = players.Alice;
+		bob = players.Bob;
+	}
+
+	// Sends the commands, then `screen`, and returns what the Player printed up to text.
+	static string Screen(Programs p, string text, params string[] commands)
+	{
+		p.Send(commands);
+		p.Send("wait 0.5", "screen");
+		string shown = p.Next(text, 30).Replace("\r", "");
+		Assert.Contains(text, shown);
+		return shown;
+	}
+
+	[Fact]
+	public void ChatGoesToTheWorldToOnePlayerAndAsVoice()
+	{
+		// below level 10 a line is refused by the client, with its message
+		Screen(alice, "label: speak_lvlimit 10", "click None_1010_-1_-1", "wait 1", "type hello", "click send");
+		Assert.DoesNotContain("label: hello", Screen(alice, "window UIBase/UIChat"));
+		// '@' lines go to the server as commands: both roles reach level 10
+		alice.Send("type @level 10", "click send", "wait 1");
+		Assert.Contains("lv up to 10", alice.Next("lv up to 10", 30));
+		bob.Send("click None_1010_-1_-1", "wait 1", "type @level 10", "click send", "wait 1");
+		Assert.Contains("lv up to 10", bob.Next("lv up to 10", 30));
+
+		// a world line: both players show it
+		Screen(alice, "label: hello world", "type hello world", "click send", "wait 1");
+		Screen(bob, "label: hello world");
+
+		// a private line from Bob to Alice (her name's menu): Alice's private tab shows it
+		Screen(bob, "button: chat_menu_private", "click Alice");
+		Screen(bob, "label: hi alice", "click chat_menu_private", "wait 0.5", "type hi alice", "click send", "wait 1");
+		string shown = Screen(alice, "label: hi alice", "click hat_view_private_talk", "wait 0.5");
+		Assert.Contains("button: Bob  [", shown);
+
+		// voice: Alice holds the send button in voice mode, the recording goes to Bob as a link,
+		// and Bob's click fetches it and plays it
+		Screen(alice, "button: send_release", "click None_8003_-1_-1", "wait 0.3", "press send_press", "wait 2");
+		Screen(alice, "button: send_press", "release", "wait 1");
+		Screen(bob, "[None_8007_-1_-1]", "click hat_view_private_talk", "wait 1");
+		bob.Send("click None_8007_-1_-1", "wait 1");
+		Assert.Matches("voice \\d+/\\d+ plays [1-3]\\.?\\d*s", bob.Next(" plays ", 30) + bob.Next("\n", 5));
+
+		alice.Send("click None_3222_-1_-1", "wait 0.5");
+		bob.Send("click None_3222_-1_-1", "wait 0.5");
+	}
+}
