@@ -4,8 +4,18 @@ using System;
 using System.Collections.Generic;
 using SoulProtocol;
 
+// a role of a merged server keeps its old server's prefix until it is renamed
+partial class StandInRole
+{
+	public bool renamed;
+}
+
 partial class GateSession
 {
+	// the stand-in behaves as a server merged from others (--merged): each role is listed as
+	// "S<server id>.<name>" until it is renamed
+	public static bool Merged = false;
+
 	// client -> server
 	const ushort MSG_AUTH_ID = 1;
 	const ushort MSG_CREATE_ROLE_ID = 2;
@@ -162,6 +172,7 @@ partial class GateSession
 						return;
 					}
 					r.nick = nick;
+					r.renamed = true;
 				}
 				SendRoles(0);
 			}
@@ -286,7 +297,7 @@ partial class GateSession
 				}
 				AuthMsg.RoleList item = new AuthMsg.RoleList();
 				item.id = r.id;
-				item.nick = r.nick;
+				item.nick = Merged && !r.renamed ? "S" + r.serverId + "." + r.nick : r.nick;
 				item.level = (int)r.level;
 				item.career = (int)r.career;
 				item.del_remain_time = r.deleteAt == DateTime.MinValue ? 0u : (uint)Math.Max(1, (r.deleteAt - DateTime.Now).TotalSeconds);

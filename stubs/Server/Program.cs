@@ -27,6 +27,10 @@ static class ServerMain
 			{
 				GateSession.Encrypted = true;
 			}
+			else if (args[i] == "--merged")
+			{
+				GateSession.Merged = true;
+			}
 			else if (n == 0)
 			{
 				HttpPort = int.Parse(args[i]);

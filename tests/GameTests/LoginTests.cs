@@ -48,6 +48,57 @@ public class LoginTests
 		}
 	}
 
+	[Fact]
+	public void OnAMergedServerARoleStillCarryingItsServerPrefixIsRenamedBeforeItEnters()
+	{
+		using (Programs programs = new Programs())
+		{
+			programs.StartServer("--merged");
+			// two accounts make a role each, at the same time
+			Programs other = new Programs(programs, "player2");
+			programs.StartPlayer();
+			other.StartPlayer();
+			foreach (Programs p in new Programs[] { programs, other })
+			{
+				p.Next("CreateUI:UILogin", 90);
+				p.Send("wait 1", "click landing_login");
+			}
+			programs.Next("CreateUI:UICreateRole", 60);
+			programs.Send("wait 3", "type Hero", "click landing_login");
+			other.Next("CreateUI:UICreateRole", 60);
+			other.Send("wait 3", "type Ace", "click landing_login");
+			foreach (Programs p in new Programs[] { programs, other })
+			{
+				Assert.Contains("CreateUI:UIMain", p.Next("CreateUI:UIMain", 90));
+				p.Send("quit");
+				p.FinishPlayer();
+			}
+
+			// the list shows the name without its prefix; entering asks for a new name first
+			ToCreateOrSelect(programs, "CreateUI:UISelectedRole");
+			programs.Send("screen", "click landing_login", "wait 1", "screen");
+			string opened = programs.Next("change_sure", 30);
+			Assert.Contains("button: Hero / LV.1", opened);
+			Assert.DoesNotContain("S1.Hero / LV.1", opened);
+			Assert.Contains("window TipsBase/UIReRoleName", opened);
+			Assert.Contains("label: change_name_tips S1.Hero", opened);
+			// an empty name is the client's own refusal, a name another role holds the server's
+			programs.Send("type ", "click change_sure", "wait 0.3", "screen");
+			Assert.Contains("label: error -10003", programs.Next("label: error -10003", 30));
+			programs.Send("type Ace", "click change_sure", "wait 0.3", "screen");
+			string taken = programs.Next("label: error -10004", 30);
+			Assert.Contains("label: error -10004", taken);
+			programs.Send("wait 2", "type Hal", "click change_sure", "wait 2", "screen");
+			string renamed = programs.Next("button: Hal / LV.1", 30);
+			Assert.Contains("button: Hal / LV.1", renamed);
+			Assert.DoesNotContain("CreateUI:UIReRoleName", renamed);
+			programs.Send("click landing_login");
+			Assert.Contains("CreateUI:UIMain", programs.Next("CreateUI:UIMain", 90));
+			programs.Send("quit");
+			programs.FinishPlayer();
+		}
+	}
+
 	// Starts the Player and logs in once the login screen is up; the gate's answer opens the next one.
 	static void ToCreateOrSelect(Programs programs, string opened)
 	{
