@@ -44,7 +44,7 @@ public class HeroesTests : IClassFixture<HeroesRun>
 	[Fact]
 	public void SkillsAreUpgradedAndEquippedAndTheExSkillWantsALevel()
 	{
-		string s = run.Screen("click None_1049_-1_-1", "wait 1", "click Skill", "wait 2");
+		string s = run.Screen("click None_1049_-1_-1", "wait 1", "click 技能", "wait 2");
 		Assert.Contains("window UIBase/UIRoleSkill", s);
 		foreach (string id in new[] { "1102", "1104", "1106", "1107", "1108" })
 		{

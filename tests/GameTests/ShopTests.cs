@@ -49,7 +49,7 @@ public class ShopTests : IClassFixture<ShopStandIn>
 	{
 		Programs p = NewUser("Buyer");
 		// the recharge tab opens first, filled with the stand-in's diamond packs
-		string shop = Screen(p, "click Shop");
+		string shop = Screen(p, "click 商城");
 		Assert.Contains("window UIBase/UIShop", shop);
 		Assert.Contains("label: 60Shop_Diamond\n  label: Shop_Extra\n  label: 6Shop_Cash", shop);
 		Assert.Contains("label: 300Shop_Diamond", shop);
