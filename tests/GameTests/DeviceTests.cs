@@ -1,0 +1,117 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The device and its platform SDK: account bind and user centre, role reports, pause, push notices
+// and the game log, each through the Player on one shared stand-in. The channel is the package's
+// (config.txt's sdkPlatform and channel.txt), set before each Player starts; each test has its own
+// accounts and device (persistent folder).
+public class DeviceTests : IClassFixture<DeviceTests.StandIn>
+{
+	public sealed class StandIn : IDisposable
+	{
+		public readonly Programs Server = new Programs();
+
+		public StandIn()
+		{
+			Server.StartServer();
+		}
+
+		// what the stand-in printed so far (the game-log sink's lines)
+		public string Log()
+		{
+			StringBuilder log = (StringBuilder)typeof(Programs).GetField("serverLog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server);
+			lock (log) return log.ToString();
+		}
+
+		public void Dispose()
+		{
+			Server.Dispose();
+		}
+	}
+
+	readonly StandIn standIn;
+
+	public DeviceTests(StandIn standIn)
+	{
+		this.standIn = standIn;
+	}
+
+	[Fact]
+	public void TheBindButtonOfAGuestAndTheLoginScreensUserCentreReachTheChannelsSdk()
+	{
+		// channel 602: a guest gets the bind button on UIMain; the SDK binds and the button goes
+		Programs guest = Device("guest602", 602);
+		guest.ToMainScreen("Binder");
+		guest.Send("wait 1", "screen", "click zalmevia_bind", "wait 0.3", "screen", "quit");
+		string log = guest.FinishPlayer();
+		int bind = log.IndexOf("[device] SdkBindAccount()");
+		Assert.True(bind > 0);
+		Assert.Contains("button: zalmevia_bind", log.Substring(0, bind));
+		string after = log.Substring(bind);
+		Assert.Contains("window PanelBase/error tips\n  label: zalmevia_BindSuccess", after.Replace("\r", ""));
+		Assert.DoesNotContain("button: zalmevia_bind", after);
+
+		// the bound account is no guest on its next login: no bind button
+		guest.StartPlayer();
+		guest.Next("CreateUI:UILogin", 90);
+		guest.Send("wait 1", "click landing_login");
+		guest.Next("CreateUI:UISelectedRole", 60);
+		guest.Send("wait 3", "click landing_login");
+		guest.Next("CreateUI:UIMain", 90);
+		guest.Send("wait 1", "screen", "quit");
+		string again = guest.FinishPlayer();
+		Assert.Contains("[device] SdkIsGuest()", again);
+		Assert.Contains("window MainBase/UIMain", again);
+		Assert.DoesNotContain("zalmevia_bind", again);
+
+		// channel 217 has the user centre (BBS) link on the login screen
+		Programs forum = Device("forum217", 217);
+		forum.StartPlayer();
+		forum.Next("CreateUI:UILogin", 90);
+		forum.Send("wait 1", "screen", "click click_bbs", "wait 0.3", "quit");
+		string login = forum.FinishPlayer();
+		int bbs = login.IndexOf("[device] SdkBBS()");
+		Assert.True(bbs > 0);
+		Assert.Contains("button: click_bbs", login.Substring(0, bbs));
+	}
+
+	[Fact]
+	public void CreatingARoleAndEnteringTheGameAreReportedToTheSdkWithTheRolesValues()
+	{
+		// channel 218 reports a new role and each entry with name, level, zone and zone name
+		Programs reporter = Device("reporter218", 218);
+		reporter.ToMainScreen("Reporter");
+		reporter.Send("quit");
+		string log = reporter.FinishPlayer();
+		int created = log.IndexOf("[device] SdkCreateRole(Reporter, 1, 1, S1)");
+		int entered = log.IndexOf("[device] SdkUpExternData(Reporter, 1, 1, S1)");
+		Assert.True(created > 0 && entered > created);
+
+		// entering an old role is not reported as a new one
+		reporter.StartPlayer();
+		reporter.Next("CreateUI:UILogin", 90);
+		reporter.Send("wait 1", "click landing_login");
+		reporter.Next("CreateUI:UISelectedRole", 60);
+		reporter.Send("wait 3", "click landing_login");
+		reporter.Next("CreateUI:UIMain", 90);
+		reporter.Send("wait 0.5", "quit");
+		string again = reporter.FinishPlayer();
+		Assert.Contains("[device] SdkUpExternData(Reporter, 1, 1, S1)", again);
+		Assert.DoesNotContain("SdkCreateRole", again);
+	}
+
+	// a Player with its own account and device on the shared stand-in, its package set to the channel
+	Programs Device(string account, int channel)
+	{
+		string config = Path.Combine(standIn.Server.Assets, "StreamingAssets", "config.txt");
+		File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "\"sdkPlatform\": *\\d+", "\"sdkPlatform\": " + channel));
+		string channelFile = Path.Combine(standIn.Server.Assets, "StreamingAssets", "channel.txt");
+		File.WriteAllText(channelFile, Regex.Replace(File.ReadAllText(channelFile), "\"(channelId|platformId)\": *\\d+", m => "\"" + m.Groups[1].Value + "\":" + channel));
+		return new Programs(standIn.Server, account);
+	}
+}
