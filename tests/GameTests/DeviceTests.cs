@@ -105,6 +105,33 @@ public class DeviceTests : IClassFixture<DeviceTests.StandIn>
 		Assert.DoesNotContain("SdkCreateRole", again);
 	}
 
+	[Fact]
+	public void GoingToTheBackgroundStopsTheCityLikeABattleAndUpdatesTheNotices()
+	{
+		Programs sleeper = Device("sleeper", 202);
+		sleeper.StartPlayer();
+		sleeper.Next("CreateUI:UILogin", 90);
+		// on the login screen: no battle to stop, the notices are written
+		sleeper.Send("wait 1", "pause 1", "wait 0.5", "screen", "click landing_login");
+		string login = sleeper.Next("CreateUI:UICreateRole", 60);
+		sleeper.Send("wait 3", "type Sleeper", "click landing_login");
+		sleeper.Next("CreateUI:UIMain", 90);
+		// in the city the pause opens the battle stop menu; a second pause while paused opens none
+		sleeper.Send("wait 1", "pause 2", "wait 0.5", "pause 1", "wait 0.5", "screen", "click battle_continue", "wait 0.5", "screen", "quit");
+		string city = sleeper.FinishPlayer();
+		Assert.Contains("[device] preferences push_count = 7", login);
+		Assert.Contains("window UIBase/UILogin", login);
+		Assert.DoesNotContain("UIBattleStop", login);
+		int stopped = city.IndexOf("CreateUI:UIBattleStop");
+		Assert.True(stopped > city.IndexOf("CreateUI:UIMain"));
+		Assert.Equal(stopped, city.LastIndexOf("CreateUI:UIBattleStop"));
+		Assert.Contains("button: battle_continue", city.Substring(stopped));
+		// continue closes it: the menu is on the first screen only, the city on both
+		Assert.Single(Regex.Matches(city, "window UIBase/UIBattleStop"));
+		Assert.Equal(2, Regex.Matches(city, "window MainBase/UIMain").Count);
+		Assert.DoesNotContain("OnTimeOut", city);
+	}
+
 	// a Player with its own account and device on the shared stand-in, its package set to the channel
 	Programs Device(string account, int channel)
 	{
