@@ -183,7 +183,7 @@ public class CPush : LSingleton<CPush>
 
     private void _MakePush(int index, long t)
     {
-        TimeSpan ts = TimeSpan.MaxValue;
+        TimeSpan ts = TimeSpan.FromSeconds(t);
         // Keys are "time" and "desc" followed by the slot index. The description text comes from
         // "pdesc" plus the index.
         LPhoneUtil.SetSharedPreferences("time" + index, ts.TotalMilliseconds.ToString());

@@ -132,6 +132,39 @@ public class DeviceTests : IClassFixture<DeviceTests.StandIn>
 		Assert.DoesNotContain("OnTimeOut", city);
 	}
 
+	[Fact]
+	public void ThePushInfoTheServerSendsAndTheGamesOwnNoticesAreKeptOnTheDevice()
+	{
+		Programs noticed = Device("noticed", 202);
+		noticed.ToMainScreen("Noticed");
+		noticed.Send("wait 1", "notices", "pause 1", "wait 0.5", "notices", "quit");
+		string log = noticed.FinishPlayer();
+		string tomorrow = DateTime.Today.AddDays(1).AddHours(10).ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
+		string afterTomorrow = DateTime.Today.AddDays(2).AddHours(10).ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
+		int first = log.IndexOf("[device] notices:");
+		int second = log.IndexOf("[device] notices:", first + 1);
+		Assert.True(first > 0 && second > first);
+		// on entering: the server's slot for a role made today; full stamina has none (time -1)
+		string entered = log.Substring(first, second - first);
+		Assert.Contains("[device] notice 7 at " + tomorrow + ": pdesc7", entered);
+		Assert.DoesNotContain("notice 6", entered);
+		Assert.DoesNotContain("notice 3", entered);
+		// in the background the game adds its title, count and its return notice
+		string paused = log.Substring(second);
+		Assert.Contains("[device] notices: title ", paused);
+		Assert.Contains(", count 7", paused);
+		Assert.Contains("[device] notice 3 at " + afterTomorrow + ": pdesc3", paused);
+		Assert.Contains("[device] notice 7 at " + tomorrow + ": pdesc7", paused);
+
+		// the device still holds them when the game starts again
+		noticed.StartPlayer();
+		noticed.Next("CreateUI:UILogin", 90);
+		noticed.Send("notices", "quit");
+		string kept = noticed.FinishPlayer();
+		Assert.Contains("[device] notice 3 at " + afterTomorrow + ": pdesc3", kept);
+		Assert.Contains("[device] notice 7 at " + tomorrow + ": pdesc7", kept);
+	}
+
 	// a Player with its own account and device on the shared stand-in, its package set to the channel
 	Programs Device(string account, int channel)
 	{
