@@ -68,10 +68,7 @@ class HttpStandIn
 			}
 			else if (path.StartsWith("/gamelog"))
 			{
-				string func;
-				form.TryGetValue("func", out func);
-				note = "func=" + func;
-				body = Encoding.UTF8.GetBytes("{\"retCode\":0}");
+				body = Encoding.UTF8.GetBytes(GameLog(form, out note));
 			}
 			else
 			{
@@ -97,6 +94,58 @@ class HttpStandIn
 		{
 			Console.WriteLine("[http] reply failed: " + e.Message);
 		}
+	}
+
+	// the game-log sink: logs what each post says; an action (gameOffLog) is taken for the role
+	// the token's account holds, and refused for a role it does not hold
+	static string GameLog(Dictionary<string, string> form, out string note)
+	{
+		string func = Field(form, "func");
+		note = "func=" + func;
+		int retCode = 0;
+		switch (func)
+		{
+		case "gameOffLog":
+			{
+				StandInAccount acc = StandInState.ByToken(Field(form, "token"));
+				int roleId;
+				int.TryParse(Field(form, "role_id"), out roleId);
+				StandInRole role = null;
+				if (acc != null)
+				{
+					lock (StandInState.Lock)
+					{
+						role = acc.roles.Find(r => r.id == roleId);
+					}
+				}
+				if (role == null)
+				{
+					retCode = 1;
+					note += " refused: no role " + roleId + " for this token";
+				}
+				else
+				{
+					note += " role " + role.id + " " + role.nick + " server " + Field(form, "server_id") + ": " + Field(form, "action_name") + " " + Field(form, "action_id") + " " + Field(form, "remark");
+				}
+			}
+			break;
+		case "gamePrvLog":
+			note += " device " + Field(form, "device_uuid") + ": " + Field(form, "action_name");
+			break;
+		case "markVersion":
+			note += " device " + Field(form, "device_uuid") + ": " + Field(form, "type") + " " + Field(form, "version");
+			break;
+		case "crashLog":
+			note += " " + Field(form, "errorlog").Length + " chars";
+			break;
+		}
+		return "{\"retCode\":" + retCode + "}";
+	}
+
+	static string Field(Dictionary<string, string> form, string key)
+	{
+		string v;
+		return form.TryGetValue(key, out v) ? v : "";
 	}
 
 	// query string and url-encoded form fields; other bodies are read and ignored

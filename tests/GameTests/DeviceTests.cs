@@ -165,6 +165,34 @@ public class DeviceTests : IClassFixture<DeviceTests.StandIn>
 		Assert.Contains("[device] notice 7 at " + tomorrow + ": pdesc7", kept);
 	}
 
+	[Fact]
+	public void TheGameLogReachesTheSinkWithTheRolesValuesAndLoginMilestonesOncePerDevice()
+	{
+		Programs logger = Device("logger", 202);
+		int from = standIn.Log().Length;
+		logger.ToMainScreen("Logger");
+		logger.Send("wait 1", "quit");
+		logger.FinishPlayer();
+		string first = standIn.Log().Substring(from);
+		Assert.Matches("func=gameOffLog role \\d+ Logger server 1: enter_scene_start 1000", first);
+		Assert.Contains(": start_game", first);
+		Assert.Contains(": create_role_end", first);
+
+		// the same device again: the role's actions are logged, the milestones are not sent twice
+		from = standIn.Log().Length;
+		logger.StartPlayer();
+		logger.Next("CreateUI:UILogin", 90);
+		logger.Send("wait 1", "click landing_login");
+		logger.Next("CreateUI:UISelectedRole", 60);
+		logger.Send("wait 3", "click landing_login");
+		logger.Next("CreateUI:UIMain", 90);
+		logger.Send("wait 1", "quit");
+		logger.FinishPlayer();
+		string again = standIn.Log().Substring(from);
+		Assert.Matches("func=gameOffLog role \\d+ Logger server 1: enter_scene_start 1000", again);
+		Assert.DoesNotContain("func=gamePrvLog", again);
+	}
+
 	// a Player with its own account and device on the shared stand-in, its package set to the channel
 	Programs Device(string account, int channel)
 	{
