@@ -1,8 +1,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -24,8 +22,7 @@ public class DeviceTests : IClassFixture<DeviceTests.StandIn>
 		// what the stand-in printed so far (the game-log sink's lines)
 		public string Log()
 		{
-			StringBuilder log = (StringBuilder)typeof(Programs).GetField("serverLog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server);
-			lock (log) return log.ToString();
+			return Server.ServerLog();
 		}
 
 		public void Dispose()

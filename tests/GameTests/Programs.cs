@@ -45,6 +45,12 @@ public sealed class Programs : IDisposable
 		Until(() => Log(serverLog).Contains("[server] center"), 30);
 	}
 
+	// What the stand-in printed so far.
+	public string ServerLog()
+	{
+		return Log(serverLog);
+	}
+
 	public void StopServer()
 	{
 		if (server != null && !server.HasExited)
