@@ -1,0 +1,562 @@
+// Stand-in for the game server's growth side: the role's attributes and combat, the bag's acts (wear,
+// use, sell, open boxes), equipment, fashion and the wing. Each reply is computed from the request,
+// the tables and the role's state kept here.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using LitJson;
+using SoulProtocol;
+
+partial class StandInRole
+{
+	// the starting gear and items were put in the bag (first entry into the world)
+	public bool growthGiven;
+}
+
+partial class GateSession
+{
+	// refusals of the growth side, named in ErrorStr.csv
+	public const int ERR_CAREER = -10011;		// gear of another career
+	public const int ERR_SLOT = -10012;			// no such gear slot
+	public const int ERR_LEVEL = -10013;		// the role's level is too low
+	public const int ERR_NO_ITEM = -12001;		// no such item in the bag
+	public const int ERR_GOLD = -12002;			// too little gold
+	public const int ERR_MATERIAL = -12003;		// too little material
+	public const int ERR_BAG_FULL = -12004;		// no room in the bag
+	public const int ERR_DIAMOND = -12005;		// too few diamonds
+	public const int ERR_LIMIT = -12006;		// at the table's limit
+
+	// what a new role is given on its first entry into the world: item type and amount
+	static readonly int[,] StartItems = {
+		{ 1101700101, 1 },	// Iron Sword
+		{ 1101700201, 1 },	// Steel Sword
+		{ 1104700101, 1 },	// Iron Helm
+		{ 1105700101, 1 },	// Knight Plate (level 10)
+		{ 1300001001, 5 },	// Gold Pouch
+		{ 1300001002, 5 },	// Exp Potion
+		{ 1300000001, 10 },	// Old Bone
+		{ 1300000002, 6 },	// Wolf Fang
+		{ 1303001001, 3 },	// Bronze Box
+		{ 1303001002, 2 },	// Silver Box
+		{ 1304000001, 4 },	// Box Key
+	};
+
+	// SCommon.Attr 1..16 by their column names in Actor.csv and WingLevel.csv
+	static readonly string[] AttrActorColumn = { "", "hp", "mp", "patk", "pdef", "matk", "mdef", "crit", "parry", "weakdef", "weakatk", "natureatk", "naturedef", "holyatk", "holydef", "darkatk", "darkdef" };
+	static readonly string[] AttrKey = { "", "hpmax", "mpmax", "patk", "pdef", "matk", "mdef", "crit", "parry", "weakdef", "weakatk", "natureatk", "naturedef", "holyatk", "holydef", "darkatk", "darkdef" };
+	// the client's combat weights of attributes 1..10
+	static readonly float[] CombatWeight = { 0, 0.2f, 0, 1, 1, 1, 1, 1.5f, 1.5f, 1.5f, 1.5f };
+
+	static readonly Random growthRnd = new Random();
+
+	partial void RegisterGrowth()
+	{
+		onEnterWorld.Add(GrowthEnterWorld);
+		handlers[SMsgDefine.MSG_PACK_MOVE] = body => PackMove(Parse<PackageMoveReq>(body));
+		handlers[SMsgDefine.MSG_PACK_REMOVE] = body => PackRemove(Parse<PackageRemoveReq>(body));
+		handlers[SMsgDefine.MSG_PACK_USE] = body => PackUse(Parse<UseItemReq>(body));
+		handlers[SMsgDefine.MSG_SELL_ITEM] = body => PackSell(Parse<SellItemReq>(body));
+		handlers[SMsgDefine.MSG_CLICK_ITEM] = body => PackClick(Parse<ClickItemReq>(body));
+		handlers[SMsgDefine.MSG_ITEMUSE_BOX] = body => PackOpenBox(Parse<UseItemBoxReq>(body));
+	}
+
+	void GrowthEnterWorld()
+	{
+		bool give = false;
+		lock (StandInState.Lock)
+		{
+			if (!role.growthGiven)
+			{
+				role.growthGiven = true;
+				give = true;
+			}
+		}
+		if (give)
+		{
+			for (int i = 0; i < StartItems.GetLength(0); i++)
+			{
+				GiveGrowthItem(StartItems[i, 0], StartItems[i, 1]);
+			}
+		}
+		SendAttrs();
+	}
+
+	// GiveItem, and gear gets its empty stone holes (Equipment.csv hole), sent as an update
+	bool GiveGrowthItem(int itemType, int amount)
+	{
+		if (!GiveItem(itemType, amount))
+		{
+			return false;
+		}
+		int holes = Tables.Int(Tables.Row("Equipment", itemType), "hole");
+		if (itemType / 100000000 != 11 || holes == 0)
+		{
+			return true;
+		}
+		PackageUpdateMsg update = new PackageUpdateMsg();
+		lock (StandInState.Lock)
+		{
+			foreach (Item i in role.bag)
+			{
+				if (i.itemType == itemType && i.holes.Count == 0)
+				{
+					for (int h = 1; h <= holes; h++)
+					{
+						i.holes.Add(new Item.Hole { index = h, id = 0 });
+					}
+					update.items.Add(i);
+				}
+			}
+		}
+		if (update.items.Count > 0)
+		{
+			Send(SMsgDefine.RSP_PACK_UPDATE, update);
+		}
+		return true;
+	}
+
+	// how many of an item type the bag holds
+	int CountItem(int itemType)
+	{
+		int n = 0;
+		lock (StandInState.Lock)
+		{
+			foreach (Item i in role.bag)
+			{
+				if (i.itemType == itemType)
+				{
+					n += i.amount;
+				}
+			}
+		}
+		return n;
+	}
+
+	// takes amount of an item type from its stacks; false, with nothing taken, when the bag holds fewer
+	bool TakeItemType(int itemType, int amount)
+	{
+		if (amount <= 0 || CountItem(itemType) < amount)
+		{
+			return amount == 0;
+		}
+		while (amount > 0)
+		{
+			Item stack;
+			lock (StandInState.Lock)
+			{
+				stack = role.bag.Find(i => i.itemType == itemType);
+			}
+			int take = Math.Min(stack.amount, amount);
+			TakeItem(stack.packageId, take);
+			amount -= take;
+		}
+		return true;
+	}
+
+	// the bag item or worn gear at a package id
+	Item FindGrowthItem(int packageId)
+	{
+		lock (StandInState.Lock)
+		{
+			return packageId / 1000 == 3 ? role.worn.Find(i => i.packageId == packageId) : role.bag.Find(i => i.packageId == packageId);
+		}
+	}
+
+	static int ItemInt(int itemType, string column)
+	{
+		return Tables.Int(Tables.Row("Item", itemType), column);
+	}
+
+	static string Cell(Dictionary<string, string> row, string column)
+	{
+		string v;
+		return row != null && row.TryGetValue(column, out v) ? v : "";
+	}
+
+	// a cell holding JSON; null when empty
+	static JsonData JsonCell(Dictionary<string, string> row, string column)
+	{
+		string v = Cell(row, column).Trim();
+		return v.Length == 0 ? null : JsonMapper.ToObject(v);
+	}
+
+	// the first number of a list cell such as [200]; 0 when empty
+	static int FirstOf(Dictionary<string, string> row, string column)
+	{
+		JsonData d = JsonCell(row, column);
+		return d != null && d.IsArray && d.Count > 0 ? (int)d[0] : 0;
+	}
+
+	// one weighted draw from an items cell [{"id":..,"w":..,"num":..}]: item type and amount
+	static int[] Draw(JsonData items)
+	{
+		int total = 0;
+		for (int i = 0; i < items.Count; i++)
+		{
+			total += (int)items[i]["w"];
+		}
+		int r;
+		lock (growthRnd)
+		{
+			r = growthRnd.Next(Math.Max(1, total));
+		}
+		for (int i = 0; i < items.Count; i++)
+		{
+			r -= (int)items[i]["w"];
+			if (r < 0 || i == items.Count - 1)
+			{
+				return new int[] { (int)items[i]["id"], (int)items[i]["num"] };
+			}
+		}
+		return new int[] { 0, 0 };
+	}
+
+	#region attributes
+	// the role's attributes 1..16: its career's row of Actor.csv, its worn gear (base + star value x
+	// stars, a tenth column every ten stars) and each group's additions
+	float[] RoleAttrs()
+	{
+		float[] a = new float[17];
+		Dictionary<string, string> actor = Tables.Row("Actor", role.career);
+		for (int k = 1; k <= 16; k++)
+		{
+			a[k] = Tables.Int(actor, AttrActorColumn[k]);
+		}
+		lock (StandInState.Lock)
+		{
+			foreach (Item gear in role.worn)
+			{
+				AddGearAttrs(a, gear);
+			}
+		}
+		AddGrowthAttrs(a);
+		return a;
+	}
+
+	static void AddGearAttrs(float[] a, Item gear)
+	{
+		Dictionary<string, string> eq = Tables.Row("Equipment", gear.itemType);
+		int n = Tables.Int(eq, "b_num");
+		for (int i = 1; i <= n; i++)
+		{
+			int t = Tables.Int(eq, "b_type" + i);
+			if (t >= 1 && t <= 16)
+			{
+				a[t] += Num(Cell(eq, "b_value" + i)) + Num(Cell(eq, "s_value" + i)) * gear.level;
+			}
+		}
+		int t10 = Tables.Int(eq, "b_type10");
+		if (gear.level >= 10 && t10 >= 1 && t10 <= 16)
+		{
+			a[t10] += Num(Cell(eq, "b_value10")) + Num(Cell(eq, "s_value10")) * (gear.level / 10);
+		}
+		foreach (Item.Hole h in gear.holes)
+		{
+			if (h.id != 0)
+			{
+				Dictionary<string, string> stone = Tables.Row("Equipment", h.id);
+				int st = Tables.Int(stone, "b_type1");
+				if (st >= 1 && st <= 16)
+				{
+					a[st] += Num(Cell(stone, "b_value1"));
+				}
+			}
+		}
+	}
+
+	// the wing's level adds its WingLevel.csv attributes
+	void AddGrowthAttrs(float[] a)
+	{
+		AddWingAttrs(a);
+	}
+
+	static float Num(string v)
+	{
+		float f;
+		return float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : 0;
+	}
+
+	static int Combat(float[] a)
+	{
+		float sum = 0;
+		for (int k = 1; k < CombatWeight.Length; k++)
+		{
+			sum += a[k] * CombatWeight[k];
+		}
+		return (int)sum;
+	}
+
+	// the role's attributes (RSP_ATTRS_UPDATE) and combat (RSP_REFRESH_COMBAT) as computed now
+	void SendAttrs()
+	{
+		float[] a = RoleAttrs();
+		PActorAttr msg = new PActorAttr();
+		msg.hpmax = msg.hp = (int)a[1];
+		msg.mpmax = msg.mp = (int)a[2];
+		msg.patk = (int)a[3];
+		msg.pdef = (int)a[4];
+		msg.matk = (int)a[5];
+		msg.mdef = (int)a[6];
+		msg.crit = (int)a[7];
+		msg.parry = (int)a[8];
+		msg.weakdef = (int)a[9];
+		msg.weakatk = (int)a[10];
+		msg.natureatk = (int)a[11];
+		msg.naturedef = (int)a[12];
+		msg.holyatk = (int)a[13];
+		msg.holydef = (int)a[14];
+		msg.darkatk = (int)a[15];
+		msg.darkdef = (int)a[16];
+		Dictionary<string, string> actor = Tables.Row("Actor", role.career);
+		msg.spmax = msg.sp = Tables.Int(actor, "sp");
+		msg.hit = Tables.Int(actor, "hit");
+		msg.dodge = Tables.Int(actor, "dodge");
+		msg.speed = -1;
+		msg.level = (int)role.level;
+		msg.exp = role.exp;
+		Send(SMsgDefine.RSP_ATTRS_UPDATE, msg);
+		RefreshCombatMsg combat = new RefreshCombatMsg();
+		combat.who = 1;
+		combat.combat = (uint)Combat(a);
+		Send(SMsgDefine.RSP_REFRESH_COMBAT, combat);
+	}
+	#endregion
+
+	#region bag
+	// wear a bag piece in its slot (3001..3006); what the slot held goes to the bag slot it came from.
+	// The client has moved it already; a refusal sends the bag again as the stand-in keeps it.
+	void PackMove(PackageMoveReq req)
+	{
+		int refuse = 0;
+		lock (StandInState.Lock)
+		{
+			Item item = role.bag.Find(i => i.packageId == req.from);
+			int slot = req.to - 3000;
+			if (item == null)
+			{
+				refuse = ERR_NO_ITEM;
+			}
+			else if (item.itemType / 100000000 != 11 || slot < 1 || slot > 6 || item.itemType / 1000000 % 100 != slot)
+			{
+				refuse = ERR_SLOT;
+			}
+			else if ((item.itemType / 100000 % 10 & (int)role.career) == 0)
+			{
+				refuse = ERR_CAREER;
+			}
+			else if (ItemInt(item.itemType, "lv") > role.level)
+			{
+				refuse = ERR_LEVEL;
+			}
+			else
+			{
+				Item old = role.worn.Find(i => i.packageId == req.to);
+				role.bag.Remove(item);
+				item.packageId = req.to;
+				role.worn.Add(item);
+				if (old != null)
+				{
+					role.worn.Remove(old);
+					old.packageId = req.from;
+					role.bag.Add(old);
+				}
+			}
+		}
+		if (refuse != 0)
+		{
+			SendError(RSP_ERROR_CODE, refuse, "move refused");
+			SendPackInfo();
+			return;
+		}
+		SendAttrs();
+	}
+
+	// the client took num of an item type out of its bag
+	void PackRemove(PackageRemoveReq req)
+	{
+		if (!TakeItemType(req.item, req.num))
+		{
+			SendError(RSP_ERROR_CODE, ERR_NO_ITEM, "remove refused");
+		}
+	}
+
+	// use num of a bag item with an effect (ItemEffect.csv): its gold, exp, diamonds, stamina and a draw
+	// from its items per use; its cost items are taken first
+	void PackUse(UseItemReq req)
+	{
+		Item item = FindGrowthItem(req.pos);
+		Dictionary<string, string> effect = item == null ? null : Tables.Row("ItemEffect", item.itemType);
+		if (item == null || effect == null || req.num <= 0 || item.amount < req.num)
+		{
+			SendError(RSP_ERROR_CODE, ERR_NO_ITEM, "use refused");
+			return;
+		}
+		JsonData cost = JsonCell(effect, "cost");
+		if (cost != null)
+		{
+			foreach (string key in cost.Keys)
+			{
+				if (CountItem(int.Parse(key)) < (int)cost[key] * req.num)
+				{
+					SendError(RSP_ERROR_CODE, ERR_MATERIAL, "use refused");
+					return;
+				}
+			}
+		}
+		JsonData items = JsonCell(effect, "items");
+		int slotsFree;
+		lock (StandInState.Lock)
+		{
+			slotsFree = StandInState.BagSize - role.bag.Count;
+		}
+		if (items != null && items.Count > 0 && slotsFree < Tables.Int(effect, "num"))
+		{
+			SendError(RSP_ERROR_CODE, ERR_BAG_FULL, "use refused");
+			return;
+		}
+		TakeItem(req.pos, req.num);
+		if (cost != null)
+		{
+			foreach (string key in cost.Keys)
+			{
+				TakeItemType(int.Parse(key), (int)cost[key] * req.num);
+			}
+		}
+		UseItemMsg msg = new UseItemMsg();
+		msg.gold = FirstOf(effect, "gold") * req.num;
+		msg.exp = FirstOf(effect, "exp") * req.num;
+		msg.diamond = FirstOf(effect, "diamond") * req.num;
+		msg.energy = FirstOf(effect, "energy") * req.num;
+		lock (StandInState.Lock)
+		{
+			role.gold += msg.gold;
+			role.exp += msg.exp;
+			role.diamond += msg.diamond;
+			role.ep += msg.energy;
+		}
+		if (items != null && items.Count > 0)
+		{
+			for (int n = 0; n < req.num; n++)
+			{
+				int[] got = Draw(items);
+				if (GiveGrowthItem(got[0], got[1]))
+				{
+					msg.items.Add(new UseItemMsg.Item { id = got[0], num = got[1] });
+				}
+			}
+		}
+		Send(SMsgDefine.RSP_PACK_USE_ITEM, msg);
+		SendEconomy();
+		if (msg.exp != 0)
+		{
+			SendAttrs();
+		}
+	}
+
+	// sell num of a bag item for its Item.csv price each
+	void PackSell(SellItemReq req)
+	{
+		Item item = FindGrowthItem(req.pos);
+		if (item == null || req.pos / 1000 != 1 || req.num <= 0 || item.amount < req.num)
+		{
+			SendError(RSP_ERROR_CODE, ERR_NO_ITEM, "sell refused");
+			return;
+		}
+		int money = ItemInt(item.itemType, "price") * req.num;
+		TakeItem(req.pos, req.num);
+		lock (StandInState.Lock)
+		{
+			role.gold += money;
+		}
+		SellItemMsg msg = new SellItemMsg();
+		msg.money = money;
+		Send(SMsgDefine.RSP_PACK_SELL_ITEM, msg);
+		SendEconomy();
+	}
+
+	// the bag items (one, or all) seen: their "new" mark goes
+	void PackClick(ClickItemReq req)
+	{
+		ClickItemMsg msg = new ClickItemMsg();
+		lock (StandInState.Lock)
+		{
+			foreach (Item i in role.bag)
+			{
+				if (i.click == 0 && (req.all == 1 || i.packageId == req.pos))
+				{
+					i.click = 1;
+					msg.pos.Add(i.packageId);
+				}
+			}
+		}
+		Send(SMsgDefine.RSP_PACK_CLICK_ITEM, msg);
+	}
+
+	// open num boxes of a type: each takes a box and its key (ItemEffect.csv cost), a missing one paid
+	// in diamonds at its Item.csv Diamondprices, and draws one reward from the box's items
+	void PackOpenBox(UseItemBoxReq req)
+	{
+		Dictionary<string, string> effect = Tables.Row("ItemEffect", req.id);
+		JsonData cost = JsonCell(effect, "cost");
+		JsonData items = JsonCell(effect, "items");
+		if (effect == null || req.num <= 0 || items == null || items.Count == 0 || req.id % 10000000 / 1000000 != 3)
+		{
+			SendError(RSP_ERROR_CODE, ERR_NO_ITEM, "box refused");
+			return;
+		}
+		int keyType = 0, keyPer = 0;
+		if (cost != null)
+		{
+			foreach (string key in cost.Keys)
+			{
+				keyType = int.Parse(key);
+				keyPer = (int)cost[key];
+			}
+		}
+		int boxes = Math.Min(CountItem(req.id), req.num);
+		int keys = Math.Min(keyType == 0 ? 0 : CountItem(keyType), keyPer * req.num);
+		int diamonds = (req.num - boxes) * ItemInt(req.id, "Diamondprices") + (keyPer * req.num - keys) * ItemInt(keyType, "Diamondprices");
+		int slotsFree;
+		lock (StandInState.Lock)
+		{
+			slotsFree = StandInState.BagSize - role.bag.Count;
+			if (diamonds > role.diamond)
+			{
+				slotsFree = -1;
+			}
+		}
+		if (slotsFree < 0)
+		{
+			SendError(RSP_ERROR_CODE, ERR_DIAMOND, "box refused");
+			return;
+		}
+		if (slotsFree < req.num * Math.Max(1, Tables.Int(effect, "num")))
+		{
+			SendError(RSP_ERROR_CODE, ERR_BAG_FULL, "box refused");
+			return;
+		}
+		TakeItemType(req.id, boxes);
+		TakeItemType(keyType, keys);
+		lock (StandInState.Lock)
+		{
+			role.diamond -= diamonds;
+		}
+		UseItemBoxMsg msg = new UseItemBoxMsg();
+		for (int n = 0; n < req.num; n++)
+		{
+			int[] got = Draw(items);
+			GiveGrowthItem(got[0], got[1]);
+			msg.items.Add(new UseItemBoxMsg.Item { id = got[0], num = got[1] });
+		}
+		Send(SMsgDefine.RSP_PACK_USE_BOX, msg);
+		if (diamonds > 0)
+		{
+			SendEconomy();
+		}
+	}
+	#endregion
+
+	void AddWingAttrs(float[] a)
+	{
+	}
+}

@@ -1,0 +1,118 @@
+using System;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// One stand-in and one Player, walked to UIMain as a new user, shared by the growth jobs' tests.
+public sealed class GrowthRun : IDisposable
+{
+	public readonly Programs Programs = new Programs();
+
+	public GrowthRun()
+	{
+		Programs.StartServer();
+		Assert.Contains("CreateUI:UIMain", Programs.ToMainScreen("Grower"));
+		Programs.Send("wait 3");
+	}
+
+	public void Dispose()
+	{
+		Programs.Send("quit");
+		Programs.FinishPlayer();
+		Programs.Dispose();
+	}
+}
+
+// The role's growth from UIMain: role sheet and bag, equipment, wardrobe, wing. Each test starts and
+// ends on UIMain, and uses items the others leave alone.
+public class GrowthTests : IClassFixture<GrowthRun>
+{
+	readonly Programs programs;
+
+	public GrowthTests(GrowthRun run)
+	{
+		programs = run.Programs;
+	}
+
+	// runs the commands, then prints the screen; what the Player printed up to its end
+	string Screen(params string[] commands)
+	{
+		programs.Send(commands);
+		programs.Send("screen", "-");
+		return programs.Next("commands: screen |", 60).Replace("\r", "");
+	}
+
+	static int Number(string screen, string pattern)
+	{
+		Match m = Regex.Match(screen, pattern);
+		Assert.True(m.Success, pattern + " not in\n" + screen);
+		return int.Parse(m.Groups[1].Value);
+	}
+
+	// the gold the open screen's money bar shows
+	static int Gold(string screen)
+	{
+		return Number(screen, "button: (\\d+)  \\[None_1053_-1_-1\\]");
+	}
+
+	// the value after an attribute's name on the role tab
+	static int Attr(string screen, string name)
+	{
+		return Number(screen, "label: " + name + "colon\n  label: (\\d+)\n");
+	}
+
+	[Fact]
+	public void TheBagListsTheStandInsItemsAndWearsUsesSellsAndOpensBoxes()
+	{
+		string bag = Screen("click None_1049_-1_-1", "click Package", "wait 1");
+		Assert.Contains("window UIBase/UIBaseSystem", bag);
+		// the bag from the stand-in: swords, pouches, boxes
+		Assert.Contains("[None_6007_41001_6032]", bag);
+		Assert.Contains("[None_6006_41002_6032]", bag);
+		Assert.Contains("[None_6007_41011_6032]", bag);
+		Assert.Contains("[None_6007_41021_6032]", bag);
+
+		// the role tab shows the attributes the stand-in sent; a sword adds its attack, a better one
+		// takes its slot and sends the first back to the bag
+		int patk = Attr(Screen("click funcRole"), "patk");
+		string role = Screen("click funcPackage", "click None_6007_41001_6032", "wait 0.5", "click equipBtn", "wait 0.5", "click funcRole");
+		Assert.Equal(patk + 20, Attr(role, "patk"));
+		Assert.Contains("[None_6007_41001_-1]", role);
+		role = Screen("click funcPackage", "click None_6006_41002_6032", "wait 0.5", "click equipBtn", "wait 0.5", "click funcRole");
+		Assert.Equal(patk + 35, Attr(role, "patk"));
+		Assert.Contains("[None_6006_41002_-1]", role);
+		Assert.DoesNotContain("[None_6007_41001_-1]", role);
+		bag = Screen("click funcPackage", "wait 1.5");
+		Assert.Contains("[None_6007_41001_6032]", bag);
+
+		// use two gold pouches: 200 gold each, two fewer in the bag
+		int gold = Gold(bag);
+		int pouches = Number(bag, "button: (\\d+)  \\[None_6007_41011_6032\\]");
+		bag = Screen("click None_6007_41011_6032", "wait 0.5", "click useBtn", "wait 0.5", "type 2", "click useBtn", "wait 1.5");
+		Assert.Contains("label: progress_getgold400", bag);
+		Assert.Equal(gold + 400, Gold(bag));
+		Assert.Equal(pouches - 2, Number(bag, "button: (\\d+)  \\[None_6007_41011_6032\\]"));
+
+		// sell two wolf fangs at 25 each
+		int fangs = Number(bag, "button: (\\d+)  \\[None_6031_41014_6032\\]");
+		bag = Screen("click None_6031_41014_6032", "wait 0.5", "click sellBtn", "wait 0.5", "type 2", "click sellBtn", "wait 1.5");
+		Assert.Contains("label: SellMoney50", bag);
+		Assert.Equal(gold + 450, Gold(bag));
+		Assert.Equal(fangs - 2, Number(bag, "button: (\\d+)  \\[None_6031_41014_6032\\]"));
+
+		// open a bronze box with a key: one box and one key fewer, and its reward shown
+		string box = Screen("click None_6007_41021_6032", "wait 0.5", "click useBtn", "wait 1");
+		Assert.Contains("window UIBase/UIOpenBox", box);
+		int boxes = Number(box, "label: box_left_tip (\\d+)");
+		int keys = Number(box, "label: (\\d+)\n  button: box_common_open");
+		box = Screen("click box_common_open", "wait 7");
+		Assert.Equal(boxes - 1, Number(box, "label: box_left_tip (\\d+)"));
+		Assert.Equal(keys - 1, Number(box, "label: (\\d+)\n  button: box_again_open"));
+		Assert.Matches("label: (Old Bone|Wolf Fang)\n  label: ItemAmount", box);
+
+		// gear above the role's level is refused with the code's message, and stays in the bag
+		bag = Screen("click None_3222_-1_-1", "wait 1", "click None_1049_-1_-1", "click Package", "wait 1", "click None_6008_41004_6032", "wait 0.5", "click equipBtn", "wait 0.3");
+		Assert.Contains("window PanelBase/error tips\n  label: error -10013", bag);
+		Assert.Contains("[None_6008_41004_6032]", bag);
+		Screen("wait 2", "click None_3056_-1_-1", "wait 1");
+	}
+}
