@@ -26,19 +26,23 @@ partial class GateSession
 	public const int ERR_DIAMOND = -12005;		// too few diamonds
 	public const int ERR_LIMIT = -12006;		// at the table's limit
 
-	// what a new role is given on its first entry into the world: item type and amount
+	// what a new role is given on its first entry into the world: item type and amount (no more
+	// stacks than the bag's first page shows, 16)
 	static readonly int[,] StartItems = {
 		{ 1101700101, 1 },	// Iron Sword
 		{ 1101700201, 1 },	// Steel Sword
 		{ 1104700101, 1 },	// Iron Helm
 		{ 1105700101, 1 },	// Knight Plate (level 10)
 		{ 1300001001, 5 },	// Gold Pouch
-		{ 1300001002, 5 },	// Exp Potion
-		{ 1300000001, 10 },	// Old Bone
 		{ 1300000002, 6 },	// Wolf Fang
 		{ 1303001001, 3 },	// Bronze Box
 		{ 1303001002, 2 },	// Silver Box
 		{ 1304000001, 4 },	// Box Key
+		{ 1102700101, 1 },	// Bronze Ring
+		{ 1300000101, 2 },	// Star Stone
+		{ 1300000102, 6 },	// Smith Ore (forge, advance, refine)
+		{ 1210300001, 7 },	// Ruby Lv1
+		{ 1200400001, 4 },	// Jade Lv1
 	};
 
 	// SCommon.Attr 1..16 by their column names in Actor.csv and WingLevel.csv
@@ -58,6 +62,14 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_SELL_ITEM] = body => PackSell(Parse<SellItemReq>(body));
 		handlers[SMsgDefine.MSG_CLICK_ITEM] = body => PackClick(Parse<ClickItemReq>(body));
 		handlers[SMsgDefine.MSG_ITEMUSE_BOX] = body => PackOpenBox(Parse<UseItemBoxReq>(body));
+		handlers[SMsgDefine.MSG_EQUIP_STARUP] = body => EquipStarup(Parse<StarupReq>(body));
+		handlers[SMsgDefine.MSG_EQUIP_FORGE] = body => EquipChange(Parse<ForgeReq>(body).pos, 1600000000, SMsgDefine.RSP_EQUIPMENT_FORGE);
+		handlers[SMsgDefine.MSG_EQUIP_ADVANCE] = body => EquipChange(Parse<AdvanceReq>(body).pos, 1800000000, SMsgDefine.RSP_EQUIPMENT_ADVANCE);
+		handlers[SMsgDefine.MSG_EQUIP_REFINE] = body => EquipChange(Parse<RefineReq>(body).pos, 1700000000, SMsgDefine.RSP_EQUIPMENT_REFINE);
+		handlers[SMsgDefine.MSG_EQUIP_INLAY] = body => EquipInlay(Parse<InlayReq>(body));
+		handlers[SMsgDefine.MSG_EQUIP_ERASE] = body => EquipErase(Parse<EraseReq>(body));
+		handlers[SMsgDefine.MSG_STONE_UPGRADE] = body => StoneUpgrade(Parse<StoneUpgradeReq>(body));
+		handlers[SMsgDefine.MSG_STONE_PRODUCT] = body => StoneProduct(Parse<ProductReq>(body));
 	}
 
 	void GrowthEnterWorld()
@@ -553,6 +565,293 @@ partial class GateSession
 		{
 			SendEconomy();
 		}
+	}
+	#endregion
+
+	#region equipment
+	// pays a MakingUse.csv row: its gold (res_value) and its materials m1..m_count from the bag; false,
+	// with the refusal sent and nothing taken, when the role has too little
+	bool PayMaking(Dictionary<string, string> row, int times, ushort errorId)
+	{
+		int gold = Tables.Int(row, "res_value") * times;
+		int count = Tables.Int(row, "m_count");
+		if (role.gold < gold)
+		{
+			SendError(errorId, ERR_GOLD, "too little gold");
+			return false;
+		}
+		for (int i = 1; i <= count; i++)
+		{
+			if (CountItem(Tables.Int(row, "m" + i)) < Tables.Int(row, "m_value" + i) * times)
+			{
+				SendError(errorId, ERR_MATERIAL, "too little material");
+				return false;
+			}
+		}
+		for (int i = 1; i <= count; i++)
+		{
+			TakeItemType(Tables.Int(row, "m" + i), Tables.Int(row, "m_value" + i) * times);
+		}
+		lock (StandInState.Lock)
+		{
+			role.gold -= gold;
+		}
+		SendEconomy();
+		return true;
+	}
+
+	// the gear piece changed: the client's copy (bag or worn) and, when worn, the role's attributes
+	void GearChanged(Item gear)
+	{
+		PackageUpdateMsg update = new PackageUpdateMsg();
+		update.items.Add(gear);
+		Send(SMsgDefine.RSP_PACK_UPDATE, update);
+		if (gear.packageId / 1000 == 3)
+		{
+			SendAttrs();
+		}
+	}
+
+	// one star more (MakingUse.csv row 10000 + stars + 1), up to the role's level
+	void EquipStarup(StarupReq req)
+	{
+		Item gear = FindGrowthItem(req.pos);
+		if (gear == null || req.owner != 0 || gear.itemType / 100000000 != 11)
+		{
+			SendError(RSP_ERROR_CODE, ERR_NO_ITEM, "star-up refused");
+			return;
+		}
+		Dictionary<string, string> row = Tables.Row("MakingUse", gear.level + 10001);
+		if (gear.level >= role.level || row == null)
+		{
+			SendError(RSP_ERROR_CODE, ERR_LIMIT, "star-up refused");
+			return;
+		}
+		if (!PayMaking(row, 1, RSP_ERROR_CODE))
+		{
+			return;
+		}
+		StarupMsg msg = new StarupMsg();
+		lock (StandInState.Lock)
+		{
+			gear.level++;
+			msg.pos = gear.packageId;
+			msg.level = gear.level;
+			foreach (Item.Hole h in gear.holes)
+			{
+				msg.holes.Add(new StarupMsg.Hole { index = h.index, id = h.id });
+			}
+		}
+		Send(SMsgDefine.RSP_EQUIPMENT_STARUP, msg);
+		if (gear.packageId / 1000 == 3)
+		{
+			SendAttrs();
+		}
+	}
+
+	// forge, advance or refine: the gear becomes its MakingUse.csv row's equip (row id mask + type %
+	// 100000000), keeping its stars and stones
+	void EquipChange(int pos, int mask, ushort replyId)
+	{
+		Item gear = FindGrowthItem(pos);
+		Dictionary<string, string> row = gear == null ? null : Tables.Row("MakingUse", (long)mask + gear.itemType % 100000000);
+		int next = Tables.Int(row, "equip");
+		if (gear == null || row == null || Tables.Row("Item", next) == null)
+		{
+			SendError(RSP_ERROR_CODE, ERR_LIMIT, "equipment refused");
+			return;
+		}
+		if (ItemInt(next, "lv") > role.level)
+		{
+			SendError(RSP_ERROR_CODE, ERR_LEVEL, "equipment refused");
+			return;
+		}
+		if (!PayMaking(row, 1, RSP_ERROR_CODE))
+		{
+			return;
+		}
+		lock (StandInState.Lock)
+		{
+			gear.itemType = next;
+		}
+		GearChanged(gear);
+		if (replyId == SMsgDefine.RSP_EQUIPMENT_ADVANCE)
+		{
+			AdvanceMsg msg = new AdvanceMsg();
+			msg.pos = pos;
+			lock (StandInState.Lock)
+			{
+				foreach (Item.Hole h in gear.holes)
+				{
+					msg.holes.Add(new AdvanceMsg.Hole { index = h.index, id = h.id });
+				}
+			}
+			Send(replyId, msg);
+		}
+		else if (replyId == SMsgDefine.RSP_EQUIPMENT_FORGE)
+		{
+			Send(replyId, new ForgeMsg { pos = pos });
+		}
+		else
+		{
+			Send(replyId, new RefineMsg { pos = pos });
+		}
+	}
+
+	// attack stones (digit 8 of the id 1) go in attack gear (parts 1-3), the others in the rest
+	static bool IsAttack(int itemType)
+	{
+		return itemType / 100000000 == 12 ? itemType % 100000000 / 10000000 == 1 : itemType % 100000000 / 1000000 % 10 <= 3;
+	}
+
+	// a bag stone set in an empty hole of the gear
+	void EquipInlay(InlayReq req)
+	{
+		Item gear = FindGrowthItem(req.pos);
+		Item stone = FindGrowthItem(req.stone);
+		Item.Hole hole = gear == null ? null : gear.holes.Find(h => h.index == req.index);
+		if (hole == null || hole.id != 0 || stone == null || stone.itemType / 100000000 != 12 || IsAttack(stone.itemType) != IsAttack(gear.itemType))
+		{
+			SendError(RSP_ERROR_CODE, ERR_SLOT, "inlay refused");
+			return;
+		}
+		int stoneType = stone.itemType;
+		TakeItem(req.stone, 1);
+		InlayMsg msg = new InlayMsg();
+		lock (StandInState.Lock)
+		{
+			hole.id = stoneType;
+			msg.pos = req.pos;
+			foreach (Item.Hole h in gear.holes)
+			{
+				msg.holes.Add(new InlayMsg.Hole { index = h.index, id = h.id });
+			}
+		}
+		GearChanged(gear);
+		Send(SMsgDefine.RSP_EQUIPMENT_INLAY, msg);
+	}
+
+	// the stone in a hole back to the bag, for the gold of MakingUse.csv row 40000 + its level
+	void EquipErase(EraseReq req)
+	{
+		Item gear = FindGrowthItem(req.pos);
+		Item.Hole hole = gear == null ? null : gear.holes.Find(h => h.index == req.index);
+		if (hole == null || hole.id == 0)
+		{
+			SendError(RSP_ERROR_CODE, ERR_SLOT, "erase refused");
+			return;
+		}
+		if (!PayMaking(Tables.Row("MakingUse", 40000 + hole.id % 10), 1, RSP_ERROR_CODE))
+		{
+			return;
+		}
+		int stoneType = hole.id;
+		if (!GiveItem(stoneType, 1))
+		{
+			SendError(RSP_ERROR_CODE, ERR_BAG_FULL, "erase refused");
+			return;
+		}
+		EraseMsg msg = new EraseMsg();
+		lock (StandInState.Lock)
+		{
+			hole.id = 0;
+			msg.pos = req.pos;
+			foreach (Item.Hole h in gear.holes)
+			{
+				msg.holes.Add(new EraseMsg.Hole { index = h.index, id = h.id });
+			}
+		}
+		GearChanged(gear);
+		Send(SMsgDefine.RSP_EQUIPMENT_ERASE, msg);
+	}
+
+	// how many stones of type src make num of type des, through MakingUse.csv rows des, its m1, ...
+	static int StoneCost(int src, int des, int num)
+	{
+		int res = 1;
+		for (int id = des; ; )
+		{
+			Dictionary<string, string> row = Tables.Row("MakingUse", id);
+			if (row == null)
+			{
+				return -1;
+			}
+			res *= Tables.Int(row, "m_value1");
+			if (Tables.Int(row, "m1") == src)
+			{
+				return res * num;
+			}
+			id = Tables.Int(row, "m1");
+		}
+	}
+
+	// the stone in a hole one level up (its type + 1), paid in stones of its type from the bag
+	void StoneUpgrade(StoneUpgradeReq req)
+	{
+		Item gear = FindGrowthItem(req.pos);
+		Item.Hole hole = gear == null ? null : gear.holes.Find(h => h.index == req.index);
+		Dictionary<string, string> row = hole == null || hole.id == 0 ? null : Tables.Row("MakingUse", hole.id + 1);
+		if (row == null)
+		{
+			SendError(RSP_ERROR_CODE, ERR_LIMIT, "upgrade refused");
+			return;
+		}
+		if (!PayMaking(row, 1, RSP_ERROR_CODE))
+		{
+			return;
+		}
+		StoneUpgradeMsg msg = new StoneUpgradeMsg();
+		lock (StandInState.Lock)
+		{
+			hole.id++;
+			msg.pos = req.pos;
+			foreach (Item.Hole h in gear.holes)
+			{
+				msg.holes.Add(new StoneUpgradeMsg.Hole { index = h.index, id = h.id });
+			}
+		}
+		GearChanged(gear);
+		Send(SMsgDefine.RSP_EQUIPMENT_STONE_UPGRADE, msg);
+	}
+
+	// merge bag stones into num of the target type, at the gold of the target's MakingUse.csv row each
+	void StoneProduct(ProductReq req)
+	{
+		Item stone = FindGrowthItem(req.pos);
+		int cost = stone == null || req.num <= 0 ? -1 : StoneCost(stone.itemType, req.target, req.num);
+		if (cost < 0)
+		{
+			SendError(RSP_ERROR_CODE, ERR_NO_ITEM, "merge refused");
+			return;
+		}
+		int gold = Tables.Int(Tables.Row("MakingUse", req.target), "res_value") * req.num;
+		if (role.gold < gold)
+		{
+			SendError(RSP_ERROR_CODE, ERR_GOLD, "merge refused");
+			return;
+		}
+		int srcType = stone.itemType;
+		if (!TakeItemType(srcType, cost))
+		{
+			SendError(RSP_ERROR_CODE, ERR_MATERIAL, "merge refused");
+			return;
+		}
+		if (!GiveItem(req.target, req.num))
+		{
+			GiveItem(srcType, cost);
+			SendError(RSP_ERROR_CODE, ERR_BAG_FULL, "merge refused");
+			return;
+		}
+		lock (StandInState.Lock)
+		{
+			role.gold -= gold;
+		}
+		SendEconomy();
+		ProductMsg msg = new ProductMsg();
+		msg.flag = 1;
+		msg.desStoneId = req.target;
+		msg.desStoneNum = req.num;
+		Send(SMsgDefine.RSP_EQUIPMENT_PRODUCT, msg);
 	}
 	#endregion
 

@@ -107,12 +107,63 @@ public class GrowthTests : IClassFixture<GrowthRun>
 		box = Screen("click box_common_open", "wait 7");
 		Assert.Equal(boxes - 1, Number(box, "label: box_left_tip (\\d+)"));
 		Assert.Equal(keys - 1, Number(box, "label: (\\d+)\n  button: box_again_open"));
-		Assert.Matches("label: (Old Bone|Wolf Fang)\n  label: ItemAmount", box);
+		Assert.Matches("label: (Gold Pouch|Wolf Fang)\n  label: ItemAmount", box);
 
 		// gear above the role's level is refused with the code's message, and stays in the bag
 		bag = Screen("click None_3222_-1_-1", "wait 1", "click None_1049_-1_-1", "click Package", "wait 1", "click None_6008_41004_6032", "wait 0.5", "click equipBtn", "wait 0.3");
 		Assert.Contains("window PanelBase/error tips\n  label: error -10013", bag);
 		Assert.Contains("[None_6008_41004_6032]", bag);
 		Screen("wait 2", "click None_3056_-1_-1", "wait 1");
+	}
+
+	[Fact]
+	public void EquipmentStarsForgesAdvancesRefinesAndSetsAndMergesStonesOnTwoPieces()
+	{
+		string eq = Screen("click None_1049_-1_-1", "click Equipment", "wait 2", "click wupinlan", "wait 0.5");
+		Assert.Contains("window UIBase/UIEquipment", eq);
+		int gold = Gold(eq);
+
+		// star-up: 300 gold and a star stone each (MakingUse 10001), one star more
+		eq = Screen("click None_41031_14502_14503", "wait 0.3", "click role_startAdd", "wait 1");
+		Assert.Contains("Bronze Ring / 1singleLvl / star_stage / 1single_star", eq);
+		eq = Screen("click None_41003_14502_14503", "wait 0.3", "click role_startAdd", "wait 1");
+		Assert.Contains("Iron Helm / 1singleLvl / star_stage / 1single_star", eq);
+		Assert.Equal(gold - 600, Gold(eq));
+		// the star stones are spent: the code's message, and no gold taken
+		eq = Screen("click None_41004_14502_14503", "wait 0.3", "click role_startAdd", "wait 0.3");
+		Assert.Contains("window PanelBase/error tips\n  label: error_starup_cost Star Stone", eq);
+		Assert.Contains("Knight Plate / 10singleLvl / star_stage / 0single_star", eq);
+		Assert.Equal(gold - 600, Gold(eq));
+
+		// forge (500 gold), advance (800) and refine (1000) turn each piece into its row's next
+		foreach (string icon in new[] { "41031", "41003" })
+		{
+			Screen("wait 1.5", "click EquipmentText2", "wait 1", "click wupinlan", "wait 0.3", "click None_" + icon + "_14502_14503", "wait 0.3", "click role_duanzao", "wait 1");
+			Screen("click EquipmentText3", "wait 1", "click wupinlan", "wait 0.3", "click None_" + icon + "_14502_14503", "wait 0.3", "click role_jinjie", "wait 0.5", "click 确定", "wait 1");
+			eq = Screen("click EquipmentText4", "wait 1", "click wupinlan", "wait 0.3", "click None_" + icon + "_14502_14503", "wait 0.3", "click role_jinglian", "wait 0.5", "click 确定", "wait 1");
+		}
+		Assert.Contains("label: Iron Helm*\n", eq);
+		Assert.Equal(gold - 600 - 2 * 2300, Gold(eq));
+		eq = Screen("click None_41031_14502_14503", "wait 0.5");
+		Assert.Contains("label: Bronze Ring*\n", eq);
+
+		// set a ruby in the ring and a jade in the helm: one stone fewer in the bag, shown in the slot
+		eq = Screen("click EquipmentText1", "wait 1", "click wupinlan", "wait 0.3", "click None_41031_14502_14503", "wait 0.3", "click slot_add type_attack", "wait 0.5");
+		int rubies = Number(eq, "button: (\\d+)  \\[None_41051_14502_14503\\]");
+		eq = Screen("click None_41051_14502_14503", "wait 0.5", "click inlay", "wait 1");
+		Assert.Contains("button: Ruby Lv1 :  + 15 patk  [None_10028_41051_-1]", eq);
+		Assert.Equal(rubies - 1, Number(eq, "button: (\\d+)  \\[None_41051_14502_14503\\]"));
+		eq = Screen("click wupinlan", "wait 0.3", "click None_41003_14502_14503", "wait 0.3", "click slot_add type_defence", "wait 0.5", "click None_41053_14502_14503", "wait 0.5", "click inlay", "wait 1");
+		Assert.Contains("button: Jade Lv1 :  + 12 pdef  [None_10028_41053_-1]", eq);
+
+		// merge three rubies into one of the next level for 100 gold
+		gold = Gold(eq);
+		eq = Screen("click wupinlan", "wait 0.3", "click None_41031_14502_14503", "wait 0.3", "click slot_add type_attack", "wait 0.5", "click None_41051_14502_14503", "wait 0.5", "click compoundBtn", "wait 0.5");
+		Assert.Contains("window TipsBase/UIEquipmentStoneMerge", eq);
+		eq = Screen("click heCheng", "wait 1");
+		Assert.Contains("label: product_text 1 Ruby Lv2", eq);
+		Assert.Contains("label: (" + (rubies - 4) + "/3)", eq);
+		Assert.Equal(gold - 100, Gold(eq));
+		Screen("click UIEquipmentStoneMerge", "wait 0.5", "click None_3056_-1_-1", "wait 1");
 	}
 }
