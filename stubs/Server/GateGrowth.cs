@@ -11,6 +11,13 @@ partial class StandInRole
 {
 	// the starting gear and items were put in the bag (first entry into the world)
 	public bool growthGiven;
+	// the wing (WingStage.csv stage, WingLevel.csv level): a new role has stage 1, level 0
+	public uint wingStage = 1;
+	public uint wingLevel;
+	public uint wingExp;
+	public uint wingShowPro;
+	// the wing worn (an a_wing_N id of WingStage.csv); -1 none
+	public int pendant = -1;
 }
 
 partial class GateSession
@@ -43,6 +50,7 @@ partial class GateSession
 		{ 1300000102, 6 },	// Smith Ore (forge, advance, refine)
 		{ 1210300001, 7 },	// Ruby Lv1
 		{ 1200400001, 4 },	// Jade Lv1
+		{ 1300000201, 4 },	// Wing Feather
 	};
 
 	// SCommon.Attr 1..16 by their column names in Actor.csv and WingLevel.csv
@@ -70,6 +78,10 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_EQUIP_ERASE] = body => EquipErase(Parse<EraseReq>(body));
 		handlers[SMsgDefine.MSG_STONE_UPGRADE] = body => StoneUpgrade(Parse<StoneUpgradeReq>(body));
 		handlers[SMsgDefine.MSG_STONE_PRODUCT] = body => StoneProduct(Parse<ProductReq>(body));
+		handlers[SMsgDefine.REQ_Wing_Get] = body => SendWing();
+		handlers[SMsgDefine.REQ_Wing_UpLevel] = body => WingUpLevel(Parse<WingUpLevelReq>(body));
+		handlers[SMsgDefine.REQ_Wing_UpStage] = body => WingUpStage(Parse<WingUpStageReq>(body));
+		handlers[SMsgDefine.REQ_Wing_Select] = body => WingSelect(Parse<WingSelectReq>(body));
 	}
 
 	void GrowthEnterWorld()
@@ -91,6 +103,10 @@ partial class GateSession
 			}
 		}
 		SendAttrs();
+		if (role.pendant >= 0)
+		{
+			SendLook();
+		}
 	}
 
 	// GiveItem, and gear gets its empty stone holes (Equipment.csv hole), sent as an update
@@ -855,7 +871,186 @@ partial class GateSession
 	}
 	#endregion
 
+	#region wing
 	void AddWingAttrs(float[] a)
 	{
+		Dictionary<string, string> row = Tables.Row("WingLevel", role.wingStage * 1000 + role.wingLevel);
+		for (int i = 1; row != null && row.ContainsKey("k_attr_" + i); i++)
+		{
+			int k = Array.IndexOf(AttrKey, Cell(row, "k_attr_" + i));
+			if (k >= 1)
+			{
+				a[k] += Tables.Int(row, "v_attr_" + i);
+			}
+		}
 	}
+
+	void SendWing()
+	{
+		WingGetMsg msg = new WingGetMsg();
+		lock (StandInState.Lock)
+		{
+			msg.stage = role.wingStage;
+			msg.level = role.wingLevel;
+			msg.exp = role.wingExp;
+			msg.showPro = role.wingShowPro;
+		}
+		Send(SMsgDefine.MSG_Wing_Get, msg);
+	}
+
+	// the wing of a stage for the role's career (a_wing_1..3 by Knight, Runner, Warrior)
+	int WingOf(uint stage)
+	{
+		int job = role.career == 4 ? 3 : (int)role.career;
+		return Tables.Int(Tables.Row("WingStage", stage), "a_wing_" + job);
+	}
+
+	// num items (WingStage.csv itemLvUp) or num paid levels (costLvUp diamonds each, as many a day as
+	// the VIP level's privilege18) give the stage's exp each; each WingLevel.csv exp reached is a level,
+	// up to the stage's lvMax
+	void WingUpLevel(WingUpLevelReq req)
+	{
+		Dictionary<string, string> stage = Tables.Row("WingStage", role.wingStage);
+		WingUpLevelMsg msg = new WingUpLevelMsg();
+		msg.ret = -1;
+		if (req.num == 0 || role.wingLevel >= Tables.Int(stage, "lvMax"))
+		{
+			SendError(RSP_ERROR_CODE, ERR_LIMIT, "wing level refused");
+		}
+		else if (req.kind == 0 && !TakeItemType(Tables.Int(stage, "itemLvUp"), (int)req.num))
+		{
+			SendError(RSP_ERROR_CODE, ERR_MATERIAL, "wing level refused");
+		}
+		else if (req.kind != 0 && (req.num > Tables.Int(Tables.Row("Vip", 0), "privilege18") || role.diamond < req.num * Tables.Int(stage, "costLvUp")))
+		{
+			SendError(RSP_ERROR_CODE, ERR_DIAMOND, "wing level refused");
+		}
+		else
+		{
+			lock (StandInState.Lock)
+			{
+				if (req.kind != 0)
+				{
+					role.diamond -= (int)req.num * Tables.Int(stage, "costLvUp");
+				}
+				role.wingExp += req.num * (uint)Tables.Int(stage, "exp");
+				while (role.wingLevel < Tables.Int(stage, "lvMax"))
+				{
+					uint need = (uint)Tables.Int(Tables.Row("WingLevel", role.wingStage * 1000 + role.wingLevel), "exp");
+					if (role.wingExp < need)
+					{
+						break;
+					}
+					role.wingExp -= need;
+					role.wingLevel++;
+				}
+				if (role.wingLevel >= Tables.Int(stage, "lvMax"))
+				{
+					role.wingExp = 0;
+				}
+				msg.ret = 0;
+				msg.level = role.wingLevel;
+				msg.exp = role.wingExp;
+			}
+		}
+		Send(SMsgDefine.MSG_Wing_UpLevel, msg);
+		if (msg.ret == 0)
+		{
+			if (req.kind != 0)
+			{
+				SendEconomy();
+			}
+			SendAttrs();
+		}
+	}
+
+	// at the stage's lvMax: each try (num items, WingStage.csv num a try, or num tries at costStageUp
+	// diamonds) adds the stage's showPro; 10000 raises the stage, which the role then wears
+	void WingUpStage(WingUpStageReq req)
+	{
+		Dictionary<string, string> stage = Tables.Row("WingStage", role.wingStage);
+		int per = Math.Max(1, Tables.Int(stage, "num"));
+		int tries = req.kind == 0 ? (int)req.num / per : (int)req.num;
+		int item = Tables.Int(stage, "itemStageUp");
+		WingUpStageMsg msg = new WingUpStageMsg();
+		msg.ret = -1;
+		if (item == 0 || tries <= 0 || role.wingLevel < Tables.Int(stage, "lvMax") || Tables.Row("WingStage", role.wingStage + 1) == null)
+		{
+			SendError(RSP_ERROR_CODE, ERR_LIMIT, "wing stage refused");
+			Send(SMsgDefine.MSG_Wing_UpStage, msg);
+			return;
+		}
+		if (req.kind == 0 ? CountItem(item) < tries * per : role.diamond < tries * Tables.Int(stage, "costStageUp"))
+		{
+			SendError(RSP_ERROR_CODE, req.kind == 0 ? ERR_MATERIAL : ERR_DIAMOND, "wing stage refused");
+			Send(SMsgDefine.MSG_Wing_UpStage, msg);
+			return;
+		}
+		JsonData showPro = JsonCell(stage, "showPro");
+		uint add = showPro != null && showPro.Count > 0 ? (uint)(int)showPro[0] : 10000;
+		int used = 0;
+		msg.ret = 0;
+		lock (StandInState.Lock)
+		{
+			while (used < tries && msg.ret == 0)
+			{
+				used++;
+				role.wingShowPro += add;
+				msg.addShow.Add(add);
+				if (role.wingShowPro >= 10000)
+				{
+					role.wingStage++;
+					role.wingLevel = 0;
+					role.wingExp = 0;
+					role.wingShowPro = 0;
+					msg.ret = 1;
+				}
+			}
+			msg.stage = role.wingStage;
+			if (req.kind != 0)
+			{
+				role.diamond -= used * Tables.Int(stage, "costStageUp");
+			}
+		}
+		if (req.kind == 0)
+		{
+			TakeItemType(item, used * per);
+		}
+		else
+		{
+			SendEconomy();
+		}
+		Send(SMsgDefine.MSG_Wing_UpStage, msg);
+		if (msg.ret == 1)
+		{
+			role.pendant = WingOf(role.wingStage);
+			SendAttrs();
+		}
+	}
+
+	// wear the wing of a stage the role has reached: the new look (RSP_EQUIPMENT_UPDATE_MODEL) and
+	// the wing state again
+	void WingSelect(WingSelectReq req)
+	{
+		if (req.stage == 0 || req.stage > role.wingStage || Tables.Row("WingStage", req.stage) == null)
+		{
+			SendError(RSP_ERROR_CODE, ERR_LIMIT, "wing select refused");
+			return;
+		}
+		role.pendant = WingOf(req.stage);
+		SendLook();
+		SendWing();
+	}
+
+	// the role's look as the growth side keeps it (the wing worn); other parts unchanged
+	void SendLook()
+	{
+		UpdateModelMsg msg = new UpdateModelMsg();
+		msg.partner_model = -1;
+		msg.avatar = DefaultAvatar();
+		msg.avatar.mount = -1;
+		msg.avatar.pendant = role.pendant;
+		Send(SMsgDefine.RSP_EQUIPMENT_UPDATE_MODEL, msg);
+	}
+	#endregion
 }

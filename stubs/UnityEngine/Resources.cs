@@ -120,7 +120,7 @@ namespace UnityEngine
 				// a placeholder prefab names the UnityEngine components it carries
 				foreach (string component in Placeholders.Listed(File.ReadAllBytes(file)))
 				{
-					Type t = typeof(Object).Assembly.GetType("UnityEngine." + component);
+					Type t = typeof(Object).Assembly.GetType("UnityEngine." + component) ?? Type.GetType(component + ", NGUI");
 					if (t == null || go.GetComponent(t) != null) continue;
 					Renderer r = go.AddComponent(t) as Renderer;
 					if (r != null) r.sharedMaterial = new Material();

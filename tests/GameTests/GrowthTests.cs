@@ -166,4 +166,43 @@ public class GrowthTests : IClassFixture<GrowthRun>
 		Assert.Equal(gold - 100, Gold(eq));
 		Screen("click UIEquipmentStoneMerge", "wait 0.5", "click None_3056_-1_-1", "wait 1");
 	}
+
+	[Fact]
+	public void TheWingLevelsUpRaisesItsStageAndIsPicked()
+	{
+		int hp = Attr(Screen("click None_1049_-1_-1", "click Package", "wait 1", "click funcRole", "wait 0.5"), "hp");
+		string wing = Screen("click funcWing", "wait 1.5");
+		Assert.Contains("label: wing_1\n", wing);
+		Assert.Contains("label: level_info 0\n", wing);
+		Assert.Contains("label: Wing Feather ( 4 / 1 )", wing);
+
+		// a feather a level (WingStage exp 100 against WingLevel exp 100); the wing's attributes go
+		// to the role
+		wing = Screen("click up_level", "wait 2");
+		Assert.Contains("label: level_info 1\n", wing);
+		Assert.Contains("label: Wing Feather ( 3 / 1 )", wing);
+		wing = Screen("click up_level", "wait 2");
+		Assert.Contains("label: level_info 2\n", wing);
+		Assert.Contains("button: up_stage  [", wing);
+		Assert.Equal(hp + 60, Attr(Screen("click funcRole", "wait 0.5"), "hp"));
+
+		// at the stage's top level two feathers raise the stage, whose wing the role then wears
+		wing = Screen("click funcWing", "wait 1", "click up_stage", "wait 3", "sprites None_3141_3138_-1");
+		Assert.Contains("label: wing_2\n", wing);
+		Assert.Contains("label: Wing Feather ( 0 / 2 )", wing);
+		Assert.Contains("sprites None_3141_3138_-1: 3141 3138\n", wing);
+
+		// pick the first stage's wing instead: its tick goes on, the second's off
+		wing = Screen("click None_3062_-1_-1", "wait 0.5", "sprites None_3141_3138_-1", "click Wing_Select", "wait 1", "sprites None_3141_3138_-1", "click None_3062_-1_-1", "wait 0.5", "sprites None_3141_3138_-1");
+		Assert.Contains("sprites None_3141_3138_-1: 3141\nsprites None_3141_3138_-1: 3141\nsprites None_3141_3138_-1: 3141 3138\n", wing);
+		Assert.Contains("button: wing_1 / wingstage_1 / ", wing);
+
+		// no feathers left: raising the stage asks 500 diamonds the role has not, the code's message
+		wing = Screen("click None_3063_-1_-1", "wait 0.5", "click 500", "wait 0.5");
+		Assert.Contains("window ErrorBase/UIMessageBox (blocks the layers behind)\n  label: cost_judge_diamondA\n  label: cost_judge_diamond\n", wing);
+		wing = Screen("click UIMessageBox", "wait 0.5");
+		Assert.Contains("label: wing_2\n", wing);
+		Assert.Contains("button: 100  [None_1053_-1_-1]", wing);
+		Screen("click None_3056_-1_-1", "wait 1");
+	}
 }
