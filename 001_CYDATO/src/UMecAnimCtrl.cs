@@ -9,7 +9,7 @@ using UnityEngine;
 /// Clip ends are timed here (normalized time grows by deltaTime / clip length), so the events
 /// come even when the Animator has no clips.
 /// </summary>
-public abstract class UMecAnimCtrl : MonoBehaviour
+public class UMecAnimCtrl : MonoBehaviour
 {
 	public delegate void AnimEvent(AnimData animData);
 	public delegate void OnForceEnd(bool isCut);

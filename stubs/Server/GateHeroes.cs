@@ -17,6 +17,7 @@ partial class GateSession
 	partial void RegisterHeroes()
 	{
 		RegisterHeroSkills();
+		RegisterHeroVip();
 	}
 
 	// the first bag stack of the item type; null when the bag has none

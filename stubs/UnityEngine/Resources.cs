@@ -117,10 +117,10 @@ namespace UnityEngine
 			if (kind == typeof(GameObject) && (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type)))
 			{
 				GameObject go = Placeholders.Prefab(name, typeof(Component).IsAssignableFrom(type) ? type : null);
-				// a placeholder prefab names the UnityEngine components it carries
+				// a placeholder prefab names the UnityEngine (or NGUI) components it carries
 				foreach (string component in Placeholders.Listed(File.ReadAllBytes(file)))
 				{
-					Type t = typeof(Object).Assembly.GetType("UnityEngine." + component);
+					Type t = typeof(Object).Assembly.GetType("UnityEngine." + component) ?? Type.GetType(component + ", NGUI");
 					if (t == null || go.GetComponent(t) != null) continue;
 					Renderer r = go.AddComponent(t) as Renderer;
 					if (r != null) r.sharedMaterial = new Material();

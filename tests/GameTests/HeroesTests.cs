@@ -3,13 +3,17 @@ using Xunit;
 
 // One new user on one stand-in for the hero jobs: each test opens its screen from UIMain and
 // closes it again.
-public sealed class HeroesRun : IDisposable
+public class HeroesRun : IDisposable
 {
 	public readonly Programs Programs = new Programs();
 
-	public HeroesRun()
+	public HeroesRun() : this(new string[0])
 	{
-		Programs.StartServer();
+	}
+
+	protected HeroesRun(string[] serverOptions)
+	{
+		Programs.StartServer(serverOptions);
 		Assert.Contains("CreateUI:UIMain", Programs.ToMainScreen("Hero"));
 		Programs.Send("wait 2");
 	}
@@ -44,7 +48,7 @@ public class HeroesTests : IClassFixture<HeroesRun>
 	[Fact]
 	public void SkillsAreUpgradedAndEquippedAndTheExSkillWantsALevel()
 	{
-		string s = run.Screen("click None_1049_-1_-1", "wait 1", "click Skill", "wait 2");
+		string s = run.Screen("click None_1049_-1_-1", "wait 1", "click None_1047_3311_-1", "wait 2");
 		Assert.Contains("window UIBase/UIRoleSkill", s);
 		foreach (string id in new[] { "1102", "1104", "1106", "1107", "1108" })
 		{
@@ -70,5 +74,55 @@ public class HeroesTests : IClassFixture<HeroesRun>
 		Assert.Contains("window PanelBase/error tips\n  label: lv_need", s);
 		Assert.Contains("label: current_lv1effect:\n  label: skill_1103_desc\n", s);
 		run.Screen("click None_3056_-1_-1", "wait 1");
+	}
+}
+
+// The VIP jobs on a run of their own: the badge that costs too much leaves the code's message box,
+// whose button leads to the recharge screens.
+public class HeroesTestsOfTheVip : IClassFixture<HeroesRun>
+{
+	readonly HeroesRun run;
+
+	public HeroesTestsOfTheVip(HeroesRun run)
+	{
+		this.run = run;
+	}
+
+	// The VIP icon: UIVip shows level 0 and the tiers' privileges, and offers the trial; the trial
+	// opens its button on UIMain, counting down, which opens UIVipTasteEnd; with the trial's level
+	// two badges are activated for diamonds, and the third costs more than are left
+	[Fact]
+	public void TheVipTrialCountsDownOnTheMainScreenAndBadgesActivate()
+	{
+		string s = run.Screen("click None_1017_1015_-1", "wait 2");
+		Assert.Contains("window UIBase/UIVip", s);
+		Assert.Contains("label: 0/100\n", s);
+		Assert.Contains("label: vip_1_1\n  label: vip_1_2\n", s);
+		Assert.Contains("window PanelBase/Button\n  button: VIPTest", s);
+
+		s = run.Screen("click VIPTest", "wait 2");
+		Assert.DoesNotContain("window UIBase/UIVip", s);
+		Assert.Matches("button: 00: 29: 5[0-9]  \\[None_-1_3345_-1\\]", s);
+		string first = System.Text.RegularExpressions.Regex.Match(s, "00: 29: 5[0-9]").Value;
+		s = run.Screen("wait 2");
+		string later = System.Text.RegularExpressions.Regex.Match(s, "00: 29: [0-9][0-9]  \\[None_-1_3345").Value;
+		Assert.True(string.CompareOrdinal(later, first) < 0, first + " then " + later);
+		s = run.Screen("click None_-1_3345_-1", "wait 1");
+		Assert.Contains("window UIBase/UIVipTasteEnd", s);
+		Assert.Contains("button: VIPTaste25  [None_3074_-1_-1]", s);
+
+		s = run.Screen("click None_3222_-1_-1", "wait 1", "click None_3111_-1_-1", "wait 2", "click None_6050_6051_-1", "wait 1");
+		Assert.Contains("button: vipbadge_1 / vipbadge2 / hp : +100  [None_6050_6051_-1]", s);
+		Assert.Contains("button: vipbadge_2 / vipbadge1 / patk : +10  [None_6050_6052_-1]", s);
+		s = run.Screen("click vipbadge5", "wait 0.5");
+		Assert.Contains("label: vipbadge6 20\n", s);
+		s = run.Screen("click 确定", "wait 1");
+		Assert.Contains("button: vipbadge_2 / vipbadge2 / patk : +10  [None_6050_6052_-1]", s);
+		s = run.Screen("click vipbadge5", "wait 0.5", "click 确定", "wait 1");
+		Assert.Contains("button: vipbadge_3 / vipbadge2 / pdef : +10  [None_6050_6053_-1]", s);
+		Assert.Contains("button: 50  [None_1053_-1_-1]", s);
+		s = run.Screen("click vipbadge5", "wait 0.5", "click 确定", "wait 1");
+		Assert.Contains("window ErrorBase/UIMessageBox (blocks the layers behind)\n  label: cost_judge_diamondA\n  label: cost_judge_diamond\n", s);
+		Assert.Contains("button: vipbadge_3 / vipbadge2 / pdef : +10  [None_6050_6053_-1]", s);
 	}
 }
