@@ -17,6 +17,7 @@ partial class GateSession
 	partial void RegisterHeroes()
 	{
 		RegisterHeroSkills();
+		RegisterHeroExp();
 		RegisterHeroVip();
 	}
 

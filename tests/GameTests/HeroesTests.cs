@@ -34,6 +34,15 @@ public class HeroesRun : IDisposable
 	}
 }
 
+// A new user on a stand-in whose new roles start with 5734 exp: level 10, the last of ExpLvl.csv,
+// with 1234 exp over it.
+public sealed class HeroesAtTheLevelCapRun : HeroesRun
+{
+	public HeroesAtTheLevelCapRun() : base(new[] { "--role-exp", "5734" })
+	{
+	}
+}
+
 public class HeroesTests : IClassFixture<HeroesRun>
 {
 	readonly HeroesRun run;
@@ -74,6 +83,53 @@ public class HeroesTests : IClassFixture<HeroesRun>
 		Assert.Contains("window PanelBase/error tips\n  label: lv_need", s);
 		Assert.Contains("label: current_lv1effect:\n  label: skill_1103_desc\n", s);
 		run.Screen("click None_3056_-1_-1", "wait 1");
+	}
+}
+
+public class HeroesTestsAtTheLevelCap : IClassFixture<HeroesAtTheLevelCapRun>
+{
+	readonly HeroesRun run;
+
+	public HeroesTestsAtTheLevelCap(HeroesAtTheLevelCapRun run)
+	{
+		this.run = run;
+	}
+
+	// At the cap the stand-in offers the exchange: its widget replaces the level on UIMain and opens
+	// UIExpExchange, which trades the 1230 of 1234 exp for 123 gold; with 4 exp left the code gives
+	// the button nothing to do
+	[Fact]
+	public void TheExpExchangeTradesTheExpOverTheCapForGold()
+	{
+		string s = run.Screen("wait 1");
+		Assert.Contains("button: [None_10089_10090_-1]", s);
+		Assert.DoesNotContain("[None_3100_-1_-1]", s);
+		s = run.Screen("click None_10089_10090_-1", "wait 1");
+		Assert.Contains("window UIBase/UIExpExchange", s);
+		Assert.Contains("button: 1234  [None_6072_6071_6073]", s);
+		Assert.Contains("label: 1230\n  label: 123\n", s);
+		int gold = Gold(s);
+
+		s = run.Screen("click expexchange3", "wait 1");
+		Assert.Contains("label: expexchange5 123\n", s);
+		Assert.Contains("button: 4  [None_6072_6071_6073]", s);
+		Assert.Contains("label: 0\n  label: 0\n", s);
+		Assert.Equal(gold + 123, Gold(s));
+
+		s = run.Screen("click expexchange3", "wait 1");
+		Assert.DoesNotContain("expexchange5", s);
+		Assert.Contains("button: 4  [None_6072_6071_6073]", s);
+		Assert.Equal(gold + 123, Gold(s));
+		run.Screen("click None_3222_-1_-1", "wait 0.5");
+	}
+
+	// the gold UIMain shows (its first money label after the stamina)
+	static int Gold(string screen)
+	{
+		string main = screen.Substring(screen.LastIndexOf("window MainBase/UIMain"));
+		System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(main, "button: [0-9]+/[0-9]+  \\[None_1053_-1_-1\\][^\\[]*\\[None_1054_-1_-1\\]\\n  button: ([0-9]+)  \\[None_1053");
+		Assert.True(m.Success, main);
+		return int.Parse(m.Groups[1].Value);
 	}
 }
 
