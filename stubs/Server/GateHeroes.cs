@@ -17,6 +17,8 @@ partial class GateSession
 	partial void RegisterHeroes()
 	{
 		RegisterHeroSkills();
+		RegisterHeroExp();
+		RegisterHeroVip();
 	}
 
 	// the first bag stack of the item type; null when the bag has none
