@@ -13,8 +13,13 @@ partial class StandInRole
 	public Dictionary<uint, int> shopBought = new Dictionary<uint, int>();
 	// recharge orders handed out, all unpaid
 	public List<string> orders = new List<string>();
-	// the day the daily counters above and below belong to
+	// gold and stamina bought today
+	public int goldTimes;
+	public int epTimes;
+	// the day the daily counters above belong to
 	public DateTime shopDay = DateTime.Today;
+	// the stand-in's --start-ep has been applied to this role
+	public bool startEpDone;
 }
 
 partial class GateSession
@@ -25,6 +30,20 @@ partial class GateSession
 	public const int ERR_GOLD_SHORT = -13103;		// too little gold
 	public const int ERR_DIAMOND_SHORT = -13104;	// too little diamond
 	public const int ERR_BAG_FULL = -13105;		// no room in the bag
+	public const int ERR_BUY_TIMES = -13106;		// today's purchases allowed by the VIP level are used up
+
+	// the stand-in's --start-ep N: roles enter the world with N stamina (a role's stamina otherwise
+	// goes down only in battles, which this group has not)
+	static readonly int StartEp = ArgAfter("--start-ep", -1);
+
+	// the number after an option of the stand-in's command line; otherwise
+	static int ArgAfter(string option, int otherwise)
+	{
+		string[] args = Environment.GetCommandLineArgs();
+		int at = Array.IndexOf(args, option);
+		int n;
+		return at >= 0 && at + 1 < args.Length && int.TryParse(args[at + 1], out n) ? n : otherwise;
+	}
 
 	// the stand-in's goods: shop 1 tops up diamonds for cash (item 1300600002.. gives the icon),
 	// shop 4 sells items for gold (price type 1) or diamond (2); limit -1 = none, else per day by VIP
@@ -50,6 +69,22 @@ partial class GateSession
 		handlers[SMsgDefine.REQ_Shop_Get] = body => ShopGet(Parse<ShopGetReq>(body));
 		handlers[SMsgDefine.REQ_Shop_Buy] = body => ShopBuy(Parse<ShopBuyReq>(body));
 		handlers[SMsgDefine.REQ_Shop_GetOrderId] = body => ShopOrder(Parse<ShopOrderIdReq>(body));
+		handlers[SMsgDefine.REQ_Get_BuyGold] = body => SendBuyGold(SMsgDefine.MSG_Get_BuyGold, 1);
+		handlers[SMsgDefine.REQ_BuyGold] = body => BuyGold();
+		handlers[SMsgDefine.MSG_EP_BUY] = body => BuyEp();
+		onEnterWorld.Add(() =>
+		{
+			lock (StandInState.Lock)
+			{
+				ShopNewDay();
+				if (StartEp >= 0 && !role.startEpDone)
+				{
+					role.startEpDone = true;
+					role.ep = StartEp;
+				}
+			}
+			SendStamina();
+		});
 	}
 
 	// the role's VIP level: nothing here raises it (VIP comes from paid recharge, which never pays)
@@ -65,7 +100,132 @@ partial class GateSession
 		{
 			role.shopDay = DateTime.Today;
 			role.shopBought.Clear();
+			role.goldTimes = 0;
+			role.epTimes = 0;
 		}
+	}
+
+	// a privilege of the role's VIP level, from Vip.csv: 16 gold purchases a day, 19 more of them
+	// by the real level (the same here), 17 stamina purchases a day
+	int VipPrivilege(int n)
+	{
+		return Tables.Int(Tables.Row("Vip", VipLevel()), "privilege" + n);
+	}
+
+	// the n-th gold purchase of the day (from 1), from TimesPrice.csv: diamond cost and gold given;
+	// past the last row, the last row's
+	static void GoldPrice(int n, out int cost, out int gold)
+	{
+		List<Dictionary<string, string>> rows = Tables.Rows("TimesPrice");
+		Dictionary<string, string> row = Tables.Row("TimesPrice", n) ?? (rows.Count > 0 ? rows[rows.Count - 1] : null);
+		cost = Tables.Int(row, "gold_cost");
+		gold = Tables.Int(row, "gold");
+	}
+
+	// the next gold purchase: its price, the gold it gives, and how many were bought today
+	void SendBuyGold(ushort id, int ret)
+	{
+		BuyGoldMsg msg = new BuyGoldMsg();
+		lock (StandInState.Lock)
+		{
+			ShopNewDay();
+			GoldPrice(role.goldTimes + 1, out msg.cost, out msg.gold);
+			msg.times = role.goldTimes;
+		}
+		msg.ret = ret;
+		Send(id, msg);
+	}
+
+	void BuyGold()
+	{
+		int error = 0;
+		lock (StandInState.Lock)
+		{
+			ShopNewDay();
+			int cost, gold;
+			GoldPrice(role.goldTimes + 1, out cost, out gold);
+			if (role.goldTimes >= VipPrivilege(16) + VipPrivilege(19))
+			{
+				error = ERR_BUY_TIMES;
+			}
+			else if (role.diamond < cost)
+			{
+				error = ERR_DIAMOND_SHORT;
+			}
+			else
+			{
+				role.diamond -= cost;
+				role.gold += gold;
+				role.goldTimes++;
+			}
+		}
+		if (error != 0)
+		{
+			SendError(SMsgDefine.RSP_ERROR_CODE, error, "buy gold");
+			SendBuyGold(SMsgDefine.MSG_BuyGold, 0);
+			return;
+		}
+		SendEconomy();
+		SendStamina();
+		SendBuyGold(SMsgDefine.MSG_BuyGold, 1);
+	}
+
+	// one stamina purchase: Cost.csv 10001 is its diamond price, 10002 the stamina it gives
+	void BuyEp()
+	{
+		int error = 0;
+		lock (StandInState.Lock)
+		{
+			ShopNewDay();
+			int price = Tables.Int(Tables.Row("Cost", 10001), "value");
+			if (role.epTimes >= VipPrivilege(17))
+			{
+				error = ERR_BUY_TIMES;
+			}
+			else if (role.diamond < price)
+			{
+				error = ERR_DIAMOND_SHORT;
+			}
+			else
+			{
+				role.diamond -= price;
+				role.ep += Tables.Int(Tables.Row("Cost", 10002), "value");
+				role.epTimes++;
+			}
+		}
+		if (error != 0)
+		{
+			SendError(SMsgDefine.RSP_ERROR_CODE, error, "buy stamina");
+			return;
+		}
+		SendEconomy();
+		BuyEpMsg msg = new BuyEpMsg();
+		lock (StandInState.Lock)
+		{
+			msg.ep = (uint)role.ep;
+			msg.epmax = (uint)role.epmax;
+			msg.epcount = (uint)role.epTimes;
+			msg.epcountmax = (uint)VipPrivilege(17);
+			msg.eptotal = 100;
+		}
+		Send(SMsgDefine.RSP_EP_BUY, msg);
+	}
+
+	// the stamina part of the purse with today's purchases and their VIP limit (the core's purse
+	// sends the purchases as none of five); the other fields negative, left as they are
+	void SendStamina()
+	{
+		UpEconomyMsg msg = new UpEconomyMsg();
+		lock (StandInState.Lock)
+		{
+			msg.ep = role.ep;
+			msg.epmax = role.epmax;
+			msg.epcount = role.epTimes;
+			msg.epcountmax = VipPrivilege(17);
+		}
+		msg.gold = msg.diamond = msg.coupon = msg.starsoul = msg.credit = msg.token = msg.common = -1;
+		msg.mind = msg.cowwool = msg.goldcowwool = msg.soulsp = -1;
+		Send(SMsgDefine.RSP_UPDATE_ECONONMY, msg);
 	}
 
 	// what is left of the goods' limit today; -1 = no limit

@@ -8,7 +8,8 @@ public sealed class ShopStandIn : IDisposable
 
 	public ShopStandIn()
 	{
-		Programs.StartServer();
+		// roles enter with 40 of 100 stamina, so that stamina can be bought
+		Programs.StartServer("--start-ep", "40");
 	}
 
 	public void Dispose()
@@ -36,12 +37,13 @@ public class ShopTests : IClassFixture<ShopStandIn>
 		return p;
 	}
 
-	// runs the commands, then prints the screen; what the Player printed since the last call
+	// runs the commands (their last a wait, for the replies), then prints the screen; what the Player printed since the last call (a
+	// click on nothing marks the screen's end)
 	static string Screen(Programs p, params string[] commands)
 	{
 		p.Send(commands);
-		p.Send("wait 1", "screen");
-		return p.Next("window MainBase/UIMain", 60).Replace("\r", "");
+		p.Send("screen", "click end-of-screen");
+		return p.Next("nothing named end-of-screen", 60).Replace("\r", "");
 	}
 
 	[Fact]
@@ -49,24 +51,24 @@ public class ShopTests : IClassFixture<ShopStandIn>
 	{
 		Programs p = NewUser("Buyer");
 		// the recharge tab opens first, filled with the stand-in's diamond packs
-		string shop = Screen(p, "click Shop");
+		string shop = Screen(p, "click Shop", "wait 1");
 		Assert.Contains("window UIBase/UIShop", shop);
 		Assert.Contains("label: 60Shop_Diamond\n  label: Shop_Extra\n  label: 6Shop_Cash", shop);
 		Assert.Contains("label: 300Shop_Diamond", shop);
-		string goods = Screen(p, "click Shop_Type4");
+		string goods = Screen(p, "click Shop_Type4", "wait 1");
 		Assert.Contains("button: item_1 / 100", goods);
 		Assert.Contains("button: item_2 / 60", goods);
 
 		// item 1 for 100 gold, item 2 for 60 diamonds
-		string first = Screen(p, "click Shop_Buy", "wait 0.5", "click Shop_Buy");
+		string first = Screen(p, "click Shop_Buy", "wait 0.5", "click Shop_Buy", "wait 1");
 		Assert.Contains("label: Shop_Suss", first);
 		Assert.Contains("label: 9900", first);
-		string second = Screen(p, "click Shop_Buy#2", "wait 0.5", "click Shop_Buy");
+		string second = Screen(p, "click Shop_Buy#2", "wait 0.5", "click Shop_Buy", "wait 1");
 		Assert.Contains("label: Shop_Suss", second);
 		Assert.Contains("label: 40", second);
 
 		// 40 diamonds left: item 2 again gets the code's own box and nothing is bought
-		string shortOf = Screen(p, "wait 2", "click Shop_Buy#2", "wait 0.5", "click Shop_Buy");
+		string shortOf = Screen(p, "wait 2", "click Shop_Buy#2", "wait 0.5", "click Shop_Buy", "wait 1");
 		Assert.Contains("window ErrorBase/UIMessageBox", shortOf);
 		Assert.Contains("label: cost_judge_diamond\n", shortOf);
 		Assert.DoesNotContain("Shop_Suss", shortOf);
@@ -76,6 +78,38 @@ public class ShopTests : IClassFixture<ShopStandIn>
 		string recharge = Screen(p, "click cost_judge_diamondB", "wait 1", "click Shop_Type1", "wait 0.5", "click Shop_Buy#2", "wait 1");
 		Assert.Matches(@"\[device\] SdkPay SO\d+-1-102 \| 300Shop_Diamond \| 0: unpaid", recharge);
 		Assert.Contains("label: 40", recharge);
+		p.Send("quit");
+		p.FinishPlayer();
+	}
+
+	[Fact]
+	public void GoldIsBoughtAtTheDaysNthPriceAndStaminaOnceAtVipZeroAfterWhichTheVipPromptShows()
+	{
+		Programs p = NewUser("Goldie");
+		// the first purchase of the day: 10 diamonds for 10000 gold, 3 a day at VIP 0
+		string open = Screen(p, "click 10000", "wait 1");
+		Assert.Contains("window UIBase/UIBuyGold", open);
+		Assert.Contains("label: 10\n  label: 10000\n  label: BuyGold_Times 10102315 3 3", open);
+		string first = Screen(p, "click BuyGold_Confirm", "wait 0.5", "click 确定", "wait 0.3");
+		Assert.Contains("label: BuyGold_Result 10000", first);
+		Assert.Contains("label: 20\n  label: 10000\n  label: BuyGold_Times 10102315 2 3", first);
+		string second = Screen(p, "wait 1", "click BuyGold_Confirm", "wait 0.5", "click 确定", "wait 0.3");
+		Assert.Contains("label: 50\n  label: 15000\n  label: BuyGold_Times 10102315 1 3", second);
+		Assert.Contains("label: 30000", second);
+		Assert.Contains("label: 70", second);
+
+		// stamina: 20 diamonds for 50, once a day at VIP 0
+		string offer = Screen(p, "click BuyGold", "wait 0.5", "click 40/100", "wait 1");
+		Assert.Contains("label: EpText8 20 50 1 1 ", offer);
+		string bought = Screen(p, "click 确定", "wait 0.3");
+		Assert.Contains("label: EpText10 50", bought);
+		Assert.Contains("label: 90/100", bought);
+		Assert.Contains("label: 50", bought);
+		// a second one is not offered: the code's VIP prompt shows instead
+		string again = Screen(p, "wait 2", "click 90/100", "wait 1");
+		Assert.Contains("window ErrorBase/UIMessageBox", again);
+		Assert.Contains("label: EpText1 ", again);
+		Assert.Contains("label: 90/100", again);
 		p.Send("quit");
 		p.FinishPlayer();
 	}
