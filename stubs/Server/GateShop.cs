@@ -16,6 +16,9 @@ partial class StandInRole
 	// gold and stamina bought today
 	public int goldTimes;
 	public int epTimes;
+	// explore's free draws used today and when the next may be drawn, by stage (1 normal, 2 advanced)
+	public int[] exploreFree = new int[3];
+	public DateTime[] exploreFreeAt = new DateTime[3];
 	// the day the daily counters above belong to
 	public DateTime shopDay = DateTime.Today;
 	// the stand-in's --start-ep has been applied to this role
@@ -31,6 +34,7 @@ partial class GateSession
 	public const int ERR_DIAMOND_SHORT = -13104;	// too little diamond
 	public const int ERR_BAG_FULL = -13105;		// no room in the bag
 	public const int ERR_BUY_TIMES = -13106;		// today's purchases allowed by the VIP level are used up
+	public const int ERR_LEVEL = -13107;			// the role's level or VIP level is too low for it
 
 	// the stand-in's --start-ep N: roles enter the world with N stamina (a role's stamina otherwise
 	// goes down only in battles, which this group has not)
@@ -72,6 +76,8 @@ partial class GateSession
 		handlers[SMsgDefine.REQ_Get_BuyGold] = body => SendBuyGold(SMsgDefine.MSG_Get_BuyGold, 1);
 		handlers[SMsgDefine.REQ_BuyGold] = body => BuyGold();
 		handlers[SMsgDefine.MSG_EP_BUY] = body => BuyEp();
+		handlers[SMsgDefine.MSG_Explore_INIT] = body => ExploreInit();
+		handlers[SMsgDefine.MSG_Explore] = body => Explore(Parse<PExploreReqExplore>(body));
 		onEnterWorld.Add(() =>
 		{
 			lock (StandInState.Lock)
@@ -102,6 +108,7 @@ partial class GateSession
 			role.shopBought.Clear();
 			role.goldTimes = 0;
 			role.epTimes = 0;
+			role.exploreFree = new int[3];
 		}
 	}
 
@@ -361,5 +368,198 @@ partial class GateSession
 			Console.WriteLine("[gate] " + name + " order " + msg.orderId + " for " + g.onceNum + " diamond, unpaid");
 		}
 		Send(SMsgDefine.MSG_Shop_GetOrderId, msg);
+	}
+
+	// explore's counters as PExploreOnInit and PExploreReward carry them: free draws used today
+	// and seconds until the next free one, normal and advanced
+	int[] ExploreCounters()
+	{
+		int[] c = new int[4];
+		for (int stage = 1; stage <= 2; stage++)
+		{
+			c[(stage - 1) * 2] = role.exploreFree[stage];
+			c[(stage - 1) * 2 + 1] = (int)Math.Max(0, Math.Ceiling((role.exploreFreeAt[stage] - DateTime.Now).TotalSeconds));
+		}
+		return c;
+	}
+
+	void ExploreInit()
+	{
+		PExploreOnInit msg = new PExploreOnInit();
+		lock (StandInState.Lock)
+		{
+			ShopNewDay();
+			int[] c = ExploreCounters();
+			msg.use_free_num = c[0];
+			msg.use_free_cd = c[1];
+			msg.use_free_num_advance = c[2];
+			msg.use_free_cd_advance = c[3];
+		}
+		Send(SMsgDefine.RSP_Explore_INFO, msg);
+	}
+
+	// one, "more" or "most" draws of a stage, by Explore.csv's row of the stage: a single draw is
+	// free while today's free draws last and the cool-down is over, else one_const diamonds; many
+	// draws pay for all but their free ones; each draw picks by weight from the ItemEffect rows the
+	// row names for the role's career
+	void Explore(PExploreReqExplore req)
+	{
+		Dictionary<string, string> row = Tables.Row("Explore", req.exploreStage);
+		int error = 0;
+		PExploreReward msg = new PExploreReward();
+		msg.exploreStage = req.exploreStage;
+		List<PExploreItem> best = new List<PExploreItem>();
+		lock (StandInState.Lock)
+		{
+			ShopNewDay();
+			int[] lv = JsonInts(row, "lv_limit");
+			int count = req.isMore == 1 ? 1 : req.isMore == 2 ? Tables.Int(row, "more_num") : Tables.Int(row, "most_num");
+			int paid = req.isMore == 1 ? 1 : count - Tables.Int(row, req.isMore == 2 ? "more_free" : "most_free");
+			bool free = req.isMore == 1 && role.exploreFree[req.exploreStage] < Tables.Int(row, "free_num") && role.exploreFreeAt[req.exploreStage] <= DateTime.Now;
+			int cost = free ? 0 : paid * Tables.Int(row, "one_const");
+			List<int[]> pool = ExplorePool(row);
+			if (row == null || req.exploreStage < 1 || req.exploreStage > 2 || req.isMore < 1 || req.isMore > 3 || pool.Count == 0)
+			{
+				error = ERR_SHOP_NO_GOODS;
+			}
+			else if (lv.Length < 2 || role.level < lv[0] || role.level > lv[1] || (req.isMore == 3 && VipLevel() < Tables.Int(row, "most_vip")))
+			{
+				error = ERR_LEVEL;
+			}
+			else if (role.diamond < cost)
+			{
+				error = ERR_DIAMOND_SHORT;
+			}
+			else if (StandInState.BagSize - role.bag.Count < count)
+			{
+				error = ERR_BAG_FULL;
+			}
+			else
+			{
+				role.diamond -= cost;
+				if (free)
+				{
+					role.exploreFree[req.exploreStage]++;
+					role.exploreFreeAt[req.exploreStage] = DateTime.Now.AddSeconds(Tables.Int(row, "free_cd"));
+				}
+				int[] bestItems = JsonInts(row, "best_items");
+				for (int i = 0; i < count; i++)
+				{
+					int[] drawn = Draw(pool);
+					GiveItem(drawn[0], drawn[2]);
+					PExploreItem item = new PExploreItem();
+					item.id = (uint)drawn[0];
+					item.num = drawn[2];
+					msg.Main_mes.Add(item);
+					if (Array.IndexOf(bestItems, drawn[0]) >= 0)
+					{
+						best.Add(item);
+					}
+				}
+			}
+			int[] c = ExploreCounters();
+			msg.use_free_num = c[0];
+			msg.use_free_cd = c[1];
+			msg.use_free_num_advance = c[2];
+			msg.use_free_cd_advance = c[3];
+		}
+		if (error != 0)
+		{
+			SendError(SMsgDefine.RSP_ERROR_CODE, error, "explore " + req.exploreStage + "/" + req.isMore);
+			return;
+		}
+		SendEconomy();
+		Send(SMsgDefine.RSP_Explore_REWARD, msg);
+		// a best item drawn is told to every role in the world
+		GateSession[] sessions;
+		lock (All)
+		{
+			sessions = All.ToArray();
+		}
+		foreach (PExploreItem item in best)
+		{
+			PExploreMessage news = new PExploreMessage();
+			news.exploreStage = req.exploreStage;
+			news.item = item;
+			news.nick = role.nick;
+			foreach (GateSession other in sessions)
+			{
+				if (other.inWorld)
+				{
+					other.Send(SMsgDefine.RSP_Explore_Message, news);
+				}
+			}
+		}
+	}
+
+	// the items of the ItemEffect rows an Explore.csv row names for the role's career (item_effect1
+	// and item_effect2), each as { id, weight, num }
+	List<int[]> ExplorePool(Dictionary<string, string> row)
+	{
+		List<int[]> pool = new List<int[]>();
+		foreach (string column in new string[] { "item_effect1", "item_effect2" })
+		{
+			string cell;
+			if (row == null || !row.TryGetValue(column, out cell) || cell.Trim().Length == 0)
+			{
+				continue;
+			}
+			LitJson.JsonData byCareer = LitJson.JsonMapper.ToObject(cell);
+			string career = role.career.ToString();
+			if (!byCareer.IsObject || !((System.Collections.IDictionary)byCareer).Contains(career))
+			{
+				continue;
+			}
+			string items;
+			Dictionary<string, string> effect = Tables.Row("ItemEffect", (int)byCareer[career]);
+			if (effect == null || !effect.TryGetValue("items", out items) || items.Trim().Length == 0)
+			{
+				continue;
+			}
+			foreach (LitJson.JsonData item in LitJson.JsonMapper.ToObject(items))
+			{
+				pool.Add(new int[] { (int)item["id"], (int)item["w"], (int)item["num"] });
+			}
+		}
+		return pool;
+	}
+
+	static int[] Draw(List<int[]> pool)
+	{
+		int total = 0;
+		foreach (int[] item in pool)
+		{
+			total += Math.Max(0, item[1]);
+		}
+		int at;
+		lock (rnd)
+		{
+			at = rnd.Next(Math.Max(1, total));
+		}
+		foreach (int[] item in pool)
+		{
+			at -= Math.Max(0, item[1]);
+			if (at < 0)
+			{
+				return item;
+			}
+		}
+		return pool[pool.Count - 1];
+	}
+
+	// a cell holding a JSON list of numbers, as numbers; empty when there is none
+	static int[] JsonInts(Dictionary<string, string> row, string column)
+	{
+		string cell;
+		if (row == null || !row.TryGetValue(column, out cell) || cell.Trim().Length == 0)
+		{
+			return new int[0];
+		}
+		List<int> list = new List<int>();
+		foreach (LitJson.JsonData n in LitJson.JsonMapper.ToObject(cell))
+		{
+			list.Add((int)n);
+		}
+		return list.ToArray();
 	}
 }

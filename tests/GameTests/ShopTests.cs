@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // One stand-in for the class; each test walks its own new user (account and role) to UIMain.
@@ -110,6 +111,34 @@ public class ShopTests : IClassFixture<ShopStandIn>
 		Assert.Contains("window ErrorBase/UIMessageBox", again);
 		Assert.Contains("label: EpText1 ", again);
 		Assert.Contains("label: 90/100", again);
+		p.Send("quit");
+		p.FinishPlayer();
+	}
+
+	[Fact]
+	public void ExploreDrawsOnceFreeThenTenForDiamondsFromTheTablesPoolAndRefusesTenMoreWithTooFewDiamonds()
+	{
+		Programs p = NewUser("Seeker");
+		string open = Screen(p, "click Explore", "wait 1.5");
+		Assert.Contains("window UIBase/UIExplore", open);
+		// the normal stage's row: one free draw a day, ten draws pay for nine at 10 each
+		Assert.Contains("label: explore_button_free\n  button: explore_button_one", open);
+		Assert.Contains("label: 90\n  button: explore_button_more 10", open);
+
+		string once = Screen(p, "click explore_button_one", "wait 3");
+		Assert.Single(Regex.Matches(once, "button: explore_item item_[12]\\*1"));
+		Assert.Contains("label: explore_free_tips 0", once);
+		Assert.Contains("label: 100\n", once);
+
+		string ten = Screen(p, "click explore_button_more 10", "wait 0.5", "click 确定", "wait 4");
+		Assert.Equal(11, Regex.Matches(ten, "button: explore_item item_[12]\\*1").Count);
+		Assert.Contains("label: 10\n", ten);
+
+		// 10 diamonds left: ten more get the code's own box, and nothing is drawn
+		string refused = Screen(p, "wait 1", "click explore_button_more 10", "wait 1");
+		Assert.Contains("window ErrorBase/UIMessageBox", refused);
+		Assert.Contains("label: cost_judge_diamond\n", refused);
+		Assert.DoesNotContain("explore_more_diam", refused);
 		p.Send("quit");
 		p.FinishPlayer();
 	}
