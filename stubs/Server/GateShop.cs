@@ -19,6 +19,13 @@ partial class StandInRole
 	// explore's free draws used today and when the next may be drawn, by stage (1 normal, 2 advanced)
 	public int[] exploreFree = new int[3];
 	public DateTime[] exploreFreeAt = new DateTime[3];
+	// sign-in: the first day of the current 15-day cycle (MinValue until the role enters the world),
+	// cycles begun before it, days signed in it, the last day signed and missed days made up
+	public DateTime signinStart = DateTime.MinValue;
+	public int signinCycles;
+	public int signinDays;
+	public DateTime signinLast = DateTime.MinValue;
+	public int signinMadeUp;
 	// the day the daily counters above belong to
 	public DateTime shopDay = DateTime.Today;
 	// the stand-in's --start-ep has been applied to this role
@@ -35,6 +42,14 @@ partial class GateSession
 	public const int ERR_BAG_FULL = -13105;		// no room in the bag
 	public const int ERR_BUY_TIMES = -13106;		// today's purchases allowed by the VIP level are used up
 	public const int ERR_LEVEL = -13107;			// the role's level or VIP level is too low for it
+	public const int ERR_SIGNED = -13108;		// today is signed already, or not the next day to sign
+	public const int ERR_NO_MISSED = -13109;		// no missed day to make up
+
+	// days of a sign-in cycle (UISignin shows 15 a cycle)
+	const int SigninCycleDays = 15;
+	// the stand-in's --signin-missed N: a role's first sign-in cycle began N days before it first
+	// entered the world, and those days were not signed
+	static readonly int SigninMissed = ArgAfter("--signin-missed", 0);
 
 	// the stand-in's --start-ep N: roles enter the world with N stamina (a role's stamina otherwise
 	// goes down only in battles, which this group has not)
@@ -78,6 +93,9 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_EP_BUY] = body => BuyEp();
 		handlers[SMsgDefine.MSG_Explore_INIT] = body => ExploreInit();
 		handlers[SMsgDefine.MSG_Explore] = body => Explore(Parse<PExploreReqExplore>(body));
+		handlers[SMsgDefine.MSG_SIGNIN_INFO_REQ] = body => SendSignin();
+		handlers[SMsgDefine.MSG_SIGNIN_REQ] = body => Signin(Parse<ReqSignin>(body));
+		handlers[SMsgDefine.MSG_SIGNIN_COMPENSATION_REQ] = body => Compensate(Parse<ReqCompensation>(body));
 		onEnterWorld.Add(() =>
 		{
 			lock (StandInState.Lock)
@@ -88,8 +106,14 @@ partial class GateSession
 					role.startEpDone = true;
 					role.ep = StartEp;
 				}
+				if (role.signinStart == DateTime.MinValue)
+				{
+					role.signinStart = DateTime.Today.AddDays(-SigninMissed);
+				}
 			}
 			SendStamina();
+			// the sign-in state, asking the client to show it while today is not signed
+			SendSignin();
 		});
 	}
 
@@ -561,5 +585,160 @@ partial class GateSession
 			list.Add((int)n);
 		}
 		return list.ToArray();
+	}
+
+	// the day in the current sign-in cycle (0-based), after starting new cycles for the days past
+	int SigninToday()
+	{
+		int day = (DateTime.Today - role.signinStart).Days;
+		if (day >= SigninCycleDays)
+		{
+			role.signinCycles += day / SigninCycleDays;
+			role.signinStart = role.signinStart.AddDays(day / SigninCycleDays * SigninCycleDays);
+			role.signinDays = 0;
+			role.signinMadeUp = 0;
+			day %= SigninCycleDays;
+		}
+		return day;
+	}
+
+	// days of the cycle before today that were neither signed nor made up
+	int SigninMissedDays()
+	{
+		int signedBefore = role.signinDays - (role.signinLast == DateTime.Today ? 1 : 0);
+		return Math.Max(0, SigninToday() - signedBefore - role.signinMadeUp);
+	}
+
+	void SendSignin()
+	{
+		RspSigninInfo msg = new RspSigninInfo();
+		lock (StandInState.Lock)
+		{
+			SigninToday();
+			msg.cycle = 1 + role.signinCycles % 2;
+			msg.day = role.signinDays;
+			msg.is_got = role.signinLast == DateTime.Today;
+			msg.is_show = !msg.is_got;
+			msg.compensation_day = SigninMissedDays();
+			msg.next_refresh = (int)(role.signinStart.AddDays(SigninCycleDays) - DateTime.Now).TotalSeconds;
+		}
+		Send(SMsgDefine.MSG_SIGNIN_INFO_RSP, msg);
+	}
+
+	// signs today as the cycle's next day: the reward of its Signin.csv row for the role's career
+	// (an item, gold or diamond), doubled from the row's VIP level on
+	void Signin(ReqSignin req)
+	{
+		int error = 0;
+		lock (StandInState.Lock)
+		{
+			SigninToday();
+			Dictionary<string, string> row = Tables.Row("Signin", role.signinCycles % 2 * SigninCycleDays + req.day);
+			LitJson.JsonData reward = null;
+			string items;
+			if (row != null && row.TryGetValue("item", out items) && items.Trim().Length > 0)
+			{
+				LitJson.JsonData byCareer = LitJson.JsonMapper.ToObject(items);
+				if (byCareer.IsObject && ((System.Collections.IDictionary)byCareer).Contains(role.career.ToString()))
+				{
+					reward = byCareer[role.career.ToString()];
+				}
+			}
+			int times = VipLevel() >= Tables.Int(row, "vip") && Tables.Int(row, "vip") > 0 ? 2 : 1;
+			if (role.signinLast == DateTime.Today || req.day != role.signinDays + 1)
+			{
+				error = ERR_SIGNED;
+			}
+			else if (reward == null || !reward.IsObject)
+			{
+				error = ERR_SHOP_NO_GOODS;
+			}
+			else
+			{
+				System.Collections.IDictionary r = reward;
+				if (r.Contains("item") && !GiveItem((int)reward["item"], (int)reward["num"] * times))
+				{
+					error = ERR_BAG_FULL;
+				}
+				else
+				{
+					role.gold += r.Contains("gold") ? (int)reward["gold"] * times : 0;
+					role.diamond += r.Contains("diamond") ? (int)reward["diamond"] * times : 0;
+					role.signinDays++;
+					role.signinLast = DateTime.Today;
+				}
+			}
+		}
+		if (error != 0)
+		{
+			SendError(SMsgDefine.RSP_ERROR_CODE, error, "sign in day " + req.day);
+			return;
+		}
+		SendEconomy();
+		SendSignin();
+	}
+
+	// makes up the cycle's missed days at once (UICompensation): its Compensation.csv row by the
+	// number of days; type 0 free for 80% of the reward, 1 for the row's gold times the level for
+	// all of it, 2 for the row's diamond for twice it. The reward is the experience UICompensation
+	// shows, 31000 + level * ((level - 1) / 5 + 1 + 300) * days
+	void Compensate(ReqCompensation req)
+	{
+		int error = 0;
+		lock (StandInState.Lock)
+		{
+			int days = SigninMissedDays();
+			List<Dictionary<string, string>> rows = Tables.Rows("Compensation");
+			Dictionary<string, string> row = Tables.Row("Compensation", days) ?? (rows.Count > 0 ? rows[rows.Count - 1] : null);
+			int gold = req.type == 1 ? Tables.Int(row, "gold") * (int)role.level : 0;
+			int diamond = req.type == 2 ? Tables.Int(row, "diamond") : 0;
+			float rate = req.type == 0 ? 0.8f : req.type == 1 ? 1f : 2f;
+			if (days == 0 || row == null)
+			{
+				error = ERR_NO_MISSED;
+			}
+			else if (req.type < 0 || req.type > 2)
+			{
+				error = ERR_SHOP_NO_GOODS;
+			}
+			else if (role.gold < gold)
+			{
+				error = ERR_GOLD_SHORT;
+			}
+			else if (role.diamond < diamond)
+			{
+				error = ERR_DIAMOND_SHORT;
+			}
+			else
+			{
+				role.gold -= gold;
+				role.diamond -= diamond;
+				role.exp += (int)((31000 + role.level * ((role.level - 1) / 5 + 1 + 300) * days) * rate);
+				role.signinMadeUp += days;
+			}
+		}
+		if (error != 0)
+		{
+			SendError(SMsgDefine.RSP_ERROR_CODE, error, "compensation " + req.type);
+			return;
+		}
+		SendEconomy();
+		SendExp();
+		SendSignin();
+	}
+
+	// the role's experience, every other attribute left as it is
+	void SendExp()
+	{
+		PActorAttr msg = new PActorAttr();
+		msg.crit = msg.darkatk = msg.darkdef = msg.dodge = msg.hit = msg.holyatk = msg.holydef = -1;
+		msg.hp = msg.hpmax = msg.level = msg.matk = msg.mdef = msg.mp = msg.mpmax = -1;
+		msg.natureatk = msg.naturedef = msg.parry = msg.patk = msg.pdef = msg.sp = msg.speed = -1;
+		msg.spmax = msg.weakatk = msg.weakdef = -1;
+		lock (StandInState.Lock)
+		{
+			msg.exp = role.exp;
+		}
+		Send(SMsgDefine.RSP_ATTRS_UPDATE, msg);
 	}
 }

@@ -9,8 +9,9 @@ public sealed class ShopStandIn : IDisposable
 
 	public ShopStandIn()
 	{
-		// roles enter with 40 of 100 stamina, so that stamina can be bought
-		Programs.StartServer("--start-ep", "40");
+		// roles enter with 40 of 100 stamina, so that stamina can be bought, and a sign-in cycle begun
+		// the day before, not signed, so that a day can be made up
+		Programs.StartServer("--start-ep", "40", "--signin-missed", "1");
 	}
 
 	public void Dispose()
@@ -139,6 +140,36 @@ public class ShopTests : IClassFixture<ShopStandIn>
 		Assert.Contains("window ErrorBase/UIMessageBox", refused);
 		Assert.Contains("label: cost_judge_diamond\n", refused);
 		Assert.DoesNotContain("explore_more_diam", refused);
+		p.Send("quit");
+		p.FinishPlayer();
+	}
+
+	[Fact]
+	public void SigninSignsTodayOnceRefusesTheNextDayAndMakesUpTheMissedDayForGold()
+	{
+		Programs p = NewUser("Signer");
+		string open = Screen(p, "click ActivityEnter", "wait 1", "click None_3327_-1_-1", "wait 1");
+		Assert.Contains("window UIBase/UISignin", open);
+		// the calendar from Signin.csv for the role's career; today is day 1, one day is missed
+		Assert.Contains("button: partner_get  [None_3072_-1_-1]\n  button: signin_makeup  [None_3072_-1_-1]\n", open);
+		Assert.Contains("button: 1000 / di1tian", open);
+		Assert.Contains("button: 50 / signin_vip 1 / di15tian", open);
+
+		string signed = Screen(p, "click partner_get", "wait 1");
+		Assert.Contains("button: activity_done  [None_3072_-1_-1] (disabled)", signed);
+		Assert.Contains("label: 11000", signed);
+		// day 2 is the next day, but today is signed: the stand-in refuses it
+		string again = Screen(p, "click 1 / di2tian", "wait 0.5");
+		Assert.Contains("label: error -13108", again);
+		Assert.Contains("label: 11000", again);
+
+		// the missed day made up for 100 gold (level 1), the experience UICompensation shows
+		string offer = Screen(p, "click signin_makeup", "wait 1");
+		Assert.Contains("label: compensation_day 1\n  label: exp_gap   :\n  label: 31301", offer);
+		string madeUp = Screen(p, "click 100", "wait 0.5", "click 确定", "wait 0.5");
+		Assert.Contains("label: get_success", madeUp);
+		Assert.Contains("button: signin_makeup  [None_3072_-1_-1] (disabled)", madeUp);
+		Assert.Contains("label: 10900", madeUp);
 		p.Send("quit");
 		p.FinishPlayer();
 	}
