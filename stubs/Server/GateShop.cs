@@ -26,6 +26,9 @@ partial class StandInRole
 	public int signinDays;
 	public DateTime signinLast = DateTime.MinValue;
 	public int signinMadeUp;
+	// the day's to-dos (Dailytodo.csv ids): what is done of each, and those whose reward is taken
+	public Dictionary<int, int> dailyDone = new Dictionary<int, int>();
+	public HashSet<int> dailyClaimed = new HashSet<int>();
 	// the day the daily counters above belong to
 	public DateTime shopDay = DateTime.Today;
 	// the stand-in's --start-ep has been applied to this role
@@ -44,6 +47,10 @@ partial class GateSession
 	public const int ERR_LEVEL = -13107;			// the role's level or VIP level is too low for it
 	public const int ERR_SIGNED = -13108;		// today is signed already, or not the next day to sign
 	public const int ERR_NO_MISSED = -13109;		// no missed day to make up
+	public const int ERR_NOT_DONE = -13110;		// the to-do is not done, or its reward is taken
+
+	// the to-do kinds (Dailytodo.csv's Do, UIDaily.DaiylyType) this group counts
+	const int DailyShopping = 15, DailySignin = 19, DailyExplore = 26, DailyBuyEp = 28, DailyBuyGold = 30;
 
 	// days of a sign-in cycle (UISignin shows 15 a cycle)
 	const int SigninCycleDays = 15;
@@ -96,6 +103,8 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_SIGNIN_INFO_REQ] = body => SendSignin();
 		handlers[SMsgDefine.MSG_SIGNIN_REQ] = body => Signin(Parse<ReqSignin>(body));
 		handlers[SMsgDefine.MSG_SIGNIN_COMPENSATION_REQ] = body => Compensate(Parse<ReqCompensation>(body));
+		handlers[SMsgDefine.MSG_DAILY_INFO] = body => SendDaily(SMsgDefine.RSP_DAILY_INFO);
+		handlers[SMsgDefine.MSG_DAILY_REWARD] = body => DailyReward(Parse<DailyRewardReq>(body));
 		onEnterWorld.Add(() =>
 		{
 			lock (StandInState.Lock)
@@ -114,6 +123,8 @@ partial class GateSession
 			SendStamina();
 			// the sign-in state, asking the client to show it while today is not signed
 			SendSignin();
+			// the day's to-do list
+			SendDaily(SMsgDefine.RSP_DAILY_NOTIFY);
 		});
 	}
 
@@ -133,6 +144,8 @@ partial class GateSession
 			role.goldTimes = 0;
 			role.epTimes = 0;
 			role.exploreFree = new int[3];
+			role.dailyDone.Clear();
+			role.dailyClaimed.Clear();
 		}
 	}
 
@@ -199,6 +212,7 @@ partial class GateSession
 		SendEconomy();
 		SendStamina();
 		SendBuyGold(SMsgDefine.MSG_BuyGold, 1);
+		DailyProgress(DailyBuyGold, 1);
 	}
 
 	// one stamina purchase: Cost.csv 10001 is its diamond price, 10002 the stamina it gives
@@ -240,6 +254,7 @@ partial class GateSession
 			msg.eptotal = 100;
 		}
 		Send(SMsgDefine.RSP_EP_BUY, msg);
+		DailyProgress(DailyBuyEp, 1);
 	}
 
 	// the stamina part of the purse with today's purchases and their VIP limit (the core's purse
@@ -368,6 +383,7 @@ partial class GateSession
 		else
 		{
 			SendEconomy();
+			DailyProgress(DailyShopping, num);
 		}
 		Send(SMsgDefine.MSG_Shop_Buy, msg);
 	}
@@ -494,6 +510,7 @@ partial class GateSession
 		}
 		SendEconomy();
 		Send(SMsgDefine.RSP_Explore_REWARD, msg);
+		DailyProgress(DailyExplore, 1);
 		// a best item drawn is told to every role in the world
 		GateSession[] sessions;
 		lock (All)
@@ -676,6 +693,7 @@ partial class GateSession
 		}
 		SendEconomy();
 		SendSignin();
+		DailyProgress(DailySignin, 1);
 	}
 
 	// makes up the cycle's missed days at once (UICompensation): its Compensation.csv row by the
@@ -740,5 +758,125 @@ partial class GateSession
 			msg.exp = role.exp;
 		}
 		Send(SMsgDefine.RSP_ATTRS_UPDATE, msg);
+	}
+
+	// a to-do's state as the client reads it: 1 being done, 2 done with its reward to take, 0 taken
+	uint DailyState(Dictionary<string, string> row)
+	{
+		int id = Tables.Int(row, "id");
+		int done;
+		role.dailyDone.TryGetValue(id, out done);
+		return role.dailyClaimed.Contains(id) ? 0u : done >= Tables.Int(row, "total") ? 2u : 1u;
+	}
+
+	// the day's to-dos, every Dailytodo.csv row with what is done of its total
+	void SendDaily(ushort id)
+	{
+		DailyNotifyMsg msg = new DailyNotifyMsg();
+		lock (StandInState.Lock)
+		{
+			ShopNewDay();
+			foreach (Dictionary<string, string> row in Tables.Rows("Dailytodo"))
+			{
+				DailyNotifyMsg.Task task = new DailyNotifyMsg.Task();
+				int done;
+				role.dailyDone.TryGetValue(Tables.Int(row, "id"), out done);
+				task.id = (uint)Tables.Int(row, "id");
+				task.total = (uint)Tables.Int(row, "total");
+				task.count = (uint)Math.Min(done, Tables.Int(row, "total"));
+				task.state = DailyState(row);
+				msg.task.Add(task);
+			}
+		}
+		// DailyInfoMsg and DailyNotifyMsg are the same list
+		Send(id, msg);
+	}
+
+	// n more done of the to-dos of a kind; the client is told of those that changed
+	void DailyProgress(int kind, int n)
+	{
+		DailyUpdateMsg msg = new DailyUpdateMsg();
+		lock (StandInState.Lock)
+		{
+			ShopNewDay();
+			foreach (Dictionary<string, string> row in Tables.Rows("Dailytodo"))
+			{
+				int id = Tables.Int(row, "id");
+				int done;
+				role.dailyDone.TryGetValue(id, out done);
+				if (Tables.Int(row, "Do") != kind || done >= Tables.Int(row, "total"))
+				{
+					continue;
+				}
+				role.dailyDone[id] = done + n;
+				msg.task.Add(DailyTask(row));
+			}
+		}
+		if (msg.task.Count > 0)
+		{
+			Send(SMsgDefine.RSP_DAILY_UPDATE, msg);
+		}
+	}
+
+	DailyUpdateMsg.Task DailyTask(Dictionary<string, string> row)
+	{
+		DailyUpdateMsg.Task task = new DailyUpdateMsg.Task();
+		task.id = (uint)Tables.Int(row, "id");
+		task.total = (uint)Tables.Int(row, "total");
+		task.count = (uint)Math.Min(role.dailyDone.ContainsKey((int)task.id) ? role.dailyDone[(int)task.id] : 0, (int)task.total);
+		task.state = DailyState(row);
+		return task;
+	}
+
+	// the reward of the done to-do of a kind (the client names it by its Do): Reward1 and Reward2 of
+	// its row, {"type":1 item,2 gold,4 experience,5 diamond,"id":item,"num":n}
+	void DailyReward(DailyRewardReq req)
+	{
+		DailyRewardMsg msg = new DailyRewardMsg();
+		DailyUpdateMsg update = new DailyUpdateMsg();
+		bool exp = false;
+		lock (StandInState.Lock)
+		{
+			ShopNewDay();
+			Dictionary<string, string> row = Tables.Rows("Dailytodo").Find(r => Tables.Int(r, "Do") == req.type_id && DailyState(r) == 2);
+			if (row != null)
+			{
+				foreach (string column in new string[] { "Reward1", "Reward2" })
+				{
+					string cell;
+					if (!row.TryGetValue(column, out cell) || cell.Trim().Length == 0)
+					{
+						continue;
+					}
+					LitJson.JsonData r = LitJson.JsonMapper.ToObject(cell);
+					DailyRewardMsg.Reward reward = new DailyRewardMsg.Reward();
+					reward.reward_type = (int)r["type"];
+					reward.reward_num = (int)r["num"];
+					reward.reward_id = ((System.Collections.IDictionary)r).Contains("id") ? (uint)(int)r["id"] : 0;
+					switch (reward.reward_type)
+					{
+						case 1: GiveItem((int)reward.reward_id, reward.reward_num); break;
+						case 2: role.gold += reward.reward_num; break;
+						case 4: role.exp += reward.reward_num; exp = true; break;
+						case 5: role.diamond += reward.reward_num; break;
+					}
+					msg.reward.Add(reward);
+				}
+				role.dailyClaimed.Add(Tables.Int(row, "id"));
+				update.task.Add(DailyTask(row));
+			}
+		}
+		if (update.task.Count == 0)
+		{
+			SendError(SMsgDefine.RSP_ERROR_CODE, ERR_NOT_DONE, "daily reward " + req.type_id);
+			return;
+		}
+		SendEconomy();
+		if (exp)
+		{
+			SendExp();
+		}
+		Send(SMsgDefine.RSP_DAILY_REWARD, msg);
+		Send(SMsgDefine.RSP_DAILY_UPDATE, update);
 	}
 }

@@ -173,4 +173,40 @@ public class ShopTests : IClassFixture<ShopStandIn>
 		p.Send("quit");
 		p.FinishPlayer();
 	}
+
+	[Fact]
+	public void DailyToDosShowTheStandInsProgressClaimTwoRewardsAndJumpToTheirFeatures()
+	{
+		Programs p = NewUser("Planner");
+		string open = Screen(p, "click ActivityEnter", "wait 1", "click None_3328_-1_-1", "wait 1");
+		Assert.Contains("window UIBase/UIDaily", open);
+		Assert.Contains("label: dailytodo_1\n  label: 0/1\n  button: DailyAccept", open);
+		Assert.Contains("label: dailytodo_3\n  label: 0/2\n  button: DailyAccept", open);
+
+		// the sign-in row jumps to the sign-in; signed, the row is done and its 500 gold taken
+		Assert.Contains("window UIBase/UISignin", Screen(p, "click DailyAccept#1", "wait 1"));
+		string signed = Screen(p, "click partner_get", "wait 1", "click None_3222_-1_-1", "wait 0.5", "click ActivityEnter", "wait 1", "click None_3328_-1_-1", "wait 1");
+		Assert.Contains("label: dailytodo_1\n  label: 1/1\n  button: DailyDo", signed);
+		string first = Screen(p, "click DailyDo", "wait 0.5");
+		Assert.Contains("label: progress_getgold:500", first);
+		Assert.Contains("label: 1/1\n  label: DailyFinish", first);
+		Assert.Contains("label: 11500", first);
+
+		// the explore row jumps to explore; a draw done, its 10 diamonds taken
+		Assert.Contains("window UIBase/UIExplore", Screen(p, "click DailyAccept#1", "wait 1.5"));
+		string drawn = Screen(p, "click explore_button_one", "wait 3", "click None_3222_-1_-1", "wait 0.5", "click ActivityEnter", "wait 1", "click None_3328_-1_-1", "wait 1");
+		Assert.Contains("label: dailytodo_2\n  label: 1/1\n  button: DailyDo", drawn);
+		string second = Screen(p, "click DailyDo", "wait 0.5");
+		Assert.Contains("label: progress_get,Shop_Diamond:10", second);
+		Assert.Contains("label: 110", second);
+
+		// the guild row, with no guild: the code's own message, and the list stays
+		string noGuild = Screen(p, "wait 1", "click DailyAccept#4", "wait 0.3");
+		Assert.Contains("label: Guild_Error_28", noGuild);
+		Assert.Contains("window UIBase/UIDaily", noGuild);
+		// the shopping row jumps to the shop
+		Assert.Contains("window UIBase/UIShop", Screen(p, "wait 1.5", "click DailyAccept#1", "wait 1"));
+		p.Send("quit");
+		p.FinishPlayer();
+	}
 }
