@@ -85,20 +85,26 @@ public class ShopTests : IClassFixture<ShopStandIn>
 	}
 
 	[Fact]
-	public void GoldIsBoughtAtTheDaysNthPriceAndStaminaOnceAtVipZeroAfterWhichTheVipPromptShows()
+	public void GoldIsBoughtAtTheDaysNthPriceAsTheVipLevelAllowsAndStaminaOnceAfterWhichTheVipPromptShows()
 	{
 		Programs p = NewUser("Goldie");
-		// the first purchase of the day: 10 diamonds for 10000 gold, 3 a day at VIP 0
+		// the first purchase of the day: 10 diamonds for 10000 gold, 3 a day at VIP 0 (Vip.csv)
 		string open = Screen(p, "click 10000", "wait 1");
 		Assert.Contains("window UIBase/UIBuyGold", open);
 		Assert.Contains("label: 10\n  label: 10000\n  label: BuyGold_Times 10102315 3 3", open);
 		string first = Screen(p, "click BuyGold_Confirm", "wait 0.5", "click 确定", "wait 0.3");
 		Assert.Contains("label: BuyGold_Result 10000", first);
 		Assert.Contains("label: 20\n  label: 10000\n  label: BuyGold_Times 10102315 2 3", first);
-		string second = Screen(p, "wait 1", "click BuyGold_Confirm", "wait 0.5", "click 确定", "wait 0.3");
+		string second = Screen(p, "wait 1", "click BuyGold_Confirm", "wait 0.5", "click 确定", "wait 1");
 		Assert.Contains("label: 50\n  label: 15000\n  label: BuyGold_Times 10102315 1 3", second);
 		Assert.Contains("label: 30000", second);
 		Assert.Contains("label: 70", second);
+		// the third, the last of the day: no more are offered
+		string third = Screen(p, "click BuyGold_Confirm", "wait 0.5", "click 确定", "wait 1");
+		Assert.Contains("label: 100\n  label: 20000\n  label: BuyGold_Times 10101315 0 3", third);
+		Assert.Contains("button: BuyGold_Confirm  [None_3074_-1_-1] (disabled)", third);
+		Assert.Contains("label: 45000", third);
+		Assert.Contains("label: 20", third);
 
 		// stamina: 20 diamonds for 50, once a day at VIP 0
 		string offer = Screen(p, "click BuyGold", "wait 0.5", "click 40/100", "wait 1");
@@ -106,7 +112,7 @@ public class ShopTests : IClassFixture<ShopStandIn>
 		string bought = Screen(p, "click 确定", "wait 0.3");
 		Assert.Contains("label: EpText10 50", bought);
 		Assert.Contains("label: 90/100", bought);
-		Assert.Contains("label: 50", bought);
+		Assert.Contains("label: 0\n", bought);
 		// a second one is not offered: the code's VIP prompt shows instead
 		string again = Screen(p, "wait 2", "click 90/100", "wait 1");
 		Assert.Contains("window ErrorBase/UIMessageBox", again);
