@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Base of the actor controllers (UActorCtrl, UIPartnerFollow): keeps the current animation state
+/// Base of the actor controllers (UActorCtrl, UIPartnerFollow), and the one a model in a window
+/// carries (ActorManager.UICreateCallBack adds it): keeps the current animation state
 /// in mAnimData, plays it on the model's Animator (and on the pendant and mount animators), and
 /// calls the handlers registered with RegisterAnimEvent when a state begins or its clip ends.
 /// Clip ends are timed here (normalized time grows by deltaTime / clip length), so the events
 /// come even when the Animator has no clips.
 /// </summary>
-public abstract class UMecAnimCtrl : MonoBehaviour
+public class UMecAnimCtrl : MonoBehaviour
 {
 	public delegate void AnimEvent(AnimData animData);
 	public delegate void OnForceEnd(bool isCut);

@@ -18,6 +18,37 @@ static class VoiceStore
 	public static readonly List<VoiceMsg> All = new List<VoiceMsg>();
 }
 
+// the roles that have entered the world while the stand-in runs, by id: the ones a search, a
+// friend list or a ranking can name
+static class KnownRoles
+{
+	public static readonly Dictionary<int, StandInRole> ById = new Dictionary<int, StandInRole>();
+
+	public static StandInRole Find(int id)
+	{
+		lock (StandInState.Lock)
+		{
+			StandInRole r;
+			ById.TryGetValue(id, out r);
+			return r;
+		}
+	}
+
+	public static List<StandInRole> All()
+	{
+		lock (StandInState.Lock)
+		{
+			return new List<StandInRole>(ById.Values);
+		}
+	}
+
+	// the stand-in's power of a role: 100 a level and 50 for each worn piece
+	public static int Power(StandInRole r)
+	{
+		return (int)r.level * 100 + r.worn.Count * 50;
+	}
+}
+
 partial class GateSession
 {
 	// errors of the social side, shown from ErrorStr.csv
@@ -31,6 +62,9 @@ partial class GateSession
 	const int ChatLevel = 10;
 	// Cost.csv row of the horn's price in diamonds
 	const int HornCost = 10021;
+	// how many friends a role can have, and nearby roles a page
+	const int FriendMax = 50;
+	const int NearbyPage = 12;
 
 	partial void RegisterSocial()
 	{
@@ -40,6 +74,29 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_COMMAND] = body => Command(Parse<WorldMsg>(body).txt);
 		handlers[SMsgDefine.MSG_SPEAK_VOICE_ID] = body => KeepVoice(Parse<VoiceMsg>(body));
 		handlers[SMsgDefine.MSG_SPEAK_ID] = body => SendVoice(Parse<VoiceMsg>(body));
+
+		onEnterWorld.Add(() =>
+		{
+			lock (StandInState.Lock)
+			{
+				KnownRoles.ById[role.id] = role;
+			}
+			FriendNotifyMsg notify = new FriendNotifyMsg();
+			notify.num = (uint)role.friends.Count;
+			notify.max = FriendMax;
+			Send(SMsgDefine.RSP_FRIEND_INIT, notify);
+		});
+		handlers[SMsgDefine.MSG_FRIEND_LIST] = body => SendFriends();
+		handlers[SMsgDefine.MSG_BLACK_LIST] = body => SendBlacks();
+		handlers[SMsgDefine.MSG_ATTENTION_RATE] = body => SendAttentionRate();
+		handlers[SMsgDefine.MSG_FRIEND_JOIN] = body => JoinFriend((int)Parse<JoinFriendReq>(body).id);
+		handlers[SMsgDefine.MSG_FRIEND_REMOVE] = body => RemoveFriend((int)Parse<JoinFriendReq>(body).id);
+		handlers[SMsgDefine.MSG_BLACK_JOIN] = body => JoinBlack((int)Parse<JoinBlacklistReq>(body).id);
+		handlers[SMsgDefine.MSG_BLACK_REMOVE] = body => RemoveBlack((int)Parse<RemoveBlacklistReq>(body).id);
+		handlers[SMsgDefine.MSG_SEARCH_ROLE] = body => SearchRole(Parse<SearchRoleReq>(body).name);
+		handlers[SMsgDefine.MSG_NEARBY_LIST] = body => SendNearby();
+		handlers[SMsgDefine.MSG_ROLE_DETAIL] = body => SendRoleDetail((int)Parse<RoleDetailReq>(body).id);
+		handlers[SMsgDefine.MSG_NEARBY_DETAIL] = body => SendRoleInfo(Parse<RoleInfoReq>(body));
 	}
 
 	// the sessions whose role is in the world now
@@ -191,5 +248,264 @@ partial class GateSession
 			return;
 		}
 		Send(SMsgDefine.RSP_CHAT_SPEAK, kept);
+	}
+
+	// friend = 1, blacklist = 2, else 0, as this role sees the other
+	int Relative(int other)
+	{
+		lock (StandInState.Lock)
+		{
+			return role.friends.Contains(other) ? 1 : role.blacks.Contains(other) ? 2 : 0;
+		}
+	}
+
+	static int Scene(StandInRole r)
+	{
+		return (int)r.sceneId;
+	}
+
+	void SendFriends()
+	{
+		FriendListMsg msg = new FriendListMsg();
+		msg.friend_max = FriendMax;
+		lock (StandInState.Lock)
+		{
+			msg.friend_num = (uint)role.friends.Count;
+		}
+		foreach (int id in new List<int>(role.friends))
+		{
+			StandInRole r = KnownRoles.Find(id);
+			if (r == null)
+			{
+				continue;
+			}
+			FriendListMsg.Friend f = new FriendListMsg.Friend();
+			f.id = (uint)r.id;
+			f.level = r.level;
+			f.name = r.nick;
+			f.online = Online(r.id) != null ? 1 : 0;
+			f.scene = Scene(r);
+			f.tid = r.career;
+			msg.friends.Add(f);
+		}
+		Send(SMsgDefine.RSP_FRIEND_LIST, msg);
+	}
+
+	void SendBlacks()
+	{
+		BlackListMsg msg = new BlackListMsg();
+		foreach (int id in new List<int>(role.blacks))
+		{
+			StandInRole r = KnownRoles.Find(id);
+			if (r == null)
+			{
+				continue;
+			}
+			BlackListMsg.Black b = new BlackListMsg.Black();
+			b.id = (uint)r.id;
+			b.level = r.level;
+			b.name = r.nick;
+			b.online = Online(r.id) != null ? 1 : 0;
+			b.scene = Scene(r);
+			b.tid = r.career;
+			msg.blacks.Add(b);
+		}
+		Send(SMsgDefine.RSP_BLACK_LIST, msg);
+	}
+
+	// how many roles have this one among their friends
+	int AttentionRate(StandInRole r)
+	{
+		return KnownRoles.All().FindAll(o => o.friends.Contains(r.id)).Count;
+	}
+
+	void SendAttentionRate()
+	{
+		AttentionRateMsg msg = new AttentionRateMsg();
+		msg.rate = AttentionRate(role);
+		Send(SMsgDefine.RSP_ATTENTION_RATE, msg);
+	}
+
+	// result 0 (nothing changed) for oneself, an unknown role, one already a friend, or a full list
+	void JoinFriend(int id)
+	{
+		StandInRole r = KnownRoles.Find(id);
+		JoinFriendMsg msg = new JoinFriendMsg();
+		msg.id = (uint)id;
+		lock (StandInState.Lock)
+		{
+			if (r != null && r != role && !role.friends.Contains(id) && role.friends.Count < FriendMax)
+			{
+				role.friends.Add(id);
+				msg.removeBlack = role.blacks.Remove(id) ? 1 : 0;
+				msg.result = 1;
+				msg.tid = r.career;
+				msg.level = r.level;
+				msg.name = r.nick;
+				msg.scene = Scene(r);
+			}
+			msg.friend_num = (uint)role.friends.Count;
+		}
+		Send(SMsgDefine.RSP_FRIEND_JOIN, msg);
+		GateSession to = msg.result == 1 ? Online(id) : null;
+		if (to != null)
+		{
+			JoinMeMsg me = new JoinMeMsg();
+			me.name = role.nick;
+			me.rate = AttentionRate(r);
+			to.Send(SMsgDefine.RSP_FRIEND_JOIN_ME, me);
+		}
+	}
+
+	void RemoveFriend(int id)
+	{
+		RemoveFriendMsg msg = new RemoveFriendMsg();
+		msg.id = (uint)id;
+		lock (StandInState.Lock)
+		{
+			role.friends.Remove(id);
+			msg.friend_num = (uint)role.friends.Count;
+		}
+		Send(SMsgDefine.RSP_FRIEND_REMOVE, msg);
+	}
+
+	// a blocked role leaves the friend list; its lines no longer reach this one
+	void JoinBlack(int id)
+	{
+		StandInRole r = KnownRoles.Find(id);
+		if (r == null || r == role)
+		{
+			return;
+		}
+		JoinBlacklistMsg msg = new JoinBlacklistMsg();
+		lock (StandInState.Lock)
+		{
+			role.blacks.Add(id);
+			msg.removeFriend = role.friends.Remove(id) ? id : -1;
+		}
+		msg.id = (uint)id;
+		msg.tid = r.career;
+		msg.level = r.level;
+		msg.name = r.nick;
+		msg.scene = Scene(r);
+		Send(SMsgDefine.RSP_BLACK_JOIN, msg);
+	}
+
+	void RemoveBlack(int id)
+	{
+		lock (StandInState.Lock)
+		{
+			role.blacks.Remove(id);
+		}
+		RemoveBlacklistMsg msg = new RemoveBlacklistMsg();
+		msg.id = (uint)id;
+		Send(SMsgDefine.RSP_BLACK_REMOVE, msg);
+	}
+
+	// result 0 when no other role has that name
+	void SearchRole(string name)
+	{
+		string want = (name ?? "").Trim();
+		StandInRole r = KnownRoles.All().Find(o => o.nick == want && o != role);
+		SearchRoleMsg msg = new SearchRoleMsg();
+		if (r != null)
+		{
+			msg.result = 1;
+			msg.id = (uint)r.id;
+			msg.tid = r.career;
+			msg.level = r.level;
+			msg.name = r.nick;
+			msg.scene = Scene(r);
+			msg.relative = Relative(r.id);
+		}
+		Send(SMsgDefine.RSP_ROLE_SEARCH, msg);
+	}
+
+	// the other roles in the world in this role's scene, a page a message
+	void SendNearby()
+	{
+		List<GateSession> near = InWorld().FindAll(s => s != this && s.role.sceneId == role.sceneId);
+		int pages = Math.Max(1, (near.Count + NearbyPage - 1) / NearbyPage);
+		for (int page = 1; page <= pages; page++)
+		{
+			NearbyListMsg msg = new NearbyListMsg();
+			msg.index = (uint)page;
+			msg.pageNum = (uint)pages;
+			foreach (GateSession s in near.GetRange((page - 1) * NearbyPage, Math.Min(NearbyPage, near.Count - (page - 1) * NearbyPage)))
+			{
+				NearbyListMsg.Role r = new NearbyListMsg.Role();
+				r.id = (uint)s.role.id;
+				r.level = (int)s.role.level;
+				r.name = s.role.nick;
+				r.relative = Relative(s.role.id);
+				r.scene = Scene(s.role);
+				r.tid = s.role.career;
+				msg.roles.Add(r);
+			}
+			Send(SMsgDefine.RSP_NEARBY_LIST, msg);
+		}
+	}
+
+	// the player card of another role
+	void SendRoleDetail(int id)
+	{
+		StandInRole r = KnownRoles.Find(id);
+		if (r == null)
+		{
+			SendError(RSP_ERROR_CODE, ERR_NO_ROLE, "no role " + id);
+			return;
+		}
+		RoleDetailMsg msg = new RoleDetailMsg();
+		msg.id = (uint)r.id;
+		msg.tid = r.career;
+		msg.level = r.level;
+		msg.name = r.nick;
+		msg.force = KnownRoles.Power(r);
+		msg.relative = Relative(r.id);
+		msg.guildname = "";
+		msg.online = Online(r.id) != null ? 1 : 0;
+		msg.avatar = DefaultAvatar();
+		msg.equipment.AddRange(Worn(r));
+		Send(SMsgDefine.RSP_ROLE_DETAIL, msg);
+	}
+
+	// the same card asked from the nearby list or a ranking
+	void SendRoleInfo(RoleInfoReq req)
+	{
+		StandInRole r = KnownRoles.Find((int)req.id);
+		RoleInfoMsg msg = new RoleInfoMsg();
+		msg.id = (int)req.id;
+		msg.where = req.where;
+		if (r != null)
+		{
+			msg.tid = (int)r.career;
+			msg.level = (int)r.level;
+			msg.name = r.nick;
+			msg.force = KnownRoles.Power(r);
+			msg.relative = Relative(r.id);
+			msg.guildname = "";
+			msg.online = Online(r.id) != null ? 1 : 0;
+			msg.avatar = DefaultAvatar();
+			msg.equipment.AddRange(Worn(r));
+		}
+		Send(SMsgDefine.RSP_ROLE_INFO, msg);
+	}
+
+	static List<RoleInfoMsg.Item> Worn(StandInRole r)
+	{
+		List<RoleInfoMsg.Item> list = new List<RoleInfoMsg.Item>();
+		lock (StandInState.Lock)
+		{
+			foreach (Item i in r.worn)
+			{
+				RoleInfoMsg.Item w = new RoleInfoMsg.Item();
+				w.pos = i.packageId;
+				w.item = i.itemType;
+				w.amount = i.amount;
+				w.level = i.level;
+				list.Add(w);
+			}
+		}
+		return list;
 	}
 }

@@ -53,16 +53,30 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		return shown;
 	}
 
+	// Opens the chat from UIMain's chat strip, sliding the strip out first when a screen opened
+	// before has put it away.
+	static void OpenChat(Programs p)
+	{
+		string shown = Screen(p, "[None_3301_-1_-1]");
+		if (!shown.Substring(shown.LastIndexOf("window MainBase/UIMain")).Contains("[None_1010_-1_-1]"))
+		{
+			p.Send("click None_1016_1057_-1");
+		}
+		p.Send("click None_1010_-1_-1", "wait 1");
+	}
+
 	[Fact]
 	public void ChatGoesToTheWorldToOnePlayerAndAsVoice()
 	{
 		// below level 10 a line is refused by the client, with its message
-		Screen(alice, "label: speak_lvlimit 10", "click None_1010_-1_-1", "wait 1", "type hello", "click send");
+		OpenChat(alice);
+		Screen(alice, "label: speak_lvlimit 10", "type hello", "click send");
 		Assert.DoesNotContain("label: hello", Screen(alice, "window UIBase/UIChat"));
 		// '@' lines go to the server as commands: both roles reach level 10
 		alice.Send("type @level 10", "click send", "wait 1");
 		Assert.Contains("lv up to 10", alice.Next("lv up to 10", 30));
-		bob.Send("click None_1010_-1_-1", "wait 1", "type @level 10", "click send", "wait 1");
+		OpenChat(bob);
+		bob.Send("type @level 10", "click send", "wait 1");
 		Assert.Contains("lv up to 10", bob.Next("lv up to 10", 30));
 
 		// a world line: both players show it
@@ -85,5 +99,37 @@ public class SocialTests : IClassFixture<SocialPlayers>
 
 		alice.Send("click None_3222_-1_-1", "wait 0.5");
 		bob.Send("click None_3222_-1_-1", "wait 0.5");
+	}
+
+	[Fact]
+	public void FriendsAreSearchedAddedFromNearbyRemovedAndBlocked()
+	{
+		// Bob searches: an unknown name gets the code's message, Alice's name finds her
+		Screen(bob, "label: FriendComment", "click None_1049_-1_-1", "click Friend", "wait 1");
+		Screen(bob, "label: searchError", "click InteractionText4", "wait 0.5", "type Nobody", "click None_10052_-1_-1", "wait 1");
+		Screen(bob, "input: \"inputName\" (Alice / forge_level: / 1)", "type Alice", "click None_10052_-1_-1", "wait 1");
+		// Bob follows her: his list shows her, and she is told
+		Screen(bob, "label: joinFriendSuccess", "click None_3169_-1_-1", "wait 1");
+		Screen(bob, "button: Alice / forge_level: / ", "click follow", "wait 1");
+		// Alice's friend tab counts one role following her
+		Screen(alice, "label: InteractionText5:\n  label: 1\n", "click None_1049_-1_-1", "click Friend", "wait 1");
+
+		// Alice finds Bob among the roles nearby and follows him, then blocks him from his card
+		Screen(alice, "button: Bob / forge_level: / ", "click InteractionText1", "wait 1");
+		Screen(alice, "label: joinFriendSuccess", "click None_3169_-1_-1", "wait 1");
+		Screen(alice, "button: RoleDetailText6", "click Bob", "wait 1");
+		Screen(alice, "button: Bob / forge_level: / ", "click RoleDetailText6", "wait 1", "click InteractionText0", "wait 1", "click black", "wait 1");
+		Screen(alice, "label: FriendComment", "click follow", "wait 1");
+		// and lets him off the blacklist again from there
+		Screen(alice, "button: RoleDetailText7", "click black", "wait 1", "click Bob", "wait 1");
+		Screen(alice, "label: BlackListComment", "click RoleDetailText7", "wait 1", "click None_3056_-1_-1", "wait 0.5", "click None_1049_-1_-1", "click Friend", "wait 1", "click black", "wait 1");
+
+		// Bob removes Alice from his card: his list is empty again
+		Screen(bob, "button: RoleDetailText2", "click Alice", "wait 1");
+		Screen(bob, "label: removeFriendSuccess", "click RoleDetailText2", "wait 1");
+		Screen(bob, "label: FriendComment");
+
+		alice.Send("click None_3056_-1_-1", "wait 0.5");
+		bob.Send("click None_3056_-1_-1", "wait 0.5");
 	}
 }
