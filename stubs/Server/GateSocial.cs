@@ -10,6 +10,9 @@ partial class StandInRole
 {
 	public HashSet<int> friends = new HashSet<int>();
 	public HashSet<int> blacks = new HashSet<int>();
+	// the role's mailbox; t (the send time) is each mail's id
+	public List<Mail> mails = new List<Mail>();
+	public bool newRoleMailsSent;
 }
 
 // voice messages kept for their listeners, by speaker and number
@@ -57,6 +60,8 @@ partial class GateSession
 	public const int ERR_NO_DIAMOND = -14003;		// too few diamonds for the horn
 	public const int ERR_BAD_COMMAND = -14004;		// a GM command the server does not know
 	public const int ERR_NO_VOICE = -14005;			// no such voice message
+	public const int ERR_NO_MAIL = -14006;			// no such mail
+	public const int ERR_BAG_FULL = -14007;			// no room in the bag for a mail's items
 
 	// the level below which the server refuses chat lines (the client's MChat.LIMIT_LV)
 	const int ChatLevel = 10;
@@ -97,6 +102,13 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_NEARBY_LIST] = body => SendNearby();
 		handlers[SMsgDefine.MSG_ROLE_DETAIL] = body => SendRoleDetail((int)Parse<RoleDetailReq>(body).id);
 		handlers[SMsgDefine.MSG_NEARBY_DETAIL] = body => SendRoleInfo(Parse<RoleInfoReq>(body));
+
+		onEnterWorld.Add(MailNewRoleRewards);
+		handlers[SMsgDefine.MSG_GET_MAILLIST] = body => SendMails();
+		handlers[SMsgDefine.MSG_GET_MAILINFO] = body => SendMailInfo(Parse<MailOpenReq>(body).t);
+		handlers[SMsgDefine.MSG_OPEN_MAIL] = body => OpenMail(Parse<MailOpenReq>(body).t);
+		handlers[SMsgDefine.MSG_GET_MAILITEM] = body => TakeMailItems(Parse<MailGetReq>(body).ts);
+		handlers[SMsgDefine.MSG_DELETE_MAIL] = body => DeleteMails(Parse<MailDeleteReq>(body).ts);
 	}
 
 	// the sessions whose role is in the world now
@@ -507,5 +519,151 @@ partial class GateSession
 			}
 		}
 		return list;
+	}
+
+	// the last mail id given out; ids are send times in seconds, one a mail
+	static uint lastMailT;
+
+	// puts a mail from the system in the role's box and tells the client a mail came
+	void SendMail(StandInRole to, string title, string content, int gold, int diamond, params int[] itemsAndAmounts)
+	{
+		Mail m = new Mail();
+		lock (StandInState.Lock)
+		{
+			lastMailT = Math.Max(lastMailT + 1, (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+			m.t = lastMailT;
+		}
+		m.title = title;
+		m.content = content;
+		m.sender = new MailPlayer();
+		m.sender.nick = "[mail_sender_system]";
+		m.receiver = new MailPlayer();
+		m.receiver.id = (uint)to.id;
+		m.receiver.nick = to.nick;
+		m.money = new Mail.Money();
+		m.money.gold = gold;
+		m.money.diamond = diamond;
+		for (int i = 0; i + 1 < itemsAndAmounts.Length; i += 2)
+		{
+			MailItem item = new MailItem();
+			item.id = (uint)itemsAndAmounts[i];
+			item.amount = itemsAndAmounts[i + 1];
+			m.items.Add(item);
+		}
+		lock (StandInState.Lock)
+		{
+			to.mails.Add(m);
+		}
+		GateSession s = Online(to.id);
+		if (s != null)
+		{
+			s.Send(SMsgDefine.RSP_MAIL_TIP, (byte[])null);
+		}
+	}
+
+	// the rewards due to a new role, mailed when it first enters the world: a welcome gift of gold
+	// and the first item of Item.csv, and a starter pack of diamonds and its second item
+	void MailNewRoleRewards()
+	{
+		lock (StandInState.Lock)
+		{
+			if (role.newRoleMailsSent)
+			{
+				return;
+			}
+			role.newRoleMailsSent = true;
+		}
+		List<Dictionary<string, string>> items = Tables.Rows("Item");
+		int first = items.Count > 0 ? Tables.Int(items[0], "id") : 0, second = items.Count > 1 ? Tables.Int(items[1], "id") : first;
+		SendMail(role, "[mail_welcome_title]", "[mail_welcome_text]", 500, 0, first, 5);
+		SendMail(role, "[mail_starter_title]", "[mail_starter_text]", 0, 20, second, 1);
+	}
+
+	Mail FindMail(uint t)
+	{
+		lock (StandInState.Lock)
+		{
+			return role.mails.Find(m => m.t == t);
+		}
+	}
+
+	void SendMails()
+	{
+		MailGetListRsp msg = new MailGetListRsp();
+		lock (StandInState.Lock)
+		{
+			msg.mails.AddRange(role.mails);
+		}
+		Send(SMsgDefine.RSP_MAIL_LIST, msg);
+	}
+
+	void SendMailInfo(uint t)
+	{
+		Mail m = FindMail(t);
+		if (m == null)
+		{
+			SendError(RSP_ERROR_CODE, ERR_NO_MAIL, "no mail " + t);
+			return;
+		}
+		MailInfoRsp msg = new MailInfoRsp();
+		msg.info = m;
+		Send(SMsgDefine.RSP_MAIL_GETINFO, msg);
+	}
+
+	void OpenMail(uint t)
+	{
+		Mail m = FindMail(t);
+		if (m != null)
+		{
+			m.is_read = true;
+		}
+	}
+
+	// each mail's money and items go to the role once; a mail whose items the bag has no room
+	// for keeps them
+	void TakeMailItems(List<uint> ts)
+	{
+		bool full = false;
+		foreach (uint t in ts)
+		{
+			Mail m = FindMail(t);
+			if (m == null || m.is_got)
+			{
+				continue;
+			}
+			bool fits = true;
+			foreach (MailItem i in m.items)
+			{
+				fits = fits && GiveItem((int)i.id, i.amount);
+			}
+			if (!fits)
+			{
+				full = true;
+				continue;
+			}
+			lock (StandInState.Lock)
+			{
+				role.gold += m.money == null ? 0 : m.money.gold;
+				role.diamond += m.money == null ? 0 : m.money.diamond;
+				m.is_got = true;
+				m.is_read = true;
+			}
+		}
+		SendEconomy();
+		if (full)
+		{
+			SendError(RSP_ERROR_CODE, ERR_BAG_FULL, "bag full");
+			return;
+		}
+		Send(SMsgDefine.RSP_MAIL_GET, (byte[])null);
+	}
+
+	void DeleteMails(List<uint> ts)
+	{
+		lock (StandInState.Lock)
+		{
+			role.mails.RemoveAll(m => ts.Contains(m.t));
+		}
+		Send(SMsgDefine.RSP_MAIL_DELETE, (byte[])null);
 	}
 }

@@ -132,4 +132,29 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		alice.Send("click None_3056_-1_-1", "wait 0.5");
 		bob.Send("click None_3056_-1_-1", "wait 0.5");
 	}
+
+	[Fact]
+	public void TheMailboxListsOpensTakesTheItemsAndDeletes()
+	{
+		// a new role has two mails of rewards due; the newest opens first
+		Screen(alice, "label: 2/50", "click None_1049_-1_-1", "click Friend", "wait 1", "click InteractionText2", "wait 1");
+		string shown = Screen(alice, "label: content:\n  label: mail_starter_text\n  label: 20\n");
+		Assert.Contains("theme: / mail_welcome_title", shown);
+		// its diamonds and item go to the role
+		Screen(alice, "label: get_success", "click mail_tiqu", "wait 1");
+		Screen(alice, "button: 1 / dailytask_label_accept  [None_6007_3151_-1]");
+		Screen(alice, "label: 120\n");
+
+		// deleting the other one while its items are not taken gets the code's warning; going back
+		// leaves it in the box
+		Screen(alice, "label: mail_welcome_text\n  label: 500\n", "click mail_welcome_title", "wait 1");
+		Screen(alice, "label: mailtip_haveitem", "click mail_shanchu", "wait 0.5");
+		Screen(alice, "label: 2/50", "click 返回", "wait 0.5");
+		// its gold and items are taken, then both mails are deleted
+		Screen(alice, "label: 10500\n", "click mail_tiqu", "wait 1");
+		Screen(alice, "label: mailtip_multi", "click mail_quanxuan", "click mail_shanchu", "wait 0.5");
+		Screen(alice, "label: 0/50", "click 确定", "wait 1");
+
+		alice.Send("click None_3056_-1_-1", "wait 0.5");
+	}
 }
