@@ -43,7 +43,8 @@ public class MHerosoul : LSingleton<MHerosoul>
 	public uint mSoulStageMax = 0;
 
 	/// <summary>
-	/// Builds the advance-stage limits: stages 1..10, stage s needs partner level s * 10.
+	/// Builds the advance-stage limits: stages 1..10, stage s needs partner level (s - 1) * 10, so
+	/// the first stage, which every soul starts at, needs none.
 	/// </summary>
 	public void InitConfig()
 	{
@@ -51,7 +52,7 @@ public class MHerosoul : LSingleton<MHerosoul>
 		mSoulStageMax = 10;
 		for (uint s = 1; s <= mSoulStageMax; s++)
 		{
-			mSoulStageLv[s] = s * 10;
+			mSoulStageLv[s] = (s - 1) * 10;
 		}
 	}
 

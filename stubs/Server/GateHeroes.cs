@@ -17,6 +17,8 @@ partial class GateSession
 	partial void RegisterHeroes()
 	{
 		RegisterHeroSkills();
+		RegisterHeroSouls();
+		RegisterHeroPartner();
 		RegisterHeroExp();
 		RegisterHeroVip();
 	}

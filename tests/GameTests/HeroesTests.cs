@@ -84,6 +84,53 @@ public class HeroesTests : IClassFixture<HeroesRun>
 		Assert.Contains("label: current_lv1effect:\n  label: skill_1103_desc\n", s);
 		run.Screen("click None_3056_-1_-1", "wait 1");
 	}
+
+	// UIHerosoulEx from the function panel: two common summons paid in tickets give different souls
+	// (the first gives the role its partner); one soul absorbs another and levels; two chapter souls
+	// are bought with star souls while the third waits for its stage; advancing asks the soul's
+	// level limit, then the partner's level
+	[Fact]
+	public void HeroSoulsAreSummonedMergedAndBoughtAndAdvancingWantsTheLevels()
+	{
+		string s = run.Screen("click None_1049_-1_-1", "wait 1", "click None_1047_3314_-1", "wait 2");
+		Assert.Contains("window UIBase/UIHerosoulEx", s);
+		Assert.Contains("button: 300  [None_1053_3076_-1]", s);
+		Assert.Contains("button: 100cs_exchangeable / soul_7001  [None_3063_-1_-1]", s);
+
+		s = run.Screen("click herosoul_text4 1", "wait 2");
+		Assert.Contains("label: herosoul_text5 1\n", s);
+		Assert.Contains("button: soul_7001  [None_5004_3130_-1]", s);
+		s = run.Screen("click None_3056_-1_-1", "wait 0.5", "click soul_button_back", "wait 0.5",
+			"click None_1049_-1_-1", "wait 1", "click None_1047_3314_-1", "wait 2");
+		Assert.Contains("button: 200  [None_1053_3076_-1]", s);
+		s = run.Screen("click herosoul_text4 2", "wait 2");
+		Assert.Contains("label: herosoul_text5 2\n", s);
+		Assert.Contains("button: soul_7002  [None_5004_3130_-1]", s);
+		run.Screen("click None_3056_-1_-1", "wait 0.5", "click soul_button_back", "wait 0.5");
+
+		s = run.Screen("click None_1049_-1_-1", "wait 1", "click None_1047_3314_-1", "wait 2", "click partner_table_4", "wait 1",
+			"click soul_7001 / 1 / force: / 330", "wait 0.5", "click soul_7002", "wait 0.5", "click SoulMerge", "wait 1");
+		Assert.Contains("label: herosoul_tips5 soul_7001 150", s);
+		Assert.Contains("button: soul_7001 / colon_Chain / Lv.2  [None_9050_-1_-1]", s);
+
+		s = run.Screen("click partner_table_5", "wait 1", "click soul_7001 / 1 / force: / 330", "wait 0.5", "click SoulAdvance", "wait 0.3");
+		Assert.Contains("window PanelBase/error tips\n  label: soul_stage35 2\n", s);
+		s = run.Screen("click soul_7001 / 2 / force: / 360", "wait 0.5", "click SoulAdvance", "wait 0.3");
+		Assert.Contains("window PanelBase/error tips\n  label: soul_stage36 10\n", s);
+		Assert.Contains("label: PartnerAdvance3 1\n", s);
+
+		s = run.Screen("click herosoul_text14", "wait 1", "click cs_exchange", "wait 0.5", "click 确定", "wait 1");
+		Assert.Contains("label: QualifyingExchageSuccess", s);
+		Assert.Contains("button: cs_exchange_have_buy  [None_3072_-1_-1] (disabled)", s);
+		Assert.Contains("button: 200  [None_1053_-1_-1]\n  label: 200", s);
+		s = run.Screen("click None_3063_-1_-1", "wait 1", "click cs_exchange", "wait 0.5", "click 确定", "wait 1");
+		Assert.Contains("label: soul_7002\n", s);
+		Assert.Contains("button: 0  [None_1053_-1_-1]\n  label: 0", s);
+		s = run.Screen("click None_3063_-1_-1", "wait 1");
+		Assert.Contains("button: cs_exchange  [None_3072_-1_-1] (disabled)", s);
+		Assert.Contains("label: cs_exchange_level_notpass chapter_3 scene_stage_1(common)", s);
+		run.Screen("click None_3056_-1_-1", "wait 0.5");
+	}
 }
 
 public class HeroesTestsAtTheLevelCap : IClassFixture<HeroesAtTheLevelCapRun>
@@ -121,6 +168,74 @@ public class HeroesTestsAtTheLevelCap : IClassFixture<HeroesAtTheLevelCapRun>
 		Assert.Contains("button: 4  [None_6072_6071_6073]", s);
 		Assert.Equal(gold + 123, Gold(s));
 		run.Screen("click None_3222_-1_-1", "wait 0.5");
+	}
+
+	// The partner: none at first, only the code's tip; the first summoned soul gives it. UIPartner
+	// trains it (a token fills the training time, the exp is bought with gold) to the role's level,
+	// where the code refuses more; it wears a soul in two slots and takes one off; the wardrobe
+	// changes its look twice; a soul merged to its level limit then advances, the partner's level
+	// now allowing it
+	[Fact]
+	public void ThePartnerComesWithTheFirstSoulTrainsWearsSoulsAndChangesItsLook()
+	{
+		string s = run.Screen("click None_1049_-1_-1", "wait 1", "click None_1047_3315_-1", "wait 0.3");
+		Assert.Contains("window PanelBase/error tips\n  label: Tips: 先打开侍魂界面,召唤一个侍魂吧\n", s);
+		Assert.DoesNotContain("window UIBase/UIPartner", s);
+
+		run.Screen("click None_1049_-1_-1", "wait 1", "click None_1047_3314_-1", "wait 2", "click herosoul_text4 1", "wait 2",
+			"click None_3056_-1_-1", "wait 0.5", "click soul_button_back", "wait 0.5",
+			"click None_1049_-1_-1", "wait 1", "click None_1047_3314_-1", "wait 2", "click herosoul_text4 2", "wait 2",
+			"click None_3056_-1_-1", "wait 0.5", "click soul_button_back", "wait 0.5");
+		s = run.Screen("click None_1049_-1_-1", "wait 1", "click None_1047_3315_-1", "wait 2");
+		Assert.Contains("window UIBase/UIPartner", s);
+		Assert.Contains("label: aide_1\n", s);
+		Assert.Contains("button: PartnerHerosoul11 5  [None_9050_9081_-1]", s);
+
+		s = run.Screen("click partner_table_3", "wait 2");
+		Assert.Contains("label: current_lv : aide_1\n", s);
+		Assert.Contains("label: PartnerTrain6 3\n", s);
+		s = run.Screen("click None_10068_-1_-1", "wait 1");
+		Assert.Contains("label: PartnerTrain6 2\n", s);
+		Assert.Contains("label: 08:00:00/08:00:00\n", s);
+		int gold = Gold(s);
+		s = run.Screen("click PartnerTrain8", "wait 0.5", "click 确定", "wait 1");
+		Assert.Contains("label: PartnerTrain10 8000 gold 8000\n", s);
+		Assert.Contains("label: current_lv : aide_10\n", s);
+		Assert.Equal(gold - 8000, Gold(s));
+		s = run.Screen("click None_10068_-1_-1", "wait 0.3");
+		Assert.Contains("window PanelBase/error tips\n  label: PartnerTrainExpError\n", s);
+		Assert.Contains("label: PartnerTrain6 2\n", s);
+
+		s = run.Screen("click partner_table_1", "wait 1", "click PartnerHerosoul9", "wait 1",
+			"click soul_7001 / 1 / force: / 330", "wait 0.5", "click puton_soul", "wait 1", "click None_3223_-1_-1", "wait 0.5");
+		Assert.Contains("label: soul_7001PartnerHerosoul13", s);
+		Assert.Contains("button: 1 / PartnerHerosoul9  [None_9050_3130_9052]", s);
+		s = run.Screen("click PartnerHerosoul10", "wait 1", "click soul_7002 / 1 / force: / 604", "wait 0.5", "click puton_soul", "wait 1",
+			"click None_3223_-1_-1", "wait 0.5");
+		Assert.Contains("label: soul_7002PartnerHerosoul13", s);
+		Assert.Contains("button: 1 / PartnerHerosoul10  [None_9050_3130_9052]", s);
+		s = run.Screen("click 1 / PartnerHerosoul10", "wait 1", "click takedown_soul", "wait 1", "click None_3223_-1_-1", "wait 0.5");
+		Assert.Contains("button: 1 / PartnerHerosoul9  [None_9050_3130_9052]", s);
+		Assert.Contains("button: PartnerHerosoul10  [None_9050_9085_9052]", s);
+
+		s = run.Screen("click None_3056_-1_-1", "wait 0.5", "click None_3111_-1_-1", "wait 2", "click funcFashion", "wait 2", "click partner_table_1", "wait 1");
+		Assert.Contains("button: partner_model_202  [None_5008_10042_-1]\n  button: " + Gold(s), s);
+		foreach (string look in new[] { "200", "201" })
+		{
+			run.Screen("click partner_model_" + look, "wait 1", "click SuitText7", "wait 1");
+			s = run.Screen("click funcRole", "wait 1", "click funcFashion", "wait 2", "click partner_table_1", "wait 1");
+			Assert.Contains("button: partner_model_202  [None_5008_10042_-1]\n  label: item_1308100" + look + "\n", s);
+		}
+
+		s = run.Screen("click None_3056_-1_-1", "wait 0.5", "click None_1049_-1_-1", "wait 1", "click None_1047_3314_-1", "wait 2",
+			"click partner_table_4", "wait 1", "click soul_7001 / 1 / force: / 330", "wait 0.5", "click soul_7002 / 1 / force: / 604", "wait 0.5",
+			"click SoulMerge", "wait 1", "click partner_table_5", "wait 1", "click soul_7001 / 2 / force: / 360", "wait 0.5");
+		Assert.Contains("label: PartnerAdvance3 1\n", s);
+		gold = Gold(s);
+		s = run.Screen("click SoulAdvance", "wait 1");
+		Assert.Contains("label: PartnerAdvance3 2\n", s);
+		Assert.Equal(gold - 300, Gold(s));
+		run.Screen("click None_3056_-1_-1", "wait 0.5");
 	}
 
 	// the gold UIMain shows (its first money label after the stamina)
