@@ -25,11 +25,9 @@ partial class GateSession
 	// refusals of the growth side, named in ErrorStr.csv
 	public const int ERR_CAREER = -10011;		// gear of another career
 	public const int ERR_SLOT = -10012;			// no such gear slot
-	public const int ERR_LEVEL = -10013;		// the role's level is too low
 	public const int ERR_NO_ITEM = -12001;		// no such item in the bag
 	public const int ERR_GOLD = -12002;			// too little gold
 	public const int ERR_MATERIAL = -12003;		// too little material
-	public const int ERR_BAG_FULL = -12004;		// no room in the bag
 	public const int ERR_DIAMOND = -12005;		// too few diamonds
 	public const int ERR_LIMIT = -12006;		// at the table's limit
 
@@ -139,44 +137,6 @@ partial class GateSession
 		if (update.items.Count > 0)
 		{
 			Send(SMsgDefine.RSP_PACK_UPDATE, update);
-		}
-		return true;
-	}
-
-	// how many of an item type the bag holds
-	int CountItem(int itemType)
-	{
-		int n = 0;
-		lock (StandInState.Lock)
-		{
-			foreach (Item i in role.bag)
-			{
-				if (i.itemType == itemType)
-				{
-					n += i.amount;
-				}
-			}
-		}
-		return n;
-	}
-
-	// takes amount of an item type from its stacks; false, with nothing taken, when the bag holds fewer
-	bool TakeItemType(int itemType, int amount)
-	{
-		if (amount <= 0 || CountItem(itemType) < amount)
-		{
-			return amount == 0;
-		}
-		while (amount > 0)
-		{
-			Item stack;
-			lock (StandInState.Lock)
-			{
-				stack = role.bag.Find(i => i.itemType == itemType);
-			}
-			int take = Math.Min(stack.amount, amount);
-			TakeItem(stack.packageId, take);
-			amount -= take;
 		}
 		return true;
 	}

@@ -22,47 +22,4 @@ partial class GateSession
 		RegisterHeroExp();
 		RegisterHeroVip();
 	}
-
-	// the first bag stack of the item type; null when the bag has none
-	Item BagItem(int itemType)
-	{
-		lock (StandInState.Lock)
-		{
-			return role.bag.Find(i => i.itemType == itemType);
-		}
-	}
-
-	// how many of the item type the bag holds
-	int BagCount(int itemType)
-	{
-		int n = 0;
-		lock (StandInState.Lock)
-		{
-			foreach (Item i in role.bag)
-			{
-				if (i.itemType == itemType)
-				{
-					n += i.amount;
-				}
-			}
-		}
-		return n;
-	}
-
-	// takes amount of the item type from its stacks; false, with nothing taken, when the bag holds less
-	bool TakeItemType(int itemType, int amount)
-	{
-		if (BagCount(itemType) < amount)
-		{
-			return false;
-		}
-		while (amount > 0)
-		{
-			Item i = BagItem(itemType);
-			int take = Math.Min(i.amount, amount);
-			TakeItem(i.packageId, take);
-			amount -= take;
-		}
-		return true;
-	}
 }

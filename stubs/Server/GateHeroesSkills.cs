@@ -171,7 +171,7 @@ partial class GateSession
 			{
 				error = ERR_HERO_MONEY;
 			}
-			else if (error == 0 && Tables.Int(next, "needItemId") > 0 && BagCount(Tables.Int(next, "needItemId")) < Tables.Int(next, "needItemNum"))
+			else if (error == 0 && Tables.Int(next, "needItemId") > 0 && CountItem(Tables.Int(next, "needItemId")) < Tables.Int(next, "needItemNum"))
 			{
 				error = ERR_HERO_ITEM;
 			}

@@ -17,13 +17,10 @@ partial class StandInRole
 {
 	// package position -> soul
 	public SortedDictionary<int, StandInSoul> souls = new SortedDictionary<int, StandInSoul>();
-	public int commonTicket = GateSession.StartCommonTicket;
-	public int mindTicket;
 	public int reelLevel = 1;
 	public int reelExp;
 	// summons made of each type, which soul of the type's pool comes next
 	public Dictionary<int, int> reels = new Dictionary<int, int>();
-	public int starsoul = GateSession.StartStarsoul;
 	// soul actors the role has had
 	public HashSet<int> soulRecord = new HashSet<int>();
 	public HashSet<uint> chapterBought = new HashSet<uint>();
@@ -54,7 +51,6 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_SOUL_CHAPTERSOUL_EXCHANGE] = body => ExchangeChapterSoul(Parse<ChapterExchangeReq>(body).id);
 		// the package is pushed before the partner, whose slots name package positions
 		onEnterWorld.Add(SendSoulInfo);
-		onEnterWorld.Add(SendSoulMoney);
 	}
 
 	void SendSoulInfo()
@@ -73,28 +69,6 @@ partial class GateSession
 			}
 		}
 		Send(SMsgDefine.RSP_SOUL_INFO, msg);
-	}
-
-	// the star soul and ticket money of the client's purse; the other fields stay as they are
-	void SendSoulMoney()
-	{
-		UpEconomyMsg msg = NoEconomyChange();
-		lock (StandInState.Lock)
-		{
-			msg.starsoul = role.starsoul;
-			msg.common = role.commonTicket;
-			msg.mind = role.mindTicket;
-		}
-		Send(SMsgDefine.RSP_UPDATE_ECONONMY, msg);
-	}
-
-	// an economy update that changes nothing (every field negative)
-	static UpEconomyMsg NoEconomyChange()
-	{
-		UpEconomyMsg msg = new UpEconomyMsg();
-		msg.ep = msg.gold = msg.diamond = msg.coupon = msg.starsoul = msg.credit = msg.token = -1;
-		msg.common = msg.mind = msg.cowwool = msg.goldcowwool = msg.soulsp = -1;
-		return msg;
 	}
 
 	static Dictionary<string, string> SoulRow(int id)
@@ -334,7 +308,7 @@ partial class GateSession
 			}
 			for (int i = 1; error == 0 && i <= Tables.Int(cost, "m_count"); i++)
 			{
-				if (BagCount(Tables.Int(cost, "m" + i)) < Tables.Int(cost, "m_value" + i))
+				if (CountItem(Tables.Int(cost, "m" + i)) < Tables.Int(cost, "m_value" + i))
 				{
 					error = ERR_HERO_ITEM;
 				}
@@ -460,7 +434,7 @@ partial class GateSession
 			return;
 		}
 		AddSoul((int)id * 100 + 1);
-		SendSoulMoney();
+		SendEconomy();
 		Send(SMsgDefine.RSP_SOUL_CHAPTERSOUL_EXCHANGE, (byte[])null);
 	}
 }

@@ -6,6 +6,10 @@ using SoulProtocol;
 
 partial class GateSession
 {
+	// refusals every group gives, shown from ErrorStr.csv
+	public const int ERR_LEVEL = -10013;		// the role's level (or VIP level) is too low
+	public const int ERR_BAG_FULL = -12004;		// no room in the bag
+
 	bool inWorld;
 
 	void RegisterRole()
@@ -43,21 +47,26 @@ partial class GateSession
 		}
 	}
 
-	// the role's whole purse; the client keeps a field that is negative as it is
+	// the role's whole purse, with today's stamina purchases and their VIP limit; the client keeps a
+	// field that is negative as it is
 	void SendEconomy()
 	{
 		UpEconomyMsg msg = new UpEconomyMsg();
-		msg.gold = role.gold;
-		msg.diamond = role.diamond;
-		msg.ep = role.ep;
-		msg.epmax = role.epmax;
-		msg.epcountmax = 5;
+		lock (StandInState.Lock)
+		{
+			msg.gold = role.gold;
+			msg.diamond = role.diamond;
+			msg.ep = role.ep;
+			msg.epmax = role.epmax;
+			msg.epcount = role.epTimes;
+			msg.epcountmax = VipPrivilege(17);
+			msg.starsoul = role.starsoul;
+			msg.common = role.commonTicket;
+			msg.mind = role.mindTicket;
+		}
 		msg.coupon = -1;
-		msg.starsoul = -1;
 		msg.credit = -1;
 		msg.token = -1;
-		msg.common = -1;
-		msg.mind = -1;
 		msg.cowwool = -1;
 		msg.goldcowwool = -1;
 		msg.soulsp = -1;
@@ -175,6 +184,44 @@ partial class GateSession
 			PackageUpdateMsg update = new PackageUpdateMsg();
 			update.items.Add(item);
 			Send(SMsgDefine.RSP_PACK_UPDATE, update);
+		}
+		return true;
+	}
+
+	// how many of an item type the bag holds
+	int CountItem(int itemType)
+	{
+		int n = 0;
+		lock (StandInState.Lock)
+		{
+			foreach (Item i in role.bag)
+			{
+				if (i.itemType == itemType)
+				{
+					n += i.amount;
+				}
+			}
+		}
+		return n;
+	}
+
+	// takes amount of an item type from its stacks; false, with nothing taken, when the bag holds fewer
+	bool TakeItemType(int itemType, int amount)
+	{
+		if (amount <= 0 || CountItem(itemType) < amount)
+		{
+			return amount == 0;
+		}
+		while (amount > 0)
+		{
+			Item stack;
+			lock (StandInState.Lock)
+			{
+				stack = role.bag.Find(i => i.itemType == itemType);
+			}
+			int take = Math.Min(stack.amount, amount);
+			TakeItem(stack.packageId, take);
+			amount -= take;
 		}
 		return true;
 	}

@@ -13,9 +13,8 @@ partial class StandInRole
 	public Dictionary<uint, int> shopBought = new Dictionary<uint, int>();
 	// recharge orders handed out, all unpaid
 	public List<string> orders = new List<string>();
-	// gold and stamina bought today
+	// gold bought today (stamina's count is the purse's)
 	public int goldTimes;
-	public int epTimes;
 	// explore's free draws used today and when the next may be drawn, by stage (1 normal, 2 advanced)
 	public int[] exploreFree = new int[3];
 	public DateTime[] exploreFreeAt = new DateTime[3];
@@ -42,9 +41,7 @@ partial class GateSession
 	public const int ERR_SHOP_LIMIT = -13102;		// the goods' limit for today is used up
 	public const int ERR_GOLD_SHORT = -13103;		// too little gold
 	public const int ERR_DIAMOND_SHORT = -13104;	// too little diamond
-	public const int ERR_BAG_FULL = -13105;		// no room in the bag
 	public const int ERR_BUY_TIMES = -13106;		// today's purchases allowed by the VIP level are used up
-	public const int ERR_LEVEL = -13107;			// the role's level or VIP level is too low for it
 	public const int ERR_SIGNED = -13108;		// today is signed already, or not the next day to sign
 	public const int ERR_NO_MISSED = -13109;		// no missed day to make up
 	public const int ERR_NOT_DONE = -13110;		// the to-do is not done, or its reward is taken
@@ -120,7 +117,7 @@ partial class GateSession
 					role.signinStart = DateTime.Today.AddDays(-SigninMissed);
 				}
 			}
-			SendStamina();
+			SendEconomy();
 			// the sign-in state, asking the client to show it while today is not signed
 			SendSignin();
 			// the day's to-do list
@@ -131,7 +128,7 @@ partial class GateSession
 	// the role's VIP level: nothing here raises it (VIP comes from paid recharge, which never pays)
 	int VipLevel()
 	{
-		return 0;
+		return role.vipLevel;
 	}
 
 	// starts the day's counters again once the day has turned
@@ -210,7 +207,6 @@ partial class GateSession
 			return;
 		}
 		SendEconomy();
-		SendStamina();
 		SendBuyGold(SMsgDefine.MSG_BuyGold, 1);
 		DailyProgress(DailyBuyGold, 1);
 	}
@@ -255,23 +251,6 @@ partial class GateSession
 		}
 		Send(SMsgDefine.RSP_EP_BUY, msg);
 		DailyProgress(DailyBuyEp, 1);
-	}
-
-	// the stamina part of the purse with today's purchases and their VIP limit (the core's purse
-	// sends the purchases as none of five); the other fields negative, left as they are
-	void SendStamina()
-	{
-		UpEconomyMsg msg = new UpEconomyMsg();
-		lock (StandInState.Lock)
-		{
-			msg.ep = role.ep;
-			msg.epmax = role.epmax;
-			msg.epcount = role.epTimes;
-			msg.epcountmax = VipPrivilege(17);
-		}
-		msg.gold = msg.diamond = msg.coupon = msg.starsoul = msg.credit = msg.token = msg.common = -1;
-		msg.mind = msg.cowwool = msg.goldcowwool = msg.soulsp = -1;
-		Send(SMsgDefine.RSP_UPDATE_ECONONMY, msg);
 	}
 
 	// what is left of the goods' limit today; -1 = no limit

@@ -61,7 +61,6 @@ partial class GateSession
 	public const int ERR_BAD_COMMAND = -14004;		// a GM command the server does not know
 	public const int ERR_NO_VOICE = -14005;			// no such voice message
 	public const int ERR_NO_MAIL = -14006;			// no such mail
-	public const int ERR_BAG_FULL = -14007;			// no room in the bag for a mail's items
 
 	// the level below which the server refuses chat lines (the client's MChat.LIMIT_LV)
 	const int ChatLevel = 10;

@@ -18,6 +18,10 @@ partial class StandInRole
 	public int diamond = StandInState.StartDiamond;
 	public int ep = 100;
 	public int epmax = 100;
+	public int epTimes;		// stamina bought today
+	public int starsoul = GateSession.StartStarsoul;
+	public int commonTicket = GateSession.StartCommonTicket;	// the purse's common: ordinary summon tickets
+	public int mindTicket;	// the purse's mind: advanced summon tickets
 	public int exp;
 	// bag items by package id (PT_pack 1000 + slot); worn gear 3001..3006
 	public List<SoulProtocol.Item> bag = new List<SoulProtocol.Item>();

@@ -63,7 +63,7 @@ public class GrowthTests : IClassFixture<GrowthRun>
 	[Fact]
 	public void TheBagListsTheStandInsItemsAndWearsUsesSellsAndOpensBoxes()
 	{
-		string bag = Screen("click None_1049_-1_-1", "click Package", "wait 1");
+		string bag = Screen("click None_1049_-1_-1", "click 背包", "wait 1");
 		Assert.Contains("window UIBase/UIBaseSystem", bag);
 		// the bag from the stand-in: swords, pouches, boxes
 		Assert.Contains("[None_6007_41001_6032]", bag);
@@ -110,7 +110,7 @@ public class GrowthTests : IClassFixture<GrowthRun>
 		Assert.Matches("label: (Gold Pouch|Wolf Fang)\n  label: ItemAmount", box);
 
 		// gear above the role's level is refused with the code's message, and stays in the bag
-		bag = Screen("click None_3222_-1_-1", "wait 1", "click None_1049_-1_-1", "click Package", "wait 1", "click None_6008_41004_6032", "wait 0.5", "click equipBtn", "wait 0.3");
+		bag = Screen("click None_3222_-1_-1", "wait 1", "click None_1049_-1_-1", "click 背包", "wait 1", "click None_6008_41004_6032", "wait 0.5", "click equipBtn", "wait 0.3");
 		Assert.Contains("window PanelBase/error tips\n  label: error -10013", bag);
 		Assert.Contains("[None_6008_41004_6032]", bag);
 		Screen("wait 2", "click None_3056_-1_-1", "wait 1");
@@ -119,7 +119,7 @@ public class GrowthTests : IClassFixture<GrowthRun>
 	[Fact]
 	public void EquipmentStarsForgesAdvancesRefinesAndSetsAndMergesStonesOnTwoPieces()
 	{
-		string eq = Screen("click None_1049_-1_-1", "click Equipment", "wait 2", "click wupinlan", "wait 0.5");
+		string eq = Screen("click None_1049_-1_-1", "click 装备", "wait 2", "click wupinlan", "wait 0.5");
 		Assert.Contains("window UIBase/UIEquipment", eq);
 		int gold = Gold(eq);
 
@@ -170,7 +170,7 @@ public class GrowthTests : IClassFixture<GrowthRun>
 	[Fact]
 	public void TheWingLevelsUpRaisesItsStageAndIsPicked()
 	{
-		int hp = Attr(Screen("click None_1049_-1_-1", "click Package", "wait 1", "click funcRole", "wait 0.5"), "hp");
+		int hp = Attr(Screen("click None_1049_-1_-1", "click 背包", "wait 1", "click funcRole", "wait 0.5"), "hp");
 		string wing = Screen("click funcWing", "wait 1.5");
 		Assert.Contains("label: wing_1\n", wing);
 		Assert.Contains("label: level_info 0\n", wing);

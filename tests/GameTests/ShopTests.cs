@@ -126,7 +126,7 @@ public class ShopTests : IClassFixture<ShopStandIn>
 	public void ExploreDrawsOnceFreeThenTenForDiamondsFromTheTablesPoolAndRefusesTenMoreWithTooFewDiamonds()
 	{
 		Programs p = NewUser("Seeker");
-		string open = Screen(p, "click Explore", "wait 1.5");
+		string open = Screen(p, "click 探险", "wait 1.5");
 		Assert.Contains("window UIBase/UIExplore", open);
 		// the normal stage's row: one free draw a day, ten draws pay for nine at 10 each
 		Assert.Contains("label: explore_button_free\n  button: explore_button_one", open);
@@ -154,7 +154,7 @@ public class ShopTests : IClassFixture<ShopStandIn>
 	public void SigninSignsTodayOnceRefusesTheNextDayAndMakesUpTheMissedDayForGold()
 	{
 		Programs p = NewUser("Signer");
-		string open = Screen(p, "click ActivityEnter", "wait 1", "click None_3327_-1_-1", "wait 1");
+		string open = Screen(p, "click 活动入口", "wait 1", "click None_3327_-1_-1", "wait 1");
 		Assert.Contains("window UIBase/UISignin", open);
 		// the calendar from Signin.csv for the role's career; today is day 1, one day is missed
 		Assert.Contains("button: partner_get  [None_3072_-1_-1]\n  button: signin_makeup  [None_3072_-1_-1]\n", open);
@@ -184,14 +184,14 @@ public class ShopTests : IClassFixture<ShopStandIn>
 	public void DailyToDosShowTheStandInsProgressClaimTwoRewardsAndJumpToTheirFeatures()
 	{
 		Programs p = NewUser("Planner");
-		string open = Screen(p, "click ActivityEnter", "wait 1", "click None_3328_-1_-1", "wait 1");
+		string open = Screen(p, "click 活动入口", "wait 1", "click None_3328_-1_-1", "wait 1");
 		Assert.Contains("window UIBase/UIDaily", open);
 		Assert.Contains("label: dailytodo_1\n  label: 0/1\n  button: DailyAccept", open);
 		Assert.Contains("label: dailytodo_3\n  label: 0/2\n  button: DailyAccept", open);
 
 		// the sign-in row jumps to the sign-in; signed, the row is done and its 500 gold taken
 		Assert.Contains("window UIBase/UISignin", Screen(p, "click DailyAccept#1", "wait 1"));
-		string signed = Screen(p, "click partner_get", "wait 1", "click None_3222_-1_-1", "wait 0.5", "click ActivityEnter", "wait 1", "click None_3328_-1_-1", "wait 1");
+		string signed = Screen(p, "click partner_get", "wait 1", "click None_3222_-1_-1", "wait 0.5", "click 活动入口", "wait 1", "click None_3328_-1_-1", "wait 1");
 		Assert.Contains("label: dailytodo_1\n  label: 1/1\n  button: DailyDo", signed);
 		string first = Screen(p, "click DailyDo", "wait 0.5");
 		Assert.Contains("label: progress_getgold:500", first);
@@ -200,7 +200,7 @@ public class ShopTests : IClassFixture<ShopStandIn>
 
 		// the explore row jumps to explore; a draw done, its 10 diamonds taken
 		Assert.Contains("window UIBase/UIExplore", Screen(p, "click DailyAccept#1", "wait 1.5"));
-		string drawn = Screen(p, "click explore_button_one", "wait 3", "click None_3222_-1_-1", "wait 0.5", "click ActivityEnter", "wait 1", "click None_3328_-1_-1", "wait 1");
+		string drawn = Screen(p, "click explore_button_one", "wait 3", "click None_3222_-1_-1", "wait 0.5", "click 活动入口", "wait 1", "click None_3328_-1_-1", "wait 1");
 		Assert.Contains("label: dailytodo_2\n  label: 1/1\n  button: DailyDo", drawn);
 		string second = Screen(p, "click DailyDo", "wait 0.5");
 		Assert.Contains("label: progress_get,Shop_Diamond:10", second);

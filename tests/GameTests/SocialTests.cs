@@ -105,14 +105,14 @@ public class SocialTests : IClassFixture<SocialPlayers>
 	public void FriendsAreSearchedAddedFromNearbyRemovedAndBlocked()
 	{
 		// Bob searches: an unknown name gets the code's message, Alice's name finds her
-		Screen(bob, "label: FriendComment", "click None_1049_-1_-1", "click Friend", "wait 1");
+		Screen(bob, "label: FriendComment", "click None_1049_-1_-1", "click 好友", "wait 1");
 		Screen(bob, "label: searchError", "click InteractionText4", "wait 0.5", "type Nobody", "click None_10052_-1_-1", "wait 1");
 		Screen(bob, "input: \"inputName\" (Alice / forge_level: / 1)", "type Alice", "click None_10052_-1_-1", "wait 1");
 		// Bob follows her: his list shows her, and she is told
 		Screen(bob, "label: joinFriendSuccess", "click None_3169_-1_-1", "wait 1");
 		Screen(bob, "button: Alice / forge_level: / ", "click follow", "wait 1");
 		// Alice's friend tab counts one role following her
-		Screen(alice, "label: InteractionText5:\n  label: 1\n", "click None_1049_-1_-1", "click Friend", "wait 1");
+		Screen(alice, "label: InteractionText5:\n  label: 1\n", "click None_1049_-1_-1", "click 好友", "wait 1");
 
 		// Alice finds Bob among the roles nearby and follows him, then blocks him from his card
 		Screen(alice, "button: Bob / forge_level: / ", "click InteractionText1", "wait 1");
@@ -122,7 +122,7 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		Screen(alice, "label: FriendComment", "click follow", "wait 1");
 		// and lets him off the blacklist again from there
 		Screen(alice, "button: RoleDetailText7", "click black", "wait 1", "click Bob", "wait 1");
-		Screen(alice, "label: BlackListComment", "click RoleDetailText7", "wait 1", "click None_3056_-1_-1", "wait 0.5", "click None_1049_-1_-1", "click Friend", "wait 1", "click black", "wait 1");
+		Screen(alice, "label: BlackListComment", "click RoleDetailText7", "wait 1", "click None_3056_-1_-1", "wait 0.5", "click None_1049_-1_-1", "click 好友", "wait 1", "click black", "wait 1");
 
 		// Bob removes Alice from his card: his list is empty again
 		Screen(bob, "button: RoleDetailText2", "click Alice", "wait 1");
@@ -137,7 +137,7 @@ public class SocialTests : IClassFixture<SocialPlayers>
 	public void TheMailboxListsOpensTakesTheItemsAndDeletes()
 	{
 		// a new role has two mails of rewards due; the newest opens first
-		Screen(alice, "label: 2/50", "click None_1049_-1_-1", "click Friend", "wait 1", "click InteractionText2", "wait 1");
+		Screen(alice, "label: 2/50", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText2", "wait 1");
 		string shown = Screen(alice, "label: content:\n  label: mail_starter_text\n  label: 20\n");
 		Assert.Contains("theme: / mail_welcome_title", shown);
 		// its diamonds and item go to the role
