@@ -18,6 +18,17 @@ partial class StandInRole
 	public uint wingShowPro;
 	// the wing worn (an a_wing_N id of WingStage.csv); -1 none
 	public int pendant = -1;
+	// fashion (Avatar.csv ids) owned, and worn by part (the id's last digit); the suit (Fashion.csv)
+	// worn; the gear types the role has had, which complete suits
+	public HashSet<uint> fashions = new HashSet<uint>();
+	public Dictionary<int, uint> fashionWorn = new Dictionary<int, uint>();
+	public uint suitId;
+	public HashSet<uint> suitRecord = new HashSet<uint>();
+	// the dress lottery: the chips (0..7) drawn of each lottery dress, and its cotton (cowwool and
+	// golden cowwool, a new role gets 10 of the first)
+	public Dictionary<uint, HashSet<uint>> dressChips = new Dictionary<uint, HashSet<uint>>();
+	public int cowwool = 10;
+	public int goldcowwool;
 }
 
 partial class GateSession
@@ -82,6 +93,14 @@ partial class GateSession
 		handlers[SMsgDefine.REQ_Wing_UpLevel] = body => WingUpLevel(Parse<WingUpLevelReq>(body));
 		handlers[SMsgDefine.REQ_Wing_UpStage] = body => WingUpStage(Parse<WingUpStageReq>(body));
 		handlers[SMsgDefine.REQ_Wing_Select] = body => WingSelect(Parse<WingSelectReq>(body));
+		handlers[SMsgDefine.MSG_FASHION_INFO] = body => SendFashionInfo();
+		handlers[SMsgDefine.MSG_FASHION_BUY] = body => FashionBuy(Parse<FashionBuyReq>(body));
+		handlers[SMsgDefine.MSG_FASHION_PUTON] = body => FashionPuton(Parse<FashionPutonReq>(body));
+		handlers[SMsgDefine.MSG_FASHION_RESET] = body => FashionReset(Parse<FashionResetReq>(body));
+		handlers[SMsgDefine.MSG_SUIT_PUTON] = body => SuitPuton(Parse<PutonSuitReq>(body));
+		handlers[SMsgDefine.MSG_DRESS_INFO] = body => SendDressInfo();
+		handlers[SMsgDefine.MSG_CHIP_INFO] = body => DressDraw(Parse<ChipChooseReq>(body));
+		handlers[SMsgDefine.MSG_FASHION_Rotate] = body => DressReceive(Parse<FashionRotateReq>(body));
 	}
 
 	void GrowthEnterWorld()
@@ -102,11 +121,24 @@ partial class GateSession
 				GiveGrowthItem(StartItems[i, 0], StartItems[i, 1]);
 			}
 		}
+		lock (StandInState.Lock)
+		{
+			foreach (Item i in role.bag)
+			{
+				role.suitRecord.Add((uint)i.itemType);
+			}
+			foreach (Item i in role.worn)
+			{
+				role.suitRecord.Add((uint)i.itemType);
+			}
+		}
 		SendAttrs();
 		if (role.pendant >= 0)
 		{
 			SendLook();
 		}
+		SendSuits();
+		SendFashionInfo();
 	}
 
 	// GiveItem, and gear gets its empty stone holes (Equipment.csv hole), sent as an update
@@ -292,10 +324,35 @@ partial class GateSession
 		}
 	}
 
-	// the wing's level adds its WingLevel.csv attributes
+	// the wing's level adds its WingLevel.csv attributes, the fashion worn its Avatar.csv ones and
+	// the suit worn its Fashion.csv ones
 	void AddGrowthAttrs(float[] a)
 	{
 		AddWingAttrs(a);
+		lock (StandInState.Lock)
+		{
+			foreach (uint id in role.fashionWorn.Values)
+			{
+				Dictionary<string, string> av = Tables.Row("Avatar", id);
+				for (int i = 0; i < 4; i++)
+				{
+					int t = Tables.Int(av, "attr" + i);
+					if (t >= 1 && t <= 16)
+					{
+						a[t] += Tables.Int(av, "value" + i);
+					}
+				}
+			}
+			Dictionary<string, string> suit = role.suitId == 0 ? null : Tables.Row("Fashion", role.suitId);
+			for (int i = 1; i <= 4; i++)
+			{
+				int t = Tables.Int(suit, "b_type" + i);
+				if (t >= 1 && t <= 16)
+				{
+					a[t] += Tables.Int(suit, "b_value" + i);
+				}
+			}
+		}
 	}
 
 	static float Num(string v)
@@ -689,8 +746,10 @@ partial class GateSession
 		lock (StandInState.Lock)
 		{
 			gear.itemType = next;
+			role.suitRecord.Add((uint)next);
 		}
 		GearChanged(gear);
+		SendSuits();
 		if (replyId == SMsgDefine.RSP_EQUIPMENT_ADVANCE)
 		{
 			AdvanceMsg msg = new AdvanceMsg();
@@ -1051,6 +1110,282 @@ partial class GateSession
 		msg.avatar.mount = -1;
 		msg.avatar.pendant = role.pendant;
 		Send(SMsgDefine.RSP_EQUIPMENT_UPDATE_MODEL, msg);
+	}
+	#endregion
+
+	#region fashion
+	// the gear kinds a suit needs (Fashion.csv columns by part) and the ones the role has had
+	static readonly string[] SuitParts = { "weapons", "ring", "necklace", "helmet", "dress", "shoes" };
+
+	void SendSuits()
+	{
+		UpdateSuitMsg msg = new UpdateSuitMsg();
+		lock (StandInState.Lock)
+		{
+			msg.suit_id = role.suitId;
+			msg.record.AddRange(role.suitRecord);
+		}
+		Send(SMsgDefine.RSP_EQUIPMENT_UPDATE_SUIT, msg);
+	}
+
+	// a suit is complete when the role has had a piece of each part it names
+	bool SuitComplete(Dictionary<string, string> suit)
+	{
+		foreach (string part in SuitParts)
+		{
+			JsonData ids = JsonCell(suit, part);
+			if (ids == null || ids.Count == 0)
+			{
+				continue;
+			}
+			bool had = false;
+			for (int i = 0; i < ids.Count; i++)
+			{
+				had |= role.suitRecord.Contains((uint)(int)ids[i]);
+			}
+			if (!had)
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	void SuitPuton(PutonSuitReq req)
+	{
+		Dictionary<string, string> suit = Tables.Row("Fashion", req.id);
+		if (suit == null || req.id % 100000 / 10000 != role.career || !SuitComplete(suit))
+		{
+			SendError(RSP_ERROR_CODE, ERR_LIMIT, "suit refused");
+			return;
+		}
+		PutonSuitMsg msg = new PutonSuitMsg();
+		lock (StandInState.Lock)
+		{
+			role.suitId = req.id;
+			msg.id = req.id;
+			foreach (KeyValuePair<int, uint> w in role.fashionWorn)
+			{
+				msg.items.Add(new PutonSuitMsg.Item { part = w.Key, id = w.Value });
+			}
+		}
+		Send(SMsgDefine.RSP_EQUIPMENT_SUITPUTON, msg);
+		SendAttrs();
+	}
+
+	// the fashion owned (no time limit) and worn
+	void SendFashionInfo()
+	{
+		FashionInfoMsg msg = new FashionInfoMsg();
+		lock (StandInState.Lock)
+		{
+			foreach (uint id in role.fashions)
+			{
+				msg.package.Add(new FashionInfoMsg.Pacakge { id = id, start = 0, interval = (uint)Tables.Int(Tables.Row("Avatar", id), "time") });
+			}
+			foreach (KeyValuePair<int, uint> w in role.fashionWorn)
+			{
+				msg.items.Add(new FashionInfoMsg.Puton { part = w.Key, id = w.Value });
+			}
+		}
+		Send(SMsgDefine.RSP_FASHION_INFO, msg);
+	}
+
+	// buy a fashion sold for diamonds (Avatar.csv access 0) at its cost
+	void FashionBuy(FashionBuyReq req)
+	{
+		Dictionary<string, string> av = Tables.Row("Avatar", req.id);
+		int cost = Tables.Int(av, "cost");
+		int refuse = 0;
+		lock (StandInState.Lock)
+		{
+			if (av == null || Tables.Int(av, "access") != 0 || role.fashions.Contains(req.id))
+			{
+				refuse = ERR_LIMIT;
+			}
+			else if (role.diamond < cost)
+			{
+				refuse = ERR_DIAMOND;
+			}
+			else
+			{
+				role.diamond -= cost;
+				role.fashions.Add(req.id);
+			}
+		}
+		if (refuse != 0)
+		{
+			SendError(RSP_ERROR_CODE, refuse, "fashion buy refused");
+			return;
+		}
+		SendEconomy();
+		SendFashionInfo();
+		Send(SMsgDefine.RSP_FASHION_Buy, new FashionBuyMsg { id = req.id });
+	}
+
+	// wear an owned fashion on its part (the id's last digit)
+	void FashionPuton(FashionPutonReq req)
+	{
+		FashionPutonMsg msg = new FashionPutonMsg();
+		lock (StandInState.Lock)
+		{
+			if (!role.fashions.Contains(req.id))
+			{
+				msg = null;
+			}
+			else
+			{
+				int part = (int)(req.id % 10);
+				role.fashionWorn[part] = req.id;
+				msg.id = req.id;
+				msg.suit = role.suitId;
+				msg.items.Add(new FashionPutonMsg.Item { part = part, id = req.id });
+			}
+		}
+		if (msg == null)
+		{
+			SendError(RSP_ERROR_CODE, ERR_NO_ITEM, "fashion refused");
+			return;
+		}
+		Send(SMsgDefine.RSP_FASHION_PUTON, msg);
+		SendAttrs();
+	}
+
+	// take off the fashion of a part (the request's id is the part)
+	void FashionReset(FashionResetReq req)
+	{
+		lock (StandInState.Lock)
+		{
+			role.fashionWorn.Remove((int)(req.id % 10));
+		}
+		Send(SMsgDefine.RSP_FASHION_RESET, new FashionResetMsg { id = req.id });
+		SendAttrs();
+	}
+
+	// the lottery dresses (Avatar.csv access 5) with the chips drawn, and the role's cotton
+	void SendDressInfo()
+	{
+		DressInfoMsg msg = new DressInfoMsg();
+		lock (StandInState.Lock)
+		{
+			msg.cowwool = (uint)role.cowwool;
+			msg.goldcowwool = (uint)role.goldcowwool;
+			foreach (Dictionary<string, string> av in Tables.Rows("Avatar"))
+			{
+				if (Tables.Int(av, "access") != 5)
+				{
+					continue;
+				}
+				uint id = (uint)Tables.Int(av, "id");
+				HashSet<uint> got;
+				role.dressChips.TryGetValue(id, out got);
+				DressInfoMsg.Dress d = new DressInfoMsg.Dress { id = id };
+				for (uint c = 0; c < 8; c++)
+				{
+					d.chips.Add(new Chip { id = c, state = got != null && got.Contains(c) ? 1u : 0u });
+				}
+				msg.dresses.Add(d);
+			}
+		}
+		Send(SMsgDefine.RSP_DRESS_INFO, msg);
+	}
+
+	// the role's cotton alone (every other purse field "unchanged")
+	void SendCotton()
+	{
+		UpEconomyMsg msg = new UpEconomyMsg();
+		msg.gold = msg.diamond = msg.ep = msg.coupon = msg.starsoul = msg.credit = msg.token = msg.common = msg.mind = msg.soulsp = -1;
+		msg.cowwool = role.cowwool;
+		msg.goldcowwool = role.goldcowwool;
+		Send(SMsgDefine.RSP_UPDATE_ECONONMY, msg);
+	}
+
+	// one or ten draws of a lottery dress, each at its Dress.csv cost in its cotton (costtype 9
+	// cowwool, 10 golden): a chip not yet drawn, or a golden cotton once all eight are
+	void DressDraw(ChipChooseReq req)
+	{
+		Dictionary<string, string> dress = Tables.Row("Dress", req.id);
+		int draws = req.ten_times == 1 ? 10 : 1;
+		int cost = Tables.Int(dress, "cost") * draws;
+		bool golden = Tables.Int(dress, "costtype") == 10;
+		ChipChooseMsg msg = new ChipChooseMsg();
+		msg.id = req.id;
+		lock (StandInState.Lock)
+		{
+			if (dress == null || (golden ? role.goldcowwool : role.cowwool) < cost)
+			{
+				msg = null;
+			}
+			else
+			{
+				if (golden)
+				{
+					role.goldcowwool -= cost;
+				}
+				else
+				{
+					role.cowwool -= cost;
+				}
+				HashSet<uint> got;
+				if (!role.dressChips.TryGetValue(req.id, out got))
+				{
+					role.dressChips[req.id] = got = new HashSet<uint>();
+				}
+				for (int n = 0; n < draws; n++)
+				{
+					List<uint> left = new List<uint>();
+					for (uint c = 0; c < 8; c++)
+					{
+						if (!got.Contains(c))
+						{
+							left.Add(c);
+						}
+					}
+					if (left.Count == 0)
+					{
+						msg.gold++;
+						role.goldcowwool++;
+						continue;
+					}
+					uint chip;
+					lock (growthRnd)
+					{
+						chip = left[growthRnd.Next(left.Count)];
+					}
+					got.Add(chip);
+					msg.chips.Add(chip);
+				}
+			}
+		}
+		if (msg == null)
+		{
+			SendError(RSP_ERROR_CODE, ERR_MATERIAL, "dress draw refused");
+			return;
+		}
+		SendCotton();
+		Send(SMsgDefine.RSP_CHIPCHOOSE_INFO, msg);
+	}
+
+	// a lottery dress with all eight chips drawn becomes the role's
+	void DressReceive(FashionRotateReq req)
+	{
+		bool ok;
+		lock (StandInState.Lock)
+		{
+			HashSet<uint> got;
+			ok = role.dressChips.TryGetValue(req.id, out got) && got.Count == 8 && !role.fashions.Contains(req.id);
+			if (ok)
+			{
+				role.fashions.Add(req.id);
+			}
+		}
+		if (!ok)
+		{
+			SendError(RSP_ERROR_CODE, ERR_LIMIT, "dress refused");
+			return;
+		}
+		SendFashionInfo();
+		Send(SMsgDefine.RSP_FASHION_Rotate, new FashionRotateMsg { id = req.id });
 	}
 	#endregion
 }

@@ -167,6 +167,63 @@ public class GrowthTests : IClassFixture<GrowthRun>
 		Screen("click UIEquipmentStoneMerge", "wait 0.5", "click None_3056_-1_-1", "wait 1");
 	}
 
+	// the diamonds the open screen's money bar shows, after its gold
+	static int Diamonds(string screen)
+	{
+		return int.Parse(Regex.Matches(screen, "button: (\\d+)  \\[None_1053_-1_-1\\]")[1].Groups[1].Value);
+	}
+
+	[Fact]
+	public void TheWardrobeBuysAndPutsOnFashionAndTheDressLotteryDraws()
+	{
+		string role = Screen("click None_1049_-1_-1", "click Package", "wait 1", "click funcRole", "wait 0.5");
+		int hp = Attr(role, "hp"), patk = Attr(role, "patk");
+		string suit = Screen("click funcFashion", "wait 1.5");
+		// the suits of the role's career, complete with the gear it has had
+		Assert.Matches("button: (Knight|Runner|Warrior) Set  \\[None_5008_10042_-1\\]", suit);
+		int diamonds = Diamonds(suit);
+
+		// buy a hat and a blade for their Avatar.csv cost in diamonds, and put each on
+		Screen("click SuitText18", "wait 0.5", "click Red Hat", "wait 0.5", "click Shop_Buy", "wait 1", "click Shop_Buy", "wait 0.5");
+		suit = Screen("click 确定", "wait 1");
+		Assert.Contains("window PanelBase/error tips\n  label: herosoul_tips6 Red Hat", suit);
+		Assert.Contains("button: Red Hat / SuitText20 / ", suit);
+		Assert.Equal(diamonds - 30, Diamonds(suit));
+		suit = Screen("click SuitText7", "wait 1", "sprites dress");
+		Assert.Contains("sprites dress: 5004 5008 5008 10042 3138 5008\n", suit);
+		Screen("click SuitText26", "wait 0.5", "click Gold Blade", "wait 0.5", "click Shop_Buy", "wait 1", "click Shop_Buy", "wait 0.5", "click 确定", "wait 1");
+		suit = Screen("click SuitText7", "wait 1", "sprites dress");
+		Assert.Contains("sprites dress: 5004 5008 5008 10042 3138\n", suit);
+		Assert.Equal(diamonds - 70, Diamonds(suit));
+		role = Screen("click funcRole", "wait 0.5");
+		Assert.Equal(hp + 30, Attr(role, "hp"));
+		Assert.Equal(patk + 15, Attr(role, "patk"));
+
+		// the blue hat costs more diamonds than are left: the code's message, nothing bought
+		suit = Screen("click funcFashion", "wait 0.5", "click SuitText18", "wait 0.5", "click Blue Hat", "wait 0.5", "click Shop_Buy", "wait 1", "click Shop_Buy", "wait 0.5");
+		Assert.Contains("window ErrorBase/UIMessageBox (blocks the layers behind)\n  label: cost_judge_diamondA\n  label: cost_judge_diamond\n", suit);
+		suit = Screen("click UIMessageBox", "wait 0.5", "click UIEquipRecommend", "wait 0.5");
+		Assert.Contains("button: Blue Hat / SuitText3 / ", suit);
+		Assert.Equal(diamonds - 70, Diamonds(suit));
+
+		// the dress lottery: each draw costs its Dress.csv cotton and draws a chip of the dress
+		string lottery = Screen("click SuitText17", "wait 0.5", "click Lucky Robe", "wait 0.5", "click SuitText34", "wait 1.5");
+		Assert.Contains("window UIBase/UIRotateDress", lottery);
+		Assert.Contains("chip_attr 0 8", lottery);
+		Assert.Contains("button: 10  [None_1053_-1_-1]", lottery);
+		lottery = Screen("click None_100601015_-1_-1", "wait 9");
+		Assert.Contains("chip_attr 1 8", lottery);
+		Assert.Contains("button: 5  [None_1053_-1_-1]", lottery);
+		lottery = Screen("click Silk Robe", "wait 0.5", "click None_100601015_-1_-1", "wait 9");
+		Assert.Contains("chip_attr 1 8", lottery);
+		Assert.Contains("button: 0  [None_1053_-1_-1]", lottery);
+		// no cotton left: the code's message, and no draw
+		lottery = Screen("click None_100601015_-1_-1", "wait 0.3");
+		Assert.Contains("window PanelBase/error tips\n  label: cowwool_num_error", lottery);
+		Assert.Contains("chip_attr 1 8", lottery);
+		Screen("wait 2", "click None_3222_-1_-1", "wait 1");
+	}
+
 	[Fact]
 	public void TheWingLevelsUpRaisesItsStageAndIsPicked()
 	{
