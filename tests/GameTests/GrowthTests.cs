@@ -255,11 +255,12 @@ public class GrowthTests : IClassFixture<GrowthRun>
 		Assert.Contains("button: wing_1 / wingstage_1 / ", wing);
 
 		// no feathers left: raising the stage asks 500 diamonds the role has not, the code's message
-		wing = Screen("click None_3063_-1_-1", "wait 0.5", "click 500", "wait 0.5");
+		int diamonds = Diamonds(Screen("click None_3063_-1_-1", "wait 0.5"));
+		wing = Screen("click 500", "wait 0.5");
 		Assert.Contains("window ErrorBase/UIMessageBox (blocks the layers behind)\n  label: cost_judge_diamondA\n  label: cost_judge_diamond\n", wing);
 		wing = Screen("click UIMessageBox", "wait 0.5");
 		Assert.Contains("label: wing_2\n", wing);
-		Assert.Contains("button: 100  [None_1053_-1_-1]", wing);
+		Assert.Equal(diamonds, Diamonds(wing));
 		Screen("click None_3056_-1_-1", "wait 1");
 	}
 }
