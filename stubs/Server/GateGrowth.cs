@@ -24,11 +24,8 @@ partial class StandInRole
 	public Dictionary<int, uint> fashionWorn = new Dictionary<int, uint>();
 	public uint suitId;
 	public HashSet<uint> suitRecord = new HashSet<uint>();
-	// the dress lottery: the chips (0..7) drawn of each lottery dress, and its cotton (cowwool and
-	// golden cowwool, a new role gets 10 of the first)
+	// the dress lottery: the chips (0..7) drawn of each lottery dress (its cotton is the purse's)
 	public Dictionary<uint, HashSet<uint>> dressChips = new Dictionary<uint, HashSet<uint>>();
-	public int cowwool = 10;
-	public int goldcowwool;
 }
 
 partial class GateSession
@@ -1250,16 +1247,6 @@ partial class GateSession
 		Send(SMsgDefine.RSP_DRESS_INFO, msg);
 	}
 
-	// the role's cotton alone (every other purse field "unchanged")
-	void SendCotton()
-	{
-		UpEconomyMsg msg = new UpEconomyMsg();
-		msg.gold = msg.diamond = msg.ep = msg.coupon = msg.starsoul = msg.credit = msg.token = msg.common = msg.mind = msg.soulsp = -1;
-		msg.cowwool = role.cowwool;
-		msg.goldcowwool = role.goldcowwool;
-		Send(SMsgDefine.RSP_UPDATE_ECONONMY, msg);
-	}
-
 	// one or ten draws of a lottery dress, each at its Dress.csv cost in its cotton (costtype 9
 	// cowwool, 10 golden): a chip not yet drawn, or a golden cotton once all eight are
 	void DressDraw(ChipChooseReq req)
@@ -1322,7 +1309,7 @@ partial class GateSession
 			SendError(RSP_ERROR_CODE, ERR_MATERIAL, "dress draw refused");
 			return;
 		}
-		SendCotton();
+		SendEconomy();
 		Send(SMsgDefine.RSP_CHIPCHOOSE_INFO, msg);
 	}
 

@@ -63,12 +63,12 @@ partial class GateSession
 			msg.starsoul = role.starsoul;
 			msg.common = role.commonTicket;
 			msg.mind = role.mindTicket;
+			msg.cowwool = role.cowwool;
+			msg.goldcowwool = role.goldcowwool;
 		}
 		msg.coupon = -1;
 		msg.credit = -1;
 		msg.token = -1;
-		msg.cowwool = -1;
-		msg.goldcowwool = -1;
 		msg.soulsp = -1;
 		Send(SMsgDefine.RSP_UPDATE_ECONONMY, msg);
 	}

@@ -22,6 +22,8 @@ partial class StandInRole
 	public int starsoul = GateSession.StartStarsoul;
 	public int commonTicket = GateSession.StartCommonTicket;	// the purse's common: ordinary summon tickets
 	public int mindTicket;	// the purse's mind: advanced summon tickets
+	public int cowwool = 10;	// the dress lottery's cotton, and its golden one
+	public int goldcowwool;
 	public int exp;
 	// bag items by package id (PT_pack 1000 + slot); worn gear 3001..3006
 	public List<SoulProtocol.Item> bag = new List<SoulProtocol.Item>();
