@@ -282,8 +282,8 @@ public class MScene : LSingleton<MScene>
     }
 
     /// <summary>
-    /// Every scene type except None, World, Login, Guild and Purgatory counts as a battle field,
-    /// and so does a scene whose type is set at all.
+    /// Every scene type except None, City, World, Login, Guild and Purgatory counts as a battle
+    /// field.
     /// </summary>
     public bool IsBattleField
     {
@@ -292,7 +292,7 @@ public class MScene : LSingleton<MScene>
             if (curScene == null)
                 return false;
 
-            if (SceneType == ESceneType.None || SceneType == ESceneType.World ||
+            if (SceneType == ESceneType.None || SceneType == ESceneType.City || SceneType == ESceneType.World ||
                 SceneType == ESceneType.Login || SceneType == ESceneType.Guild ||
                 SceneType == ESceneType.Purgatory)
                 return false;
