@@ -32,13 +32,30 @@ public static class UIScreen
 
 	/// <summary>
 	/// Presses and releases the front-most reachable button whose label text (or, failing that,
-	/// object name) is target: OnPress(true), OnPress(false), then OnClick. False when there is
+	/// object name) is target: OnPress(true), OnPress(false), then OnClick. "text#n" takes the n-th
+	/// button with that text in screen order, for rows whose buttons share it. False when there is
 	/// none.
 	/// </summary>
 	public static bool Click(string target)
 	{
-		if (string.IsNullOrEmpty(target) || !TouchOn()) return false;
+		GameObject hit = Find(target);
+		if (hit == null) return false;
+
+		UICamera.selectedObject = hit;
+		UICamera.Notify(hit, "OnPress", true);
+		UICamera.Notify(hit, "OnPress", false);
+		UICamera.Notify(hit, "OnClick", null);
+		return true;
+	}
+
+	/// <summary>The front-most reachable button whose label text, object name, or part of its text is target.</summary>
+	public static GameObject Find(string target)
+	{
+		if (string.IsNullOrEmpty(target) || !TouchOn()) return null;
 		string want = target.Trim();
+		int nth, hash = want.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(want.Substring(hash + 1), out nth) && nth > 0) want = want.Substring(0, hash);
+		else nth = 1;
 		List<GameObject> buttons = new List<GameObject>();
 		foreach (GameObject win in Reachable())
 		{
@@ -47,7 +64,7 @@ public static class UIScreen
 		GameObject hit = null;
 		foreach (GameObject b in buttons)
 		{
-			if (string.Equals(ButtonText(b), want, StringComparison.OrdinalIgnoreCase)) { hit = b; break; }
+			if (string.Equals(ButtonText(b), want, StringComparison.OrdinalIgnoreCase) && --nth == 0) { hit = b; break; }
 		}
 		if (hit == null)
 		{
@@ -64,13 +81,7 @@ public static class UIScreen
 				if (text.Length > 0 && text.IndexOf(want, StringComparison.OrdinalIgnoreCase) >= 0) { hit = b; break; }
 			}
 		}
-		if (hit == null) return false;
-
-		UICamera.selectedObject = hit;
-		UICamera.Notify(hit, "OnPress", true);
-		UICamera.Notify(hit, "OnPress", false);
-		UICamera.Notify(hit, "OnClick", null);
-		return true;
+		return hit;
 	}
 
 	/// <summary>
@@ -183,6 +194,8 @@ public static class UIScreen
 			string text = ButtonText(go);
 			if (text.Length > 0) sb.Append(text).Append("  [").Append(go.name).Append(']');
 			else sb.Append('[').Append(go.name).Append(']');
+			string shows = Repainted(go);
+			if (shows.Length > 0) sb.Append(" (shows ").Append(shows).Append(')');
 			UICheckbox cb = go.GetComponent<UICheckbox>();
 			if (cb != null) sb.Append(cb.isChecked ? " (checked)" : " (unchecked)");
 			Collider col = go.GetComponent<Collider>();
@@ -204,6 +217,25 @@ public static class UIScreen
 		{
 			DescribeTree(child.gameObject, win, focus, sb, indent);
 		}
+	}
+
+	/// <summary>
+	/// The pictures of the button's sprites that no longer show the icon they are named after (a
+	/// toggle's state), joined by " / "; empty when none changed.
+	/// </summary>
+	static string Repainted(GameObject button)
+	{
+		List<string> shown = new List<string>();
+		foreach (UIWidget w in button.GetComponentsInChildren<UIWidget>())
+		{
+			string id = w.gameObject.name;
+			if (id.Length == 0 || !int.TryParse(id, out _)) continue;
+			UITexture tex = w as UITexture;
+			UISprite sprite = w as UISprite;
+			string picture = tex != null && tex.mainTexture != null ? tex.mainTexture.name : sprite != null ? sprite.spriteName : "";
+			if (!string.IsNullOrEmpty(picture) && picture != id && !picture.EndsWith("_" + id)) shown.Add(picture);
+		}
+		return string.Join(" / ", shown.ToArray());
 	}
 
 	static void DescribeButtonsOnly(GameObject go, GameObject win, GameObject focus, StringBuilder sb, string indent)

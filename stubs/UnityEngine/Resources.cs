@@ -117,7 +117,8 @@ namespace UnityEngine
 			if (kind == typeof(GameObject) && (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type)))
 			{
 				GameObject go = Placeholders.Prefab(name, typeof(Component).IsAssignableFrom(type) ? type : null);
-				// a placeholder prefab names the UnityEngine components it carries
+				// a placeholder prefab names the components it carries (UnityEngine's, or another
+				// loaded library's such as NGUI's UIAtlas)
 				Placeholders.Carry(go, Placeholders.Listed(File.ReadAllBytes(file)));
 				return typeof(Component).IsAssignableFrom(type) ? (Object)go.GetComponent(type) : go;
 			}
@@ -146,6 +147,7 @@ namespace UnityEngine
 			foreach (string component in components)
 			{
 				Type t = typeof(Object).Assembly.GetType("UnityEngine." + component);
+				foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies()) if (t == null) t = a.GetType(component);
 				if (t == null || go.GetComponent(t) != null) continue;
 				Renderer r = go.AddComponent(t) as Renderer;
 				if (r != null) r.sharedMaterial = new Material();

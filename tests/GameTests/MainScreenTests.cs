@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Xunit;
+
+// One stand-in and one Player at UIMain, shared by the tests of the class.
+public sealed class MainScreenRun : IDisposable
+{
+	public readonly Programs Programs = new Programs();
+
+	public MainScreenRun()
+	{
+		Programs.StartServer();
+		Programs.ToMainScreen("Main");
+		Programs.Send("wait 2");
+	}
+
+	public string Screen(params string[] commands)
+	{
+		return MainScreenTests.Screen(Programs, commands);
+	}
+
+	public void Dispose()
+	{
+		Programs.Send("quit");
+		Programs.FinishPlayer();
+		Programs.Dispose();
+	}
+}
+
+// The main screen: its function buttons, the hubs, settings.
+public class MainScreenTests : IClassFixture<MainScreenRun>
+{
+	readonly MainScreenRun run;
+
+	public MainScreenTests(MainScreenRun run)
+	{
+		this.run = run;
+	}
+
+	// Runs the commands, then `screen`, and returns what the Player printed up to its end (the
+	// usage line an unknown command prints marks it).
+	public static string Screen(Programs programs, params string[] commands)
+	{
+		programs.Send(commands);
+		programs.Send("screen", "end");
+		return programs.Next("commands: screen", 60).Replace("\r", "");
+	}
+
+	// Closes the window opened from UIMain by its close button (one of two icons).
+	public static string Back(Programs programs)
+	{
+		return Screen(programs, "click None_3222_-1_-1", "click None_3056_-1_-1", "wait 1");
+	}
+
+	// Function.csv rows: id, title, main_pos, isInitOpen.
+	static Dictionary<int, string[]> Functions()
+	{
+		Dictionary<int, string[]> rows = new Dictionary<int, string[]>();
+		string[] lines = File.ReadAllLines(Path.Combine(Programs.Root, "Assets", "StreamingAssets", "asset", "csv", "Function.csv"));
+		List<string> head = new List<string>(lines[0].Split(','));
+		for (int i = 1; i < lines.Length; i++)
+		{
+			string[] c = lines[i].Split(',');
+			if (c.Length < head.Count) continue;
+			rows[int.Parse(c[0])] = new[] { c[0], c[head.IndexOf("title")], c[head.IndexOf("main_pos")], c[head.IndexOf("isInitOpen")] };
+		}
+		return rows;
+	}
+
+	[Fact]
+	public void EachOpenFunctionWithAPlaceHasItsTitledButtonAndOpensItsScreen()
+	{
+		// the top row at once, the rest in the slide-out panel its handle opens
+		string screen = run.Screen("click None_1049_-1_-1", "wait 0.5");
+		int shown = 0;
+		foreach (string[] f in Functions().Values)
+		{
+			bool placed = int.Parse(f[2]) > 0 && f[3] == "1";
+			Assert.True(placed == screen.Contains("button: " + f[1] + "  [None_"), f[1]);
+			shown += placed ? 1 : 0;
+		}
+		Assert.True(shown >= 10);
+
+		Assert.Contains("window UIBase/UISystem", run.Screen("click 设置", "wait 1"));
+		Back(run.Programs);
+		Assert.Contains("window UIBase/UIActivityEnter", run.Screen("click 活动入口", "wait 1"));
+		Back(run.Programs);
+
+		// a new role has no partner: the button only tells so
+		string tip = run.Screen("click None_1049_-1_-1", "wait 0.5", "click 侍魂", "wait 0.3");
+		Assert.Contains("window PanelBase/error tips\n  label: Tips: 先打开侍魂界面,召唤一个侍魂吧", tip);
+		Assert.DoesNotContain("CreateUI:UIPartner", tip);
+	}
+
+	[Fact]
+	public void TheHubsListTheirOpenFunctionsAndEachCardOpensItsFunction()
+	{
+		Dictionary<int, string[]> f = Functions();
+		// the battle button (no label) opens the battle hub: its nine modes, titled from the table
+		string battle = run.Screen("click None_3301_-1_-1", "wait 1");
+		Assert.Contains("window UIBase/UIBattleEnter", battle);
+		foreach (int id in new[] { 35, 34, 40, 36, 37, 39, 41, 33, 42 })
+		{
+			Assert.Contains("label: " + f[id][1] + "\n  button: opentime / all_day  [None_33" + id + "_-1_-1]", battle);
+		}
+		Assert.Contains("window UIBase/UIQualifying", run.Screen("click None_3334_-1_-1", "wait 1"));
+		Back(run.Programs);
+		Assert.Contains("window UIBase/UIWarFame", run.Screen("click None_3301_-1_-1", "wait 1", "click None_3341_-1_-1", "wait 1"));
+		Back(run.Programs);
+
+		// the activity hub: sign-in, daily, star-soul tasks, Venus love, fame hall
+		string activity = run.Screen("click 活动入口", "wait 1");
+		Assert.Contains("window UIBase/UIActivityEnter", activity);
+		foreach (int id in new[] { 27, 28, 29, 30, 31 })
+		{
+			Assert.Contains("label: " + f[id][1] + "\n  button: [None_33" + id + "_-1_-1]", activity);
+		}
+		Assert.Contains("window UIBase/UIStarSoulTask", run.Screen("click None_3329_-1_-1", "wait 1"));
+		Back(run.Programs);
+		Assert.Contains("window UIBase/UIFameHall", run.Screen("click 活动入口", "wait 1", "click None_3331_-1_-1", "wait 1"));
+		Back(run.Programs);
+	}
+
+	[Fact]
+	public void SettingsStayAfterARestartChangeRoleGoesToLoginAndQuitEndsTheProgram()
+	{
+		Programs player = new Programs(run.Programs, "settings");
+		player.ToMainScreen("Setter");
+		// music, sound, graphics and view: each press shows its other state
+		string set = Screen(player, "wait 2", "click None_1049_-1_-1", "wait 0.5", "click 设置", "wait 1");
+		Assert.Contains("button: system0  [None_1047_3203_-1]\n", set);
+		set = Screen(player, "click system0", "click system1", "click system4", "click system5", "wait 0.5");
+		Assert.Contains("button: system0  [None_1047_3203_-1] (shows icon_3210)", set);
+		Assert.Contains("button: system1  [None_1047_3204_-1] (shows icon_3211)", set);
+		Assert.Contains("button: system4  [None_1047_3207_-1] (shows icon_3212)", set);
+		Assert.Contains("button: system5  [None_1047_3208_-1] (shows icon_3214)", set);
+		// unstuck while not stuck: the code's message, the role stays
+		Assert.Contains("window PanelBase/error tips\n  label: not_errorpos", Screen(player, "click system2", "wait 0.3"));
+		// quit asks first, then the program ends through Application.Quit
+		Assert.Contains("window ErrorBase/UIHintWindow", Screen(player, "click system8", "wait 0.5"));
+		player.Send("click 确定", "wait 1");
+		Assert.Contains("Application.Quit", player.FinishPlayer());
+
+		// the same device again: the settings read back as they were left
+		player.StartPlayer();
+		player.Next("CreateUI:UILogin", 90);
+		player.Send("wait 1", "click landing_login");
+		player.Next("CreateUI:UISelectedRole", 60);
+		player.Send("wait 2", "click landing_login");
+		player.Next("CreateUI:UIMain", 90);
+		set = Screen(player, "wait 2", "click None_1049_-1_-1", "wait 0.5", "click 设置", "wait 1");
+		foreach (string shown in new[] { "system0  [None_1047_3210_-1]", "system1  [None_1047_3211_-1]", "system4  [None_1047_3212_-1]", "system5  [None_1047_3214_-1]" })
+		{
+			Assert.Contains("button: " + shown + "\n", set);
+		}
+		// change role: back to the login screen
+		Assert.Contains("window UIBase/UILogin", Screen(player, "click system3", "wait 3"));
+		player.Send("quit");
+		player.FinishPlayer();
+	}
+}
