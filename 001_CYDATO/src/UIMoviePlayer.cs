@@ -320,8 +320,8 @@ public class UIMoviePlayer
             //// 镜头复原
             MRole.Instance.camera.SetCameraState(UIRoleCamera.CameraState.AUTO_OVERLOOK_FOLLOW);
 
-            /// UI 恢复
-            if (MScene.Instance.SceneType != ESceneType.UNKNOWN && MScene.Instance.SceneType != ESceneType.World)
+            /// UI 恢复 (a city keeps its UIMain, which the movie does not close)
+            if (MScene.Instance.SceneType != ESceneType.UNKNOWN && MScene.Instance.SceneType != ESceneType.World && MScene.Instance.SceneType != ESceneType.City)
             {
                 if (!UIBattleDone.Instance.IsActive && !UIBattleFinishReward.Instance.IsActive && autoRestoreBattleUI)
                     UIBattle.Instance.CreateUI();

@@ -233,7 +233,8 @@ namespace UnityEngine
 		}
 		public AssetBundle() { }
 
-		public Object mainAsset { get { return Load(name, typeof(GameObject)); } }
+		// a placeholder bundle's main asset is the first it names
+		public Object mainAsset { get { return Load(m_names.Length > 0 ? m_names[0] : name, typeof(GameObject)); } }
 		public bool Contains(string n) { return true; }
 		public Object Load(string n) { return Load(n, typeof(Object)); }
 		public Object Load(string n, Type type)
