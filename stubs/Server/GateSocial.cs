@@ -109,6 +109,8 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_OPEN_MAIL] = body => OpenMail(Parse<MailOpenReq>(body).t);
 		handlers[SMsgDefine.MSG_GET_MAILITEM] = body => TakeMailItems(Parse<MailGetReq>(body).ts);
 		handlers[SMsgDefine.MSG_DELETE_MAIL] = body => DeleteMails(Parse<MailDeleteReq>(body).ts);
+
+		handlers[SMsgDefine.MSG_CHARTS_REQUEST_ID] = body => SendCharts();
 	}
 
 	// the sessions whose role is in the world now
@@ -665,5 +667,44 @@ partial class GateSession
 			role.mails.RemoveAll(m => ts.Contains(m.t));
 		}
 		Send(SMsgDefine.RSP_MAIL_DELETE, (byte[])null);
+	}
+
+	// the roles by level and by power, highest first (ties by id), and where this role stands in
+	// each; no partner or soul rankings, as the stand-in's roles have neither
+	void SendCharts()
+	{
+		List<StandInRole> roles = KnownRoles.All();
+		List<StandInRole> byLevel = new List<StandInRole>(roles);
+		byLevel.Sort((a, b) => a.level != b.level ? b.level.CompareTo(a.level) : a.id.CompareTo(b.id));
+		List<StandInRole> byPower = new List<StandInRole>(roles);
+		byPower.Sort((a, b) => KnownRoles.Power(a) != KnownRoles.Power(b) ? KnownRoles.Power(b).CompareTo(KnownRoles.Power(a)) : a.id.CompareTo(b.id));
+		ChartsRoleMsg msg = new ChartsRoleMsg();
+		foreach (StandInRole r in byLevel)
+		{
+			msg.level_list.Add(RankInfo(r, byLevel, byPower));
+		}
+		foreach (StandInRole r in byPower)
+		{
+			msg.force_list.Add(RankInfo(r, byLevel, byPower));
+		}
+		msg.level_rank = (uint)(byLevel.IndexOf(role) + 1);
+		msg.force_rank = (uint)(byPower.IndexOf(role) + 1);
+		Send(SMsgDefine.RSP_CHARTS_ROLE, msg);
+	}
+
+	static RoleRankInfo RankInfo(StandInRole r, List<StandInRole> byLevel, List<StandInRole> byPower)
+	{
+		RoleRankInfo i = new RoleRankInfo();
+		i.id = (uint)r.id;
+		i.nick = r.nick;
+		i.career = r.career;
+		i.level = (int)r.level;
+		i.force = KnownRoles.Power(r);
+		i.level_rank = (uint)(byLevel.IndexOf(r) + 1);
+		i.force_rank = (uint)(byPower.IndexOf(r) + 1);
+		i.guild = "";
+		i.camp = "";
+		i.avatar = DefaultAvatar();
+		return i;
 	}
 }

@@ -43,18 +43,21 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		bob = players.Bob;
 	}
 
-	// Sends the commands, then `screen`, and returns what the Player printed up to text.
+	// Sends the commands, then `screen`, and returns what the Player printed up to text; the rest
+	// of that screen is read past (an unknown command's usage line ends it), so the next call sees
+	// only what comes after.
 	static string Screen(Programs p, string text, params string[] commands)
 	{
 		p.Send(commands);
-		p.Send("wait 0.5", "screen");
+		p.Send("wait 0.2", "screen", "?");
 		string shown = p.Next(text, 30).Replace("\r", "");
 		Assert.Contains(text, shown);
+		p.Next("commands: screen |", 30);
 		return shown;
 	}
 
-	// Opens the chat from UIMain's chat strip, sliding the strip out first when a screen opened
-	// before has put it away.
+	// Opens the chat from UIMain's chat strip on the world channel, sliding the strip out first
+	// when a screen opened before has put it away.
 	static void OpenChat(Programs p)
 	{
 		string shown = Screen(p, "[None_3301_-1_-1]");
@@ -62,7 +65,7 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		{
 			p.Send("click None_1016_1057_-1");
 		}
-		p.Send("click None_1010_-1_-1", "wait 1");
+		p.Send("click None_1010_-1_-1", "wait 1", "click hat_view_world", "wait 0.5");
 	}
 
 	[Fact]
@@ -106,27 +109,27 @@ public class SocialTests : IClassFixture<SocialPlayers>
 	{
 		// Bob searches: an unknown name gets the code's message, Alice's name finds her
 		Screen(bob, "label: FriendComment", "click None_1049_-1_-1", "click Friend", "wait 1");
-		Screen(bob, "label: searchError", "click InteractionText4", "wait 0.5", "type Nobody", "click None_10052_-1_-1", "wait 1");
+		Screen(bob, "label: searchError", "click InteractionText4", "wait 0.5", "type Nobody", "click None_10052_-1_-1", "wait 0.6");
 		Screen(bob, "input: \"inputName\" (Alice / forge_level: / 1)", "type Alice", "click None_10052_-1_-1", "wait 1");
 		// Bob follows her: his list shows her, and she is told
-		Screen(bob, "label: joinFriendSuccess", "click None_3169_-1_-1", "wait 1");
+		Screen(bob, "label: joinFriendSuccess", "click None_3169_-1_-1", "wait 0.6");
 		Screen(bob, "button: Alice / forge_level: / ", "click follow", "wait 1");
 		// Alice's friend tab counts one role following her
 		Screen(alice, "label: InteractionText5:\n  label: 1\n", "click None_1049_-1_-1", "click Friend", "wait 1");
 
 		// Alice finds Bob among the roles nearby and follows him, then blocks him from his card
 		Screen(alice, "button: Bob / forge_level: / ", "click InteractionText1", "wait 1");
-		Screen(alice, "label: joinFriendSuccess", "click None_3169_-1_-1", "wait 1");
+		Screen(alice, "label: joinFriendSuccess", "click None_3169_-1_-1", "wait 0.6");
 		Screen(alice, "button: RoleDetailText6", "click Bob", "wait 1");
-		Screen(alice, "button: Bob / forge_level: / ", "click RoleDetailText6", "wait 1", "click InteractionText0", "wait 1", "click black", "wait 1");
+		Screen(alice, "button: Bob / forge_level: / ", "click RoleDetailText6", "wait 0.5", "click InteractionText0", "wait 1", "click black", "wait 1");
 		Screen(alice, "label: FriendComment", "click follow", "wait 1");
 		// and lets him off the blacklist again from there
 		Screen(alice, "button: RoleDetailText7", "click black", "wait 1", "click Bob", "wait 1");
-		Screen(alice, "label: BlackListComment", "click RoleDetailText7", "wait 1", "click None_3056_-1_-1", "wait 0.5", "click None_1049_-1_-1", "click Friend", "wait 1", "click black", "wait 1");
+		Screen(alice, "label: BlackListComment", "click RoleDetailText7", "wait 0.5");
 
 		// Bob removes Alice from his card: his list is empty again
 		Screen(bob, "button: RoleDetailText2", "click Alice", "wait 1");
-		Screen(bob, "label: removeFriendSuccess", "click RoleDetailText2", "wait 1");
+		Screen(bob, "label: removeFriendSuccess", "click RoleDetailText2", "wait 0.6");
 		Screen(bob, "label: FriendComment");
 
 		alice.Send("click None_3056_-1_-1", "wait 0.5");
@@ -141,7 +144,7 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		string shown = Screen(alice, "label: content:\n  label: mail_starter_text\n  label: 20\n");
 		Assert.Contains("theme: / mail_welcome_title", shown);
 		// its diamonds and item go to the role
-		Screen(alice, "label: get_success", "click mail_tiqu", "wait 1");
+		Screen(alice, "label: get_success", "click mail_tiqu", "wait 0.6");
 		Screen(alice, "button: 1 / dailytask_label_accept  [None_6007_3151_-1]");
 		Screen(alice, "label: 120\n");
 
@@ -154,6 +157,24 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		Screen(alice, "label: 10500\n", "click mail_tiqu", "wait 1");
 		Screen(alice, "label: mailtip_multi", "click mail_quanxuan", "click mail_shanchu", "wait 0.5");
 		Screen(alice, "label: 0/50", "click 确定", "wait 1");
+
+		alice.Send("click None_3056_-1_-1", "wait 0.5");
+	}
+
+	[Fact]
+	public void TheChartTabRanksTheRolesByLevelAndByPower()
+	{
+		// Bob goes to level 9 with a GM line
+		OpenChat(bob);
+		Screen(bob, "window MainBase/UIMain", "type @level 9", "click send", "wait 1", "click None_3222_-1_-1");
+
+		// Alice's chart tab: the roles by level, then by power (100 a level), each with its rank,
+		// and her own rank among them
+		string shown = Screen(alice, "/ Bob / career1Str / nothing / nothing / 9  [", "click None_1049_-1_-1", "click Friend", "wait 1", "click InteractionText3", "wait 1");
+		Assert.Matches("button: [12] / Bob / career1Str / nothing / nothing / 9  \\[$", shown);
+		Assert.Contains("label: rank_main\n  label: ", shown);
+		Screen(alice, "/ Bob / career1Str / nothing / nothing / 900  [", "click Force_Rank", "wait 1");
+		Screen(alice, "/ Alice / career1Str / nothing / nothing / ");
 
 		alice.Send("click None_3056_-1_-1", "wait 0.5");
 	}
