@@ -1364,7 +1364,8 @@ public class LUtil
             return false;
 
         //非炼狱和远征地图内 只有基础场景不能点uibutton
-        if (LSingleton<MScene>.Instance.SceneType != ESceneType.Purgatory
+        if (LSingleton<MScene>.Instance.SceneType != ESceneType.City
+            && LSingleton<MScene>.Instance.SceneType != ESceneType.Purgatory
             && LSingleton<MScene>.Instance.SceneType != ESceneType.Expedition
             && LSingleton<MScene>.Instance.SceneType != ESceneType.World)
             return false;

@@ -21,6 +21,12 @@ static class VoiceStore
 	public static readonly List<VoiceMsg> All = new List<VoiceMsg>();
 }
 
+// duel challenges not answered yet: the asker ids by the id of the role asked
+static class Challenges
+{
+	public static readonly Dictionary<int, HashSet<int>> ByTarget = new Dictionary<int, HashSet<int>>();
+}
+
 // the roles that have entered the world while the stand-in runs, by id: the ones a search, a
 // friend list or a ranking can name
 static class KnownRoles
@@ -63,10 +69,17 @@ partial class GateSession
 	public const int ERR_NO_MAIL = -14006;			// no such mail
 	public const int ERR_BAG_FULL = -14007;			// no room in the bag for a mail's items
 
-	// the level below which the server refuses chat lines (the client's MChat.LIMIT_LV)
+	// the level below which the server refuses chat lines (the client's MChat.LIMIT_LV), and the
+	// highest level the GM command sets
 	const int ChatLevel = 10;
+	const int MaxLevel = 100;
 	// Cost.csv row of the horn's price in diamonds
 	const int HornCost = 10021;
+	// the level both roles of a duel need
+	const int DuelLevel = 15;
+	// the answers a duel challenge gets (String.csv Challenge_Ret<n>): 0 none to show, refused,
+	// the other is offline, accepted, no such challenge, the asker's level, oneself, the other's level
+	const int DUEL_SHOWN = 0, DUEL_REFUSED = 1, DUEL_OFFLINE = 2, DUEL_ACCEPTED = 3, DUEL_GONE = 4, DUEL_MY_LEVEL = 5, DUEL_SELF = 7, DUEL_HIS_LEVEL = 8;
 	// how many friends a role can have, and nearby roles a page
 	const int FriendMax = 50;
 	const int NearbyPage = 12;
@@ -111,6 +124,13 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_DELETE_MAIL] = body => DeleteMails(Parse<MailDeleteReq>(body).ts);
 
 		handlers[SMsgDefine.MSG_CHARTS_REQUEST_ID] = body => SendCharts();
+
+		handlers[SMsgDefine.REQ_AskChallenge] = body => AskChallenge((int)Parse<AskChallengeReq>(body).id);
+		handlers[SMsgDefine.REQ_AnswerChallenge] = body =>
+		{
+			AnswerChallengeReq req = Parse<AnswerChallengeReq>(body);
+			AnswerChallenge((int)req.id, req.ret);
+		};
 	}
 
 	// the sessions whose role is in the world now
@@ -203,7 +223,7 @@ partial class GateSession
 	{
 		string[] words = (cmd ?? "").Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		int n;
-		if (role != null && words.Length == 2 && words[0] == "level" && int.TryParse(words[1], out n) && n >= 1 && n <= Tables.Rows("ExpLvl").Count)
+		if (role != null && words.Length == 2 && words[0] == "level" && int.TryParse(words[1], out n) && n >= 1 && n <= MaxLevel)
 		{
 			RoleLevelUpMsg msg = new RoleLevelUpMsg();
 			lock (StandInState.Lock)
@@ -706,5 +726,61 @@ partial class GateSession
 		i.camp = "";
 		i.avatar = DefaultAvatar();
 		return i;
+	}
+
+	void SendAnswer(GateSession to, int ret)
+	{
+		AnswerChallengeMsg msg = new AnswerChallengeMsg();
+		msg.ret = ret;
+		to.Send(SMsgDefine.MSG_AnswerChallenge, msg);
+	}
+
+	// a duel challenge goes to the other role when both are in the world and have the level for it
+	void AskChallenge(int id)
+	{
+		if (role == null)
+		{
+			return;
+		}
+		GateSession to = Online(id);
+		int refusal = id == role.id ? DUEL_SELF : to == null ? DUEL_OFFLINE : role.level < DuelLevel ? DUEL_MY_LEVEL : to.role.level < DuelLevel ? DUEL_HIS_LEVEL : DUEL_SHOWN;
+		if (refusal != DUEL_SHOWN)
+		{
+			SendAnswer(this, refusal);
+			return;
+		}
+		lock (Challenges.ByTarget)
+		{
+			if (!Challenges.ByTarget.ContainsKey(id))
+			{
+				Challenges.ByTarget[id] = new HashSet<int>();
+			}
+			Challenges.ByTarget[id].Add(role.id);
+		}
+		AskChallengeMsg msg = new AskChallengeMsg();
+		msg.id = role.id;
+		msg.level = (int)role.level;
+		msg.combat = KnownRoles.Power(role);
+		msg.nick = role.nick;
+		to.Send(SMsgDefine.MSG_AskChallenge, msg);
+	}
+
+	// ret 0 accepts, 1 refuses; the asker is told which, the answerer's notice moves on
+	void AnswerChallenge(int askerId, int ret)
+	{
+		bool asked;
+		lock (Challenges.ByTarget)
+		{
+			HashSet<int> askers;
+			asked = role != null && Challenges.ByTarget.TryGetValue(role.id, out askers) && askers.Remove(askerId);
+		}
+		GateSession asker = Online(askerId);
+		if (!asked || asker == null)
+		{
+			SendAnswer(this, DUEL_GONE);
+			return;
+		}
+		SendAnswer(asker, ret == 0 ? DUEL_ACCEPTED : DUEL_REFUSED);
+		SendAnswer(this, DUEL_SHOWN);
 	}
 }

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 // Two players on one stand-in, each in the main city: Alice (account player1) and Bob (player2).
 public sealed class SocialPlayers : IDisposable
@@ -32,7 +36,28 @@ public sealed class SocialPlayers : IDisposable
 	}
 }
 
-// Chat, friends, duel, mail and rankings between two Players on one stand-in.
+// The place of a test in its class's run, for tests that share the Players' state.
+[AttributeUsage(AttributeTargets.Method)]
+public sealed class StepAttribute : Attribute
+{
+	public StepAttribute(int n)
+	{
+	}
+}
+
+// Runs a class's tests in the order of their Step.
+public sealed class StepOrder : ITestCaseOrderer
+{
+	public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+	{
+		return testCases.OrderBy(t => (int)t.TestMethod.Method.GetCustomAttributes(typeof(StepAttribute).AssemblyQualifiedName).First().GetConstructorArguments().First());
+	}
+}
+
+// Chat, friends, duel, mail and rankings between two Players on one stand-in. The roles' levels
+// carry from test to test, and a GM line is refused within 10 s of a world line, so the tests run
+// in a fixed order with the world line last.
+[TestCaseOrderer("StepOrder", "GameTests")]
 public class SocialTests : IClassFixture<SocialPlayers>
 {
 	readonly Programs alice, bob;
@@ -68,18 +93,20 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		p.Send("click None_1010_-1_-1", "wait 1", "click hat_view_world", "wait 0.5");
 	}
 
-	[Fact]
+	[Fact, Step(5)]
 	public void ChatGoesToTheWorldToOnePlayerAndAsVoice()
 	{
-		// below level 10 a line is refused by the client, with its message
+		// below level 10 a line is refused by the client, with its message ('@' lines go to the
+		// server as GM commands at any level)
 		OpenChat(alice);
+		alice.Send("type @level 1", "click send", "wait 1");
 		Screen(alice, "label: speak_lvlimit 10", "type hello", "click send");
 		Assert.DoesNotContain("label: hello", Screen(alice, "window UIBase/UIChat"));
-		// '@' lines go to the server as commands: both roles reach level 10
+		// both roles reach level 10
 		alice.Send("type @level 10", "click send", "wait 1");
 		Assert.Contains("lv up to 10", alice.Next("lv up to 10", 30));
 		OpenChat(bob);
-		bob.Send("type @level 10", "click send", "wait 1");
+		bob.Send("type @level 1", "click send", "wait 1", "type @level 10", "click send", "wait 1");
 		Assert.Contains("lv up to 10", bob.Next("lv up to 10", 30));
 
 		// a world line: both players show it
@@ -104,7 +131,7 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		bob.Send("click None_3222_-1_-1", "wait 0.5");
 	}
 
-	[Fact]
+	[Fact, Step(2)]
 	public void FriendsAreSearchedAddedFromNearbyRemovedAndBlocked()
 	{
 		// Bob searches: an unknown name gets the code's message, Alice's name finds her
@@ -136,7 +163,7 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		bob.Send("click None_3056_-1_-1", "wait 0.5");
 	}
 
-	[Fact]
+	[Fact, Step(3)]
 	public void TheMailboxListsOpensTakesTheItemsAndDeletes()
 	{
 		// a new role has two mails of rewards due; the newest opens first
@@ -161,7 +188,7 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		alice.Send("click None_3056_-1_-1", "wait 0.5");
 	}
 
-	[Fact]
+	[Fact, Step(1)]
 	public void TheChartTabRanksTheRolesByLevelAndByPower()
 	{
 		// Bob goes to level 9 with a GM line
@@ -177,5 +204,31 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		Screen(alice, "/ Alice / career1Str / nothing / nothing / ");
 
 		alice.Send("click None_3056_-1_-1", "wait 0.5");
+	}
+
+	[Fact, Step(4)]
+	public void ADuelChallengeIsRefusedThenAccepted()
+	{
+		// below level 15 the card's challenge is refused by the client, with its message
+		Screen(alice, "button: Challenge", "click None_1049_-1_-1", "click Friend", "wait 1", "click InteractionText1", "wait 1", "click Bob", "wait 1");
+		Screen(alice, "label: Challenge_Ret5", "click Challenge", "wait 0.5");
+		alice.Send("click UIRoleDetailTips", "wait 0.5", "click None_3056_-1_-1", "wait 0.5");
+		foreach (Programs p in new[] { alice, bob })
+		{
+			OpenChat(p);
+			Screen(p, "window MainBase/UIMain", "type @level 15", "click send", "wait 1", "click None_3222_-1_-1", "wait 0.5");
+		}
+
+		// Alice challenges Bob from his card; Bob's notice opens his answer, he refuses
+		Screen(alice, "label: Challenge_Ask", "click None_1049_-1_-1", "click Friend", "wait 1", "click InteractionText1", "wait 1", "click Bob", "wait 1", "click Challenge", "wait 0.5", "click None_3056_-1_-1", "wait 0.5");
+		Screen(bob, "button: Alice / 15 / 1500  [Item_", "click item_tips_bk", "wait 0.5");
+		Screen(bob, "window MainBase/UIMain", "click Refuse", "wait 0.5");
+		Screen(alice, "label: Challenge_Ret1", "wait 0.3");
+
+		// she asks again, and he accepts
+		Screen(alice, "label: Challenge_Ask", "click None_1049_-1_-1", "click Friend", "wait 1", "click InteractionText1", "wait 1", "click Bob", "wait 1", "click Challenge", "wait 0.5", "click None_3056_-1_-1", "wait 0.5");
+		Screen(bob, "button: Alice / 15 / 1500  [Item_", "click item_tips_bk", "wait 0.5");
+		Screen(bob, "window MainBase/UIMain", "click Accept", "wait 0.5");
+		Screen(alice, "label: Challenge_Ret3", "wait 0.3");
 	}
 }
