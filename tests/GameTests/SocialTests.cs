@@ -112,6 +112,11 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		// a world line: both players show it
 		Screen(alice, "label: hello world", "type hello world", "click send", "wait 1");
 		Screen(bob, "label: hello world");
+		// a horn line costs diamonds (Cost.csv 10021); an empty one gets the code's message
+		Screen(alice, "label: chat_input_before", "click None_3078_-1_-1", "wait 0.5", "click send", "wait 0.3");
+		Screen(alice, "label: chat_fly_sure 10", "type hear me", "click send", "wait 0.5");
+		Screen(alice, "label: 110\n", "click 确定", "wait 2");
+		Screen(bob, "label: hear me");
 
 		// a private line from Bob to Alice (her name's menu): Alice's private tab shows it
 		Screen(bob, "button: chat_menu_private", "click Alice");
