@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 // Two players on one stand-in, each in the main city: Alice (account player1) and Bob (player2).
 public sealed class SocialPlayers : IDisposable
@@ -32,7 +36,28 @@ public sealed class SocialPlayers : IDisposable
 	}
 }
 
-// Chat, friends, duel, mail and rankings between two Players on one stand-in.
+// The place of a test in its class's run, for tests that share the Players' state.
+[AttributeUsage(AttributeTargets.Method)]
+public sealed class StepAttribute : Attribute
+{
+	public StepAttribute(int n)
+	{
+	}
+}
+
+// Runs a class's tests in the order of their Step.
+public sealed class StepOrder : ITestCaseOrderer
+{
+	public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+	{
+		return testCases.OrderBy(t => (int)t.TestMethod.Method.GetCustomAttributes(typeof(StepAttribute).AssemblyQualifiedName).First().GetConstructorArguments().First());
+	}
+}
+
+// Chat, friends, duel, mail and rankings between two Players on one stand-in. The roles' levels
+// carry from test to test, and a GM line is refused within 10 s of a world line, so the tests run
+// in a fixed order with the world line last.
+[TestCaseOrderer("StepOrder", "GameTests")]
 public class SocialTests : IClassFixture<SocialPlayers>
 {
 	readonly Programs alice, bob;
@@ -43,18 +68,21 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		bob = players.Bob;
 	}
 
-	// Sends the commands, then `screen`, and returns what the Player printed up to text.
+	// Sends the commands, then `screen`, and returns what the Player printed up to text; the rest
+	// of that screen is read past (an unknown command's usage line ends it), so the next call sees
+	// only what comes after.
 	static string Screen(Programs p, string text, params string[] commands)
 	{
 		p.Send(commands);
-		p.Send("wait 0.5", "screen");
+		p.Send("wait 0.2", "screen", "?");
 		string shown = p.Next(text, 30).Replace("\r", "");
 		Assert.Contains(text, shown);
+		p.Next("commands: screen |", 30);
 		return shown;
 	}
 
-	// Opens the chat from UIMain's chat strip, sliding the strip out first when a screen opened
-	// before has put it away.
+	// Opens the chat from UIMain's chat strip on the world channel, sliding the strip out first
+	// when a screen opened before has put it away.
 	static void OpenChat(Programs p)
 	{
 		string shown = Screen(p, "[None_3301_-1_-1]");
@@ -62,26 +90,33 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		{
 			p.Send("click None_1016_1057_-1");
 		}
-		p.Send("click None_1010_-1_-1", "wait 1");
+		p.Send("click None_1010_-1_-1", "wait 1", "click hat_view_world", "wait 0.5");
 	}
 
-	[Fact]
+	[Fact, Step(5)]
 	public void ChatGoesToTheWorldToOnePlayerAndAsVoice()
 	{
-		// below level 10 a line is refused by the client, with its message
+		// below level 10 a line is refused by the client, with its message ('@' lines go to the
+		// server as GM commands at any level)
 		OpenChat(alice);
+		alice.Send("type @level 1", "click send", "wait 1");
 		Screen(alice, "label: speak_lvlimit 10", "type hello", "click send");
 		Assert.DoesNotContain("label: hello", Screen(alice, "window UIBase/UIChat"));
-		// '@' lines go to the server as commands: both roles reach level 10
+		// both roles reach level 10
 		alice.Send("type @level 10", "click send", "wait 1");
 		Assert.Contains("lv up to 10", alice.Next("lv up to 10", 30));
 		OpenChat(bob);
-		bob.Send("type @level 10", "click send", "wait 1");
+		bob.Send("type @level 1", "click send", "wait 1", "type @level 10", "click send", "wait 1");
 		Assert.Contains("lv up to 10", bob.Next("lv up to 10", 30));
 
 		// a world line: both players show it
 		Screen(alice, "label: hello world", "type hello world", "click send", "wait 1");
 		Screen(bob, "label: hello world");
+		// a horn line costs diamonds (Cost.csv 10021); an empty one gets the code's message
+		Screen(alice, "label: chat_input_before", "click None_3078_-1_-1", "wait 0.5", "click send", "wait 0.3");
+		Screen(alice, "label: chat_fly_sure 10", "type hear me", "click send", "wait 0.5");
+		Screen(alice, "label: 110\n", "click 确定", "wait 2");
+		Screen(bob, "label: hear me");
 
 		// a private line from Bob to Alice (her name's menu): Alice's private tab shows it
 		Screen(bob, "button: chat_menu_private", "click Alice");
@@ -101,39 +136,39 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		bob.Send("click None_3222_-1_-1", "wait 0.5");
 	}
 
-	[Fact]
+	[Fact, Step(2)]
 	public void FriendsAreSearchedAddedFromNearbyRemovedAndBlocked()
 	{
 		// Bob searches: an unknown name gets the code's message, Alice's name finds her
 		Screen(bob, "label: FriendComment", "click None_1049_-1_-1", "click 好友", "wait 1");
-		Screen(bob, "label: searchError", "click InteractionText4", "wait 0.5", "type Nobody", "click None_10052_-1_-1", "wait 1");
+		Screen(bob, "label: searchError", "click InteractionText4", "wait 0.5", "type Nobody", "click None_10052_-1_-1", "wait 0.6");
 		Screen(bob, "input: \"inputName\" (Alice / forge_level: / 1)", "type Alice", "click None_10052_-1_-1", "wait 1");
 		// Bob follows her: his list shows her, and she is told
-		Screen(bob, "label: joinFriendSuccess", "click None_3169_-1_-1", "wait 1");
+		Screen(bob, "label: joinFriendSuccess", "click None_3169_-1_-1", "wait 0.6");
 		Screen(bob, "button: Alice / forge_level: / ", "click follow", "wait 1");
 		// Alice's friend tab counts one role following her
 		Screen(alice, "label: InteractionText5:\n  label: 1\n", "click None_1049_-1_-1", "click 好友", "wait 1");
 
 		// Alice finds Bob among the roles nearby and follows him, then blocks him from his card
 		Screen(alice, "button: Bob / forge_level: / ", "click InteractionText1", "wait 1");
-		Screen(alice, "label: joinFriendSuccess", "click None_3169_-1_-1", "wait 1");
+		Screen(alice, "label: joinFriendSuccess", "click None_3169_-1_-1", "wait 0.6");
 		Screen(alice, "button: RoleDetailText6", "click Bob", "wait 1");
-		Screen(alice, "button: Bob / forge_level: / ", "click RoleDetailText6", "wait 1", "click InteractionText0", "wait 1", "click black", "wait 1");
+		Screen(alice, "button: Bob / forge_level: / ", "click RoleDetailText6", "wait 0.5", "click InteractionText0", "wait 1", "click black", "wait 1");
 		Screen(alice, "label: FriendComment", "click follow", "wait 1");
 		// and lets him off the blacklist again from there
 		Screen(alice, "button: RoleDetailText7", "click black", "wait 1", "click Bob", "wait 1");
-		Screen(alice, "label: BlackListComment", "click RoleDetailText7", "wait 1", "click None_3056_-1_-1", "wait 0.5", "click None_1049_-1_-1", "click 好友", "wait 1", "click black", "wait 1");
+		Screen(alice, "label: BlackListComment", "click RoleDetailText7", "wait 0.5");
 
 		// Bob removes Alice from his card: his list is empty again
 		Screen(bob, "button: RoleDetailText2", "click Alice", "wait 1");
-		Screen(bob, "label: removeFriendSuccess", "click RoleDetailText2", "wait 1");
+		Screen(bob, "label: removeFriendSuccess", "click RoleDetailText2", "wait 0.6");
 		Screen(bob, "label: FriendComment");
 
 		alice.Send("click None_3056_-1_-1", "wait 0.5");
 		bob.Send("click None_3056_-1_-1", "wait 0.5");
 	}
 
-	[Fact]
+	[Fact, Step(3)]
 	public void TheMailboxListsOpensTakesTheItemsAndDeletes()
 	{
 		// a new role has two mails of rewards due; the newest opens first
@@ -141,7 +176,7 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		string shown = Screen(alice, "label: content:\n  label: mail_starter_text\n  label: 20\n");
 		Assert.Contains("theme: / mail_welcome_title", shown);
 		// its diamonds and item go to the role
-		Screen(alice, "label: get_success", "click mail_tiqu", "wait 1");
+		Screen(alice, "label: get_success", "click mail_tiqu", "wait 0.6");
 		Screen(alice, "button: 1 / dailytask_label_accept  [None_6007_3151_-1]");
 		Screen(alice, "label: 120\n");
 
@@ -156,5 +191,49 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		Screen(alice, "label: 0/50", "click 确定", "wait 1");
 
 		alice.Send("click None_3056_-1_-1", "wait 0.5");
+	}
+
+	[Fact, Step(1)]
+	public void TheChartTabRanksTheRolesByLevelAndByPower()
+	{
+		// Bob goes to level 9 with a GM line
+		OpenChat(bob);
+		Screen(bob, "window MainBase/UIMain", "type @level 9", "click send", "wait 1", "click None_3222_-1_-1");
+
+		// Alice's chart tab: the roles by level, then by power (100 a level), each with its rank,
+		// and her own rank among them
+		string shown = Screen(alice, "/ Bob / career1Str / nothing / nothing / 9  [", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText3", "wait 1");
+		Assert.Matches("button: [12] / Bob / career1Str / nothing / nothing / 9  \\[$", shown);
+		Assert.Contains("label: rank_main\n  label: ", shown);
+		Screen(alice, "/ Bob / career1Str / nothing / nothing / 900  [", "click Force_Rank", "wait 1");
+		Screen(alice, "/ Alice / career1Str / nothing / nothing / ");
+
+		alice.Send("click None_3056_-1_-1", "wait 0.5");
+	}
+
+	[Fact, Step(4)]
+	public void ADuelChallengeIsRefusedThenAccepted()
+	{
+		// below level 15 the card's challenge is refused by the client, with its message
+		Screen(alice, "button: Challenge", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText1", "wait 1", "click Bob", "wait 1");
+		Screen(alice, "label: Challenge_Ret5", "click Challenge", "wait 0.5");
+		alice.Send("click UIRoleDetailTips", "wait 0.5", "click None_3056_-1_-1", "wait 0.5");
+		foreach (Programs p in new[] { alice, bob })
+		{
+			OpenChat(p);
+			Screen(p, "window MainBase/UIMain", "type @level 15", "click send", "wait 1", "click None_3222_-1_-1", "wait 0.5");
+		}
+
+		// Alice challenges Bob from his card; Bob's notice opens his answer, he refuses
+		Screen(alice, "label: Challenge_Ask", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText1", "wait 1", "click Bob", "wait 1", "click Challenge", "wait 0.5", "click None_3056_-1_-1", "wait 0.5");
+		Screen(bob, "button: Alice / 15 / 1500  [Item_", "click item_tips_bk", "wait 0.5");
+		Screen(bob, "window MainBase/UIMain", "click Refuse", "wait 0.5");
+		Screen(alice, "label: Challenge_Ret1", "wait 0.3");
+
+		// she asks again, and he accepts
+		Screen(alice, "label: Challenge_Ask", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText1", "wait 1", "click Bob", "wait 1", "click Challenge", "wait 0.5", "click None_3056_-1_-1", "wait 0.5");
+		Screen(bob, "button: Alice / 15 / 1500  [Item_", "click item_tips_bk", "wait 0.5");
+		Screen(bob, "window MainBase/UIMain", "click Accept", "wait 0.5");
+		Screen(alice, "label: Challenge_Ret3", "wait 0.3");
 	}
 }
