@@ -1,26 +1,28 @@
 /// <summary>
 /// Server-run (dynamic) events. The value is the event id the server sends; ids are 100 and up
-/// because UIActivity uses them as button ids above the table's own ids (100 = growth gift).
+/// because UIActivity uses them as button ids above the table's own ids (100 = growth gift). The
+/// ids UIActivity and UIMain name as numbers fix their types: 103 group buy, 106 daily discount,
+/// 107 stone sale, 108 Virgo box, 116 pay soul.
 /// </summary>
 public enum EDynamicActType
 {
 	None = 0,
 	Recharge_Gift = 100,		//成长礼包
-	Group_Buy = 101,			//团购
-	Daily_Discount = 102,		//每日折扣
-	Stone_Sale = 103,			//宝石特卖
-	Virgo_Box = 104,			//处女座宝箱
-	Pay_Soul = 105,				//充值送魂
-	Recharge_Rank = 106,		//充值排行
-	Recharge_Rebate2 = 107,		//充值返利
-	Notice_Tip = 108,			//登录公告跳转
-	Act_Tmp_One = 109,			//临时大轮盘
-	MOONCAKE = 110,				//月饼
-	National_Activity = 111,	//国庆
-	MindSoul_Reel = 112,		//魂侍抽卡折扣
-	Explore_Discount = 113,		//探险折扣
-	Gold_Buy = 114,				//买金币
-	EP_Buy = 115,				//买体力
+	Recharge_Rank = 101,		//充值排行
+	Recharge_Rebate2 = 102,		//充值返利
+	Group_Buy = 103,			//团购
+	Notice_Tip = 104,			//登录公告跳转
+	Act_Tmp_One = 105,			//临时大轮盘
+	Daily_Discount = 106,		//每日折扣
+	Stone_Sale = 107,			//宝石特卖
+	Virgo_Box = 108,			//处女座宝箱
+	MOONCAKE = 109,				//月饼
+	National_Activity = 110,	//国庆
+	MindSoul_Reel = 111,		//魂侍抽卡折扣
+	Explore_Discount = 112,		//探险折扣
+	Gold_Buy = 113,				//买金币
+	EP_Buy = 114,				//买体力
+	Pay_Soul = 116,				//充值送魂
 }
 
 /// <summary>

@@ -103,6 +103,9 @@ public enum EN_TIP_TYPE
     skill,
     venus,
     war_fame,
+    activity_103,
+    activity_106,
+    activity_107,
 }
 
 public class TipButton

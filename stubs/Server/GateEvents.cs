@@ -1,0 +1,599 @@
+// Stand-in for the game server's event side: the event panel (reward tiers of Activity.csv, CD-keys,
+// the flash sale of FlashSale.csv) and the server-run events it announces on entering the world
+// (group buy, daily discount, stone sale), each answered from the request, the role's state here
+// and the client's tables.
+using System;
+using System.Collections.Generic;
+using LitJson;
+using SoulProtocol;
+
+// what the event side keeps of a role
+partial class StandInRole
+{
+	// reward tiers claimed, by activity id
+	public Dictionary<int, HashSet<int>> actClaimed = new Dictionary<int, HashSet<int>>();
+	// the days the role entered the world
+	public HashSet<DateTime> loginDays = new HashSet<DateTime>();
+	// flash sale goods bought, by FlashSale.csv id
+	public Dictionary<uint, int> flashBought = new Dictionary<uint, int>();
+	// group buy: the event days whose box the role bought, and the super box taken
+	public HashSet<uint> groupDays = new HashSet<uint>();
+	public bool groupSuper;
+	// daily discount and stone sale: amounts bought by the event's slot
+	public Dictionary<uint, uint> discountBought = new Dictionary<uint, uint>();
+	public Dictionary<uint, uint> stoneBought = new Dictionary<uint, uint>();
+	// diamonds spent on the events since they began (the holiday panels count them)
+	public int eventSpent;
+}
+
+partial class GateSession
+{
+	// refusals, shown from the ErrorStr table
+	public const int ERR_EVENT_CLOSED = -13201;		// no such event, or it is over
+	public const int ERR_EVENT_DIAMOND = -13202;	// too little diamond
+	public const int ERR_EVENT_SOLD_OUT = -13203;	// nothing left of it for the role
+	public const int ERR_EVENT_NOT_YET = -13204;	// not reached yet
+	public const int ERR_EVENT_BAG_FULL = -13205;	// no room in the bag
+
+	// OnActGetRewardMsg.state (the client's EActivityRewardState)
+	const int REWARD_SUCCESS = 0, REWARD_ERROR = 1, REWARD_NOT_REACHED = 2, REWARD_TAKEN = 3;
+	// PActOne.state (EActivityShowState)
+	const int TIER_NOT_REACHED = 0, TIER_DUE = 1, TIER_TAKEN = 2;
+	// the CD-key reply's errorNo (CActivity.OnExchangeUniqueKeyServerReturn)
+	const int KEY_VALID = 1, KEY_USED = 2, KEY_INVALID = 4, KEY_EXPIRED = 8, KEY_TAKEN = 100;
+	// FlashSaleMsg.result: done, too little diamond, the role's count used up
+	const int FLASH_DONE = 1, FLASH_DIAMOND = 2, FLASH_SOLD_OUT = 3;
+
+	// the events began the day before the stand-in started (their second day is today when it starts)
+	static readonly DateTime EventStart = DateTime.Today.AddDays(-1);
+
+	// the CD-keys the operators handed out, each good once on the whole server: its reward
+	// (ItemEffect id) and whether it has expired
+	class CdKey
+	{
+		public uint reward;
+		public bool expired;
+		public bool used;
+	}
+
+	static readonly Dictionary<string, CdKey> cdKeys = new Dictionary<string, CdKey>(StringComparer.OrdinalIgnoreCase)
+	{
+		{ "GIFT-2024-GOLD", new CdKey { reward = 1320100005 } },
+		{ "GIFT-2024-GEM", new CdKey { reward = 1320100006 } },
+		{ "GIFT-2023-OLD", new CdKey { reward = 1320100005, expired = true } },
+	};
+
+	// the server-run events (EDynamicActType id), each with its settings as the client reads them
+	static readonly Dictionary<uint, string> dynamicActs = new Dictionary<uint, string>
+	{
+		{ 103, "{\"panel_type\":1,\"btn_name\":\"团购\",\"timedesc\":\"7天\",\"content\":\"每天一份团购宝箱，全服购满即可领超级宝箱\",\"points\":1,"
+			+ "\"super_award1\":{\"id\":1320000021,\"amount\":1},\"super_award2\":{\"id\":1320000021,\"amount\":1},"
+			+ "\"award\":[[{\"id\":1320000011,\"amount\":2,\"normal\":20,\"discount\":10},{\"id\":1320000012,\"amount\":1,\"normal\":20,\"discount\":10}],"
+			+ "[{\"id\":1320000011,\"amount\":3,\"normal\":30,\"discount\":10},{\"id\":1320000012,\"amount\":2,\"normal\":30,\"discount\":10}]]}" },
+		{ 106, "{\"panel_type\":1,\"btn_name\":\"每日特惠\",\"timedesc\":\"5天\",\"content\":\"每天开放一件特惠商品\",\"award\":{"
+			+ "\"1\":{\"id\":1320000011,\"amount\":5,\"normal\":10,\"discount\":5},\"2\":{\"id\":1320000012,\"amount\":3,\"normal\":60,\"discount\":40},"
+			+ "\"3\":{\"id\":1320000011,\"amount\":5,\"normal\":10,\"discount\":5},\"4\":{\"id\":1320000012,\"amount\":3,\"normal\":20,\"discount\":8},"
+			+ "\"5\":{\"id\":1320000021,\"amount\":1,\"normal\":50,\"discount\":25}}}" },
+		{ 107, "{\"panel_type\":1,\"btn_name\":\"宝石特卖\",\"timedesc\":\"7天\",\"content\":\"宝石袋限量出售，每袋附赠精炼袋\",\"award\":{"
+			+ "\"1\":{\"id\":1320000031,\"amount\":5,\"price\":6,\"extra_id\":1320000033},\"2\":{\"id\":1320000032,\"amount\":2,\"price\":12,\"extra_id\":1320000033}}}" },
+	};
+
+	partial void RegisterEvents()
+	{
+		handlers[SMsgDefine.MSG_ACTIVITY_INIT] = body => ActivityList();
+		handlers[SMsgDefine.MSG_ACTIVITY_STATE] = body => ActivityClaim(Parse<GetActRewardReq>(body));
+		handlers[SMsgDefine.MSG_ACTIVITY_EXCHANGE_UNIQUE_KEY] = body => CdKeyUse(Parse<GetActRewardReq>(body), false);
+		handlers[SMsgDefine.MSG_ACTIVITY_INQUIRE_UNIQUE_KEY] = body => CdKeyUse(Parse<GetActRewardReq>(body), true);
+		handlers[SMsgDefine.MSG_FLASH_SALE] = body => FlashSaleBuy(Parse<FlashSaleReq>(body));
+		handlers[SMsgDefine.MSG_FLASH_SALE_TIME] = body => SendFlashSaleTime();
+		handlers[SMsgDefine.MSG_GROUP_INFO] = body => SendGroupInfo();
+		handlers[SMsgDefine.MSG_GROUP_BOX] = body => GroupBox(Parse<GetGroupBoxReq>(body));
+		handlers[SMsgDefine.MSG_DAILYDISCOUNT_INFO] = body => SendDiscountInfo();
+		handlers[SMsgDefine.MSG_DAILYDISCOUNT_BOX] = body => DiscountBuy(Parse<DailyDiscountBoxReq>(body));
+		handlers[SMsgDefine.MSG_STONESALE_INFO] = body => SendStoneInfo();
+		handlers[SMsgDefine.MSG_STONESALE_BOX] = body => StoneBuy(Parse<StoneSaleBoxReq>(body));
+		handlers[SMsgDefine.PDynActStateReq] = body => SendDynamicActs(SMsgDefine.PDynActStateRef);
+		onEnterWorld.Add(() =>
+		{
+			lock (StandInState.Lock)
+			{
+				role.loginDays.Add(DateTime.Today);
+			}
+			SendDynamicActs(SMsgDefine.PDynamicActLogin);
+			SendFlashSaleTime();
+		});
+	}
+
+	// the running server events (PDynActLogin on entering the world, PDynActStateRef on request:
+	// the same list)
+	void SendDynamicActs(ushort id)
+	{
+		List<PDynActRef> acts = new List<PDynActRef>();
+		foreach (KeyValuePair<uint, string> act in dynamicActs)
+		{
+			PDynActRef one = new PDynActRef();
+			one.id = act.Key;
+			one.info = act.Value;
+			one.start_time = (uint)new DateTimeOffset(EventStart).ToUnixTimeSeconds();
+			one.state = 1;
+			acts.Add(one);
+		}
+		if (id == SMsgDefine.PDynamicActLogin)
+		{
+			PDynActLogin msg = new PDynActLogin();
+			msg.acts.AddRange(acts);
+			Send(id, msg);
+		}
+		else
+		{
+			PDynActStateRef msg = new PDynActStateRef();
+			msg.acts.AddRange(acts);
+			Send(id, msg);
+		}
+	}
+
+	static JsonData ActSettings(uint id)
+	{
+		string text;
+		return dynamicActs.TryGetValue(id, out text) ? JsonMapper.ToObject(text) : null;
+	}
+
+	// the event's day, 1 on the day it began
+	static uint EventDay()
+	{
+		return (uint)(DateTime.Today - EventStart).TotalDays + 1;
+	}
+
+	// ---- the event panel: reward tiers of Activity.csv ----
+
+	// the reward tiers of a row (its gift column), null for a row without tiers
+	static JsonData ActivityTiers(Dictionary<string, string> row)
+	{
+		string gift;
+		if (row == null || !row.TryGetValue("gift", out gift) || gift.Trim().Length == 0)
+		{
+			return null;
+		}
+		return JsonMapper.ToObject(gift);
+	}
+
+	// a tier is due when the role has what it asks: a level, or days logged in
+	int TierState(int actId, string index, JsonData tier)
+	{
+		HashSet<int> claimed;
+		if (role.actClaimed.TryGetValue(actId, out claimed) && claimed.Contains(int.Parse(index)))
+		{
+			return TIER_TAKEN;
+		}
+		if (tier.Keys.Contains("level") && role.level < (int)tier["level"])
+		{
+			return TIER_NOT_REACHED;
+		}
+		if (tier.Keys.Contains("days") && role.loginDays.Count < (int)tier["days"])
+		{
+			return TIER_NOT_REACHED;
+		}
+		return TIER_DUE;
+	}
+
+	void ActivityList()
+	{
+		OnActInitMsg msg = new OnActInitMsg();
+		lock (StandInState.Lock)
+		{
+			foreach (Dictionary<string, string> row in Tables.Rows("Activity"))
+			{
+				string des;
+				if (!row.TryGetValue("des", out des) || des.Length == 0)
+				{
+					continue;
+				}
+				PAct act = new PAct();
+				act.id = Tables.Int(row, "id");
+				JsonData tiers = ActivityTiers(row);
+				if (tiers != null && Tables.Int(row, "showType") == 0)
+				{
+					foreach (string index in tiers.Keys)
+					{
+						PActOne one = new PActOne();
+						one.index = int.Parse(index);
+						one.state = TierState(act.id, index, tiers[index]);
+						act.item.Add(one);
+					}
+				}
+				msg.act.Add(act);
+			}
+		}
+		Send(SMsgDefine.RSP_ACTIVITY_INFO, msg);
+	}
+
+	void ActivityClaim(GetActRewardReq req)
+	{
+		OnActGetRewardMsg msg = new OnActGetRewardMsg();
+		msg.id = req.id;
+		msg.index = req.index;
+		bool paid = false;
+		lock (StandInState.Lock)
+		{
+			JsonData tiers = ActivityTiers(Tables.Row("Activity", req.id));
+			string index = req.index.ToString();
+			if (tiers == null || !tiers.Keys.Contains(index))
+			{
+				msg.state = REWARD_ERROR;
+			}
+			else
+			{
+				int state = TierState(req.id, index, tiers[index]);
+				if (state == TIER_TAKEN)
+				{
+					msg.state = REWARD_TAKEN;
+				}
+				else if (state == TIER_NOT_REACHED)
+				{
+					msg.state = REWARD_NOT_REACHED;
+				}
+				else if (!GiveEffect((uint)tiers[index]["reward" + role.career]))
+				{
+					msg.state = REWARD_NOT_REACHED;
+				}
+				else
+				{
+					HashSet<int> claimed;
+					if (!role.actClaimed.TryGetValue(req.id, out claimed))
+					{
+						claimed = role.actClaimed[req.id] = new HashSet<int>();
+					}
+					claimed.Add(req.index);
+					msg.state = REWARD_SUCCESS;
+					paid = true;
+				}
+			}
+		}
+		if (paid)
+		{
+			SendEconomy();
+		}
+		Send(SMsgDefine.RSP_ACTIVITY_REWARD, msg);
+	}
+
+	// adds what an ItemEffect row gives (gold, diamond, items) to the role; false, with nothing
+	// added, when the bag has no room for its items. The caller holds the lock and sends the purse.
+	bool GiveEffect(uint effectId)
+	{
+		Dictionary<string, string> row = Tables.Row("ItemEffect", effectId);
+		if (row == null)
+		{
+			return false;
+		}
+		List<int[]> items = new List<int[]>();
+		string cell;
+		if (row.TryGetValue("items", out cell) && cell.Trim().Length > 0)
+		{
+			JsonData list = JsonMapper.ToObject(cell);
+			for (int i = 0; i < list.Count; i++)
+			{
+				items.Add(new int[] { (int)list[i]["id"], (int)list[i]["num"] });
+			}
+		}
+		int room = StandInState.BagSize - role.bag.Count;
+		if (items.Count > room)
+		{
+			return false;
+		}
+		foreach (int[] item in items)
+		{
+			GiveItem(item[0], item[1]);
+		}
+		role.gold += FirstOf(row, "gold");
+		role.diamond += FirstOf(row, "diamond");
+		return true;
+	}
+
+	// the first number of a list cell ("[500]"), 0 when there is none
+	static int FirstOf(Dictionary<string, string> row, string column)
+	{
+		string cell;
+		if (!row.TryGetValue(column, out cell) || cell.Trim().Length == 0)
+		{
+			return 0;
+		}
+		JsonData list = JsonMapper.ToObject(cell);
+		return list.Count > 0 ? (int)list[0] : 0;
+	}
+
+	// ---- CD-keys ----
+
+	void CdKeyUse(GetActRewardReq req, bool inquire)
+	{
+		int result;
+		bool paid = false;
+		lock (StandInState.Lock)
+		{
+			CdKey key;
+			if (req.giftK == null || !cdKeys.TryGetValue(req.giftK, out key))
+			{
+				result = KEY_INVALID;
+			}
+			else if (key.used)
+			{
+				result = KEY_USED;
+			}
+			else if (key.expired)
+			{
+				result = KEY_EXPIRED;
+			}
+			else if (inquire)
+			{
+				result = KEY_VALID;
+			}
+			else if (!GiveEffect(key.reward))
+			{
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_BAG_FULL, "cd-key " + req.giftK);
+				return;
+			}
+			else
+			{
+				key.used = true;
+				result = KEY_TAKEN;
+				paid = true;
+			}
+		}
+		if (paid)
+		{
+			SendEconomy();
+		}
+		Console.WriteLine("[gate] " + name + " cd-key " + req.giftK + (inquire ? " inquired: " : " used: ") + result);
+		SendError(SMsgDefine.RSP_ACTIVITY_EXCHANGE_UNIQUE_KEY, result, req.giftK);
+	}
+
+	// ---- flash sale (FlashSale.csv): type 1 at the price, type 2 at the VIP price ----
+
+	void FlashSaleBuy(FlashSaleReq req)
+	{
+		FlashSaleMsg msg = new FlashSaleMsg();
+		Dictionary<string, string> row = Tables.Row("FlashSale", req.id);
+		lock (StandInState.Lock)
+		{
+			int bought;
+			role.flashBought.TryGetValue(req.id, out bought);
+			int price = Tables.Int(row, req.type == 2 && VipLevel() >= Tables.Int(row, "vip_level") ? "vip_price" : "price");
+			if (row == null)
+			{
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_CLOSED, "flash sale " + req.id);
+				return;
+			}
+			if (bought >= Tables.Int(row, "exchange_times"))
+			{
+				msg.result = FLASH_SOLD_OUT;
+			}
+			else if (role.diamond < price)
+			{
+				msg.result = FLASH_DIAMOND;
+			}
+			else if (!GiveItem(Tables.Int(row, "item_id"), 1))
+			{
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_BAG_FULL, "flash sale " + req.id);
+				return;
+			}
+			else
+			{
+				role.diamond -= price;
+				role.eventSpent += price;
+				role.flashBought[req.id] = bought + 1;
+				msg.result = FLASH_DONE;
+			}
+		}
+		if (msg.result == FLASH_DONE)
+		{
+			SendEconomy();
+		}
+		Send(SMsgDefine.RSP_FLASH_SALE, msg);
+	}
+
+	// the sale runs from the events' start for the hours of its first row
+	void SendFlashSaleTime()
+	{
+		FlashSaleTimeMsg msg = new FlashSaleTimeMsg();
+		msg.start_time = (uint)new DateTimeOffset(EventStart).ToUnixTimeSeconds();
+		msg.last_time = (uint)(Tables.Int(Tables.Row("FlashSale", 1), "time") * 3600);
+		Send(SMsgDefine.RSP_FLASH_SALE_TIME, msg);
+	}
+
+	// ---- group buy (event 103): a box a day at its discount, and the super box once the server has
+	// bought the points' worth of boxes ----
+
+	// boxes bought on the whole server since the stand-in started
+	static int groupBoxesSold;
+
+	void SendGroupInfo()
+	{
+		GroupActInfoMsg msg = new GroupActInfoMsg();
+		lock (StandInState.Lock)
+		{
+			msg.current_day = EventDay();
+			msg.points = (uint)groupBoxesSold;
+			msg.super_box = role.groupSuper;
+			msg.buy_box.AddRange(role.groupDays);
+		}
+		Send(SMsgDefine.RSP_GROUP_INFO, msg);
+	}
+
+	// type 1: today's box for the two items' discount prices; type 2: the super box
+	void GroupBox(GetGroupBoxReq req)
+	{
+		JsonData act = ActSettings(103);
+		int error = 0;
+		lock (StandInState.Lock)
+		{
+			uint day = EventDay();
+			JsonData award = act["award"];
+			if (req.type == 1)
+			{
+				if (day > award.Count)
+				{
+					error = ERR_EVENT_CLOSED;
+				}
+				else if (role.groupDays.Contains(day))
+				{
+					error = ERR_EVENT_SOLD_OUT;
+				}
+				else
+				{
+					JsonData box = award[(int)day - 1];
+					int price = (int)box[0]["discount"] + (int)box[1]["discount"];
+					if (role.diamond < price)
+					{
+						error = ERR_EVENT_DIAMOND;
+					}
+					else if (StandInState.BagSize - role.bag.Count < 2)
+					{
+						error = ERR_EVENT_BAG_FULL;
+					}
+					else
+					{
+						GiveItem((int)box[0]["id"], (int)box[0]["amount"]);
+						GiveItem((int)box[1]["id"], (int)box[1]["amount"]);
+						role.diamond -= price;
+						role.eventSpent += price;
+						role.groupDays.Add(day);
+						groupBoxesSold++;
+					}
+				}
+			}
+			else
+			{
+				JsonData super = act[role.career == 1 || role.career == 2 ? "super_award1" : "super_award2"];
+				if (role.groupSuper)
+				{
+					error = ERR_EVENT_SOLD_OUT;
+				}
+				else if (role.groupDays.Count == 0 || groupBoxesSold < (int)act["points"])
+				{
+					error = ERR_EVENT_NOT_YET;
+				}
+				else if (!GiveItem((int)super["id"], (int)super["amount"]))
+				{
+					error = ERR_EVENT_BAG_FULL;
+				}
+				else
+				{
+					role.groupSuper = true;
+				}
+			}
+		}
+		if (error != 0)
+		{
+			SendError(SMsgDefine.RSP_ERROR_CODE, error, "group box " + req.type);
+			return;
+		}
+		SendEconomy();
+		Send(SMsgDefine.RSP_GROUP_BOX, new byte[0]);
+		SendGroupInfo();
+	}
+
+	// ---- daily discount (event 106): slot n opens on the event's day n, each with its stock ----
+
+	void SendDiscountInfo()
+	{
+		DailyDiscountInfoMsg msg = new DailyDiscountInfoMsg();
+		lock (StandInState.Lock)
+		{
+			msg.day = EventDay();
+			foreach (KeyValuePair<uint, uint> bought in role.discountBought)
+			{
+				DailyDiscountInfoMsg.item one = new DailyDiscountInfoMsg.item();
+				one.index = bought.Key;
+				one.num = bought.Value;
+				msg.items.Add(one);
+			}
+		}
+		Send(SMsgDefine.RSP_DAILYDISCOUNT_INFO, msg);
+	}
+
+	void DiscountBuy(DailyDiscountBoxReq req)
+	{
+		JsonData award = ActSettings(106)["award"];
+		string slot = req.item_index.ToString();
+		int error = award.Keys.Contains(slot) && req.item_index <= EventDay() ? 0 : ERR_EVENT_CLOSED;
+		if (error == 0)
+		{
+			error = SlotBuy(role.discountBought, req.item_index, req.item_num, award[slot], (int)award[slot]["discount"], 0);
+		}
+		if (error != 0)
+		{
+			SendError(SMsgDefine.RSP_ERROR_CODE, error, "daily discount " + req.item_index);
+			return;
+		}
+		SendEconomy();
+		Send(SMsgDefine.RSP_DAILYDISCONT_BOX, new DailyDiscountBoxMsg());
+		SendDiscountInfo();
+	}
+
+	// ---- stone sale (event 107): bags with their stock and a gift (extra_id) with each ----
+
+	void SendStoneInfo()
+	{
+		StoneSaleInfoMsg msg = new StoneSaleInfoMsg();
+		lock (StandInState.Lock)
+		{
+			foreach (KeyValuePair<uint, uint> bought in role.stoneBought)
+			{
+				StoneSaleInfoMsg.item one = new StoneSaleInfoMsg.item();
+				one.index = bought.Key;
+				one.num = bought.Value;
+				msg.items.Add(one);
+			}
+		}
+		Send(SMsgDefine.RSP_STONESALE_INFO, msg);
+	}
+
+	void StoneBuy(StoneSaleBoxReq req)
+	{
+		JsonData award = ActSettings(107)["award"];
+		string slot = req.item_index.ToString();
+		int error = award.Keys.Contains(slot) ? 0 : ERR_EVENT_CLOSED;
+		if (error == 0)
+		{
+			error = SlotBuy(role.stoneBought, req.item_index, req.item_num, award[slot], (int)award[slot]["price"], (int)award[slot]["extra_id"]);
+		}
+		if (error != 0)
+		{
+			SendError(SMsgDefine.RSP_ERROR_CODE, error, "stone sale " + req.item_index);
+			return;
+		}
+		SendEconomy();
+		Send(SMsgDefine.RSP_STONESALE_BOX, new StoneSaleBoxMsg());
+		SendStoneInfo();
+	}
+
+	// num of a slot's item (and as many of its gift, if it has one) at price each, within its stock
+	int SlotBuy(Dictionary<uint, uint> bought, uint index, uint num, JsonData slot, int price, int gift)
+	{
+		lock (StandInState.Lock)
+		{
+			uint had;
+			bought.TryGetValue(index, out had);
+			if (num == 0 || had + num > (uint)(int)slot["amount"])
+			{
+				return ERR_EVENT_SOLD_OUT;
+			}
+			int cost = price * (int)num;
+			if (role.diamond < cost)
+			{
+				return ERR_EVENT_DIAMOND;
+			}
+			if (StandInState.BagSize - role.bag.Count < (gift != 0 ? 2 : 1) || !GiveItem((int)slot["id"], (int)num))
+			{
+				return ERR_EVENT_BAG_FULL;
+			}
+			if (gift != 0)
+			{
+				GiveItem(gift, (int)num);
+			}
+			role.diamond -= cost;
+			role.eventSpent += cost;
+			bought[index] = had + num;
+			return 0;
+		}
+	}
+}

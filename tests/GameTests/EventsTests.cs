@@ -1,0 +1,190 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The events: the event panel (reward tiers, CD-key, flash sale, group buy, daily discount, stone
+// sale), through the Player and one stand-in shared by the class; each test walks its own new user
+// (account and role) to UIMain.
+public class EventsTests : IClassFixture<EventsTests.StandIn>
+{
+	public sealed class StandIn : IDisposable
+	{
+		public readonly Programs Server = new Programs();
+
+		public StandIn()
+		{
+			Server.StartServer();
+		}
+
+		public void Dispose()
+		{
+			Server.Dispose();
+		}
+	}
+
+	readonly StandIn standIn;
+
+	public EventsTests(StandIn standIn)
+	{
+		this.standIn = standIn;
+	}
+
+	// a new user on the package's channel (config.txt's sdkPlatform and channel.txt), at UIMain
+	Programs NewUser(string name, int channel = 202)
+	{
+		string assets = Path.Combine(standIn.Server.Assets, "StreamingAssets");
+		File.WriteAllText(Path.Combine(assets, "config.txt"), Regex.Replace(File.ReadAllText(Path.Combine(assets, "config.txt")), "\"sdkPlatform\": *\\d+", "\"sdkPlatform\": " + channel));
+		File.WriteAllText(Path.Combine(assets, "channel.txt"), Regex.Replace(File.ReadAllText(Path.Combine(assets, "channel.txt")), "\"(channelId|platformId)\": *\\d+", m => "\"" + m.Groups[1].Value + "\":" + channel));
+		Programs p = new Programs(standIn.Server, name.ToLowerInvariant());
+		Assert.Contains("CreateUI:UIMain", p.ToMainScreen(name));
+		p.Send("wait 2");
+		return p;
+	}
+
+	// runs the commands, then prints the screen; what the Player printed since the last call, to
+	// the end of the screen (UIMain's battle button)
+	static string Screen(Programs p, params string[] commands)
+	{
+		p.Send(commands);
+		p.Send("screen");
+		string shown = p.Next("window MainBase/UIMain", 60);
+		return (shown + p.Next("[None_3301_-1_-1]", 60)).Replace("\r", "");
+	}
+
+	// the role's gold and diamonds as UIMain's purse shows them on a screen
+	static int[] Purse(string screen)
+	{
+		MatchCollection m = Regex.Matches(screen.Substring(screen.LastIndexOf("window MainBase/UIMain")), @"button: (\d+)  \[None_1053_-1_-1\]");
+		return new int[] { int.Parse(m[0].Groups[1].Value), int.Parse(m[1].Groups[1].Value) };
+	}
+
+	[Fact]
+	public void TheEventPanelClaimsTheTiersThatAreDueRedeemsACdKeyAndItsBindButtonReachesTheDevice()
+	{
+		// channel 602: a guest, so the panel also lists the account bind
+		Programs p = NewUser("Claimer", 602);
+		string panel = Screen(p, "click 活动", "wait 1");
+		Assert.Contains("window UIBase/UIActivity", panel);
+		foreach (string ev in new[] { "Level Gift", "Login Gift", "CD-Key", "Flash Sale", "团购", "每日特惠", "宝石特卖", "zalmevia_bind" })
+		{
+			Assert.Contains("button: " + ev + "  [", panel);
+		}
+		// level 1 is reached (a claim button), level 10 is not (a greyed label, nothing to press)
+		Assert.Contains("label: Level 1\n  button: 500  [None_6005_6006_3023]\n  button: activity_todone  [", panel);
+		Assert.Contains("label: Level 10\n  button: 2000  [None_6005_6006_3023]\n  button: 5  [None_6005_6007_3151]\n  label: activity_todone\n", panel);
+		Assert.Equal(new[] { 10000, 100 }, Purse(panel));
+
+		string level = Screen(p, "click activity_todone", "wait 0.5");
+		Assert.Contains("label: activity_reward_tips Level Gift(Level 1)", level);
+		Assert.Contains("label: Level 1\n  button: 500  [None_6005_6006_3023]\n  label: activity_done\n", level);
+		Assert.Equal(new[] { 10500, 100 }, Purse(level));
+
+		string login = Screen(p, "wait 1.5", "click Login Gift", "wait 0.5", "click activity_todone", "wait 0.5");
+		Assert.Contains("label: activity_reward_tips Login Gift(Day 1)", login);
+		Assert.Contains("label: Day 1\n  button: 100  [None_6005_6008_3023]\n  label: activity_done\n  label: Day 3\n  button: 300  [None_6005_6008_3023]\n  label: activity_todone\n", login);
+		Assert.Equal(new[] { 10500, 200 }, Purse(login));
+
+		// a key with characters no key has gets the code's message and is not sent
+		string bad = Screen(p, "wait 1.5", "click CD-Key", "wait 0.5", "type GIFT 2024!", "click activity_duihuan", "wait 0.3");
+		Assert.Contains("window PanelBase/error tips\n  label: activity_input_error", bad);
+		Assert.DoesNotContain("<- " + 10645, standIn.Server.ServerLog());
+		string asked = Screen(p, "wait 1.5", "type GIFT-2024-GEM", "click inquire", "wait 0.5");
+		Assert.Contains("label: unique_key_error_valid", asked);
+		string redeemed = Screen(p, "wait 1.5", "type GIFT-2024-GEM", "click activity_duihuan", "wait 0.5");
+		Assert.Contains("label: unique_key_succeeded", redeemed);
+		Assert.Equal(new[] { 10500, 400 }, Purse(redeemed));
+		string again = Screen(p, "wait 1.5", "type GIFT-2024-GEM", "click activity_duihuan", "wait 0.5");
+		Assert.Contains("label: unique_key_error_used", again);
+		Assert.Equal(new[] { 10500, 400 }, Purse(again));
+
+		// the bind entry hands over to the device's SDK and closes the panel
+		p.Send("click zalmevia_bind", "wait 0.3", "screen", "quit");
+		string bind = p.FinishPlayer();
+		Assert.Contains("[device] SdkBindAccount()", bind);
+		Assert.Contains("window PanelBase/error tips\n  label: zalmevia_BindSuccess\nwindow MainBase/UIMain", bind.Replace("\r", ""));
+	}
+
+	[Fact]
+	public void TheFlashSaleSellsTwoPacksUntilTheRolesCountIsUsedAndTheGroupBuyOpensTheSuperChest()
+	{
+		Programs p = NewUser("Flasher");
+		string flash = Screen(p, "click 活动", "wait 1", "click Flash Sale", "wait 0.5");
+		Assert.Matches(@"label: flashsale_lefttime \d+ \d+ \d+", flash);
+		Assert.Contains("label: Small Flash Pack\n  label: limited_price:20\n  label: VIPText70 limited_price:10\n  button: flashsale_buy", flash);
+		Assert.Contains("label: Flash Pack\n  label: limited_price:30\n  label: VIPText73 limited_price:20\n  button: flashsale_buy", flash);
+
+		// no VIP level is asked of the first pack: its VIP price
+		Assert.Contains("window ErrorBase/UIHintWindow (blocks the layers behind)\n  label: flashsale_tip8\n", Screen(p, "click flashsale_buy", "wait 0.3"));
+		string first = Screen(p, "click 确定", "wait 0.5");
+		Assert.Contains("window PanelBase/error tips\n  label: QualifyingExchageSuccess", first);
+		Assert.Equal(new[] { 10000, 90 }, Purse(first));
+		// the second asks VIP 3, so the role buys it at its price
+		Assert.Contains("label: flashsale_tip7\n  button: flashsale_btn1", Screen(p, "wait 1.5", "click flashsale_buy#2", "wait 0.3"));
+		string second = Screen(p, "click flashsale_btn2", "wait 0.5");
+		Assert.Contains("label: QualifyingExchageSuccess", second);
+		Assert.Equal(new[] { 10000, 60 }, Purse(second));
+		// once is all a role may buy it: refused, nothing taken
+		string soldOut = Screen(p, "wait 1.5", "click flashsale_buy#2", "wait 0.3", "click flashsale_btn2", "wait 0.5");
+		Assert.Contains("window PanelBase/error tips\n  label: flashsale_tip6", soldOut);
+		Assert.Equal(new[] { 10000, 60 }, Purse(soldOut));
+
+		// group buy: today's box for its two discount prices, then the super chest the server's
+		// purchases have opened
+		string group = Screen(p, "wait 1.5", "click 团购", "wait 0.5");
+		Assert.Contains("label: 0/1\n", group);
+		Assert.Contains("label: Super Chest\n  button: activity_todone  [None_3072_-1_-1] (disabled)", group);
+		Assert.Contains("label: group_buy_tip3 20\n  button: group_buy_tip4  [None_3072_-1_-1]\n", group);
+		Assert.Contains("label: group_buy_tip5 20\n", Screen(p, "click group_buy_tip4", "wait 0.3"));
+		string bought = Screen(p, "click 确定", "wait 0.5");
+		Assert.Contains("label: 1/1\n", bought);
+		Assert.Contains("label: Super Chest\n  button: activity_todone  [None_3072_-1_-1]\n", bought);
+		Assert.Contains("button: group_buy_tip4  [None_3072_-1_-1] (disabled)", bought);
+		Assert.Equal(new[] { 10000, 40 }, Purse(bought));
+		string chest = Screen(p, "click activity_todone", "wait 0.5");
+		Assert.Contains("label: Super Chest\n  button: activity_todone  [None_3072_-1_-1] (disabled)", chest);
+		Assert.Contains("-> " + 50618, standIn.Server.ServerLog());
+		p.Send("quit");
+		p.FinishPlayer();
+	}
+
+	[Fact]
+	public void TheStoneSaleFromItsMainScreenButtonAndTheDailyDiscountSellWithinStockAndPurse()
+	{
+		Programs p = NewUser("Bargain");
+		string stone = Screen(p, "click 宝石特卖", "wait 1");
+		Assert.Contains("button: 宝石特卖  [None_3217_-1_-1]", stone);
+		Assert.Contains("label: Ruby Bag\n  button: stone_sale_tip1  [None_3151_14502_14503]\n  label: Forge Stone*2\n  label: stone_sale_tip2 5\n  label: stone_sale_tip3 6\n", stone);
+		Assert.Contains("label: Sapphire Bag\n  button: stone_sale_tip1  [None_3151_14502_14503]\n  label: Luck Charm*2\n  label: stone_sale_tip2 2\n  label: stone_sale_tip3 12\n", stone);
+
+		// two ruby bags (the + button), then one sapphire bag
+		string ruby = Screen(p, "click daily_discount_tip2", "wait 0.3", "click None_3137_-1_-1", "click sure", "wait 0.5");
+		Assert.Contains("label: Forge Stone*2\n  label: stone_sale_tip2 3\n", ruby);
+		Assert.Equal(new[] { 10000, 88 }, Purse(ruby));
+		string sapphire = Screen(p, "click daily_discount_tip2#2", "wait 0.3", "click sure", "wait 0.5");
+		Assert.Contains("label: Luck Charm*2\n  label: stone_sale_tip2 1\n", sapphire);
+		Assert.Equal(new[] { 10000, 76 }, Purse(sapphire));
+
+		// daily discount: the event's second day, so two of its five slots are open
+		string discount = Screen(p, "click 每日特惠", "wait 0.5");
+		Assert.Contains("label: Forge Stone\n  label: daily_discount_tip 5\n", discount);
+		Assert.Contains("label: Luck Charm\n  label: daily_discount_tip 3\n  label: group_buy_tip2 60\n  label: __________\n  label: daily_discount_tip1 40\n", discount);
+		Assert.Equal(3, Regex.Matches(discount, @"label: battleEnter_wait\n  button: daily_discount_tip2  \[None_3073_-1_-1\] \(disabled\)").Count);
+		string charm = Screen(p, "click daily_discount_tip2#2", "wait 0.3", "click sure", "wait 0.5");
+		Assert.Contains("label: Luck Charm\n  label: daily_discount_tip 2\n", charm);
+		Assert.Equal(new[] { 10000, 36 }, Purse(charm));
+		string forge = Screen(p, "click daily_discount_tip2", "wait 0.3", "click sure", "wait 0.5");
+		Assert.Contains("label: Forge Stone\n  label: daily_discount_tip 4\n", forge);
+		Assert.Equal(new[] { 10000, 31 }, Purse(forge));
+		// the two charms left cost 80 of the 31 diamonds: the code's box, nothing sent
+		Assert.Contains("/ 2 / 80 / sure", Screen(p, "click daily_discount_tip2#2", "wait 0.3", "click None_3137_-1_-1"));
+		string tooMany = Screen(p, "click sure", "wait 0.3");
+		Assert.Contains("window ErrorBase/UIMessageBox", tooMany);
+		Assert.Contains("label: cost_judge_diamond\n", tooMany);
+		Assert.Contains("label: Luck Charm\n  label: daily_discount_tip 2\n", tooMany);
+		Assert.Equal(new[] { 10000, 31 }, Purse(tooMany));
+		Assert.Equal(2, Regex.Matches(standIn.Server.ServerLog(), "<- 10626 ").Count);
+		p.Send("quit");
+		p.FinishPlayer();
+	}
+}
