@@ -17,6 +17,10 @@ partial class GateSession
 	partial void RegisterHeroes()
 	{
 		RegisterHeroSkills();
+		RegisterHeroSouls();
+		RegisterHeroPartner();
+		RegisterHeroExp();
+		RegisterHeroVip();
 	}
 
 	// the first bag stack of the item type; null when the bag has none
