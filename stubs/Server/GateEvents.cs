@@ -24,6 +24,10 @@ partial class StandInRole
 	public Dictionary<uint, uint> stoneBought = new Dictionary<uint, uint>();
 	// diamonds spent on the events since they began (the holiday panels count them)
 	public int eventSpent;
+	// holiday panels: mooncakes taken, and the boxes exchanged on the national and the one-off panel
+	public int cakesTaken;
+	public int nationalBoxes;
+	public int tmpOneBoxes;
 }
 
 partial class GateSession
@@ -78,6 +82,16 @@ partial class GateSession
 			+ "\"1\":{\"id\":1320000031,\"amount\":5,\"price\":6,\"extra_id\":1320000033},\"2\":{\"id\":1320000032,\"amount\":2,\"price\":12,\"extra_id\":1320000033}}}" },
 	};
 
+	// the holiday events of the main screen's widgets: the one-off panel (105), mooncakes (109),
+	// national day (110, also the Zenus panel's time)
+	static readonly Dictionary<uint, string> holidayActs = new Dictionary<uint, string>
+	{
+		{ 105, "{\"act_name\":\"Lucky Wheel\",\"timedesc\":\"3天\",\"diamond_box\":50,\"exchange_max\":200,"
+			+ "\"box1\":{\"id\":1320000041},\"box2\":{\"id\":1320000042}}" },
+		{ 109, "{\"cake_diamond\":20}" },
+		{ 110, "{\"timedesc\":\"7天\",\"diamond_box\":20,\"exchange_max\":10}" },
+	};
+
 	partial void RegisterEvents()
 	{
 		handlers[SMsgDefine.MSG_ACTIVITY_INIT] = body => ActivityList();
@@ -93,6 +107,10 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_STONESALE_INFO] = body => SendStoneInfo();
 		handlers[SMsgDefine.MSG_STONESALE_BOX] = body => StoneBuy(Parse<StoneSaleBoxReq>(body));
 		handlers[SMsgDefine.PDynActStateReq] = body => SendDynamicActs(SMsgDefine.PDynActStateRef);
+		handlers[SMsgDefine.MSG_MOONCAKE_INFO] = body => SendMoonCake(0);
+		handlers[SMsgDefine.MSG_MOONCAKE_EXCHAGE] = body => MoonCakeTake();
+		handlers[SMsgDefine.MSG_NATIONAL_INFO] = body => National(Parse<NationalInfoReq>(body).req_type);
+		handlers[SMsgDefine.MSG_ACT_TMP_ONE] = body => ActTmpOne(Parse<ActTmpOneReq>(body).req_type);
 		onEnterWorld.Add(() =>
 		{
 			lock (StandInState.Lock)
@@ -109,7 +127,9 @@ partial class GateSession
 	void SendDynamicActs(ushort id)
 	{
 		List<PDynActRef> acts = new List<PDynActRef>();
-		foreach (KeyValuePair<uint, string> act in dynamicActs)
+		List<KeyValuePair<uint, string>> running = new List<KeyValuePair<uint, string>>(dynamicActs);
+		running.AddRange(holidayActs);
+		foreach (KeyValuePair<uint, string> act in running)
 		{
 			PDynActRef one = new PDynActRef();
 			one.id = act.Key;
@@ -135,7 +155,7 @@ partial class GateSession
 	static JsonData ActSettings(uint id)
 	{
 		string text;
-		return dynamicActs.TryGetValue(id, out text) ? JsonMapper.ToObject(text) : null;
+		return dynamicActs.TryGetValue(id, out text) || holidayActs.TryGetValue(id, out text) ? JsonMapper.ToObject(text) : null;
 	}
 
 	// the event's day, 1 on the day it began
@@ -284,13 +304,13 @@ partial class GateSession
 		{
 			GiveItem(item[0], item[1]);
 		}
-		role.gold += FirstOf(row, "gold");
-		role.diamond += FirstOf(row, "diamond");
+		role.gold += EffectFirst(row, "gold");
+		role.diamond += EffectFirst(row, "diamond");
 		return true;
 	}
 
 	// the first number of a list cell ("[500]"), 0 when there is none
-	static int FirstOf(Dictionary<string, string> row, string column)
+	static int EffectFirst(Dictionary<string, string> row, string column)
 	{
 		string cell;
 		if (!row.TryGetValue(column, out cell) || cell.Trim().Length == 0)
@@ -595,5 +615,108 @@ partial class GateSession
 			bought[index] = had + num;
 			return 0;
 		}
+	}
+
+	// ---- holiday panels: what the role's event spending has earned ----
+
+	// mooncakes: one for each cake_diamond diamonds spent; flag is the number just taken
+	void SendMoonCake(int taken)
+	{
+		int per = (int)ActSettings(109)["cake_diamond"];
+		MoonCakeInfoMsg msg = new MoonCakeInfoMsg();
+		lock (StandInState.Lock)
+		{
+			msg.total = (uint)role.eventSpent;
+			msg.cakecount = (uint)role.cakesTaken;
+			msg.cakeexchange = (uint)(role.eventSpent / per - role.cakesTaken);
+			msg.nextone = (uint)(per - role.eventSpent % per);
+			msg.flag = taken;
+		}
+		Send(SMsgDefine.RSP_MOONCAKE_INFO, msg);
+	}
+
+	void MoonCakeTake()
+	{
+		int per = (int)ActSettings(109)["cake_diamond"];
+		int taken;
+		lock (StandInState.Lock)
+		{
+			taken = role.eventSpent / per - role.cakesTaken;
+			if (taken <= 0)
+			{
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_NOT_YET, "no mooncake due");
+				return;
+			}
+			if (!GiveItem(1307101304, taken))
+			{
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_BAG_FULL, "mooncakes");
+				return;
+			}
+			role.cakesTaken += taken;
+		}
+		SendMoonCake(taken);
+	}
+
+	// national day: type 1 the state, type 2 exchanges every box the spending pays for (diamond_box
+	// each, up to exchange_max in all) for the career's box item
+	void National(uint type)
+	{
+		NationalInfoMsg msg = new NationalInfoMsg();
+		int error = 0;
+		lock (StandInState.Lock)
+		{
+			if (type == 2)
+			{
+				error = ExchangeBoxes(ActSettings(110), ref role.nationalBoxes, role.career == 1 || role.career == 2 ? 1307101307 : 1307101306);
+			}
+			msg.current_diamond = (uint)(role.eventSpent - role.nationalBoxes * (int)ActSettings(110)["diamond_box"]);
+			msg.exchange_num = (uint)role.nationalBoxes;
+		}
+		if (error != 0)
+		{
+			SendError(SMsgDefine.RSP_ERROR_CODE, error, "national boxes");
+			return;
+		}
+		Send(SMsgDefine.RSP_NATIONAL_INFO, msg);
+	}
+
+	// the one-off panel: the same rule with its own box (box1, or box2 for knights and runners)
+	void ActTmpOne(uint type)
+	{
+		JsonData act = ActSettings(105);
+		ActTmpOneMsg msg = new ActTmpOneMsg();
+		int error = 0;
+		lock (StandInState.Lock)
+		{
+			if (type == 2)
+			{
+				error = ExchangeBoxes(act, ref role.tmpOneBoxes, (int)act[role.career == 1 || role.career == 2 ? "box2" : "box1"]["id"]);
+			}
+			msg.current_diamond = (uint)(role.eventSpent - role.tmpOneBoxes * (int)act["diamond_box"]);
+			msg.exchange_num = (uint)role.tmpOneBoxes;
+		}
+		if (error != 0)
+		{
+			SendError(SMsgDefine.RSP_ERROR_CODE, error, "one-off boxes");
+			return;
+		}
+		Send(SMsgDefine.RSP_ACT_TMP_ONE, msg);
+	}
+
+	// the boxes the spending not yet exchanged pays for, within the event's maximum, into the bag
+	int ExchangeBoxes(JsonData act, ref int exchanged, int boxItem)
+	{
+		int box = (int)act["diamond_box"];
+		int n = Math.Min((role.eventSpent - exchanged * box) / box, (int)act["exchange_max"] - exchanged);
+		if (n <= 0)
+		{
+			return ERR_EVENT_NOT_YET;
+		}
+		if (!GiveItem(boxItem, n))
+		{
+			return ERR_EVENT_BAG_FULL;
+		}
+		exchanged += n;
+		return 0;
 	}
 }

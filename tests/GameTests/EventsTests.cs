@@ -187,4 +187,54 @@ public class EventsTests : IClassFixture<EventsTests.StandIn>
 		p.Send("quit");
 		p.FinishPlayer();
 	}
+
+	[Fact]
+	public void TheHolidayPanelsFromTheirMainScreenWidgetsPayOutWhatTheRolesEventSpendingEarned()
+	{
+		Programs p = NewUser("Holly");
+		string main = Screen(p, "wait 0.5");
+		foreach (string widget in new[] { "中秋福利", "national_tittle", "national_tittle1", "Lucky Wheel" })
+		{
+			Assert.Contains("button: " + widget + "  [", main);
+		}
+		// nothing spent yet: the mooncake claim does nothing, the national claim is greyed
+		string none = Screen(p, "click 中秋福利", "wait 1", "click 全部领取", "wait 0.5");
+		Assert.Contains("label: 当前消耗钻石总量 :\n  label: 0\n  label: 再消耗20钻石可领取1个月饼\n", none);
+		Assert.Contains("label: 可领取数量 :\n  label: 0个\n", none);
+		Assert.DoesNotContain("<- 10618 ", standIn.Server.ServerLog());
+		string national = Screen(p, "click None_3222_-1_-1", "wait 0.3", "click national_tittle", "wait 1");
+		Assert.Contains("label: 0/10\n  label: national_tip2 20\n  label: national_tip3 0\n  button: national_get  [None_3073_-1_-1] (disabled)", national);
+
+		// 54 diamonds spent on the events: two sapphire bags and a flash pack
+		Screen(p, "click None_3222_-1_-1", "wait 0.3", "click 宝石特卖", "wait 1", "click daily_discount_tip2#2", "wait 0.3", "click None_3137_-1_-1", "click sure", "wait 0.5");
+		Assert.Equal(new[] { 10000, 46 }, Purse(Screen(p, "click Flash Sale", "wait 0.5", "click flashsale_buy#2", "wait 0.3", "click flashsale_btn2", "wait 0.5", "click None_3222_-1_-1", "wait 2")));
+
+		// a mooncake each 20: two
+		string cakes = Screen(p, "click 中秋福利", "wait 1");
+		Assert.Contains("label: 54\n  label: 再消耗6钻石可领取1个月饼\n", cakes);
+		Assert.Contains("label: 可领取数量 :\n  label: 2个\n", cakes);
+		string taken = Screen(p, "click 全部领取", "wait 0.5");
+		Assert.Contains("window PanelBase/error tips\n  label: 恭喜您领取了2个中秋月饼，祝您中秋节快乐！", taken);
+		Assert.Contains("label: 已获得月饼数 :\n  label: 2\n", taken);
+		Assert.Contains("label: 可领取数量 :\n  label: 0\n", taken);
+
+		// a national box each 20: two of the ten
+		string boxes = Screen(p, "click None_3222_-1_-1", "wait 0.3", "click national_tittle", "wait 1", "click national_get", "wait 0.5");
+		Assert.Contains("window PanelBase/error tips\n  label: national_tip5 2\n", boxes);
+		Assert.Contains("label: 2/10\n  label: national_tip2 6\n  label: national_tip3 0\n  button: national_get  [None_3073_-1_-1] (disabled)", boxes);
+
+		// the one-off panel's box each 50: one
+		string wheel = Screen(p, "click None_3222_-1_-1", "wait 0.3", "click Lucky Wheel", "wait 1");
+		Assert.Contains("label: 0/200\n  label: act_tmp_one_tip1 46 Lucky Wheel\n  label: national_tip3 1\n  button: national_get  [None_3073_-1_-1]\n", wheel);
+		string wheelBox = Screen(p, "click national_get", "wait 0.5");
+		Assert.Contains("window PanelBase/error tips\n  label: act_tmp_one_tip2 1 Lucky Wheel\n", wheelBox);
+		Assert.Contains("label: 1/200\n", wheelBox);
+
+		// Zenus: the featured hero soul and the national event's time
+		string zenus = Screen(p, "click None_3222_-1_-1", "wait 0.3", "click national_tittle1", "wait 1");
+		Assert.Contains("window UIBase/UIZenus", zenus);
+		Assert.Contains("label: activity_time\n  label: 7天\n  label: national_tip4\n  label: Zenus\n  button: PartnerWeapon6", zenus);
+		p.Send("quit");
+		p.FinishPlayer();
+	}
 }
