@@ -63,7 +63,7 @@ public class GrowthTests : IClassFixture<GrowthRun>
 	[Fact]
 	public void TheBagListsTheStandInsItemsAndWearsUsesSellsAndOpensBoxes()
 	{
-		string bag = Screen("click None_1049_-1_-1", "click Package", "wait 1");
+		string bag = Screen("click None_1049_-1_-1", "click 背包", "wait 1");
 		Assert.Contains("window UIBase/UIBaseSystem", bag);
 		// the bag from the stand-in: swords, pouches, boxes
 		Assert.Contains("[None_6007_41001_6032]", bag);
@@ -110,7 +110,7 @@ public class GrowthTests : IClassFixture<GrowthRun>
 		Assert.Matches("label: (Gold Pouch|Wolf Fang)\n  label: ItemAmount", box);
 
 		// gear above the role's level is refused with the code's message, and stays in the bag
-		bag = Screen("click None_3222_-1_-1", "wait 1", "click None_1049_-1_-1", "click Package", "wait 1", "click None_6008_41004_6032", "wait 0.5", "click equipBtn", "wait 0.3");
+		bag = Screen("click None_3222_-1_-1", "wait 1", "click None_1049_-1_-1", "click 背包", "wait 1", "click None_6008_41004_6032", "wait 0.5", "click equipBtn", "wait 0.3");
 		Assert.Contains("window PanelBase/error tips\n  label: error -10013", bag);
 		Assert.Contains("[None_6008_41004_6032]", bag);
 		Screen("wait 2", "click None_3056_-1_-1", "wait 1");
@@ -119,7 +119,7 @@ public class GrowthTests : IClassFixture<GrowthRun>
 	[Fact]
 	public void EquipmentStarsForgesAdvancesRefinesAndSetsAndMergesStonesOnTwoPieces()
 	{
-		string eq = Screen("click None_1049_-1_-1", "click Equipment", "wait 2", "click wupinlan", "wait 0.5");
+		string eq = Screen("click None_1049_-1_-1", "click 装备", "wait 2", "click wupinlan", "wait 0.5");
 		Assert.Contains("window UIBase/UIEquipment", eq);
 		int gold = Gold(eq);
 
@@ -167,10 +167,67 @@ public class GrowthTests : IClassFixture<GrowthRun>
 		Screen("click UIEquipmentStoneMerge", "wait 0.5", "click None_3056_-1_-1", "wait 1");
 	}
 
+	// the diamonds the open screen's money bar shows, after its gold
+	static int Diamonds(string screen)
+	{
+		return int.Parse(Regex.Matches(screen, "button: (\\d+)  \\[None_1053_-1_-1\\]")[1].Groups[1].Value);
+	}
+
+	[Fact]
+	public void TheWardrobeBuysAndPutsOnFashionAndTheDressLotteryDraws()
+	{
+		string role = Screen("click None_1049_-1_-1", "click Package", "wait 1", "click funcRole", "wait 0.5");
+		int hp = Attr(role, "hp"), patk = Attr(role, "patk");
+		string suit = Screen("click funcFashion", "wait 1.5");
+		// the suits of the role's career, complete with the gear it has had
+		Assert.Matches("button: (Knight|Runner|Warrior) Set  \\[None_5008_10042_-1\\]", suit);
+		int diamonds = Diamonds(suit);
+
+		// buy a hat and a blade for their Avatar.csv cost in diamonds, and put each on
+		Screen("click SuitText18", "wait 0.5", "click Red Hat", "wait 0.5", "click Shop_Buy", "wait 1", "click Shop_Buy", "wait 0.5");
+		suit = Screen("click 确定", "wait 1");
+		Assert.Contains("window PanelBase/error tips\n  label: herosoul_tips6 Red Hat", suit);
+		Assert.Contains("button: Red Hat / SuitText20 / ", suit);
+		Assert.Equal(diamonds - 30, Diamonds(suit));
+		suit = Screen("click SuitText7", "wait 1", "sprites dress");
+		Assert.Contains("sprites dress: 5004 5008 5008 10042 3138 5008\n", suit);
+		Screen("click SuitText26", "wait 0.5", "click Gold Blade", "wait 0.5", "click Shop_Buy", "wait 1", "click Shop_Buy", "wait 0.5", "click 确定", "wait 1");
+		suit = Screen("click SuitText7", "wait 1", "sprites dress");
+		Assert.Contains("sprites dress: 5004 5008 5008 10042 3138\n", suit);
+		Assert.Equal(diamonds - 70, Diamonds(suit));
+		role = Screen("click funcRole", "wait 0.5");
+		Assert.Equal(hp + 30, Attr(role, "hp"));
+		Assert.Equal(patk + 15, Attr(role, "patk"));
+
+		// the blue hat costs more diamonds than are left: the code's message, nothing bought
+		suit = Screen("click funcFashion", "wait 0.5", "click SuitText18", "wait 0.5", "click Blue Hat", "wait 0.5", "click Shop_Buy", "wait 1", "click Shop_Buy", "wait 0.5");
+		Assert.Contains("window ErrorBase/UIMessageBox (blocks the layers behind)\n  label: cost_judge_diamondA\n  label: cost_judge_diamond\n", suit);
+		suit = Screen("click UIMessageBox", "wait 0.5", "click UIEquipRecommend", "wait 0.5");
+		Assert.Contains("button: Blue Hat / SuitText3 / ", suit);
+		Assert.Equal(diamonds - 70, Diamonds(suit));
+
+		// the dress lottery: each draw costs its Dress.csv cotton and draws a chip of the dress
+		string lottery = Screen("click SuitText17", "wait 0.5", "click Lucky Robe", "wait 0.5", "click SuitText34", "wait 1.5");
+		Assert.Contains("window UIBase/UIRotateDress", lottery);
+		Assert.Contains("chip_attr 0 8", lottery);
+		Assert.Contains("button: 10  [None_1053_-1_-1]", lottery);
+		lottery = Screen("click None_100601015_-1_-1", "wait 9");
+		Assert.Contains("chip_attr 1 8", lottery);
+		Assert.Contains("button: 5  [None_1053_-1_-1]", lottery);
+		lottery = Screen("click Silk Robe", "wait 0.5", "click None_100601015_-1_-1", "wait 9");
+		Assert.Contains("chip_attr 1 8", lottery);
+		Assert.Contains("button: 0  [None_1053_-1_-1]", lottery);
+		// no cotton left: the code's message, and no draw
+		lottery = Screen("click None_100601015_-1_-1", "wait 0.3");
+		Assert.Contains("window PanelBase/error tips\n  label: cowwool_num_error", lottery);
+		Assert.Contains("chip_attr 1 8", lottery);
+		Screen("wait 2", "click None_3222_-1_-1", "wait 1");
+	}
+
 	[Fact]
 	public void TheWingLevelsUpRaisesItsStageAndIsPicked()
 	{
-		int hp = Attr(Screen("click None_1049_-1_-1", "click Package", "wait 1", "click funcRole", "wait 0.5"), "hp");
+		int hp = Attr(Screen("click None_1049_-1_-1", "click 背包", "wait 1", "click funcRole", "wait 0.5"), "hp");
 		string wing = Screen("click funcWing", "wait 1.5");
 		Assert.Contains("label: wing_1\n", wing);
 		Assert.Contains("label: level_info 0\n", wing);
@@ -198,11 +255,12 @@ public class GrowthTests : IClassFixture<GrowthRun>
 		Assert.Contains("button: wing_1 / wingstage_1 / ", wing);
 
 		// no feathers left: raising the stage asks 500 diamonds the role has not, the code's message
-		wing = Screen("click None_3063_-1_-1", "wait 0.5", "click 500", "wait 0.5");
+		int diamonds = Diamonds(Screen("click None_3063_-1_-1", "wait 0.5"));
+		wing = Screen("click 500", "wait 0.5");
 		Assert.Contains("window ErrorBase/UIMessageBox (blocks the layers behind)\n  label: cost_judge_diamondA\n  label: cost_judge_diamond\n", wing);
 		wing = Screen("click UIMessageBox", "wait 0.5");
 		Assert.Contains("label: wing_2\n", wing);
-		Assert.Contains("button: 100  [None_1053_-1_-1]", wing);
+		Assert.Equal(diamonds, Diamonds(wing));
 		Screen("click None_3056_-1_-1", "wait 1");
 	}
 }
