@@ -184,16 +184,10 @@ partial class GateSession
 		return Tables.Int(Tables.Row("Item", itemType), column);
 	}
 
-	static string Cell(Dictionary<string, string> row, string column)
-	{
-		string v;
-		return row != null && row.TryGetValue(column, out v) ? v : "";
-	}
-
 	// a cell holding JSON; null when empty
 	static JsonData JsonCell(Dictionary<string, string> row, string column)
 	{
-		string v = Cell(row, column).Trim();
+		string v = Tables.Cell(row, column).Trim();
 		return v.Length == 0 ? null : JsonMapper.ToObject(v);
 	}
 
@@ -259,13 +253,13 @@ partial class GateSession
 			int t = Tables.Int(eq, "b_type" + i);
 			if (t >= 1 && t <= 16)
 			{
-				a[t] += Num(Cell(eq, "b_value" + i)) + Num(Cell(eq, "s_value" + i)) * gear.level;
+				a[t] += Num(Tables.Cell(eq, "b_value" + i)) + Num(Tables.Cell(eq, "s_value" + i)) * gear.level;
 			}
 		}
 		int t10 = Tables.Int(eq, "b_type10");
 		if (gear.level >= 10 && t10 >= 1 && t10 <= 16)
 		{
-			a[t10] += Num(Cell(eq, "b_value10")) + Num(Cell(eq, "s_value10")) * (gear.level / 10);
+			a[t10] += Num(Tables.Cell(eq, "b_value10")) + Num(Tables.Cell(eq, "s_value10")) * (gear.level / 10);
 		}
 		foreach (Item.Hole h in gear.holes)
 		{
@@ -275,7 +269,7 @@ partial class GateSession
 				int st = Tables.Int(stone, "b_type1");
 				if (st >= 1 && st <= 16)
 				{
-					a[st] += Num(Cell(stone, "b_value1"));
+					a[st] += Num(Tables.Cell(stone, "b_value1"));
 				}
 			}
 		}
@@ -893,7 +887,7 @@ partial class GateSession
 		Dictionary<string, string> row = Tables.Row("WingLevel", role.wingStage * 1000 + role.wingLevel);
 		for (int i = 1; row != null && row.ContainsKey("k_attr_" + i); i++)
 		{
-			int k = Array.IndexOf(AttrKey, Cell(row, "k_attr_" + i));
+			int k = Array.IndexOf(AttrKey, Tables.Cell(row, "k_attr_" + i));
 			if (k >= 1)
 			{
 				a[k] += Tables.Int(row, "v_attr_" + i);

@@ -67,7 +67,7 @@ partial class GateSession
 			StartTasks();
 			foreach (KeyValuePair<int, int> t in role.tasks)
 			{
-				string type = Cell(Tables.Row("Task", t.Key), "type");
+				string type = Tables.Cell(Tables.Row("Task", t.Key), "type");
 				if (t.Key == role.mainTask)
 				{
 					msg.main = PTaskOf(t.Key);
@@ -115,7 +115,7 @@ partial class GateSession
 				continue;
 			}
 			role.tasks[id] = TaskAccept;
-			if (Cell(row, "type") == TaskMain && (role.mainTask == 0 || id < role.mainTask))
+			if (Tables.Cell(row, "type") == TaskMain && (role.mainTask == 0 || id < role.mainTask))
 			{
 				role.mainTask = id;
 			}
@@ -198,7 +198,7 @@ partial class GateSession
 			role.tasks[id] = TaskDone;
 			role.gold += Tables.Int(row, "gold");
 			role.exp += Tables.Int(row, "exp");
-			items = Json(Cell(row, "reward" + role.career));
+			items = Json(Tables.Cell(row, "reward" + role.career));
 			foreach (JsonData todo in Todos(id))
 			{
 				if (todo.Keys.Contains("AcceptableTask"))
@@ -238,7 +238,7 @@ partial class GateSession
 			return;
 		}
 		role.tasks[id] = state;
-		if (Cell(Tables.Row("Task", id), "type") == TaskMain)
+		if (Tables.Cell(Tables.Row("Task", id), "type") == TaskMain)
 		{
 			role.mainTask = id;
 		}
@@ -250,7 +250,7 @@ partial class GateSession
 		TaskFailMsg msg = new TaskFailMsg();
 		lock (StandInState.Lock)
 		{
-			if (TaskState(id) != TaskProgress || Cell(Tables.Row("Task", id), "type") != TaskSide)
+			if (TaskState(id) != TaskProgress || Tables.Cell(Tables.Row("Task", id), "type") != TaskSide)
 			{
 				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_TASK_STATE, "task " + id + " can't be given up");
 				return;
@@ -268,7 +268,7 @@ partial class GateSession
 	{
 		foreach (Dictionary<string, string> trigger in Tables.Rows("Trigger"))
 		{
-			JsonData on = Json(Cell(trigger, "trigger"));
+			JsonData on = Json(Tables.Cell(trigger, "trigger"));
 			if (on != null && on.IsObject && on.Keys.Contains("TaskDone") && (int)on["TaskDone"] == taskId)
 			{
 				foreach (JsonData todo in Todos(trigger, "TaskDone"))
@@ -282,15 +282,15 @@ partial class GateSession
 	// the todo objects of a trigger row that fires on the named event
 	static IEnumerable<JsonData> Todos(Dictionary<string, string> trigger, string on)
 	{
-		JsonData when = Json(Cell(trigger, "trigger"));
-		JsonData ids = Json(Cell(trigger, "todo"));
+		JsonData when = Json(Tables.Cell(trigger, "trigger"));
+		JsonData ids = Json(Tables.Cell(trigger, "todo"));
 		if (when == null || !when.IsObject || !when.Keys.Contains(on) || ids == null || !ids.IsArray)
 		{
 			yield break;
 		}
 		for (int i = 0; i < ids.Count; i++)
 		{
-			JsonData todo = Json(Cell(Tables.Row("Todo", (int)ids[i]), "todo"));
+			JsonData todo = Json(Tables.Cell(Tables.Row("Todo", (int)ids[i]), "todo"));
 			if (todo != null && todo.IsObject)
 			{
 				yield return todo;
@@ -323,7 +323,7 @@ partial class GateSession
 		foreach (KeyValuePair<int, int> t in role.tasks)
 		{
 			Dictionary<string, string> row = Tables.Row("Task", t.Key);
-			if (t.Value == TaskDone && Cell(row, "type") == TaskMain && Tables.Int(row, "section") == section)
+			if (t.Value == TaskDone && Tables.Cell(row, "type") == TaskMain && Tables.Int(row, "section") == section)
 			{
 				stars++;
 			}
@@ -351,8 +351,8 @@ partial class GateSession
 		lock (StandInState.Lock)
 		{
 			Dictionary<string, string> row = Tables.Row("Section", req.id);
-			JsonData stars = Json(Cell(row, "stars"));
-			JsonData rewards = Json(Cell(row, "rewards"));
+			JsonData stars = Json(Tables.Cell(row, "stars"));
+			JsonData rewards = Json(Tables.Cell(row, "rewards"));
 			int got;
 			role.sectionGot.TryGetValue((int)req.id, out got);
 			if (row == null || stars == null || rewards == null || req.offset != got + 1 || req.offset > stars.Count
@@ -364,8 +364,8 @@ partial class GateSession
 			{
 				role.sectionGot[(int)req.id] = req.offset;
 				Dictionary<string, string> effect = Tables.Row("ItemEffect", (int)rewards[req.offset - 1]);
-				role.diamond += First(Json(Cell(effect, "diamond")));
-				role.gold += First(Json(Cell(effect, "gold")));
+				role.diamond += First(Json(Tables.Cell(effect, "diamond")));
+				role.gold += First(Json(Tables.Cell(effect, "gold")));
 			}
 		}
 		Send(SMsgDefine.RSP_Section_Reward, msg);
@@ -471,12 +471,6 @@ partial class GateSession
 		msg.dir.y = 1;
 		msg.guild_name = "";
 		return msg;
-	}
-
-	static string Cell(Dictionary<string, string> row, string column)
-	{
-		string v;
-		return row != null && row.TryGetValue(column, out v) ? v : "";
 	}
 
 	static JsonData Json(string text)

@@ -48,6 +48,13 @@ static class Tables
 		return null;
 	}
 
+	// a cell's text; empty when the row or column is missing
+	public static string Cell(Dictionary<string, string> row, string column)
+	{
+		string v;
+		return row != null && row.TryGetValue(column, out v) ? v : "";
+	}
+
 	// a cell as a number; 0 when the row, column or number is missing
 	public static int Int(Dictionary<string, string> row, string column)
 	{

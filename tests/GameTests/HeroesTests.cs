@@ -34,11 +34,11 @@ public class HeroesRun : IDisposable
 	}
 }
 
-// A new user on a stand-in whose new roles start with 5734 exp: level 10, the last of ExpLvl.csv,
+// A new user on a stand-in whose new roles start with 11734 exp: level 15, the last of ExpLvl.csv,
 // with 1234 exp over it.
 public sealed class HeroesAtTheLevelCapRun : HeroesRun
 {
-	public HeroesAtTheLevelCapRun() : base(new[] { "--role-exp", "5734" })
+	public HeroesAtTheLevelCapRun() : base(new[] { "--role-exp", "11734" })
 	{
 	}
 }
