@@ -176,7 +176,7 @@ public class GrowthTests : IClassFixture<GrowthRun>
 	[Fact]
 	public void TheWardrobeBuysAndPutsOnFashionAndTheDressLotteryDraws()
 	{
-		string role = Screen("click None_1049_-1_-1", "click Package", "wait 1", "click funcRole", "wait 0.5");
+		string role = Screen("click None_1049_-1_-1", "click 背包", "wait 1", "click funcRole", "wait 0.5");
 		int hp = Attr(role, "hp"), patk = Attr(role, "patk");
 		string suit = Screen("click funcFashion", "wait 1.5");
 		// the suits of the role's career, complete with the gear it has had
@@ -189,8 +189,9 @@ public class GrowthTests : IClassFixture<GrowthRun>
 		Assert.Contains("window PanelBase/error tips\n  label: herosoul_tips6 Red Hat", suit);
 		Assert.Contains("button: Red Hat / SuitText20 / ", suit);
 		Assert.Equal(diamonds - 30, Diamonds(suit));
+		// the hats: the default, the national day's (not had), the red one worn (its tick), the blue one
 		suit = Screen("click SuitText7", "wait 1", "sprites dress");
-		Assert.Contains("sprites dress: 5004 5008 5008 10042 3138 5008\n", suit);
+		Assert.Contains("sprites dress: 5004 5008 5008 5008 10042 3138 5008\n", suit);
 		Screen("click SuitText26", "wait 0.5", "click Gold Blade", "wait 0.5", "click Shop_Buy", "wait 1", "click Shop_Buy", "wait 0.5", "click 确定", "wait 1");
 		suit = Screen("click SuitText7", "wait 1", "sprites dress");
 		Assert.Contains("sprites dress: 5004 5008 5008 10042 3138\n", suit);
