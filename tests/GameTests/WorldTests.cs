@@ -66,7 +66,7 @@ public class WorldTests : IClassFixture<WorldServer>
 		{
 			p.Send("click None_1049_-1_-1", "wait 1");
 		}
-		p.Send("click Task");
+		p.Send("click 任务");
 	}
 
 	// The names `tap` lists as what there is to tap in the world.
@@ -107,7 +107,9 @@ public class WorldTests : IClassFixture<WorldServer>
 		// the main city's building takes it back to the city and its NPCs
 		p.Send("tap 1000");
 		p.Next("CreateUI:UIMain", 60);
-		p.Send("wait 2");
+		// entering the city again, the code's notice chain shows the sign-in the stand-in asked for
+		p.Next("CreateUI:UISignin", 30);
+		p.Send("click None_3222_-1_-1", "wait 2");
 		string[] city = Tappable(p);
 		Assert.Contains("101", city);
 		Assert.Contains("150", city);
@@ -176,7 +178,7 @@ public class WorldTests : IClassFixture<WorldServer>
 		p.Send("click task_side_2 (1)");
 		string side = ScreenUntil(p, "button: task_zhuizong", 30);
 		Assert.Contains("button: Old tools / (task_limit_lvel 5)", side);
-		Assert.Contains("button: task_zhuizong  [None_3072_-1_-1] (disabled)", side);
+		Assert.Contains("button: task_zhuizong  [None_3072_-1_-1] (shows icon_3075) (disabled)", side);
 
 		// a side task the role's level does not reach can't be given up: the stand-in refuses it
 		p.Send("click task_fangqi");
@@ -238,8 +240,8 @@ public class WorldTests : IClassFixture<WorldServer>
 
 		// the guide's first step; a button it does not ask for can't be reached under it
 		Assert.Contains("button: sure", ScreenUntil(p, "label: A new tab has opened in your task window: Chapters.", 20) + p.Next("window MainBase", 10));
-		p.Send("click Task");
-		Assert.Contains("click: nothing named Task", p.Next("click: nothing named Task", 10));
+		p.Send("click 任务");
+		Assert.Contains("click: nothing named 任务", p.Next("click: nothing named 任务", 10));
 		p.Send("click sure");
 		ScreenUntil(p, "label: Open Task on the main screen to read your chapters.", 10);
 		p.Send("click sure", "wait 1");
