@@ -159,4 +159,37 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 		player.Send("quit");
 		player.FinishPlayer();
 	}
+
+	[Fact]
+	public void ThePowerUpGuideShowsWhatTheWornGearCanGainAndEachRowJumpsToItsTab()
+	{
+		// with nothing worn the guide has nothing to show and closes at once
+		string none = run.Screen("click 我要变强", "wait 1");
+		Assert.Contains("CreateUI:UIUpAblity", none);
+		Assert.DoesNotContain("window UIBase/UIUpAblity", none);
+
+		// wear the helm and the ring from the bag
+		run.Screen("click None_1049_-1_-1", "click 背包", "wait 1", "click None_6007_41003_6032", "wait 0.5", "click equipBtn", "wait 0.5",
+			"click None_6007_41031_6032", "wait 0.5", "click equipBtn", "wait 0.5");
+		Back(run.Programs);
+
+		// the first row with a gain is forging (UpAblity.csv row 4), its button opens the forge tab
+		string forge = run.Screen("click 我要变强", "wait 1");
+		Assert.Contains("window UIBase/UIUpAblity", forge);
+		Assert.Contains("label: 装备锻造到10级\n  label: upAblity_count_1 10 0 6\n", forge);
+		Assert.Contains("label: 1singleLvl\n", forge);
+		string tab = run.Screen("click upAblity_4", "wait 1.5");
+		Assert.Contains("window UIBase/UIEquipment", tab);
+		Assert.Contains("button: EquipmentText2  [None_3014_-1_-1] (shows icon_3015)", tab);
+		Back(run.Programs);
+
+		// the next row is starring up (row 1), which opens the star-up tab
+		string star = run.Screen("click 我要变强", "wait 1", "click None_3063_-1_-1", "wait 1");
+		Assert.Contains("label: 装备升到1星\n  label: upAblity_count_2 1 0 6\n", star);
+		Assert.Contains("label: 0single_star\n", star);
+		tab = run.Screen("click upAblity_5", "wait 1.5");
+		Assert.Contains("window UIBase/UIEquipment", tab);
+		Assert.Contains("button: EquipmentText0  [None_3014_-1_-1] (shows icon_3015)", tab);
+		Back(run.Programs);
+	}
 }
