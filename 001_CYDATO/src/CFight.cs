@@ -1322,6 +1322,9 @@ public class CFight : LSingleton<CFight>
             roleIsDie = false;
             LSingleton<MBattle>.Instance.dieCD = 0;
             UIBattleDie.Instance.DestoryUI();
+            // The relive screen was the head of the event queue (not queued in guild war); the
+            // event behind it starts now.
+            if (LSingleton<MScene>.Instance.SceneType != ESceneType.GuildWar) exEventQueue.DeQueue();
             UIBattle.Instance.Refresh();
             if (LSingleton<MBattle>.Instance.IsPVE)
             {

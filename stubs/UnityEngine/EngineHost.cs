@@ -69,6 +69,7 @@ namespace UnityEngine
 					if (r is IEnumerator) Coroutines.Start(mb, (IEnumerator)r, "Start");
 				}
 			}
+			PhysicsContacts.Run(list);
 			foreach (MonoBehaviour mb in list)
 			{
 				if (mb.m_started && Runnable(mb)) Messages.Invoke(mb, "Update", null, false);
@@ -120,7 +121,7 @@ namespace UnityEngine
 			}
 		}
 
-		static bool Runnable(MonoBehaviour mb)
+		internal static bool Runnable(MonoBehaviour mb)
 		{
 			return !mb.m_destroyed && mb.m_enabled && mb.m_awoken && mb.m_gameObject != null && mb.m_gameObject.activeInHierarchy && !mb.m_gameObject.m_isAsset;
 		}

@@ -25,7 +25,7 @@ namespace UnityEngine
 		}
 
 		// how far the point is from the collider's surface (0 inside)
-		static float Distance(Collider c, Vector3 p)
+		internal static float Distance(Collider c, Vector3 p)
 		{
 			Transform t = c.transform;
 			Vector3 s = t.lossyScale;
