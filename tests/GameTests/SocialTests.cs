@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
@@ -81,6 +82,14 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		return shown;
 	}
 
+	// The diamonds UIMain shows (the last of its money buttons).
+	static int Diamonds(Programs p)
+	{
+		string shown = Screen(p, "[None_3301_-1_-1]");
+		MatchCollection money = Regex.Matches(shown.Substring(shown.LastIndexOf("window MainBase/UIMain")), "button: (\\d+)  \\[None_1053_-1_-1\\]");
+		return int.Parse(money[money.Count - 1].Groups[1].Value);
+	}
+
 	// Opens the chat from UIMain's chat strip on the world channel, sliding the strip out first
 	// when a screen opened before has put it away.
 	static void OpenChat(Programs p)
@@ -114,8 +123,10 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		Screen(bob, "label: hello world");
 		// a horn line costs diamonds (Cost.csv 10021); an empty one gets the code's message
 		Screen(alice, "label: chat_input_before", "click None_3078_-1_-1", "wait 0.5", "click send", "wait 0.3");
+		int diamonds = Diamonds(alice);
 		Screen(alice, "label: chat_fly_sure 10", "type hear me", "click send", "wait 0.5");
-		Screen(alice, "label: 110\n", "click 确定", "wait 2");
+		alice.Send("click 确定", "wait 2");
+		Assert.Equal(diamonds - 10, Diamonds(alice));
 		Screen(bob, "label: hear me");
 
 		// a private line from Bob to Alice (her name's menu): Alice's private tab shows it
