@@ -28,6 +28,9 @@ partial class StandInRole
 	public int cakesTaken;
 	public int nationalBoxes;
 	public int tmpOneBoxes;
+	// Venus love: the day and the windows (0 = 12-14 h, 1 = 20-22 h) the role has used
+	public DateTime venusDay;
+	public bool[] venusUsed = new bool[2];
 }
 
 partial class GateSession
@@ -92,6 +95,32 @@ partial class GateSession
 		{ 110, "{\"timedesc\":\"7天\",\"diamond_box\":20,\"exchange_max\":10}" },
 	};
 
+	// the stand-in's clock runs this many seconds off the machine's (--clock HH:MM sets the time of
+	// day it starts at); the role's time stamp on entering the game carries it to the client
+	public static readonly long ClockOffset = ClockArg();
+
+	static long ClockArg()
+	{
+		string[] args = Environment.GetCommandLineArgs();
+		int at = Array.IndexOf(args, "--clock");
+		TimeSpan time;
+		if (at < 0 || at + 1 >= args.Length || !TimeSpan.TryParse(args[at + 1], out time))
+		{
+			return 0;
+		}
+		return (long)(DateTime.Today.Add(time) - DateTime.Now).TotalSeconds;
+	}
+
+	static DateTime Now()
+	{
+		return DateTime.Now.AddSeconds(ClockOffset);
+	}
+
+	// Venus love's daily windows, as hours [from, to)
+	static readonly int[][] VenusWindows = { new[] { 12, 14 }, new[] { 20, 22 } };
+	// the stamina a window's love gives
+	const int VenusEp = 30;
+
 	partial void RegisterEvents()
 	{
 		handlers[SMsgDefine.MSG_ACTIVITY_INIT] = body => ActivityList();
@@ -110,6 +139,8 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_MOONCAKE_INFO] = body => SendMoonCake(0);
 		handlers[SMsgDefine.MSG_MOONCAKE_EXCHAGE] = body => MoonCakeTake();
 		handlers[SMsgDefine.MSG_NATIONAL_INFO] = body => National(Parse<NationalInfoReq>(body).req_type);
+		handlers[SMsgDefine.MSG_VENUS_INFO] = body => SendVenus(SMsgDefine.RSP_VENUS_INFO);
+		handlers[SMsgDefine.MSG_VENUS_LOVE] = body => VenusLove();
 		handlers[SMsgDefine.MSG_ACT_TMP_ONE] = body => ActTmpOne(Parse<ActTmpOneReq>(body).req_type);
 		onEnterWorld.Add(() =>
 		{
@@ -718,5 +749,91 @@ partial class GateSession
 		}
 		exchanged += n;
 		return 0;
+	}
+
+	// ---- Venus love: once in each daily window, for stamina ----
+
+	// the window open now, -1 when none
+	static int VenusWindow(DateTime now)
+	{
+		for (int i = 0; i < VenusWindows.Length; i++)
+		{
+			if (now.Hour >= VenusWindows[i][0] && now.Hour < VenusWindows[i][1])
+			{
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	// first and second: the windows used today; remain: seconds until the next window opens, 0 while
+	// one is open
+	void SendVenus(ushort id)
+	{
+		DateTime now = Now();
+		VenusLoveInfoMsg msg = new VenusLoveInfoMsg();
+		lock (StandInState.Lock)
+		{
+			if (role.venusDay != now.Date)
+			{
+				role.venusDay = now.Date;
+				role.venusUsed = new bool[VenusWindows.Length];
+			}
+			msg.first = role.venusUsed[0] ? 1u : 0u;
+			msg.second = role.venusUsed[1] ? 1u : 0u;
+		}
+		if (VenusWindow(now) < 0)
+		{
+			DateTime next = now.Date.AddDays(1).AddHours(VenusWindows[0][0]);
+			foreach (int[] w in VenusWindows)
+			{
+				DateTime open = now.Date.AddHours(w[0]);
+				if (open > now && open < next)
+				{
+					next = open;
+				}
+			}
+			msg.remain = (uint)Math.Ceiling((next - now).TotalSeconds);
+		}
+		if (id == SMsgDefine.RSP_VENUS_INFO)
+		{
+			Send(id, msg);
+		}
+		else
+		{
+			VenusLoveMsg love = new VenusLoveMsg();
+			love.first = msg.first;
+			love.second = msg.second;
+			love.remain = msg.remain;
+			Send(id, love);
+		}
+	}
+
+	void VenusLove()
+	{
+		DateTime now = Now();
+		int window = VenusWindow(now);
+		lock (StandInState.Lock)
+		{
+			if (role.venusDay != now.Date)
+			{
+				role.venusDay = now.Date;
+				role.venusUsed = new bool[VenusWindows.Length];
+			}
+			if (window < 0)
+			{
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_CLOSED, "venus love: no window open");
+				return;
+			}
+			if (role.venusUsed[window])
+			{
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_SOLD_OUT, "venus love: window used");
+				return;
+			}
+			role.venusUsed[window] = true;
+			role.ep += VenusEp;
+		}
+		SendEconomy();
+		SendVenus(SMsgDefine.RSP_VENUS_LOVE);
 	}
 }

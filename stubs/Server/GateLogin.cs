@@ -202,7 +202,7 @@ partial class GateSession
 				msg.viplevel = 0;
 				msg.vipreallevel = 0;
 				msg.vipbadge_lv = 0;
-				msg.timeStamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				msg.timeStamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset;
 				msg.sceneId = role.sceneId;
 				Send(RSP_ENTER_GAME, msg);
 			}

@@ -237,4 +237,35 @@ public class EventsTests : IClassFixture<EventsTests.StandIn>
 		p.Send("quit");
 		p.FinishPlayer();
 	}
+
+	[Fact]
+	public void VenusLoveFromTheActivityHubGivesStaminaOnceInTheNoonWindow()
+	{
+		// a stand-in whose clock stands at half past twelve: the first of the day's two windows
+		using (Programs noon = new Programs())
+		{
+			noon.StartServer("--clock", "12:30");
+			Assert.Contains("CreateUI:UIMain", noon.ToMainScreen("Venny"));
+			string venus = Screen(noon, "wait 2", "click 活动入口", "wait 1", "click None_3330_-1_-1", "wait 1");
+			Assert.Contains("window UIBase/UIVenusLove", venus);
+			Assert.Contains("  [15003]\n  label: VenusText6\n", venus);
+			Assert.Contains("button: 100/100  [None_1053_-1_-1]", venus);
+
+			// the heart let go short of the mark falls back; nothing is sent
+			string missed = Screen(noon, "press 15003", "drag 0,40", "release", "wait 0.5");
+			Assert.Contains("  [15003]\n", missed);
+			Assert.DoesNotContain("<- 10143 ", noon.ServerLog());
+
+			// on the mark: Venus's love, thirty stamina, and the window is used
+			string loved = Screen(noon, "press 15003", "drag 0,95", "release", "wait 0.5");
+			Assert.Contains("button: 130/100  [None_1053_-1_-1]", loved);
+			Assert.DoesNotContain("[15003]", loved);
+			string again = Screen(noon, "click None_3222_-1_-1", "wait 0.3", "click 活动入口", "wait 1", "click None_3330_-1_-1", "wait 1");
+			Assert.Contains("window UIBase/UIVenusLove", again);
+			Assert.DoesNotContain("[15003]", again);
+			Assert.Contains("button: 130/100  [None_1053_-1_-1]", again);
+			noon.Send("quit");
+			noon.FinishPlayer();
+		}
+	}
 }
