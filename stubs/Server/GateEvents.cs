@@ -31,6 +31,11 @@ partial class StandInRole
 	// Venus love: the day and the windows (0 = 12-14 h, 1 = 20-22 h) the role has used
 	public DateTime venusDay;
 	public bool[] venusUsed = new bool[2];
+	// fame hall: the honours worshipped today, and the held honours the role shows as its title
+	public DateTime worshipDay;
+	public List<uint> worshipped = new List<uint>();
+	public List<uint> honorShown = new List<uint>();
+	public int worshipsGiven;
 }
 
 partial class GateSession
@@ -141,6 +146,10 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_NATIONAL_INFO] = body => National(Parse<NationalInfoReq>(body).req_type);
 		handlers[SMsgDefine.MSG_VENUS_INFO] = body => SendVenus(SMsgDefine.RSP_VENUS_INFO);
 		handlers[SMsgDefine.MSG_VENUS_LOVE] = body => VenusLove();
+		handlers[SMsgDefine.REQ_FAMEHALL_PERSON] = body => SendFameHall(Parse<GetFameHallPersonReq>(body).famehall_class);
+		handlers[SMsgDefine.REQ_WORSHIP_PERSON] = body => Worship(Parse<WorshipFameHallReq>(body).famehall_type);
+		handlers[SMsgDefine.REQ_FAMEHALL_SELF] = body => SendFameHallSelf();
+		handlers[SMsgDefine.REQ_FAMEHALL_SAVE] = body => SaveHonors(Parse<SaveFameHallSelfReq>(body));
 		handlers[SMsgDefine.MSG_ACT_TMP_ONE] = body => ActTmpOne(Parse<ActTmpOneReq>(body).req_type);
 		onEnterWorld.Add(() =>
 		{
@@ -150,6 +159,14 @@ partial class GateSession
 			}
 			SendDynamicActs(SMsgDefine.PDynamicActLogin);
 			SendFlashSaleTime();
+			lock (StandInState.Lock)
+			{
+				if (!fameRoles.Contains(role))
+				{
+					fameRoles.Add(role);
+				}
+			}
+			FameCheck();
 		});
 	}
 
@@ -439,6 +456,7 @@ partial class GateSession
 			SendEconomy();
 		}
 		Send(SMsgDefine.RSP_FLASH_SALE, msg);
+		FameCheck();
 	}
 
 	// the sale runs from the events' start for the hours of its first row
@@ -540,6 +558,7 @@ partial class GateSession
 		SendEconomy();
 		Send(SMsgDefine.RSP_GROUP_BOX, new byte[0]);
 		SendGroupInfo();
+		FameCheck();
 	}
 
 	// ---- daily discount (event 106): slot n opens on the event's day n, each with its stock ----
@@ -578,6 +597,7 @@ partial class GateSession
 		SendEconomy();
 		Send(SMsgDefine.RSP_DAILYDISCONT_BOX, new DailyDiscountBoxMsg());
 		SendDiscountInfo();
+		FameCheck();
 	}
 
 	// ---- stone sale (event 107): bags with their stock and a gift (extra_id) with each ----
@@ -615,6 +635,7 @@ partial class GateSession
 		SendEconomy();
 		Send(SMsgDefine.RSP_STONESALE_BOX, new StoneSaleBoxMsg());
 		SendStoneInfo();
+		FameCheck();
 	}
 
 	// num of a slot's item (and as many of its gift, if it has one) at price each, within its stock
@@ -835,5 +856,228 @@ partial class GateSession
 		}
 		SendEconomy();
 		SendVenus(SMsgDefine.RSP_VENUS_LOVE);
+	}
+
+	// ---- fame hall (FameHall.csv): each honour's holder is the role that leads its measure among
+	// the roles that have been in the world (the earlier role on a tie) ----
+
+	// the roles that have entered the world since the stand-in started, oldest first
+	static readonly List<StandInRole> fameRoles = new List<StandInRole>();
+	// the holder each honour had when last looked at, to tell the change
+	static readonly Dictionary<uint, StandInRole> fameHolders = new Dictionary<uint, StandInRole>();
+	// worships of each honour's holder, by honour and holder id
+	static readonly Dictionary<string, int> fameWorships = new Dictionary<string, int>();
+	// worships a role may give a day, and what each gives the worshipper
+	const int WorshipsADay = 3;
+	const int WorshipGold = 100;
+
+	static int Worships(uint honor, StandInRole holder)
+	{
+		int n;
+		fameWorships.TryGetValue(honor + ":" + holder.id, out n);
+		return n;
+	}
+
+	// an honour's measure of a role (its row's honor column names it); a role measuring 0 or less
+	// holds nothing
+	static int FameMeasure(string measure, StandInRole r)
+	{
+		switch (measure)
+		{
+			case "level": return (int)r.level;
+			case "gold": return r.gold;
+			case "diamond": return r.diamond;
+			case "stamina": return r.ep;
+			case "exp": return r.exp;
+			case "devotee": return r.worshipsGiven;
+			case "pioneer": return fameRoles.Count - fameRoles.IndexOf(r);
+			case "spender": return r.eventSpent;
+			case "admired":
+				int n = 0;
+				foreach (KeyValuePair<string, int> w in fameWorships)
+				{
+					if (w.Key.EndsWith(":" + r.id))
+					{
+						n += w.Value;
+					}
+				}
+				return n;
+		}
+		return 0;
+	}
+
+	static StandInRole FameHolder(Dictionary<string, string> row)
+	{
+		StandInRole best = null;
+		int top = 0;
+		foreach (StandInRole r in fameRoles)
+		{
+			int m = FameMeasure(row["honor"], r);
+			if (m > top)
+			{
+				best = r;
+				top = m;
+			}
+		}
+		return best;
+	}
+
+	static List<Dictionary<string, string>> Honors()
+	{
+		return Tables.Rows("FameHall").FindAll(row => Tables.Int(row, "class_id") > 0);
+	}
+
+	// the honours whose holder changed: every open session is told (RSP_FAMEHALL_NOTIFY)
+	void FameCheck()
+	{
+		List<NotifyFameHallMsg> changes = new List<NotifyFameHallMsg>();
+		lock (StandInState.Lock)
+		{
+			foreach (Dictionary<string, string> row in Honors())
+			{
+				uint honor = (uint)Tables.Int(row, "id");
+				StandInRole now = FameHolder(row);
+				StandInRole before;
+				fameHolders.TryGetValue(honor, out before);
+				if (now == before)
+				{
+					continue;
+				}
+				fameHolders[honor] = now;
+				if (now == null)
+				{
+					continue;
+				}
+				NotifyFameHallMsg msg = new NotifyFameHallMsg();
+				msg.famehall_type = honor;
+				msg.new_id = (uint)now.id;
+				msg.new_nick = now.nick;
+				msg.old_id = before == null ? 0u : (uint)before.id;
+				msg.old_nick = before == null ? "" : before.nick;
+				changes.Add(msg);
+			}
+		}
+		foreach (NotifyFameHallMsg msg in changes)
+		{
+			foreach (GateSession s in SessionsNow())
+			{
+				if (s.inWorld)
+				{
+					s.Send(SMsgDefine.RSP_FAMEHALL_NOTIFY, msg);
+				}
+			}
+		}
+	}
+
+	static List<GateSession> SessionsNow()
+	{
+		lock (All)
+		{
+			return new List<GateSession>(All);
+		}
+	}
+
+	// a class of honours (tabs 1 to 3) with their holders
+	void SendFameHall(uint famehallClass)
+	{
+		OnFameHallPersonMsg msg = new OnFameHallPersonMsg();
+		msg.famehall_class = famehallClass;
+		lock (StandInState.Lock)
+		{
+			foreach (Dictionary<string, string> row in Honors())
+			{
+				if (Tables.Int(row, "class_id") != famehallClass)
+				{
+					continue;
+				}
+				uint honor = (uint)Tables.Int(row, "id");
+				msg.famehall_types.Add(honor);
+				StandInRole holder = FameHolder(row);
+				if (holder == null)
+				{
+					continue;
+				}
+				PFameHallPerson person = new PFameHallPerson();
+				person.famehall_type = honor;
+				person.id = holder.id;
+				person.nick = holder.nick;
+				person.career = holder.career;
+				person.avatar = DefaultAvatar();
+				person.worship_times = Worships(honor, holder);
+				msg.famehall_person.Add(person);
+			}
+		}
+		Send(SMsgDefine.RSP_FAMEHALL_PERSON, msg);
+	}
+
+	// worships an honour's holder: once an honour a day, WorshipsADay in all, for a little gold;
+	// result is the honour worshipped, 0 when refused
+	void Worship(uint honor)
+	{
+		OnWorshipFameHallMsg msg = new OnWorshipFameHallMsg();
+		lock (StandInState.Lock)
+		{
+			if (role.worshipDay != DateTime.Today)
+			{
+				role.worshipDay = DateTime.Today;
+				role.worshipped.Clear();
+			}
+			Dictionary<string, string> row = Honors().Find(r => Tables.Int(r, "id") == honor);
+			StandInRole holder = row == null ? null : FameHolder(row);
+			if (holder != null && !role.worshipped.Contains(honor) && role.worshipped.Count < WorshipsADay)
+			{
+				role.worshipped.Add(honor);
+				fameWorships[honor + ":" + holder.id] = Worships(honor, holder) + 1;
+				role.gold += WorshipGold;
+				role.worshipsGiven++;
+				msg.result = honor;
+			}
+			msg.worship_times = role.worshipped.Count;
+			msg.worship_type.AddRange(role.worshipped);
+		}
+		if (msg.result != 0)
+		{
+			SendEconomy();
+		}
+		Send(SMsgDefine.RSP_FAMEHALL_WORSHIP, msg);
+		FameCheck();
+	}
+
+	// the honours the role holds, and those it shows
+	void SendFameHallSelf()
+	{
+		OnFameHallSelfMsg msg = new OnFameHallSelfMsg();
+		lock (StandInState.Lock)
+		{
+			foreach (Dictionary<string, string> row in Honors())
+			{
+				if (FameHolder(row) == role)
+				{
+					msg.famehall_type.Add((uint)Tables.Int(row, "id"));
+				}
+			}
+			role.honorShown.RemoveAll(h => !msg.famehall_type.Contains(h));
+			msg.honor_id.AddRange(role.honorShown);
+		}
+		Send(SMsgDefine.RSP_FAMEHALL_SELF, msg);
+	}
+
+	// the honours to show: only those the role holds, one a class
+	void SaveHonors(SaveFameHallSelfReq req)
+	{
+		lock (StandInState.Lock)
+		{
+			role.honorShown.Clear();
+			foreach (uint honor in req.honor_id)
+			{
+				Dictionary<string, string> row = Honors().Find(r => Tables.Int(r, "id") == honor);
+				if (row != null && FameHolder(row) == role
+					&& !role.honorShown.Exists(h => Tables.Int(Tables.Row("FameHall", h), "class_id") == Tables.Int(row, "class_id")))
+				{
+					role.honorShown.Add(honor);
+				}
+			}
+		}
+		SendFameHallSelf();
 	}
 }

@@ -268,4 +268,59 @@ public class EventsTests : IClassFixture<EventsTests.StandIn>
 			noon.FinishPlayer();
 		}
 	}
+
+	[Fact]
+	public void TheFameHallFromTheActivityHubShowsTheHoldersTakesTwoWorshipsAndSavesTheRolesHonours()
+	{
+		// a stand-in of its own: the first role holds the honours nobody else measures up to
+		using (Programs famer = new Programs())
+		{
+			famer.StartServer();
+			Assert.Contains("CreateUI:UIMain", famer.ToMainScreen("Famer"));
+			famer.Send("wait 1", "quit");
+			famer.FinishPlayer();
+
+			Programs fan = new Programs(famer, "fan");
+			Assert.Contains("CreateUI:UIMain", fan.ToMainScreen("Fan"));
+			string hall = Screen(fan, "wait 2", "click 活动入口", "wait 1", "click None_3331_-1_-1", "wait 1", "click famehall_tab2", "wait 0.5");
+			Assert.Contains("window UIBase/UIFameHall", hall);
+			Assert.Contains("label: famehall_person_tip\n  label: Worshipped others the most\n  label: Devotee\n", hall);
+			string first = Screen(fan, "click famehall_tab1", "wait 0.5");
+			Assert.Contains("label: Famer\n  label: The highest level on the server\n  label: Top Level\n", first);
+			Assert.Contains("label: Famer\n  label: The most gold on the server\n  label: Top Gold\n", first);
+			Assert.Contains("label: 1/3\n", first);
+			Assert.Contains("label: famehall_worship_tip\n  label: 3\n", first);
+			Assert.Equal(3, Regex.Matches(first, @"button: famehall_worship_tip2  \[None_100601003_-1_-1\]").Count);
+
+			// worship the level's holder, then the gold's: a hundred gold each, one worship left
+			string level = Screen(fan, "click None_100601003_-1_-1", "wait 0.5");
+			Assert.Contains("window PanelBase/error tips\n  label: famehall_worship_tip3 Famer\n", level);
+			Assert.Contains("label: famehall_worship_tip\n  label: 2\n", level);
+			Assert.Equal(new[] { 10100, 100 }, Purse(level));
+			string gold = Screen(fan, "wait 1.5", "click None_100601003_-1_-1", "wait 0.5");
+			Assert.Contains("label: famehall_worship_tip3 Famer\n", gold);
+			Assert.Contains("label: famehall_worship_tip\n  label: 1\n", gold);
+			Assert.Equal(2, Regex.Matches(gold, @"button: famehall_worship_tip2  \[None_100601002_-1_-1\]").Count);
+			Assert.Equal(new[] { 10200, 100 }, Purse(gold));
+			// a holder worshipped today again: the code's own tip, nothing sent
+			string again = Screen(fan, "wait 1.5", "click None_100601002_-1_-1", "wait 0.3");
+			Assert.Contains("window PanelBase/error tips\n  label: famehall_worship_tip4\n", again);
+			Assert.Equal(2, Regex.Matches(famer.ServerLog(), "<- 10702 ").Count);
+
+			// the gold now makes the fan the gold's holder, and the worships the devotee: shown as its
+			// honours, both saved as its titles and there when the hall opens again
+			string own = Screen(fan, "wait 1.5", "click famehall_tab4", "wait 0.5");
+			Assert.Contains("button: famehall_tab1  [None_3229_-1_-1]\n  button: [None_2101002_14500_14500]\n  button: strnone", own);
+			Assert.Contains("button: famehall_tab2  [None_3229_-1_-1]\n  button: [None_2101008_14500_14500]\n  button: strnone", own);
+			Assert.Contains("label: famehall_person_tip1\n  label: -\n", own);
+			Screen(fan, "click None_2101002_14500_14500", "click None_2101008_14500_14500", "click SuitText7", "wait 0.5");
+			string saved = Screen(fan, "click None_3222_-1_-1", "wait 0.3", "click 活动入口", "wait 1", "click None_3331_-1_-1", "wait 1", "click famehall_tab4", "wait 0.5");
+			Assert.Contains("label: famehall_person_tip1\n  label: Worshipped others the most\n", saved);
+
+			// the rules
+			Assert.Contains("window TipsBase/UIFameHallRule (blocks the layers behind)\n  label: famehall_rule\n", Screen(fan, "click None_3060_-1_-1", "wait 0.3"));
+			fan.Send("quit");
+			fan.FinishPlayer();
+		}
+	}
 }
