@@ -103,7 +103,7 @@ public class DeviceTests : IClassFixture<DeviceTests.StandIn>
 	}
 
 	[Fact]
-	public void GoingToTheBackgroundStopsTheCityLikeABattleAndUpdatesTheNotices()
+	public void GoingToTheBackgroundStopsABattleButNotTheCityAndUpdatesTheNotices()
 	{
 		Programs sleeper = Device("sleeper", 202);
 		sleeper.StartPlayer();
@@ -113,20 +113,42 @@ public class DeviceTests : IClassFixture<DeviceTests.StandIn>
 		string login = sleeper.Next("CreateUI:UICreateRole", 60);
 		sleeper.Send("wait 3", "type Sleeper", "click landing_login");
 		sleeper.Next("CreateUI:UIMain", 90);
-		// in the city the pause opens the battle stop menu; a second pause while paused opens none
-		sleeper.Send("wait 1", "pause 2", "wait 0.5", "pause 1", "wait 0.5", "screen", "click battle_continue", "wait 0.5", "screen", "quit");
-		string city = sleeper.FinishPlayer();
+		// in the city (no battle field) the notices are written, and nothing is stopped or told the server
+		int from = standIn.Log().Length;
+		sleeper.Send("wait 1", "pause 2", "wait 0.5", "screen", "mark");
+		string city = sleeper.Next("| quit", 60);
 		Assert.Contains("[device] preferences push_count = 7", login);
 		Assert.Contains("window UIBase/UILogin", login);
 		Assert.DoesNotContain("UIBattleStop", login);
-		int stopped = city.IndexOf("CreateUI:UIBattleStop");
-		Assert.True(stopped > city.IndexOf("CreateUI:UIMain"));
-		Assert.Equal(stopped, city.LastIndexOf("CreateUI:UIBattleStop"));
-		Assert.Contains("button: battle_continue", city.Substring(stopped));
-		// continue closes it: the menu is on the first screen only, the city on both
-		Assert.Single(Regex.Matches(city, "window UIBase/UIBattleStop"));
-		Assert.Equal(2, Regex.Matches(city, "window MainBase/UIMain").Count);
-		Assert.DoesNotContain("OnTimeOut", city);
+		Assert.Contains("[device] preferences push_count = 7", city.Substring(city.IndexOf("[device] to the background")));
+		Assert.Contains("window MainBase/UIMain", city);
+		Assert.DoesNotContain("UIBattleStop", city);
+		Assert.DoesNotContain("<- 11020 ", standIn.Log().Substring(from));
+
+		// in a battle (the stage door's first stage) the pause opens the battle stop menu and tells the
+		// server (MSG_PAUSE_ID); a second pause while paused opens none; continue tells it again
+		sleeper.Send("tap 100");
+		sleeper.Next("CreateUI:UIBattleChoose", 30);
+		string list = "";
+		for (int i = 0; i < 30 && !list.Contains("[1001]"); i++)
+		{
+			sleeper.Send("wait 1", "screen", "mark");
+			list = sleeper.Next("| quit", 30);
+		}
+		sleeper.Send("click 1001", "wait 1", "click tiaozhan");
+		sleeper.Next("CreateUI:UIBattle\n", 60);
+		sleeper.Send("wait 1", "pause 2", "wait 0.5", "pause 1", "wait 0.5", "screen", "click battle_continue", "wait 0.5", "screen", "quit");
+		string battle = sleeper.FinishPlayer();
+		battle = battle.Substring(battle.LastIndexOf("CreateUI:UIBattle\n"));
+		int stopped = battle.IndexOf("CreateUI:UIBattleStop");
+		Assert.True(stopped > 0);
+		Assert.Equal(stopped, battle.LastIndexOf("CreateUI:UIBattleStop"));
+		Assert.Contains("button: battle_continue", battle.Substring(stopped));
+		// continue closes it: the menu is on the first screen only, the battle on both
+		Assert.Single(Regex.Matches(battle, "window UIBase/UIBattleStop"));
+		Assert.Equal(2, Regex.Matches(battle, "window MainBase/UIBattle\n").Count);
+		Assert.Equal(2, Regex.Matches(standIn.Log().Substring(from), "<- 11020 ").Count);
+		Assert.DoesNotContain("OnTimeOut", city + battle);
 	}
 
 	[Fact]
