@@ -43,6 +43,15 @@ public sealed class HeroesAtTheLevelCapRun : HeroesRun
 	}
 }
 
+// A new user on a stand-in whose new roles start with 4500 exp: level 10 of ExpLvl.csv's 15, the
+// level the partner is trained to.
+public sealed class HeroesAtLevelTenRun : HeroesRun
+{
+	public HeroesAtLevelTenRun() : base(new[] { "--role-exp", "4500" })
+	{
+	}
+}
+
 public class HeroesTests : IClassFixture<HeroesRun>
 {
 	readonly HeroesRun run;
@@ -170,6 +179,27 @@ public class HeroesTestsAtTheLevelCap : IClassFixture<HeroesAtTheLevelCapRun>
 		run.Screen("click None_3222_-1_-1", "wait 0.5");
 	}
 
+	// the gold UIMain shows (its first money label after the stamina)
+	internal static int Gold(string screen)
+	{
+		string main = screen.Substring(screen.LastIndexOf("window MainBase/UIMain"));
+		System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(main, "button: [0-9]+/[0-9]+  \\[None_1053_-1_-1\\][^\\[]*\\[None_1054_-1_-1\\]\\n  button: ([0-9]+)  \\[None_1053");
+		Assert.True(m.Success, main);
+		return int.Parse(m.Groups[1].Value);
+	}
+}
+
+// The partner on a role at level 10 (the exp exchange's run has the role at the cap, 15, which one
+// training does not reach); UIMain's gold as the exp exchange's test reads it.
+public class HeroesTestsOfThePartner : IClassFixture<HeroesAtLevelTenRun>
+{
+	readonly HeroesRun run;
+
+	public HeroesTestsOfThePartner(HeroesAtLevelTenRun run)
+	{
+		this.run = run;
+	}
+
 	// The partner: none at first, only the code's tip; the first summoned soul gives it. UIPartner
 	// trains it (a token fills the training time, the exp is bought with gold) to the role's level,
 	// where the code refuses more; it wears a soul in two slots and takes one off; the wardrobe
@@ -238,13 +268,9 @@ public class HeroesTestsAtTheLevelCap : IClassFixture<HeroesAtTheLevelCapRun>
 		run.Screen("click None_3056_-1_-1", "wait 0.5");
 	}
 
-	// the gold UIMain shows (its first money label after the stamina)
 	static int Gold(string screen)
 	{
-		string main = screen.Substring(screen.LastIndexOf("window MainBase/UIMain"));
-		System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(main, "button: [0-9]+/[0-9]+  \\[None_1053_-1_-1\\][^\\[]*\\[None_1054_-1_-1\\]\\n  button: ([0-9]+)  \\[None_1053");
-		Assert.True(m.Success, main);
-		return int.Parse(m.Groups[1].Value);
+		return HeroesTestsAtTheLevelCap.Gold(screen);
 	}
 }
 
