@@ -49,8 +49,7 @@ public class EventsTests : IClassFixture<EventsTests.StandIn>
 		p.Send(commands);
 		p.Send("screen");
 		string shown = p.Next("window MainBase/UIMain", 60);
-		// a reward's frame and icon (by its item's colour and icon in the tables) show as [reward]
-		return Regex.Replace((shown + p.Next("[None_3301_-1_-1]", 60)).Replace("\r", ""), @"\[None_6005_\d+_\d+\]", "[reward]");
+		return (shown + p.Next("[None_3301_-1_-1]", 60)).Replace("\r", "");
 	}
 
 	// the role's gold and diamonds as UIMain's purse shows them on a screen
@@ -71,19 +70,20 @@ public class EventsTests : IClassFixture<EventsTests.StandIn>
 		{
 			Assert.Contains("button: " + ev + "  [", panel);
 		}
-		// level 1 is reached (a claim button), level 10 is not (a greyed label, nothing to press)
-		Assert.Contains("label: Level 1\n  button: 500  [reward]\n  button: activity_todone  [", panel);
-		Assert.Contains("label: Level 10\n  button: 2000  [reward]\n  button: 5  [reward]\n  label: activity_todone\n", panel);
+		// level 1 is reached (a claim button), level 10 is not (a greyed label, nothing to press); gold
+		// shows the gold icon (SCommon.MoneyIcon's 3022 in Item.csv's gold row), diamonds the diamond's
+		Assert.Contains("label: Level 1\n  button: 500  [None_6005_6031_3022]\n  button: activity_todone  [", panel);
+		Assert.Contains("label: Level 10\n  button: 2000  [None_6005_6031_3022]\n  button: 5  [None_6005_6007_3151]\n  label: activity_todone\n", panel);
 		Assert.Equal(new[] { 10000, 100 }, Purse(panel));
 
 		string level = Screen(p, "click activity_todone", "wait 0.5");
 		Assert.Contains("label: activity_reward_tips Level Gift(Level 1)", level);
-		Assert.Contains("label: Level 1\n  button: 500  [reward]\n  label: activity_done\n", level);
+		Assert.Contains("label: Level 1\n  button: 500  [None_6005_6031_3022]\n  label: activity_done\n", level);
 		Assert.Equal(new[] { 10500, 100 }, Purse(level));
 
 		string login = Screen(p, "wait 1.5", "click Login Gift", "wait 0.5", "click activity_todone", "wait 0.5");
 		Assert.Contains("label: activity_reward_tips Login Gift(Day 1)", login);
-		Assert.Contains("label: Day 1\n  button: 100  [reward]\n  label: activity_done\n  label: Day 3\n  button: 300  [reward]\n  label: activity_todone\n", login);
+		Assert.Contains("label: Day 1\n  button: 100  [None_6005_6008_3023]\n  label: activity_done\n  label: Day 3\n  button: 300  [None_6005_6008_3023]\n  label: activity_todone\n", login);
 		Assert.Equal(new[] { 10500, 200 }, Purse(login));
 
 		// a key with characters no key has gets the code's message and is not sent
