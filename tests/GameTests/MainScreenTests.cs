@@ -192,4 +192,41 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 		Assert.Contains("button: EquipmentText0  [None_3014_-1_-1] (shows icon_3015)", tab);
 		Back(run.Programs);
 	}
+
+	// how many item-source requests the stand-in has had
+	int TrackRequests()
+	{
+		return System.Text.RegularExpressions.Regex.Matches(run.Programs.ServerLog(), "<- 10039 ").Count;
+	}
+
+	[Fact]
+	public void TrackingAnItemListsItsSourcesFromTheTableAndEachOpenRowGoesThere()
+	{
+		// the wing's feather (UIWing's cost button): its sources from TrackItem.csv; the first stage
+		// is open to a new role (10 runs left today), the second not yet
+		string wing = run.Screen("click None_1049_-1_-1", "click 背包", "wait 1", "click funcWing", "wait 1.5", "click Cost", "wait 1.5");
+		Assert.Contains("window TipsBase/UITrackItem", wing);
+		Assert.Contains("label: Wing Feather\n  label: ItemAccess\n  button: track_item_hunter  [one line]\n  button: track_item_team  [one line]\n"
+			+ "  button: left_bracketcommonright_bracketscene_stage_1(10/10)  [one line]\n  label: left_bracketcommonright_bracketscene_stage_2 dailytask_label_lock\n", wing);
+		string team = run.Screen("click track_item_team", "wait 1.5");
+		Assert.Contains("CreateUI:UIHuntdevil", team);
+		Assert.Contains("window UIBase/UIHuntdevil", team);
+		Back(run.Programs);
+
+		// cotton (UIRes on the dress lottery): other sources, the star-soul row opens its tasks
+		string dress = run.Screen("click None_1049_-1_-1", "click 背包", "wait 1", "click funcFashion", "wait 0.5", "click SuitText17", "wait 0.5",
+			"click Lucky Robe", "wait 0.5", "click SuitText34", "wait 1.5");
+		Assert.Contains("window UIBase/UIRotateDress", dress);
+		int asked = TrackRequests();
+		// gold cotton has no row in TrackItem.csv: the code asks nothing and shows nothing
+		string none = run.Screen("click 0", "wait 1");
+		Assert.DoesNotContain("UITrackItem", none);
+		Assert.Equal(asked, TrackRequests());
+		string cotton = run.Screen("click None_1054_-1_-1", "wait 1.5");
+		Assert.Contains("label: Cotton\n  label: ItemAccess\n  button: track_item_credit  [one line]\n  button: track_item_starSoul  [one line]\n"
+			+ "  button: track_item_openbox  [one line]\n  button: left_bracketcommonright_bracketscene_stage_1(10/10)  [one line]\n", cotton);
+		Assert.Equal(asked + 1, TrackRequests());
+		Assert.Contains("window UIBase/UIStarSoulTask", run.Screen("click track_item_starSoul", "wait 1.5"));
+		Back(run.Programs);
+	}
 }
