@@ -229,4 +229,21 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 		Assert.Contains("window UIBase/UIStarSoulTask", run.Screen("click track_item_starSoul", "wait 1.5"));
 		Back(run.Programs);
 	}
+
+	[Fact]
+	public void EnteringTheCityWithTheSignInPendingChainsIntoTheSignInScreen()
+	{
+		Programs player = new Programs(run.Programs, "notice");
+		player.ToMainScreen("Noticed");
+		// the stand-in pushes the day's sign-in once the role is in the city; the next entry into
+		// the city (here after changing role) goes on from the notice's step to the sign-in screen
+		Screen(player, "wait 2", "click None_1049_-1_-1", "wait 0.5", "click 设置", "wait 1", "click system3", "wait 3");
+		player.Send("click landing_login");
+		player.Next("CreateUI:UISelectedRole", 60);
+		player.Send("wait 2", "click landing_login");
+		string entered = player.Next("CreateUI:UIMain", 90) + Screen(player, "wait 2");
+		Assert.Contains("window UIBase/UISignin", entered);
+		player.Send("quit");
+		player.FinishPlayer();
+	}
 }
