@@ -36,6 +36,9 @@ partial class StandInRole
 	public List<uint> worshipped = new List<uint>();
 	public List<uint> honorShown = new List<uint>();
 	public int worshipsGiven;
+	// star-soul weekly tasks: the day their states belong to, and each task's state (ETaskState)
+	public DateTime weeklyDay;
+	public Dictionary<int, int> weekly = new Dictionary<int, int>();
 }
 
 partial class GateSession
@@ -45,7 +48,7 @@ partial class GateSession
 	public const int ERR_EVENT_DIAMOND = -13202;	// too little diamond
 	public const int ERR_EVENT_SOLD_OUT = -13203;	// nothing left of it for the role
 	public const int ERR_EVENT_NOT_YET = -13204;	// not reached yet
-	public const int ERR_EVENT_BAG_FULL = -13205;	// no room in the bag
+	public const int ERR_STARSOUL_SHORT = -13206;	// too few star souls for the good
 
 	// OnActGetRewardMsg.state (the client's EActivityRewardState)
 	const int REWARD_SUCCESS = 0, REWARD_ERROR = 1, REWARD_NOT_REACHED = 2, REWARD_TAKEN = 3;
@@ -150,6 +153,23 @@ partial class GateSession
 		handlers[SMsgDefine.REQ_WORSHIP_PERSON] = body => Worship(Parse<WorshipFameHallReq>(body).famehall_type);
 		handlers[SMsgDefine.REQ_FAMEHALL_SELF] = body => SendFameHallSelf();
 		handlers[SMsgDefine.REQ_FAMEHALL_SAVE] = body => SaveHonors(Parse<SaveFameHallSelfReq>(body));
+		handlers[SMsgDefine.MSG_DAILYTASK_INFO] = body => SendWeekInfo();
+		handlers[SMsgDefine.MSG_DAILYTASK_ITEM] = body => StarSoulExchange(Parse<DailyTaskItemReq>(body));
+		// a weekly task is handed in here; any other task goes on to the world side's handler
+		Action<byte[]> otherTaskDone;
+		handlers.TryGetValue(SMsgDefine.MSG_TASK_Done, out otherTaskDone);
+		handlers[SMsgDefine.MSG_TASK_Done] = body =>
+		{
+			int id = Parse<TaskReq>(body).id;
+			if (WeeklyTasks().Contains(id))
+			{
+				WeeklyDone(id);
+			}
+			else if (otherTaskDone != null)
+			{
+				otherTaskDone(body);
+			}
+		};
 		handlers[SMsgDefine.MSG_ACT_TMP_ONE] = body => ActTmpOne(Parse<ActTmpOneReq>(body).req_type);
 		onEnterWorld.Add(() =>
 		{
@@ -167,6 +187,8 @@ partial class GateSession
 				}
 			}
 			FameCheck();
+			SendWeekly();
+			SendWeekInfo();
 		});
 	}
 
@@ -396,7 +418,7 @@ partial class GateSession
 			}
 			else if (!GiveEffect(key.reward))
 			{
-				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_BAG_FULL, "cd-key " + req.giftK);
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_BAG_FULL, "cd-key " + req.giftK);
 				return;
 			}
 			else
@@ -440,7 +462,7 @@ partial class GateSession
 			}
 			else if (!GiveItem(Tables.Int(row, "item_id"), 1))
 			{
-				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_BAG_FULL, "flash sale " + req.id);
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_BAG_FULL, "flash sale " + req.id);
 				return;
 			}
 			else
@@ -457,6 +479,7 @@ partial class GateSession
 		}
 		Send(SMsgDefine.RSP_FLASH_SALE, msg);
 		FameCheck();
+		WeeklyCheck();
 	}
 
 	// the sale runs from the events' start for the hours of its first row
@@ -516,7 +539,7 @@ partial class GateSession
 					}
 					else if (StandInState.BagSize - role.bag.Count < 2)
 					{
-						error = ERR_EVENT_BAG_FULL;
+						error = ERR_BAG_FULL;
 					}
 					else
 					{
@@ -542,7 +565,7 @@ partial class GateSession
 				}
 				else if (!GiveItem((int)super["id"], (int)super["amount"]))
 				{
-					error = ERR_EVENT_BAG_FULL;
+					error = ERR_BAG_FULL;
 				}
 				else
 				{
@@ -559,6 +582,7 @@ partial class GateSession
 		Send(SMsgDefine.RSP_GROUP_BOX, new byte[0]);
 		SendGroupInfo();
 		FameCheck();
+		WeeklyCheck();
 	}
 
 	// ---- daily discount (event 106): slot n opens on the event's day n, each with its stock ----
@@ -598,6 +622,7 @@ partial class GateSession
 		Send(SMsgDefine.RSP_DAILYDISCONT_BOX, new DailyDiscountBoxMsg());
 		SendDiscountInfo();
 		FameCheck();
+		WeeklyCheck();
 	}
 
 	// ---- stone sale (event 107): bags with their stock and a gift (extra_id) with each ----
@@ -636,6 +661,7 @@ partial class GateSession
 		Send(SMsgDefine.RSP_STONESALE_BOX, new StoneSaleBoxMsg());
 		SendStoneInfo();
 		FameCheck();
+		WeeklyCheck();
 	}
 
 	// num of a slot's item (and as many of its gift, if it has one) at price each, within its stock
@@ -656,7 +682,7 @@ partial class GateSession
 			}
 			if (StandInState.BagSize - role.bag.Count < (gift != 0 ? 2 : 1) || !GiveItem((int)slot["id"], (int)num))
 			{
-				return ERR_EVENT_BAG_FULL;
+				return ERR_BAG_FULL;
 			}
 			if (gift != 0)
 			{
@@ -701,7 +727,7 @@ partial class GateSession
 			}
 			if (!GiveItem(1307101304, taken))
 			{
-				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_BAG_FULL, "mooncakes");
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_BAG_FULL, "mooncakes");
 				return;
 			}
 			role.cakesTaken += taken;
@@ -766,7 +792,7 @@ partial class GateSession
 		}
 		if (!GiveItem(boxItem, n))
 		{
-			return ERR_EVENT_BAG_FULL;
+			return ERR_BAG_FULL;
 		}
 		exchanged += n;
 		return 0;
@@ -1079,5 +1105,204 @@ partial class GateSession
 			}
 		}
 		SendFameHallSelf();
+	}
+
+	// ---- star-soul weekly tasks: the day's tasks (Task.csv type Today), each done by what its row's
+	// progress_des measures; the week's exchange of star souls ----
+
+	// the week's star-soul goods: slot, item, amount, price; slot 4 is the featured hero soul
+	static readonly string StarSoulGoods = "1,1320000011,5,10;2,1320000012,2,20;3,1320000021,1,60;4,1320000051,1,100";
+	// the server's open week (Weeklytasks.csv id = week * 10 + day)
+	const int OpenWeek = 1;
+
+	static List<int> WeeklyTasks()
+	{
+		List<int> ids = new List<int>();
+		foreach (Dictionary<string, string> row in Tables.Rows("Task"))
+		{
+			if (Tables.Cell(row, "type") == "Today")
+			{
+				ids.Add(Tables.Int(row, "id"));
+			}
+		}
+		return ids;
+	}
+
+	// the day of the week, Monday 1 to Sunday 7
+	static uint WeekDay()
+	{
+		return (uint)((int)DateTime.Today.DayOfWeek + 6) % 7 + 1;
+	}
+
+	// a task is done once the role has what its progress_des names: a login today, or the event
+	// diamonds it counts
+	bool WeeklyReached(Dictionary<string, string> row)
+	{
+		string what = Tables.Cell(row, "progress_des");
+		if (what.StartsWith("Spend "))
+		{
+			return role.eventSpent >= int.Parse(what.Split(' ')[1]);
+		}
+		return what == "Log in";
+	}
+
+	// the day's tasks move on: a new day starts them again, a reached one is finished
+	void WeeklyStates()
+	{
+		if (role.weeklyDay != DateTime.Today)
+		{
+			role.weeklyDay = DateTime.Today;
+			role.weekly.Clear();
+		}
+		foreach (int id in WeeklyTasks())
+		{
+			int state;
+			if (!role.weekly.TryGetValue(id, out state) || state == TaskProgress)
+			{
+				role.weekly[id] = WeeklyReached(Tables.Row("Task", id)) ? TaskFinish : TaskProgress;
+			}
+		}
+	}
+
+	// the day's tasks, given to the client on entering the world: accepted, then finished or handed
+	// in as they stand
+	void SendWeekly()
+	{
+		Dictionary<int, int> states;
+		lock (StandInState.Lock)
+		{
+			WeeklyStates();
+			states = new Dictionary<int, int>(role.weekly);
+		}
+		uint now = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		foreach (KeyValuePair<int, int> t in states)
+		{
+			TaskAcceptMsg accept = new TaskAcceptMsg();
+			accept.id = t.Key;
+			accept.time = now;
+			Send(SMsgDefine.RSP_TASK_ACCEPT, accept);
+			TaskDoneMsg msg = new TaskDoneMsg();
+			msg.id = t.Key;
+			if (t.Value == TaskFinish)
+			{
+				Send(SMsgDefine.RSP_TASK_DONE, msg);
+			}
+			else if (t.Value == TaskDone)
+			{
+				Send(SMsgDefine.RSP_TASK_GETED, msg);
+			}
+		}
+	}
+
+	// after an act that may reach a task: the newly finished ones
+	void WeeklyCheck()
+	{
+		List<int> finished = new List<int>();
+		lock (StandInState.Lock)
+		{
+			Dictionary<int, int> before = new Dictionary<int, int>(role.weekly);
+			WeeklyStates();
+			foreach (KeyValuePair<int, int> t in before)
+			{
+				if (t.Value == TaskProgress && role.weekly[t.Key] == TaskFinish)
+				{
+					finished.Add(t.Key);
+				}
+			}
+		}
+		foreach (int id in finished)
+		{
+			TaskDoneMsg msg = new TaskDoneMsg();
+			msg.id = id;
+			Send(SMsgDefine.RSP_TASK_DONE, msg);
+		}
+	}
+
+	// hands a finished weekly task in: its gold and exp, its star souls (1300800001) to the purse,
+	// other items to the bag
+	void WeeklyDone(int id)
+	{
+		Dictionary<string, string> row = Tables.Row("Task", id);
+		List<int[]> items = new List<int[]>();
+		lock (StandInState.Lock)
+		{
+			WeeklyStates();
+			int state;
+			role.weekly.TryGetValue(id, out state);
+			if (state != TaskFinish)
+			{
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_NOT_YET, "weekly task " + id + " is not finished");
+				return;
+			}
+			role.weekly[id] = TaskDone;
+			role.gold += Tables.Int(row, "gold");
+			role.exp += Tables.Int(row, "exp");
+			JsonData reward = JsonMapper.ToObject(Tables.Cell(row, "reward" + role.career));
+			for (int i = 0; i < reward.Count; i++)
+			{
+				if ((int)reward[i]["id"] == 1300800001)
+				{
+					role.starsoul += (int)reward[i]["num"];
+				}
+				else
+				{
+					items.Add(new int[] { (int)reward[i]["id"], (int)reward[i]["num"] });
+				}
+			}
+		}
+		TaskDoneMsg msg = new TaskDoneMsg();
+		msg.id = id;
+		Send(SMsgDefine.RSP_TASK_GETED, msg);
+		foreach (int[] item in items)
+		{
+			GiveItem(item[0], item[1]);
+		}
+		SendEconomy();
+	}
+
+	// the week's state and its star-soul goods (DailyTaskInfoMsg; retCode 1 = ready)
+	void SendWeekInfo()
+	{
+		DailyTaskInfoMsg msg = new DailyTaskInfoMsg();
+		msg.retCode = 1;
+		msg.opentime = OpenWeek;
+		msg.currenttime = WeekDay();
+		lock (StandInState.Lock)
+		{
+			msg.lastloginday = (uint)role.loginDays.Count;
+		}
+		msg.exchange_items = StarSoulGoods;
+		Send(SMsgDefine.RSP_DAILYTASK_INFO, msg);
+	}
+
+	// a star-soul good (itemid is its slot) for its price; retcode -1 = done, 1 = refused
+	void StarSoulExchange(DailyTaskItemReq req)
+	{
+		DailyTaskItemMsg msg = new DailyTaskItemMsg();
+		msg.exchange_items = StarSoulGoods;
+		msg.retcode = 1;
+		string good = Array.Find(StarSoulGoods.Split(';'), g => g.Split(',')[0] == req.itemid.ToString());
+		lock (StandInState.Lock)
+		{
+			if (good != null)
+			{
+				string[] v = good.Split(',');
+				int price = int.Parse(v[3]);
+				if (price == req.cost && role.starsoul >= price && GiveItem(int.Parse(v[1]), int.Parse(v[2])))
+				{
+					role.starsoul -= price;
+					msg.retcode = -1;
+				}
+			}
+		}
+		if (msg.retcode == -1)
+		{
+			SendEconomy();
+		}
+		else
+		{
+			SendError(SMsgDefine.RSP_ERROR_CODE, ERR_STARSOUL_SHORT, "star-soul good " + req.itemid);
+		}
+		Send(SMsgDefine.RSP_DAILYTASK_ITEM, msg);
 	}
 }

@@ -324,4 +324,40 @@ public class EventsTests : IClassFixture<EventsTests.StandIn>
 			fan.FinishPlayer();
 		}
 	}
+
+	[Fact]
+	public void TheStarSoulTasksFromTheActivityHubPayTheDaysFinishedTasksAndTheirStarSoulsBuyGoods()
+	{
+		Programs p = NewUser("Starry");
+		string tasks = Screen(p, "click 活动入口", "wait 1", "click None_3329_-1_-1", "wait 1");
+		Assert.Contains("window UIBase/UIStarSoulTask", tasks);
+		// logged in today: finished; the event spending: under way
+		Assert.Contains("label: Log in today\n  label: DailyReward\n  button: Log in today / DailyReward / X30  [None_15004_-1_-1]\n  label: X30\n  button: DailyDo", tasks);
+		Assert.Contains("label: Spend 20 diamonds on the events\n  label: DailyReward\n  button: Spend 20 diamonds on the events / DailyReward / X50 / task_progress  [None_15004_-1_-1]\n  label: X50\n  button: DailyAccept", tasks);
+		Assert.Contains("label: starsoultask_tip\n  button: 300  [None_1053_-1_-1]", tasks);
+		Assert.Contains("label: X10\n  button: X10 / Forge Stone  [None_15004_-1_-1]", tasks);
+
+		string login = Screen(p, "click DailyDo", "wait 0.5");
+		Assert.Contains("label: Log in today\n  label: DailyReward\n  button: Log in today / DailyReward / X30 / DailyFinish  [None_15004_-1_-1]", login);
+		Assert.Contains("label: starsoultask_tip\n  button: 330  [None_1053_-1_-1]", login);
+
+		// exchanging with no good chosen: the code's message, nothing sent
+		string none = Screen(p, "wait 1.5", "click activity_duihuan", "wait 0.3");
+		Assert.Contains("window PanelBase/error tips\n  label: dailytask_label_exchange2\n", none);
+		Assert.DoesNotContain("<- 10512 ", standIn.Server.ServerLog());
+		Assert.Contains("label: dailytask_label_exchange1Forge Stone\n", Screen(p, "wait 1.5", "click 5", "click activity_duihuan", "wait 0.3"));
+		string forge = Screen(p, "click 确定", "wait 0.5");
+		Assert.Contains("window PanelBase/error tips\n  label: QualifyingExchageSuccess\n", forge);
+		Assert.Contains("label: starsoultask_tip\n  button: 320  [None_1053_-1_-1]", forge);
+
+		// 24 diamonds on two sapphire bags finish the spending task
+		Screen(p, "wait 1.5", "click None_3222_-1_-1", "wait 0.3", "click 宝石特卖", "wait 1", "click daily_discount_tip2#2", "wait 0.3", "click None_3137_-1_-1", "click sure", "wait 0.5", "click None_3222_-1_-1", "wait 0.3");
+		string spent = Screen(p, "click 活动入口", "wait 1", "click None_3329_-1_-1", "wait 1");
+		Assert.Contains("label: Spend 20 diamonds on the events\n  label: DailyReward\n  button: Spend 20 diamonds on the events / DailyReward / X50  [None_15004_-1_-1]\n  label: X50\n  button: DailyDo", spent);
+		string paid = Screen(p, "click DailyDo", "wait 0.5");
+		Assert.Contains("/ X50 / DailyFinish  [None_15004_-1_-1]", paid);
+		Assert.Contains("label: starsoultask_tip\n  button: 370  [None_1053_-1_-1]", paid);
+		p.Send("quit");
+		p.FinishPlayer();
+	}
 }
