@@ -294,6 +294,7 @@ public class CYDATOEx : CYDATOBase
 	{
 		MainSingleton<UIMain>.Instance.DestoryUI();
 		MainSingleton<UIBattle>.Instance.DestoryUI();
+		MainSingleton<UIPurgatory>.Instance.DestoryUI();
         // Pending effects are dropped on scene change, so their destroy callbacks never run.
         fx_list.Clear();
 		LSingleton<UIExpendTips>.Instance.Clear();

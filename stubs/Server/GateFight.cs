@@ -581,9 +581,14 @@ partial class GateSession
 		r.gold = gold.Length > 1 ? (int)gold[1] : 0;
 		r.exp = exp.Length > 1 ? (int)exp[1] : 0;
 		string list = role.career == 2 ? "drop_list2" : role.career == 4 ? "drop_list4" : "drop_list1";
-		foreach (float item in FightNumbers(row, list))
+		// item ids whole (a float keeps only 7 digits of an id such as 1300000002)
+		foreach (string cell in Tables.Cell(row, list).Trim('[', ']').Split(','))
 		{
-			r.items.Add(new KeyValuePair<uint, int>((uint)item, 1));
+			uint item;
+			if (uint.TryParse(cell.Trim(), out item))
+			{
+				r.items.Add(new KeyValuePair<uint, int>(item, 1));
+			}
 		}
 		return r;
 	}

@@ -1,0 +1,96 @@
+// Stand-in for the game server's modes: purgatory road, hunt-devil cards, world boss, hero-soul
+// raid, tournament, hero-soul stage, tower and arena. Each mode answers from its own file
+// (GateModes<Mode>.cs) and keeps its state in the role; this file holds what they share: the
+// modes' schedule (Function.csv open_type Day, open_info and progress_time, on the machine's
+// clock), the role's stage progress and the start of a mode's battle, which the battle side
+// (GateFight.cs) then fights.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using SoulProtocol;
+
+partial class GateSession
+{
+	// the client's Function.csv ids of the modes (EFunction)
+	const int FuncPurgatory = 35, FuncHunter = 36, FuncTeam = 37, FuncPata = 39, FuncHeroSoulRaid = 40;
+	const int FuncWarFame = 41, FuncHerosoulStage = 42, FuncQualifying = 34;
+
+	partial void RegisterModes()
+	{
+		RegisterPurgatory();
+	}
+
+	// whether a mode is open now: a Day row with no open_info is open all day, one with open_info
+	// ("[\"0:12:00:00\",...]", day:hour:minute:second as the client's ECsvTime reads it) is open
+	// from each time of the day for progress_time seconds; other rows are always open
+	static bool ModeOpen(int funcId)
+	{
+		Dictionary<string, string> row = Tables.Row("Function", funcId);
+		string info = Tables.Cell(row, "open_info").Trim('[', ']', ' ');
+		if (Tables.Cell(row, "open_type") != "Day" || info.Length == 0)
+		{
+			return true;
+		}
+		double now = DateTime.Now.TimeOfDay.TotalSeconds;
+		foreach (string entry in info.Split(','))
+		{
+			string[] parts = entry.Trim().Trim('"').Split(':');
+			int[] t = new int[4];
+			for (int i = 0; i < 4 && i < parts.Length; i++)
+			{
+				int.TryParse(parts[i], NumberStyles.Integer, CultureInfo.InvariantCulture, out t[i]);
+			}
+			double start = t[1] * 3600 + t[2] * 60 + t[3];
+			if (now >= start && now < start + Tables.Int(row, "progress_time"))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	// the furthest stage of the role's stage doors it has passed (MSG_UPDATE_LEVEL), which the
+	// modes' entry checks read (MBattle.CurLevel); nothing while it has passed none
+	void SendStageProgress()
+	{
+		UpdateLevelMsg msg = new UpdateLevelMsg();
+		lock (StandInState.Lock)
+		{
+			foreach (KeyValuePair<uint, FightStageState> st in role.fightStages)
+			{
+				string type = Tables.Cell(Tables.Row("Scene", st.Key / 10), "type");
+				if (st.Value.passed && (type == "PVE" || type == "Story") && st.Key > msg.id)
+				{
+					msg.id = (int)st.Key;
+				}
+			}
+		}
+		if (msg.id == 0)
+		{
+			return;
+		}
+		msg.level_state = 2;
+		Send(SMsgDefine.MSG_UPDATE_LEVEL, msg);
+	}
+
+	// a mode's battle: the role goes to the scene and fights there the stage and first zone given
+	// (the battle side reads the stage's Instance.csv row and the zone's RoadLine.csv row)
+	void ModeFight(uint sceneId, uint stageId, uint zoneId)
+	{
+		FightBegin(stageId);
+		battle.sceneId = sceneId;
+		battle.zoneId = zoneId;
+		TransferSceneMsg msg = new TransferSceneMsg();
+		msg.scene_id = sceneId;
+		msg.pos = Pos(sceneId);
+		role.sceneId = sceneId;
+		Send(RSP_SCENE_TRANSFER, msg);
+	}
+
+	// how many times the role has won a stage
+	int ModeWins(uint stageId)
+	{
+		FightStageState st;
+		return role.fightStages.TryGetValue(stageId, out st) ? st.count : 0;
+	}
+}

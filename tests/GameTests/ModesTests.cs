@@ -1,0 +1,151 @@
+using System;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The modes of the battle hub (UIMain's battle button): purgatory road, hunt-devil cards, world
+// boss, hero-soul raid, tournament, hero-soul stage, tower and arena, each fought through the battle
+// side. One stand-in and one Player run are shared by the class; its role passes the first stage of
+// the stage door first (the modes' entry checks read the role's stage progress). Each test starts
+// and ends at UIMain in the main city.
+public class ModesTests : IClassFixture<ModesTests.Run>
+{
+	public sealed class Run : IDisposable
+	{
+		public readonly Programs Programs = new Programs();
+
+		public Run()
+		{
+			Programs.StartServer();
+			Programs.ToMainScreen("Moder");
+			Programs.Send("wait 2", "tap 100");
+			Programs.Next("CreateUI:UIBattleChoose", 30);
+			Programs.Send("wait 2", "click 1001", "wait 1", "click tiaozhan");
+			Programs.Next("CreateUI:UIBattle\n", 60);
+			Fight(Programs);
+			ToCity(Programs);
+		}
+
+		public void Dispose()
+		{
+			Programs.Send("quit");
+			Programs.FinishPlayer();
+			Programs.Dispose();
+		}
+	}
+
+	const string Skill1 = "click None_12015_1640001_12016";
+	// an unknown command makes the Player print its command list: the end of what a step printed
+	const string End = "commands: screen |";
+	readonly Programs programs;
+
+	public ModesTests(Run run)
+	{
+		programs = run.Programs;
+	}
+
+	// runs the commands and prints the screen; what the Player printed meanwhile
+	string Screen(params string[] commands)
+	{
+		programs.Send(commands);
+		programs.Send("screen", "end");
+		return programs.Next(End, 60).Replace("\r", "");
+	}
+
+	// fights the battle the role is in with the first skill button until the result screen opens,
+	// then shows the rewards screen; what it showed
+	static string Fight(Programs p)
+	{
+		p.Send("wait 2");
+		for (int i = 0; i < 8; i++)
+		{
+			p.Send(Skill1, "wait 1.5");
+		}
+		p.Next("CreateUI:UIBattleDone", 60);
+		// the result screen plays its camera move before it shows the rewards
+		p.Send("wait 8", "click task_pass");
+		p.Next("CreateUI:UIBattleFinishReward", 30);
+		p.Send("wait 1", "screen", "end");
+		return p.Next(End, 30).Replace("\r", "");
+	}
+
+	// from the rewards screen back to the city
+	static void ToCity(Programs p)
+	{
+		p.Send("click go_back_city");
+		InCity(p);
+	}
+
+	// once the city's UIMain opens: the sign-in screen that opens there on entering is closed
+	static void InCity(Programs p)
+	{
+		p.Next("CreateUI:UIMain", 60);
+		p.Send("wait 3", "screen", "end");
+		if (p.Next(End, 30).Contains("window UIBase/UISignin"))
+		{
+			p.Send("click None_3222_-1_-1", "wait 1");
+		}
+	}
+
+	// the role's gold as UIMain's purse shows it on a screen
+	static int Gold(string screen)
+	{
+		MatchCollection m = Regex.Matches(screen.Substring(screen.LastIndexOf("window MainBase/UIMain")), @"button: (\d+)  \[None_1053_-1_-1\]");
+		return int.Parse(m[0].Groups[1].Value);
+	}
+
+	// opens a mode from the battle hub by its icon
+	string FromBattleHub(string icon, string created)
+	{
+		programs.Send("click None_3301_-1_-1", "wait 1", "click " + icon);
+		programs.Next("CreateUI:" + created, 60);
+		return Screen("wait 2");
+	}
+
+	[Fact]
+	public void PurgatoryRoadListsItsBuildingsAndEachIsFoughtInTurnWhileRunsLast()
+	{
+		int gold = Gold(Screen());
+		string map = FromBattleHub("None_3335_-1_-1", "UIPurgatory");
+		Assert.Contains("window MainBase/UIPurgatory", map);
+		Assert.Contains("button: Ember Gate Lv1  [None_5004_-1_-1]", map);
+		Assert.Contains("button: Cinder Hall Lv1  [None_5004_-1_-1]", map);
+
+		// the second building before the first is passed: the code's message, nothing sent
+		string refused = Screen("click Cinder Hall Lv1", "wait 0.5");
+		Assert.Contains("label: Purgatoty_error_2 Ember GateLv1", refused);
+		Assert.DoesNotContain("UIPurgatoryShowReward", refused);
+		Assert.DoesNotContain("<- 12052 ", programs.ServerLog());
+
+		string first = Screen("click Ember Gate Lv1", "wait 1");
+		Assert.Contains("label: Purgatoty_left_times2/2", first);
+		Assert.Contains("[None_6031_41014_-1]", first);
+		programs.Send("click zuduiqianwang");
+		programs.Next("CreateUI:UIBattle\n", 60);
+		string won = Fight(programs);
+		Assert.Contains("button: 120  [1300600000]", won);
+		Assert.Contains("button: 1  [1300000002]", won);
+		programs.Send("click go_back_city");
+		programs.Next("CreateUI:UIPurgatory", 60);
+
+		// back on the map, the second building is open with one run left
+		string second = Screen("wait 2", "click Cinder Hall Lv1", "wait 1");
+		Assert.Contains("label: Purgatoty_left_times1/2", second);
+		Assert.Contains("[None_6007_41041_-1]", second);
+		programs.Send("click zuduiqianwang");
+		programs.Next("CreateUI:UIBattle\n", 60);
+		won = Fight(programs);
+		Assert.Contains("button: 150  [1300600000]", won);
+		Assert.Contains("button: 1  [1300000101]", won);
+		programs.Send("click go_back_city");
+		programs.Next("CreateUI:UIPurgatory", 60);
+
+		// no runs left: the stand-in refuses and the code shows its message
+		string none = Screen("wait 2", "click Ember Gate Lv1", "wait 1", "click zuduiqianwang", "wait 1");
+		Assert.Contains("label: team_has_no_count", none);
+		Assert.DoesNotContain("CreateUI:UIBattle\n", none);
+
+		programs.Send("click UIPurgatoryShowReward", "wait 0.5", "click back");
+		InCity(programs);
+		Assert.Equal(gold + 120 + 150, Gold(Screen("wait 2")));
+	}
+}
