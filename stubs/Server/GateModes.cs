@@ -18,6 +18,7 @@ partial class GateSession
 	partial void RegisterModes()
 	{
 		RegisterPurgatory();
+		RegisterHuntdevil();
 	}
 
 	// whether a mode is open now: a Day row with no open_info is open all day, one with open_info

@@ -148,4 +148,31 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		InCity(programs);
 		Assert.Equal(gold + 120 + 150, Gold(Screen("wait 2")));
 	}
+
+	[Fact]
+	public void TheHuntDevilBoardTurnsCardsWhileTurnsLast()
+	{
+		string board = FromBattleHub("None_3337_-1_-1", "UIHuntdevil");
+		Assert.Contains("label: loot_count:\n  label: 3/3\n", board);
+		Assert.Contains("button: hdt_tip1  [None_5004_-1_-1]\n  button: hdt_tip1  [None_5004_-1_-1]\n  button: hdt_tip1  [None_5004_-1_-1]\n", board);
+
+		// the first card hides a dungeon team (its drops shown), the second a reward
+		string first = Screen("click hdt_tip1#1", "wait 1");
+		Assert.Contains("label: 2/3\n", first);
+		Assert.Contains("button: left_bracketteam_leaderright_bracketModer / Wolf Den / hdt_tip4 / 00:", first);
+		Assert.Contains("    button: [None_6007_41041_-1]\n", first);
+		string second = Screen("click hdt_tip1#1", "wait 1");
+		Assert.Contains("label: 1/3\n", second);
+		Assert.Contains("button: left_bracketteam_leaderright_bracketModer / Supply Cache / hdt_tip3:  [None_5004_-1_-1]\n    button: [None_6031_41014_-1]\n", second);
+		Assert.Contains("label: 0/3\n", Screen("click hdt_tip1#1", "wait 1"));
+
+		// no turn left: the code's message, nothing sent
+		int sent = Regex.Matches(programs.ServerLog(), "<- 12043 ").Count;
+		string refused = Screen("click None_3063_-1_-1", "wait 0.5", "click hdt_tip1#1", "wait 0.5");
+		Assert.Contains("label: non_loot_count", refused);
+		Assert.Equal(sent, Regex.Matches(programs.ServerLog(), "<- 12043 ").Count);
+
+		programs.Send("click None_3222_-1_-1");
+		programs.Next("DestoryUI-Start:UIHuntdevil", 30);
+	}
 }
