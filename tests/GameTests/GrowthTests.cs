@@ -213,9 +213,12 @@ public class GrowthTests : IClassFixture<GrowthRun>
 		Assert.Contains("chip_attr 0 8", lottery);
 		Assert.Contains("button: 10  [None_1053_-1_-1]", lottery);
 		lottery = Screen("click None_100601015_-1_-1", "wait 9");
+		// the wheel turns 7.5 s of the game's time, longer than 9 s on a busy machine
+		for (int i = 0; i < 20 && !lottery.Contains("chip_attr 1 8"); i++) lottery = Screen("wait 1");
 		Assert.Contains("chip_attr 1 8", lottery);
 		Assert.Contains("button: 5  [None_1053_-1_-1]", lottery);
 		lottery = Screen("click Silk Robe", "wait 0.5", "click None_100601015_-1_-1", "wait 9");
+		for (int i = 0; i < 20 && !lottery.Contains("chip_attr 1 8"); i++) lottery = Screen("wait 1");
 		Assert.Contains("chip_attr 1 8", lottery);
 		Assert.Contains("button: 0  [None_1053_-1_-1]", lottery);
 		// no cotton left: the code's message, and no draw
