@@ -33,9 +33,11 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 {
 	readonly MainScreenRun run;
 
+	// each test starts on UIMain: what an earlier one left open is closed
 	public MainScreenTests(MainScreenRun run)
 	{
 		this.run = run;
+		Back(run.Programs);
 	}
 
 	// Runs the commands, then `screen`, and returns what the Player printed up to its end (the
