@@ -46,9 +46,9 @@ static class StandInState
 	public static readonly object Lock = new object();
 	// seconds a deleted role can still be restored
 	public const int DeleteDelay = 24 * 3600;
-	// first scene of a new role: the main city (scene 1000), where skipping the opening leads; the
-	// opening battle (SCommon.OPEN_SCENE_ID) needs the battle side of the server, which this has not
-	public const uint FirstSceneId = 1000;
+	// first scene of a new role: the opening (SCommon.OPEN_SCENE_ID), whose skip button or result
+	// leads to the main city (scene 1000)
+	public const uint FirstSceneId = 1501;
 	public const int ServerCount = 8;
 	public const int StartGold = 10000;
 	public const int StartDiamond = 100;

@@ -69,6 +69,12 @@ public class FightTests : IClassFixture<FightTests.Server>
 	{
 		p.Send("click tiaozhan");
 		p.Next("CreateUI:UIBattle\n", 60);
+		return FightOn(p);
+	}
+
+	// fights the battle on the screen with the first skill button until the result screen shows
+	static string FightOn(Programs p)
+	{
 		p.Send("wait 1");
 		for (int i = 0; i < 4; i++)
 		{
@@ -219,5 +225,44 @@ public class FightTests : IClassFixture<FightTests.Server>
 		Assert.True(gold > 10800 && (gold - 10800) % 10 == 0, "gold " + gold);
 		p.Send("quit");
 		p.FinishPlayer();
+	}
+
+	// a new user's walk up to the opening battle a new role starts in; its screen
+	static string ToOpening(Programs p, string name)
+	{
+		p.StartPlayer();
+		p.Next("CreateUI:UILogin", 90);
+		p.Send("wait 1", "click landing_login");
+		p.Next("CreateUI:UICreateRole", 60);
+		p.Send("wait 3", "type " + name, "click landing_login");
+		p.Next("CreateUI:UIBattle\n", 90);
+		return ScreenUntil(p, "button: skip", 10);
+	}
+
+	[Fact]
+	public void ANewRoleStartsInTheOpeningWhoseSkipButtonOrBattleLeadsToTheMainCity()
+	{
+		// the opening's movie puts up the skip button; it leads to the main city
+		Programs skipper = new Programs(first, "fight-skip");
+		string opening = ToOpening(skipper, "Skipper");
+		Assert.Contains("window PanelBase/pass button\n  button: skip", opening);
+		Assert.Contains("window MainBase/UIBattle", opening);
+		skipper.Send("click skip");
+		skipper.Next("CreateUI:UIMain", 90);
+		Assert.Contains("label: 100/100", ScreenUntil(skipper, "window MainBase/UIMain", 10));
+		// the skip button again, in the city: the code refuses to enter the scene it is in
+		skipper.Send("click skip", "wait 2", "quit");
+		string after = skipper.FinishPlayer();
+		after = after.Substring(after.LastIndexOf("window MainBase/UIMain"));
+		Assert.Contains("can't transfer to the same scene", after);
+		Assert.DoesNotContain("CreateUI:", after);
+
+		// the opening's monsters fought to the end: its result, then the main city
+		Programs fighter = new Programs(first, "fight-open");
+		ToOpening(fighter, "Opener");
+		Assert.Contains("label: battleFinishtime", FightOn(fighter));
+		BackToCity(fighter);
+		fighter.Send("quit");
+		fighter.FinishPlayer();
 	}
 }

@@ -15,6 +15,9 @@ public class LoginTests
 			programs.Send("type ", "click landing_login", "wait 0.3", "screen");
 			Assert.Contains("window PanelBase/error tips\n  label: error -10016", programs.PlayerLogOnce("label: error -10016", 30).Replace("\r", ""));
 			programs.Send("type Hero", "click landing_login");
+			// the new role starts in the opening battle; its skip button leads to the main city
+			Assert.Contains("CreateUI:UIBattle", programs.PlayerLogOnce("CreateUI:UIBattle", 90));
+			programs.Send("wait 2", "click skip");
 			Assert.Contains("CreateUI:UIMain", programs.PlayerLogOnce("CreateUI:UIMain", 90));
 			programs.Send("quit");
 			programs.FinishPlayer();
@@ -69,6 +72,9 @@ public class LoginTests
 			other.Send("wait 3", "type Ace", "click landing_login");
 			foreach (Programs p in new Programs[] { programs, other })
 			{
+				// each new role starts in the opening battle; its skip button leads to the main city
+				p.Next("CreateUI:UIBattle\n", 90);
+				p.Send("wait 2", "click skip");
 				Assert.Contains("CreateUI:UIMain", p.Next("CreateUI:UIMain", 90));
 				p.Send("quit");
 				p.FinishPlayer();

@@ -99,7 +99,8 @@ public sealed class Programs : IDisposable
 		return since;
 	}
 
-	// The README's walk of a new user: log in, create a role with the name, and enter UIMain.
+	// The README's walk of a new user: log in, create a role with the name, skip the opening battle
+	// the role starts in, and enter UIMain.
 	public string ToMainScreen(string roleName)
 	{
 		StartPlayer();
@@ -107,7 +108,16 @@ public sealed class Programs : IDisposable
 		Send("wait 1", "click landing_login");
 		Next("CreateUI:UICreateRole", 60);
 		Send("wait 3", "type " + roleName, "click landing_login");
-		return Next("CreateUI:UIMain", 90);
+		string opening = Next("CreateUI:UIBattle\n", 90);
+		Send("wait 2", "click skip");
+		string main = opening + Next("CreateUI:UIMain", 90);
+		// coming from the opening, the city opens the day's sign-in over the main screen; closed
+		string signin = Next("CreateUI:UISignin", 5);
+		if (signin.Contains("CreateUI:UISignin"))
+		{
+			Send("wait 1", "click None_3222_-1_-1", "wait 1");
+		}
+		return main + signin;
 	}
 
 	public string FinishPlayer()
