@@ -32,9 +32,9 @@ public static class UIScreen
 
 	/// <summary>
 	/// Presses and releases the front-most reachable button whose label text (or, failing that,
-	/// object name) is target: OnPress(true), OnPress(false), then OnClick. "text#n" takes the n-th
-	/// button with that text in screen order, for rows whose buttons share it. False when there is
-	/// none.
+	/// object name) is target: OnPress(true), OnPress(false), then OnClick. "text#n" (or "name#n")
+	/// takes the n-th button with that text (or name) in screen order, for rows whose buttons share
+	/// it. False when there is none.
 	/// </summary>
 	public static bool Click(string target)
 	{
@@ -70,7 +70,7 @@ public static class UIScreen
 		{
 			foreach (GameObject b in buttons)
 			{
-				if (string.Equals(b.name, want, StringComparison.OrdinalIgnoreCase)) { hit = b; break; }
+				if (string.Equals(b.name, want, StringComparison.OrdinalIgnoreCase) && --nth == 0) { hit = b; break; }
 			}
 		}
 		if (hit == null)

@@ -532,6 +532,7 @@ partial class GateSession
 		ResultMsg msg = new ResultMsg();
 		msg.ret = FightSuccess;
 		msg.passTime = (int)(DateTime.Now - b.start).TotalSeconds;
+		ModeWon(b, msg);
 		lock (StandInState.Lock)
 		{
 			FightStageState st = FightStage(b.stageId);
@@ -566,6 +567,9 @@ partial class GateSession
 		FightGive(reward);
 		Send(SMsgDefine.MSG_Fight_OnResult, msg);
 	}
+
+	// a mode's own record of a won battle (GateModes*.cs)
+	partial void ModeWon(FightBattle b, ResultMsg msg);
 
 	class FightReward
 	{

@@ -19,20 +19,22 @@ partial class GateSession
 	{
 		RegisterPurgatory();
 		RegisterHuntdevil();
+		RegisterHunter();
 	}
 
-	// whether a mode is open now: a Day row with no open_info is open all day, one with open_info
-	// ("[\"0:12:00:00\",...]", day:hour:minute:second as the client's ECsvTime reads it) is open
-	// from each time of the day for progress_time seconds; other rows are always open
-	static bool ModeOpen(int funcId)
+	// a mode's opening times today, as the client's battle hub reads its Function.csv row: a Day
+	// row with open_info ("[\"0:12:00:00\",...]", day:hour:minute:second as ECsvTime reads it) is
+	// open from each time for progress_time seconds; one with none, or of another open_type, all day
+	static List<double[]> ModeTimes(int funcId)
 	{
 		Dictionary<string, string> row = Tables.Row("Function", funcId);
 		string info = Tables.Cell(row, "open_info").Trim('[', ']', ' ');
+		List<double[]> times = new List<double[]>();
 		if (Tables.Cell(row, "open_type") != "Day" || info.Length == 0)
 		{
-			return true;
+			times.Add(new double[] { 0, 24 * 3600 });
+			return times;
 		}
-		double now = DateTime.Now.TimeOfDay.TotalSeconds;
 		foreach (string entry in info.Split(','))
 		{
 			string[] parts = entry.Trim().Trim('"').Split(':');
@@ -42,12 +44,32 @@ partial class GateSession
 				int.TryParse(parts[i], NumberStyles.Integer, CultureInfo.InvariantCulture, out t[i]);
 			}
 			double start = t[1] * 3600 + t[2] * 60 + t[3];
-			if (now >= start && now < start + Tables.Int(row, "progress_time"))
-			{
-				return true;
-			}
+			times.Add(new double[] { start, start + Tables.Int(row, "progress_time") });
 		}
-		return false;
+		return times;
+	}
+
+	// whether a mode is open now, on the machine's clock
+	static bool ModeOpen(int funcId)
+	{
+		double now = DateTime.Now.TimeOfDay.TotalSeconds;
+		return ModeTimes(funcId).Exists(t => now >= t[0] && now < t[1]);
+	}
+
+	// seconds until the mode opens, or, while it is open, until it shuts
+	static uint ModeSecondsToChange(int funcId)
+	{
+		double now = DateTime.Now.TimeOfDay.TotalSeconds;
+		double next = double.MaxValue;
+		foreach (double[] t in ModeTimes(funcId))
+		{
+			if (now >= t[0] && now < t[1])
+			{
+				return (uint)(t[1] - now);
+			}
+			next = Math.Min(next, t[0] > now ? t[0] - now : t[0] + 24 * 3600 - now);
+		}
+		return (uint)next;
 	}
 
 	// the furthest stage of the role's stage doors it has passed (MSG_UPDATE_LEVEL), which the
@@ -86,6 +108,17 @@ partial class GateSession
 		msg.pos = Pos(sceneId);
 		role.sceneId = sceneId;
 		Send(RSP_SCENE_TRANSFER, msg);
+	}
+
+	// a battle won: the mode of its scene records it
+	partial void ModeWon(FightBattle b, ResultMsg msg)
+	{
+		switch (Tables.Cell(Tables.Row("Scene", b.sceneId), "type"))
+		{
+			case "Hunter":
+				HunterWon(b);
+				break;
+		}
 	}
 
 	// how many times the role has won a stage

@@ -175,4 +175,44 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		programs.Send("click None_3222_-1_-1");
 		programs.Next("DestoryUI-Start:UIHuntdevil", 30);
 	}
+
+	[Fact]
+	public void TheWorldBossesAreFoughtAndRankedByWhoBeatThemFirst()
+	{
+		string board = FromBattleHub("None_3336_-1_-1", "UIHunter");
+		Assert.Contains("label: hunter_myHithunter_my_notHit\n  label: hunter_myRank0\n", board);
+		Assert.Contains("button: Frost Giant(1) / hunter_first_reward  [5004]", board);
+		Assert.Contains("button: Flame Drake(1) / hunter_first_reward  [5004]", board);
+		Assert.Contains("button: Storm Titan(20) / hunter_first_reward  [5004]", board);
+		Assert.Contains("label: hunter_battle\n", board);
+
+		// the first boss: its scene, fought, then the board shows who beat it first
+		int gold = Gold(board);
+		programs.Send("click 13003#1");
+		programs.Next("CreateUI:UIBattle\n", 60);
+		Assert.Contains("button: 150  [1300600000]", Fight(programs));
+		ToCity(programs);
+		board = FromBattleHub("None_3336_-1_-1", "UIHunter");
+		Assert.Contains("label: hunter_myHitFrost Giant(1)\n  label: hunter_myRank1\n", board);
+		Assert.Contains("label: hunter_hit_first Moder\n  label: X1\n  button: Frost Giant(1)", board);
+		Assert.Equal(gold + 150, Gold(board));
+
+		// the second boss, then its ranking
+		programs.Send("click 13003#2");
+		programs.Next("CreateUI:UIBattle\n", 60);
+		Fight(programs);
+		ToCity(programs);
+		board = FromBattleHub("None_3336_-1_-1", "UIHunter");
+		Assert.Contains("label: hunter_myHitFlame Drake(1)\n  label: hunter_myRank1\n", board);
+		Assert.Contains("label: hunter_hit_first Moder\n  label: X1\n  button: Flame Drake(1)", board);
+		string rank = Screen("click hunter_hitRank", "wait 1");
+		Assert.Matches(@"button: 1 / Moder / \d+ / \d\d:\d\d:\d\d / 500 / 20 / 2  \[1\]\n  button: Flame Drake  \[", rank);
+
+		// a boss above the role's level: the stand-in refuses it, the role stays in the city
+		string refused = Screen("click None_3222_-1_-1", "wait 0.5", "click 13003#3", "wait 1");
+		Assert.Contains("label: error -10013", refused);
+		Assert.DoesNotContain("CreateUI:UIBattle", refused);
+		programs.Send("click None_3222_-1_-1");
+		programs.Next("DestoryUI-Start:UIHunter", 30);
+	}
 }
