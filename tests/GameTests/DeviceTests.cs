@@ -112,7 +112,14 @@ public class DeviceTests : IClassFixture<DeviceTests.StandIn>
 		sleeper.Send("wait 1", "pause 1", "wait 0.5", "screen", "click landing_login");
 		string login = sleeper.Next("CreateUI:UICreateRole", 60);
 		sleeper.Send("wait 3", "type Sleeper", "click landing_login");
+		// the new role's opening is skipped to the city, as Programs.ToMainScreen does
+		sleeper.Next("CreateUI:UIBattle\n", 90);
+		sleeper.Send("wait 2", "click skip");
 		sleeper.Next("CreateUI:UIMain", 90);
+		if (sleeper.Next("CreateUI:UISignin", 5).Contains("CreateUI:UISignin"))
+		{
+			sleeper.Send("wait 1", "click None_3222_-1_-1", "wait 1");
+		}
 		// in the city (no battle field) the notices are written, and nothing is stopped or told the server
 		int from = standIn.Log().Length;
 		sleeper.Send("wait 1", "pause 2", "wait 0.5", "screen", "mark");

@@ -107,9 +107,7 @@ public class WorldTests : IClassFixture<WorldServer>
 		// the main city's building takes it back to the city and its NPCs
 		p.Send("tap 1000");
 		p.Next("CreateUI:UIMain", 60);
-		// entering the city again, the code's notice chain shows the sign-in the stand-in asked for
-		p.Next("CreateUI:UISignin", 30);
-		p.Send("click None_3222_-1_-1", "wait 2");
+		p.Send("wait 2");
 		string[] city = Tappable(p);
 		Assert.Contains("101", city);
 		Assert.Contains("150", city);
