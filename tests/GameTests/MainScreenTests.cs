@@ -205,11 +205,13 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 	public void TrackingAnItemListsItsSourcesFromTheTableAndEachOpenRowGoesThere()
 	{
 		// the wing's feather (UIWing's cost button): its sources from TrackItem.csv; the first stage
-		// is open to a new role (10 runs left today), the second not yet
+		// is open to a new role (10 runs left today), the purgatory floor (after the first stage's
+		// scene) and the second stage not yet
 		string wing = run.Screen("click None_1049_-1_-1", "click 背包", "wait 1", "click funcWing", "wait 1.5", "click Cost", "wait 1.5");
 		Assert.Contains("window TipsBase/UITrackItem", wing);
 		Assert.Contains("label: Wing Feather\n  label: ItemAccess\n  button: track_item_hunter  [one line]\n  button: track_item_team  [one line]\n"
-			+ "  button: left_bracketcommonright_bracketscene_stage_1(10/10)  [one line]\n  label: left_bracketcommonright_bracketscene_stage_2 dailytask_label_lock\n", wing);
+			+ "  button: left_bracketcommonright_bracketscene_stage_1(10/10)  [one line]\n  label: Ember GateLv1 dailytask_label_lock\n"
+			+ "  label: left_bracketcommonright_bracketscene_stage_2 dailytask_label_lock\n", wing);
 		string team = run.Screen("click track_item_team", "wait 1.5");
 		Assert.Contains("CreateUI:UIHuntdevil", team);
 		Assert.Contains("window UIBase/UIHuntdevil", team);
