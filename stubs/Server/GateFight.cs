@@ -532,7 +532,6 @@ partial class GateSession
 		ResultMsg msg = new ResultMsg();
 		msg.ret = FightSuccess;
 		msg.passTime = (int)(DateTime.Now - b.start).TotalSeconds;
-		ModeWon(b, msg);
 		lock (StandInState.Lock)
 		{
 			FightStageState st = FightStage(b.stageId);
@@ -565,10 +564,12 @@ partial class GateSession
 			msg.items.Add(ri);
 		}
 		FightGive(reward);
+		ModeWon(b, msg);
 		Send(SMsgDefine.MSG_Fight_OnResult, msg);
 	}
 
-	// a mode's own record of a won battle (GateModes*.cs)
+	// a mode's own record of a won battle, which may add its own rewards to the result
+	// (GateModes*.cs)
 	partial void ModeWon(FightBattle b, ResultMsg msg);
 
 	class FightReward

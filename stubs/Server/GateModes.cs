@@ -20,6 +20,7 @@ partial class GateSession
 		RegisterPurgatory();
 		RegisterHuntdevil();
 		RegisterHunter();
+		RegisterPata();
 	}
 
 	// a mode's opening times today, as the client's battle hub reads its Function.csv row: a Day
@@ -118,7 +119,42 @@ partial class GateSession
 			case "Hunter":
 				HunterWon(b);
 				break;
+			case "Pata":
+				PataWon(b, msg);
+				break;
 		}
+	}
+
+	// an ItemEffect.csv reward as the battle side pays it (gold, exp, items), and its diamonds
+	FightReward ModeReward(uint effectId, out int diamond)
+	{
+		Dictionary<string, string> row = Tables.Row("ItemEffect", effectId);
+		FightReward r = new FightReward();
+		float[] gold = FightNumbers(row, "gold"), exp = FightNumbers(row, "exp"), dia = FightNumbers(row, "diamond");
+		r.gold = gold.Length > 0 ? (int)gold[gold.Length - 1] : 0;
+		r.exp = exp.Length > 0 ? (int)exp[exp.Length - 1] : 0;
+		diamond = dia.Length > 0 ? (int)dia[dia.Length - 1] : 0;
+		string items = Tables.Cell(row, "items");
+		if (items.StartsWith("["))
+		{
+			foreach (LitJson.JsonData item in LitJson.JsonMapper.ToObject(items))
+			{
+				r.items.Add(new KeyValuePair<uint, int>((uint)(int)item["id"], (int)item["num"]));
+			}
+		}
+		return r;
+	}
+
+	// pays an ItemEffect.csv reward to the role
+	void ModePay(uint effectId)
+	{
+		int diamond;
+		FightReward r = ModeReward(effectId, out diamond);
+		lock (StandInState.Lock)
+		{
+			role.diamond += diamond;
+		}
+		FightGive(r);
 	}
 
 	// how many times the role has won a stage

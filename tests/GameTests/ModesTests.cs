@@ -51,9 +51,9 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		return programs.Next(End, 60).Replace("\r", "");
 	}
 
-	// fights the battle the role is in with the first skill button until the result screen opens,
-	// then shows the rewards screen; what it showed
-	static string Fight(Programs p)
+	// fights the battle the role is in with the first skill button until the result screen opens
+	// and has played its camera move; what it showed
+	static string Battle(Programs p)
 	{
 		p.Send("wait 2");
 		for (int i = 0; i < 8; i++)
@@ -61,8 +61,15 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 			p.Send(Skill1, "wait 1.5");
 		}
 		p.Next("CreateUI:UIBattleDone", 60);
-		// the result screen plays its camera move before it shows the rewards
-		p.Send("wait 8", "click task_pass");
+		p.Send("wait 8", "screen", "end");
+		return p.Next(End, 30).Replace("\r", "");
+	}
+
+	// a battle to its rewards screen; what it showed
+	static string Fight(Programs p)
+	{
+		Battle(p);
+		p.Send("click task_pass");
 		p.Next("CreateUI:UIBattleFinishReward", 30);
 		p.Send("wait 1", "screen", "end");
 		return p.Next(End, 30).Replace("\r", "");
@@ -214,5 +221,62 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		Assert.DoesNotContain("CreateUI:UIBattle", refused);
 		programs.Send("click None_3222_-1_-1");
 		programs.Next("DestoryUI-Start:UIHunter", 30);
+	}
+
+	[Fact]
+	public void TheTowerIsClimbedFloorByFloorWithItsTargetsRanksAndRankRewards()
+	{
+		string tower = FromBattleHub("None_3339_-1_-1", "UIPata");
+		Assert.Contains("label: rank_main\n  label: pata_2\n  label: highestlayer:\n  label: 1\n", tower);
+		Assert.Contains("label: cur_challenge_layer :\n  label: 1layer\n", tower);
+		Assert.Contains("label: first_pass_god :\n  label: pata_1\n", tower);
+
+		// floor 1: passed, it opens floor 2 and the tower opens again on the floor fought, whose
+		// records now name the role
+		programs.Send("click challenge");
+		programs.Next("CreateUI:UIBattle\n", 60);
+		Assert.Contains("button: go_back_city  [", Battle(programs));
+		programs.Send("click go_back_city");
+		programs.Next("CreateUI:UIPata", 60);
+		tower = Screen("wait 2");
+		Assert.Contains("label: rank_main\n  label: 1\n  label: highestlayer:\n  label: 2\n", tower);
+		Assert.Contains("label: pata_7 :\n  label: 1layer\n", tower);
+		Assert.Contains("label: cur_challenge_layer :\n  label: 1layer\n", tower);
+		Assert.Contains("label: first_pass_god :\n  label: Moder\n  label: fast_pass_god :\n  label: Moder\n", tower);
+
+		// floor 2 chosen (the highest open), fought
+		string chosen = Screen("click select_layer", "wait 0.5", "click None_3076_-1_-1", "click sure", "wait 1");
+		Assert.Contains("label: cur_challenge_layer :\n  label: 2layer\n", chosen);
+		Assert.Contains("label: first_pass_god :\n  label: pata_1\n", chosen);
+		programs.Send("click challenge");
+		programs.Next("CreateUI:UIBattle\n", 60);
+		Battle(programs);
+		programs.Send("click go_back_city");
+		programs.Next("CreateUI:UIPata", 60);
+		chosen = Screen("wait 2");
+		Assert.Contains("label: highestlayer:\n  label: 3\n", chosen);
+		Assert.Contains("label: pata_7 :\n  label: 2layer\n", chosen);
+
+		// the target reward of floor 1, the ranking and the rank reward of its first place
+		int gold = Gold(chosen);
+		string target = Screen("click pata_tab3", "wait 1", "click partner_get", "wait 1");
+		Assert.Contains("label: pass_level 1\n  label: 300\n  label: 5\n  label: activity_done\n", target);
+		Assert.Equal(gold + 300, Gold(target));
+		Assert.Matches(@"button: 1 / Moder / \w+ / 2 / 0min\d+sec  \[line0\]", Screen("click pata_tab1", "wait 1"));
+		string rank = Screen("click pata_tab2", "wait 1", "click partner_get", "wait 1");
+		Assert.Contains("label: RankNum  1  :\n  label: 1000\n  label: 30\n  label: activity_done\n", rank);
+		Assert.Equal(gold + 300 + 1000, Gold(rank));
+
+		// the third challenge of the day, then a fourth: the stand-in refuses it
+		programs.Send("click pata_tab0", "wait 0.5", "click challenge");
+		programs.Next("CreateUI:UIBattle\n", 60);
+		Battle(programs);
+		programs.Send("click go_back_city");
+		programs.Next("CreateUI:UIPata", 60);
+		string refused = Screen("wait 2", "click challenge", "wait 1");
+		Assert.Contains("label: error -15011", refused);
+		Assert.DoesNotContain("CreateUI:UIBattle", refused);
+		programs.Send("click None_3222_-1_-1");
+		programs.Next("DestoryUI-Start:UIPata", 30);
 	}
 }
