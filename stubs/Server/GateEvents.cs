@@ -28,6 +28,17 @@ partial class StandInRole
 	public int cakesTaken;
 	public int nationalBoxes;
 	public int tmpOneBoxes;
+	// Venus love: the day and the windows (0 = 12-14 h, 1 = 20-22 h) the role has used
+	public DateTime venusDay;
+	public bool[] venusUsed = new bool[2];
+	// fame hall: the honours worshipped today, and the held honours the role shows as its title
+	public DateTime worshipDay;
+	public List<uint> worshipped = new List<uint>();
+	public List<uint> honorShown = new List<uint>();
+	public int worshipsGiven;
+	// star-soul weekly tasks: the day their states belong to, and each task's state (ETaskState)
+	public DateTime weeklyDay;
+	public Dictionary<int, int> weekly = new Dictionary<int, int>();
 }
 
 partial class GateSession
@@ -37,7 +48,7 @@ partial class GateSession
 	public const int ERR_EVENT_DIAMOND = -13202;	// too little diamond
 	public const int ERR_EVENT_SOLD_OUT = -13203;	// nothing left of it for the role
 	public const int ERR_EVENT_NOT_YET = -13204;	// not reached yet
-	public const int ERR_EVENT_BAG_FULL = -13205;	// no room in the bag
+	public const int ERR_STARSOUL_SHORT = -13206;	// too few star souls for the good
 
 	// OnActGetRewardMsg.state (the client's EActivityRewardState)
 	const int REWARD_SUCCESS = 0, REWARD_ERROR = 1, REWARD_NOT_REACHED = 2, REWARD_TAKEN = 3;
@@ -92,6 +103,32 @@ partial class GateSession
 		{ 110, "{\"timedesc\":\"7天\",\"diamond_box\":20,\"exchange_max\":10}" },
 	};
 
+	// the stand-in's clock runs this many seconds off the machine's (--clock HH:MM sets the time of
+	// day it starts at); the role's time stamp on entering the game carries it to the client
+	public static readonly long ClockOffset = ClockArg();
+
+	static long ClockArg()
+	{
+		string[] args = Environment.GetCommandLineArgs();
+		int at = Array.IndexOf(args, "--clock");
+		TimeSpan time;
+		if (at < 0 || at + 1 >= args.Length || !TimeSpan.TryParse(args[at + 1], out time))
+		{
+			return 0;
+		}
+		return (long)(DateTime.Today.Add(time) - DateTime.Now).TotalSeconds;
+	}
+
+	static DateTime Now()
+	{
+		return DateTime.Now.AddSeconds(ClockOffset);
+	}
+
+	// Venus love's daily windows, as hours [from, to)
+	static readonly int[][] VenusWindows = { new[] { 12, 14 }, new[] { 20, 22 } };
+	// the stamina a window's love gives
+	const int VenusEp = 30;
+
 	partial void RegisterEvents()
 	{
 		handlers[SMsgDefine.MSG_ACTIVITY_INIT] = body => ActivityList();
@@ -110,6 +147,29 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_MOONCAKE_INFO] = body => SendMoonCake(0);
 		handlers[SMsgDefine.MSG_MOONCAKE_EXCHAGE] = body => MoonCakeTake();
 		handlers[SMsgDefine.MSG_NATIONAL_INFO] = body => National(Parse<NationalInfoReq>(body).req_type);
+		handlers[SMsgDefine.MSG_VENUS_INFO] = body => SendVenus(SMsgDefine.RSP_VENUS_INFO);
+		handlers[SMsgDefine.MSG_VENUS_LOVE] = body => VenusLove();
+		handlers[SMsgDefine.REQ_FAMEHALL_PERSON] = body => SendFameHall(Parse<GetFameHallPersonReq>(body).famehall_class);
+		handlers[SMsgDefine.REQ_WORSHIP_PERSON] = body => Worship(Parse<WorshipFameHallReq>(body).famehall_type);
+		handlers[SMsgDefine.REQ_FAMEHALL_SELF] = body => SendFameHallSelf();
+		handlers[SMsgDefine.REQ_FAMEHALL_SAVE] = body => SaveHonors(Parse<SaveFameHallSelfReq>(body));
+		handlers[SMsgDefine.MSG_DAILYTASK_INFO] = body => SendWeekInfo();
+		handlers[SMsgDefine.MSG_DAILYTASK_ITEM] = body => StarSoulExchange(Parse<DailyTaskItemReq>(body));
+		// a weekly task is handed in here; any other task goes on to the world side's handler
+		Action<byte[]> otherTaskDone;
+		handlers.TryGetValue(SMsgDefine.MSG_TASK_Done, out otherTaskDone);
+		handlers[SMsgDefine.MSG_TASK_Done] = body =>
+		{
+			int id = Parse<TaskReq>(body).id;
+			if (WeeklyTasks().Contains(id))
+			{
+				WeeklyDone(id);
+			}
+			else if (otherTaskDone != null)
+			{
+				otherTaskDone(body);
+			}
+		};
 		handlers[SMsgDefine.MSG_ACT_TMP_ONE] = body => ActTmpOne(Parse<ActTmpOneReq>(body).req_type);
 		onEnterWorld.Add(() =>
 		{
@@ -119,6 +179,16 @@ partial class GateSession
 			}
 			SendDynamicActs(SMsgDefine.PDynamicActLogin);
 			SendFlashSaleTime();
+			lock (StandInState.Lock)
+			{
+				if (!fameRoles.Contains(role))
+				{
+					fameRoles.Add(role);
+				}
+			}
+			FameCheck();
+			SendWeekly();
+			SendWeekInfo();
 		});
 	}
 
@@ -348,7 +418,7 @@ partial class GateSession
 			}
 			else if (!GiveEffect(key.reward))
 			{
-				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_BAG_FULL, "cd-key " + req.giftK);
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_BAG_FULL, "cd-key " + req.giftK);
 				return;
 			}
 			else
@@ -392,7 +462,7 @@ partial class GateSession
 			}
 			else if (!GiveItem(Tables.Int(row, "item_id"), 1))
 			{
-				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_BAG_FULL, "flash sale " + req.id);
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_BAG_FULL, "flash sale " + req.id);
 				return;
 			}
 			else
@@ -408,6 +478,8 @@ partial class GateSession
 			SendEconomy();
 		}
 		Send(SMsgDefine.RSP_FLASH_SALE, msg);
+		FameCheck();
+		WeeklyCheck();
 	}
 
 	// the sale runs from the events' start for the hours of its first row
@@ -467,7 +539,7 @@ partial class GateSession
 					}
 					else if (StandInState.BagSize - role.bag.Count < 2)
 					{
-						error = ERR_EVENT_BAG_FULL;
+						error = ERR_BAG_FULL;
 					}
 					else
 					{
@@ -493,7 +565,7 @@ partial class GateSession
 				}
 				else if (!GiveItem((int)super["id"], (int)super["amount"]))
 				{
-					error = ERR_EVENT_BAG_FULL;
+					error = ERR_BAG_FULL;
 				}
 				else
 				{
@@ -509,6 +581,8 @@ partial class GateSession
 		SendEconomy();
 		Send(SMsgDefine.RSP_GROUP_BOX, new byte[0]);
 		SendGroupInfo();
+		FameCheck();
+		WeeklyCheck();
 	}
 
 	// ---- daily discount (event 106): slot n opens on the event's day n, each with its stock ----
@@ -547,6 +621,8 @@ partial class GateSession
 		SendEconomy();
 		Send(SMsgDefine.RSP_DAILYDISCONT_BOX, new DailyDiscountBoxMsg());
 		SendDiscountInfo();
+		FameCheck();
+		WeeklyCheck();
 	}
 
 	// ---- stone sale (event 107): bags with their stock and a gift (extra_id) with each ----
@@ -584,6 +660,8 @@ partial class GateSession
 		SendEconomy();
 		Send(SMsgDefine.RSP_STONESALE_BOX, new StoneSaleBoxMsg());
 		SendStoneInfo();
+		FameCheck();
+		WeeklyCheck();
 	}
 
 	// num of a slot's item (and as many of its gift, if it has one) at price each, within its stock
@@ -604,7 +682,7 @@ partial class GateSession
 			}
 			if (StandInState.BagSize - role.bag.Count < (gift != 0 ? 2 : 1) || !GiveItem((int)slot["id"], (int)num))
 			{
-				return ERR_EVENT_BAG_FULL;
+				return ERR_BAG_FULL;
 			}
 			if (gift != 0)
 			{
@@ -649,7 +727,7 @@ partial class GateSession
 			}
 			if (!GiveItem(1307101304, taken))
 			{
-				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_BAG_FULL, "mooncakes");
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_BAG_FULL, "mooncakes");
 				return;
 			}
 			role.cakesTaken += taken;
@@ -714,9 +792,517 @@ partial class GateSession
 		}
 		if (!GiveItem(boxItem, n))
 		{
-			return ERR_EVENT_BAG_FULL;
+			return ERR_BAG_FULL;
 		}
 		exchanged += n;
 		return 0;
+	}
+
+	// ---- Venus love: once in each daily window, for stamina ----
+
+	// the window open now, -1 when none
+	static int VenusWindow(DateTime now)
+	{
+		for (int i = 0; i < VenusWindows.Length; i++)
+		{
+			if (now.Hour >= VenusWindows[i][0] && now.Hour < VenusWindows[i][1])
+			{
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	// first and second: the windows used today; remain: seconds until the next window opens, 0 while
+	// one is open
+	void SendVenus(ushort id)
+	{
+		DateTime now = Now();
+		VenusLoveInfoMsg msg = new VenusLoveInfoMsg();
+		lock (StandInState.Lock)
+		{
+			if (role.venusDay != now.Date)
+			{
+				role.venusDay = now.Date;
+				role.venusUsed = new bool[VenusWindows.Length];
+			}
+			msg.first = role.venusUsed[0] ? 1u : 0u;
+			msg.second = role.venusUsed[1] ? 1u : 0u;
+		}
+		if (VenusWindow(now) < 0)
+		{
+			DateTime next = now.Date.AddDays(1).AddHours(VenusWindows[0][0]);
+			foreach (int[] w in VenusWindows)
+			{
+				DateTime open = now.Date.AddHours(w[0]);
+				if (open > now && open < next)
+				{
+					next = open;
+				}
+			}
+			msg.remain = (uint)Math.Ceiling((next - now).TotalSeconds);
+		}
+		if (id == SMsgDefine.RSP_VENUS_INFO)
+		{
+			Send(id, msg);
+		}
+		else
+		{
+			VenusLoveMsg love = new VenusLoveMsg();
+			love.first = msg.first;
+			love.second = msg.second;
+			love.remain = msg.remain;
+			Send(id, love);
+		}
+	}
+
+	void VenusLove()
+	{
+		DateTime now = Now();
+		int window = VenusWindow(now);
+		lock (StandInState.Lock)
+		{
+			if (role.venusDay != now.Date)
+			{
+				role.venusDay = now.Date;
+				role.venusUsed = new bool[VenusWindows.Length];
+			}
+			if (window < 0)
+			{
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_CLOSED, "venus love: no window open");
+				return;
+			}
+			if (role.venusUsed[window])
+			{
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_SOLD_OUT, "venus love: window used");
+				return;
+			}
+			role.venusUsed[window] = true;
+			role.ep += VenusEp;
+		}
+		SendEconomy();
+		SendVenus(SMsgDefine.RSP_VENUS_LOVE);
+	}
+
+	// ---- fame hall (FameHall.csv): each honour's holder is the role that leads its measure among
+	// the roles that have been in the world (the earlier role on a tie) ----
+
+	// the roles that have entered the world since the stand-in started, oldest first
+	static readonly List<StandInRole> fameRoles = new List<StandInRole>();
+	// the holder each honour had when last looked at, to tell the change
+	static readonly Dictionary<uint, StandInRole> fameHolders = new Dictionary<uint, StandInRole>();
+	// worships of each honour's holder, by honour and holder id
+	static readonly Dictionary<string, int> fameWorships = new Dictionary<string, int>();
+	// worships a role may give a day, and what each gives the worshipper
+	const int WorshipsADay = 3;
+	const int WorshipGold = 100;
+
+	static int Worships(uint honor, StandInRole holder)
+	{
+		int n;
+		fameWorships.TryGetValue(honor + ":" + holder.id, out n);
+		return n;
+	}
+
+	// an honour's measure of a role (its row's honor column names it); a role measuring 0 or less
+	// holds nothing
+	static int FameMeasure(string measure, StandInRole r)
+	{
+		switch (measure)
+		{
+			case "level": return (int)r.level;
+			case "gold": return r.gold;
+			case "diamond": return r.diamond;
+			case "stamina": return r.ep;
+			case "exp": return r.exp;
+			case "devotee": return r.worshipsGiven;
+			case "pioneer": return fameRoles.Count - fameRoles.IndexOf(r);
+			case "spender": return r.eventSpent;
+			case "admired":
+				int n = 0;
+				foreach (KeyValuePair<string, int> w in fameWorships)
+				{
+					if (w.Key.EndsWith(":" + r.id))
+					{
+						n += w.Value;
+					}
+				}
+				return n;
+		}
+		return 0;
+	}
+
+	static StandInRole FameHolder(Dictionary<string, string> row)
+	{
+		StandInRole best = null;
+		int top = 0;
+		foreach (StandInRole r in fameRoles)
+		{
+			int m = FameMeasure(row["honor"], r);
+			if (m > top)
+			{
+				best = r;
+				top = m;
+			}
+		}
+		return best;
+	}
+
+	static List<Dictionary<string, string>> Honors()
+	{
+		return Tables.Rows("FameHall").FindAll(row => Tables.Int(row, "class_id") > 0);
+	}
+
+	// the honours whose holder changed: every open session is told (RSP_FAMEHALL_NOTIFY)
+	void FameCheck()
+	{
+		List<NotifyFameHallMsg> changes = new List<NotifyFameHallMsg>();
+		lock (StandInState.Lock)
+		{
+			foreach (Dictionary<string, string> row in Honors())
+			{
+				uint honor = (uint)Tables.Int(row, "id");
+				StandInRole now = FameHolder(row);
+				StandInRole before;
+				fameHolders.TryGetValue(honor, out before);
+				if (now == before)
+				{
+					continue;
+				}
+				fameHolders[honor] = now;
+				if (now == null)
+				{
+					continue;
+				}
+				NotifyFameHallMsg msg = new NotifyFameHallMsg();
+				msg.famehall_type = honor;
+				msg.new_id = (uint)now.id;
+				msg.new_nick = now.nick;
+				msg.old_id = before == null ? 0u : (uint)before.id;
+				msg.old_nick = before == null ? "" : before.nick;
+				changes.Add(msg);
+			}
+		}
+		foreach (NotifyFameHallMsg msg in changes)
+		{
+			foreach (GateSession s in SessionsNow())
+			{
+				if (s.inWorld)
+				{
+					s.Send(SMsgDefine.RSP_FAMEHALL_NOTIFY, msg);
+				}
+			}
+		}
+	}
+
+	static List<GateSession> SessionsNow()
+	{
+		lock (All)
+		{
+			return new List<GateSession>(All);
+		}
+	}
+
+	// a class of honours (tabs 1 to 3) with their holders
+	void SendFameHall(uint famehallClass)
+	{
+		OnFameHallPersonMsg msg = new OnFameHallPersonMsg();
+		msg.famehall_class = famehallClass;
+		lock (StandInState.Lock)
+		{
+			foreach (Dictionary<string, string> row in Honors())
+			{
+				if (Tables.Int(row, "class_id") != famehallClass)
+				{
+					continue;
+				}
+				uint honor = (uint)Tables.Int(row, "id");
+				msg.famehall_types.Add(honor);
+				StandInRole holder = FameHolder(row);
+				if (holder == null)
+				{
+					continue;
+				}
+				PFameHallPerson person = new PFameHallPerson();
+				person.famehall_type = honor;
+				person.id = holder.id;
+				person.nick = holder.nick;
+				person.career = holder.career;
+				person.avatar = DefaultAvatar();
+				person.worship_times = Worships(honor, holder);
+				msg.famehall_person.Add(person);
+			}
+		}
+		Send(SMsgDefine.RSP_FAMEHALL_PERSON, msg);
+	}
+
+	// worships an honour's holder: once an honour a day, WorshipsADay in all, for a little gold;
+	// result is the honour worshipped, 0 when refused
+	void Worship(uint honor)
+	{
+		OnWorshipFameHallMsg msg = new OnWorshipFameHallMsg();
+		lock (StandInState.Lock)
+		{
+			if (role.worshipDay != DateTime.Today)
+			{
+				role.worshipDay = DateTime.Today;
+				role.worshipped.Clear();
+			}
+			Dictionary<string, string> row = Honors().Find(r => Tables.Int(r, "id") == honor);
+			StandInRole holder = row == null ? null : FameHolder(row);
+			if (holder != null && !role.worshipped.Contains(honor) && role.worshipped.Count < WorshipsADay)
+			{
+				role.worshipped.Add(honor);
+				fameWorships[honor + ":" + holder.id] = Worships(honor, holder) + 1;
+				role.gold += WorshipGold;
+				role.worshipsGiven++;
+				msg.result = honor;
+			}
+			msg.worship_times = role.worshipped.Count;
+			msg.worship_type.AddRange(role.worshipped);
+		}
+		if (msg.result != 0)
+		{
+			SendEconomy();
+		}
+		Send(SMsgDefine.RSP_FAMEHALL_WORSHIP, msg);
+		FameCheck();
+	}
+
+	// the honours the role holds, and those it shows
+	void SendFameHallSelf()
+	{
+		OnFameHallSelfMsg msg = new OnFameHallSelfMsg();
+		lock (StandInState.Lock)
+		{
+			foreach (Dictionary<string, string> row in Honors())
+			{
+				if (FameHolder(row) == role)
+				{
+					msg.famehall_type.Add((uint)Tables.Int(row, "id"));
+				}
+			}
+			role.honorShown.RemoveAll(h => !msg.famehall_type.Contains(h));
+			msg.honor_id.AddRange(role.honorShown);
+		}
+		Send(SMsgDefine.RSP_FAMEHALL_SELF, msg);
+	}
+
+	// the honours to show: only those the role holds, one a class
+	void SaveHonors(SaveFameHallSelfReq req)
+	{
+		lock (StandInState.Lock)
+		{
+			role.honorShown.Clear();
+			foreach (uint honor in req.honor_id)
+			{
+				Dictionary<string, string> row = Honors().Find(r => Tables.Int(r, "id") == honor);
+				if (row != null && FameHolder(row) == role
+					&& !role.honorShown.Exists(h => Tables.Int(Tables.Row("FameHall", h), "class_id") == Tables.Int(row, "class_id")))
+				{
+					role.honorShown.Add(honor);
+				}
+			}
+		}
+		SendFameHallSelf();
+	}
+
+	// ---- star-soul weekly tasks: the day's tasks (Task.csv type Today), each done by what its row's
+	// progress_des measures; the week's exchange of star souls ----
+
+	// the week's star-soul goods: slot, item, amount, price; slot 4 is the featured hero soul
+	static readonly string StarSoulGoods = "1,1320000011,5,10;2,1320000012,2,20;3,1320000021,1,60;4,1320000051,1,100";
+	// the server's open week (Weeklytasks.csv id = week * 10 + day)
+	const int OpenWeek = 1;
+
+	static List<int> WeeklyTasks()
+	{
+		List<int> ids = new List<int>();
+		foreach (Dictionary<string, string> row in Tables.Rows("Task"))
+		{
+			if (Tables.Cell(row, "type") == "Today")
+			{
+				ids.Add(Tables.Int(row, "id"));
+			}
+		}
+		return ids;
+	}
+
+	// the day of the week, Monday 1 to Sunday 7
+	static uint WeekDay()
+	{
+		return (uint)((int)DateTime.Today.DayOfWeek + 6) % 7 + 1;
+	}
+
+	// a task is done once the role has what its progress_des names: a login today, or the event
+	// diamonds it counts
+	bool WeeklyReached(Dictionary<string, string> row)
+	{
+		string what = Tables.Cell(row, "progress_des");
+		if (what.StartsWith("Spend "))
+		{
+			return role.eventSpent >= int.Parse(what.Split(' ')[1]);
+		}
+		return what == "Log in";
+	}
+
+	// the day's tasks move on: a new day starts them again, a reached one is finished
+	void WeeklyStates()
+	{
+		if (role.weeklyDay != DateTime.Today)
+		{
+			role.weeklyDay = DateTime.Today;
+			role.weekly.Clear();
+		}
+		foreach (int id in WeeklyTasks())
+		{
+			int state;
+			if (!role.weekly.TryGetValue(id, out state) || state == TaskProgress)
+			{
+				role.weekly[id] = WeeklyReached(Tables.Row("Task", id)) ? TaskFinish : TaskProgress;
+			}
+		}
+	}
+
+	// the day's tasks, given to the client on entering the world: accepted, then finished or handed
+	// in as they stand
+	void SendWeekly()
+	{
+		Dictionary<int, int> states;
+		lock (StandInState.Lock)
+		{
+			WeeklyStates();
+			states = new Dictionary<int, int>(role.weekly);
+		}
+		uint now = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		foreach (KeyValuePair<int, int> t in states)
+		{
+			TaskAcceptMsg accept = new TaskAcceptMsg();
+			accept.id = t.Key;
+			accept.time = now;
+			Send(SMsgDefine.RSP_TASK_ACCEPT, accept);
+			TaskDoneMsg msg = new TaskDoneMsg();
+			msg.id = t.Key;
+			if (t.Value == TaskFinish)
+			{
+				Send(SMsgDefine.RSP_TASK_DONE, msg);
+			}
+			else if (t.Value == TaskDone)
+			{
+				Send(SMsgDefine.RSP_TASK_GETED, msg);
+			}
+		}
+	}
+
+	// after an act that may reach a task: the newly finished ones
+	void WeeklyCheck()
+	{
+		List<int> finished = new List<int>();
+		lock (StandInState.Lock)
+		{
+			Dictionary<int, int> before = new Dictionary<int, int>(role.weekly);
+			WeeklyStates();
+			foreach (KeyValuePair<int, int> t in before)
+			{
+				if (t.Value == TaskProgress && role.weekly[t.Key] == TaskFinish)
+				{
+					finished.Add(t.Key);
+				}
+			}
+		}
+		foreach (int id in finished)
+		{
+			TaskDoneMsg msg = new TaskDoneMsg();
+			msg.id = id;
+			Send(SMsgDefine.RSP_TASK_DONE, msg);
+		}
+	}
+
+	// hands a finished weekly task in: its gold and exp, its star souls (1300800001) to the purse,
+	// other items to the bag
+	void WeeklyDone(int id)
+	{
+		Dictionary<string, string> row = Tables.Row("Task", id);
+		List<int[]> items = new List<int[]>();
+		lock (StandInState.Lock)
+		{
+			WeeklyStates();
+			int state;
+			role.weekly.TryGetValue(id, out state);
+			if (state != TaskFinish)
+			{
+				SendError(SMsgDefine.RSP_ERROR_CODE, ERR_EVENT_NOT_YET, "weekly task " + id + " is not finished");
+				return;
+			}
+			role.weekly[id] = TaskDone;
+			role.gold += Tables.Int(row, "gold");
+			role.exp += Tables.Int(row, "exp");
+			JsonData reward = JsonMapper.ToObject(Tables.Cell(row, "reward" + role.career));
+			for (int i = 0; i < reward.Count; i++)
+			{
+				if ((int)reward[i]["id"] == 1300800001)
+				{
+					role.starsoul += (int)reward[i]["num"];
+				}
+				else
+				{
+					items.Add(new int[] { (int)reward[i]["id"], (int)reward[i]["num"] });
+				}
+			}
+		}
+		TaskDoneMsg msg = new TaskDoneMsg();
+		msg.id = id;
+		Send(SMsgDefine.RSP_TASK_GETED, msg);
+		foreach (int[] item in items)
+		{
+			GiveItem(item[0], item[1]);
+		}
+		SendEconomy();
+	}
+
+	// the week's state and its star-soul goods (DailyTaskInfoMsg; retCode 1 = ready)
+	void SendWeekInfo()
+	{
+		DailyTaskInfoMsg msg = new DailyTaskInfoMsg();
+		msg.retCode = 1;
+		msg.opentime = OpenWeek;
+		msg.currenttime = WeekDay();
+		lock (StandInState.Lock)
+		{
+			msg.lastloginday = (uint)role.loginDays.Count;
+		}
+		msg.exchange_items = StarSoulGoods;
+		Send(SMsgDefine.RSP_DAILYTASK_INFO, msg);
+	}
+
+	// a star-soul good (itemid is its slot) for its price; retcode -1 = done, 1 = refused
+	void StarSoulExchange(DailyTaskItemReq req)
+	{
+		DailyTaskItemMsg msg = new DailyTaskItemMsg();
+		msg.exchange_items = StarSoulGoods;
+		msg.retcode = 1;
+		string good = Array.Find(StarSoulGoods.Split(';'), g => g.Split(',')[0] == req.itemid.ToString());
+		lock (StandInState.Lock)
+		{
+			if (good != null)
+			{
+				string[] v = good.Split(',');
+				int price = int.Parse(v[3]);
+				if (price == req.cost && role.starsoul >= price && GiveItem(int.Parse(v[1]), int.Parse(v[2])))
+				{
+					role.starsoul -= price;
+					msg.retcode = -1;
+				}
+			}
+		}
+		if (msg.retcode == -1)
+		{
+			SendEconomy();
+		}
+		else
+		{
+			SendError(SMsgDefine.RSP_ERROR_CODE, ERR_STARSOUL_SHORT, "star-soul good " + req.itemid);
+		}
+		Send(SMsgDefine.RSP_DAILYTASK_ITEM, msg);
 	}
 }

@@ -70,14 +70,15 @@ public class EventsTests : IClassFixture<EventsTests.StandIn>
 		{
 			Assert.Contains("button: " + ev + "  [", panel);
 		}
-		// level 1 is reached (a claim button), level 10 is not (a greyed label, nothing to press)
-		Assert.Contains("label: Level 1\n  button: 500  [None_6005_6006_3023]\n  button: activity_todone  [", panel);
-		Assert.Contains("label: Level 10\n  button: 2000  [None_6005_6006_3023]\n  button: 5  [None_6005_6007_3151]\n  label: activity_todone\n", panel);
+		// level 1 is reached (a claim button), level 10 is not (a greyed label, nothing to press); gold
+		// shows the gold icon (SCommon.MoneyIcon's 3022 in Item.csv's gold row), diamonds the diamond's
+		Assert.Contains("label: Level 1\n  button: 500  [None_6005_6031_3022]\n  button: activity_todone  [", panel);
+		Assert.Contains("label: Level 10\n  button: 2000  [None_6005_6031_3022]\n  button: 5  [None_6005_6007_3151]\n  label: activity_todone\n", panel);
 		Assert.Equal(new[] { 10000, 100 }, Purse(panel));
 
 		string level = Screen(p, "click activity_todone", "wait 0.5");
 		Assert.Contains("label: activity_reward_tips Level Gift(Level 1)", level);
-		Assert.Contains("label: Level 1\n  button: 500  [None_6005_6006_3023]\n  label: activity_done\n", level);
+		Assert.Contains("label: Level 1\n  button: 500  [None_6005_6031_3022]\n  label: activity_done\n", level);
 		Assert.Equal(new[] { 10500, 100 }, Purse(level));
 
 		string login = Screen(p, "wait 1.5", "click Login Gift", "wait 0.5", "click activity_todone", "wait 0.5");
@@ -234,6 +235,128 @@ public class EventsTests : IClassFixture<EventsTests.StandIn>
 		string zenus = Screen(p, "click None_3222_-1_-1", "wait 0.3", "click national_tittle1", "wait 1");
 		Assert.Contains("window UIBase/UIZenus", zenus);
 		Assert.Contains("label: activity_time\n  label: 7天\n  label: national_tip4\n  label: Zenus\n  button: PartnerWeapon6", zenus);
+		p.Send("quit");
+		p.FinishPlayer();
+	}
+
+	[Fact]
+	public void VenusLoveFromTheActivityHubGivesStaminaOnceInTheNoonWindow()
+	{
+		// a stand-in whose clock stands at half past twelve: the first of the day's two windows
+		using (Programs noon = new Programs())
+		{
+			noon.StartServer("--clock", "12:30");
+			Assert.Contains("CreateUI:UIMain", noon.ToMainScreen("Venny"));
+			string venus = Screen(noon, "wait 2", "click 活动入口", "wait 1", "click None_3330_-1_-1", "wait 1");
+			Assert.Contains("window UIBase/UIVenusLove", venus);
+			Assert.Contains("  [15003]\n  label: VenusText6\n", venus);
+			Assert.Contains("button: 100/100  [None_1053_-1_-1]", venus);
+
+			// the heart let go short of the mark falls back; nothing is sent
+			string missed = Screen(noon, "press 15003", "drag 0,40", "release", "wait 0.5");
+			Assert.Contains("  [15003]\n", missed);
+			Assert.DoesNotContain("<- 10143 ", noon.ServerLog());
+
+			// on the mark: Venus's love, thirty stamina, and the window is used
+			string loved = Screen(noon, "press 15003", "drag 0,95", "release", "wait 0.5");
+			Assert.Contains("button: 130/100  [None_1053_-1_-1]", loved);
+			Assert.DoesNotContain("[15003]", loved);
+			string again = Screen(noon, "click None_3222_-1_-1", "wait 0.3", "click 活动入口", "wait 1", "click None_3330_-1_-1", "wait 1");
+			Assert.Contains("window UIBase/UIVenusLove", again);
+			Assert.DoesNotContain("[15003]", again);
+			Assert.Contains("button: 130/100  [None_1053_-1_-1]", again);
+			noon.Send("quit");
+			noon.FinishPlayer();
+		}
+	}
+
+	[Fact]
+	public void TheFameHallFromTheActivityHubShowsTheHoldersTakesTwoWorshipsAndSavesTheRolesHonours()
+	{
+		// a stand-in of its own: the first role holds the honours nobody else measures up to
+		using (Programs famer = new Programs())
+		{
+			famer.StartServer();
+			Assert.Contains("CreateUI:UIMain", famer.ToMainScreen("Famer"));
+			famer.Send("wait 1", "quit");
+			famer.FinishPlayer();
+
+			Programs fan = new Programs(famer, "fan");
+			Assert.Contains("CreateUI:UIMain", fan.ToMainScreen("Fan"));
+			string hall = Screen(fan, "wait 2", "click 活动入口", "wait 1", "click None_3331_-1_-1", "wait 1", "click famehall_tab2", "wait 0.5");
+			Assert.Contains("window UIBase/UIFameHall", hall);
+			Assert.Contains("label: famehall_person_tip\n  label: Worshipped others the most\n  label: Devotee\n", hall);
+			string first = Screen(fan, "click famehall_tab1", "wait 0.5");
+			Assert.Contains("label: Famer\n  label: The highest level on the server\n  label: Top Level\n", first);
+			Assert.Contains("label: Famer\n  label: The most gold on the server\n  label: Top Gold\n", first);
+			Assert.Contains("label: 1/3\n", first);
+			Assert.Contains("label: famehall_worship_tip\n  label: 3\n", first);
+			Assert.Equal(3, Regex.Matches(first, @"button: famehall_worship_tip2  \[None_100601003_-1_-1\]").Count);
+
+			// worship the level's holder, then the gold's: a hundred gold each, one worship left
+			string level = Screen(fan, "click None_100601003_-1_-1", "wait 0.5");
+			Assert.Contains("window PanelBase/error tips\n  label: famehall_worship_tip3 Famer\n", level);
+			Assert.Contains("label: famehall_worship_tip\n  label: 2\n", level);
+			Assert.Equal(new[] { 10100, 100 }, Purse(level));
+			string gold = Screen(fan, "wait 1.5", "click None_100601003_-1_-1", "wait 0.5");
+			Assert.Contains("label: famehall_worship_tip3 Famer\n", gold);
+			Assert.Contains("label: famehall_worship_tip\n  label: 1\n", gold);
+			Assert.Equal(2, Regex.Matches(gold, @"button: famehall_worship_tip2  \[None_100601002_-1_-1\]").Count);
+			Assert.Equal(new[] { 10200, 100 }, Purse(gold));
+			// a holder worshipped today again: the code's own tip, nothing sent
+			string again = Screen(fan, "wait 1.5", "click None_100601002_-1_-1", "wait 0.3");
+			Assert.Contains("window PanelBase/error tips\n  label: famehall_worship_tip4\n", again);
+			Assert.Equal(2, Regex.Matches(famer.ServerLog(), "<- 10702 ").Count);
+
+			// the gold now makes the fan the gold's holder, and the worships the devotee: shown as its
+			// honours, both saved as its titles and there when the hall opens again
+			string own = Screen(fan, "wait 1.5", "click famehall_tab4", "wait 0.5");
+			Assert.Contains("button: famehall_tab1  [None_3229_-1_-1]\n  button: [None_2101002_14500_14500]\n  button: strnone", own);
+			Assert.Contains("button: famehall_tab2  [None_3229_-1_-1]\n  button: [None_2101008_14500_14500]\n  button: strnone", own);
+			Assert.Contains("label: famehall_person_tip1\n  label: -\n", own);
+			Screen(fan, "click None_2101002_14500_14500", "click None_2101008_14500_14500", "click SuitText7", "wait 0.5");
+			string saved = Screen(fan, "click None_3222_-1_-1", "wait 0.3", "click 活动入口", "wait 1", "click None_3331_-1_-1", "wait 1", "click famehall_tab4", "wait 0.5");
+			Assert.Contains("label: famehall_person_tip1\n  label: Worshipped others the most\n", saved);
+
+			// the rules
+			Assert.Contains("window TipsBase/UIFameHallRule (blocks the layers behind)\n  label: famehall_rule\n", Screen(fan, "click None_3060_-1_-1", "wait 0.3"));
+			fan.Send("quit");
+			fan.FinishPlayer();
+		}
+	}
+
+	[Fact]
+	public void TheStarSoulTasksFromTheActivityHubPayTheDaysFinishedTasksAndTheirStarSoulsBuyGoods()
+	{
+		Programs p = NewUser("Starry");
+		string tasks = Screen(p, "click 活动入口", "wait 1", "click None_3329_-1_-1", "wait 1");
+		Assert.Contains("window UIBase/UIStarSoulTask", tasks);
+		// logged in today: finished; the event spending: under way
+		Assert.Contains("label: Log in today\n  label: DailyReward\n  button: Log in today / DailyReward / X30  [None_15004_-1_-1]\n  label: X30\n  button: DailyDo", tasks);
+		Assert.Contains("label: Spend 20 diamonds on the events\n  label: DailyReward\n  button: Spend 20 diamonds on the events / DailyReward / X50 / task_progress  [None_15004_-1_-1]\n  label: X50\n  button: DailyAccept", tasks);
+		Assert.Contains("label: starsoultask_tip\n  button: 300  [None_1053_-1_-1]", tasks);
+		Assert.Contains("label: X10\n  button: X10 / Forge Stone  [None_15004_-1_-1]", tasks);
+
+		string login = Screen(p, "click DailyDo", "wait 0.5");
+		Assert.Contains("label: Log in today\n  label: DailyReward\n  button: Log in today / DailyReward / X30 / DailyFinish  [None_15004_-1_-1]", login);
+		Assert.Contains("label: starsoultask_tip\n  button: 330  [None_1053_-1_-1]", login);
+
+		// exchanging with no good chosen: the code's message, nothing sent
+		string none = Screen(p, "wait 1.5", "click activity_duihuan", "wait 0.3");
+		Assert.Contains("window PanelBase/error tips\n  label: dailytask_label_exchange2\n", none);
+		Assert.DoesNotContain("<- 10512 ", standIn.Server.ServerLog());
+		Assert.Contains("label: dailytask_label_exchange1Forge Stone\n", Screen(p, "wait 1.5", "click 5", "click activity_duihuan", "wait 0.3"));
+		string forge = Screen(p, "click 确定", "wait 0.5");
+		Assert.Contains("window PanelBase/error tips\n  label: QualifyingExchageSuccess\n", forge);
+		Assert.Contains("label: starsoultask_tip\n  button: 320  [None_1053_-1_-1]", forge);
+
+		// 24 diamonds on two sapphire bags finish the spending task
+		Screen(p, "wait 1.5", "click None_3222_-1_-1", "wait 0.3", "click 宝石特卖", "wait 1", "click daily_discount_tip2#2", "wait 0.3", "click None_3137_-1_-1", "click sure", "wait 0.5", "click None_3222_-1_-1", "wait 0.3");
+		string spent = Screen(p, "click 活动入口", "wait 1", "click None_3329_-1_-1", "wait 1");
+		Assert.Contains("label: Spend 20 diamonds on the events\n  label: DailyReward\n  button: Spend 20 diamonds on the events / DailyReward / X50  [None_15004_-1_-1]\n  label: X50\n  button: DailyDo", spent);
+		string paid = Screen(p, "click DailyDo", "wait 0.5");
+		Assert.Contains("/ X50 / DailyFinish  [None_15004_-1_-1]", paid);
+		Assert.Contains("label: starsoultask_tip\n  button: 370  [None_1053_-1_-1]", paid);
 		p.Send("quit");
 		p.FinishPlayer();
 	}

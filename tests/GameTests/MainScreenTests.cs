@@ -33,9 +33,11 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 {
 	readonly MainScreenRun run;
 
+	// each test starts on UIMain: what an earlier one left open is closed
 	public MainScreenTests(MainScreenRun run)
 	{
 		this.run = run;
+		Back(run.Programs);
 	}
 
 	// Runs the commands, then `screen`, and returns what the Player printed up to its end (the
@@ -156,6 +158,93 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 		}
 		// change role: back to the login screen
 		Assert.Contains("window UIBase/UILogin", Screen(player, "click system3", "wait 3"));
+		player.Send("quit");
+		player.FinishPlayer();
+	}
+
+	[Fact]
+	public void ThePowerUpGuideShowsWhatTheWornGearCanGainAndEachRowJumpsToItsTab()
+	{
+		// with nothing worn the guide has nothing to show and closes at once
+		string none = run.Screen("click 我要变强", "wait 1");
+		Assert.Contains("CreateUI:UIUpAblity", none);
+		Assert.DoesNotContain("window UIBase/UIUpAblity", none);
+
+		// wear the helm and the ring from the bag
+		run.Screen("click None_1049_-1_-1", "click 背包", "wait 1", "click None_6007_41003_6032", "wait 0.5", "click equipBtn", "wait 0.5",
+			"click None_6007_41031_6032", "wait 0.5", "click equipBtn", "wait 0.5");
+		Back(run.Programs);
+
+		// the first row with a gain is forging (UpAblity.csv row 4), its button opens the forge tab
+		string forge = run.Screen("click 我要变强", "wait 1");
+		Assert.Contains("window UIBase/UIUpAblity", forge);
+		Assert.Contains("label: 装备锻造到10级\n  label: upAblity_count_1 10 0 6\n", forge);
+		Assert.Contains("label: 1singleLvl\n", forge);
+		string tab = run.Screen("click upAblity_4", "wait 1.5");
+		Assert.Contains("window UIBase/UIEquipment", tab);
+		Assert.Contains("button: EquipmentText2  [None_3014_-1_-1] (shows icon_3015)", tab);
+		Back(run.Programs);
+
+		// the next row is starring up (row 1), which opens the star-up tab
+		string star = run.Screen("click 我要变强", "wait 1", "click None_3063_-1_-1", "wait 1");
+		Assert.Contains("label: 装备升到1星\n  label: upAblity_count_2 1 0 6\n", star);
+		Assert.Contains("label: 0single_star\n", star);
+		tab = run.Screen("click upAblity_5", "wait 1.5");
+		Assert.Contains("window UIBase/UIEquipment", tab);
+		Assert.Contains("button: EquipmentText0  [None_3014_-1_-1] (shows icon_3015)", tab);
+		Back(run.Programs);
+	}
+
+	// how many item-source requests the stand-in has had
+	int TrackRequests()
+	{
+		return System.Text.RegularExpressions.Regex.Matches(run.Programs.ServerLog(), "<- 10039 ").Count;
+	}
+
+	[Fact]
+	public void TrackingAnItemListsItsSourcesFromTheTableAndEachOpenRowGoesThere()
+	{
+		// the wing's feather (UIWing's cost button): its sources from TrackItem.csv; the first stage
+		// is open to a new role (10 runs left today), the second not yet
+		string wing = run.Screen("click None_1049_-1_-1", "click 背包", "wait 1", "click funcWing", "wait 1.5", "click Cost", "wait 1.5");
+		Assert.Contains("window TipsBase/UITrackItem", wing);
+		Assert.Contains("label: Wing Feather\n  label: ItemAccess\n  button: track_item_hunter  [one line]\n  button: track_item_team  [one line]\n"
+			+ "  button: left_bracketcommonright_bracketscene_stage_1(10/10)  [one line]\n  label: left_bracketcommonright_bracketscene_stage_2 dailytask_label_lock\n", wing);
+		string team = run.Screen("click track_item_team", "wait 1.5");
+		Assert.Contains("CreateUI:UIHuntdevil", team);
+		Assert.Contains("window UIBase/UIHuntdevil", team);
+		Back(run.Programs);
+
+		// cotton (UIRes on the dress lottery): other sources, the star-soul row opens its tasks
+		string dress = run.Screen("click None_1049_-1_-1", "click 背包", "wait 1", "click funcFashion", "wait 0.5", "click SuitText17", "wait 0.5",
+			"click Lucky Robe", "wait 0.5", "click SuitText34", "wait 1.5");
+		Assert.Contains("window UIBase/UIRotateDress", dress);
+		int asked = TrackRequests();
+		// gold cotton has no row in TrackItem.csv: the code asks nothing and shows nothing
+		string none = run.Screen("click 0", "wait 1");
+		Assert.DoesNotContain("UITrackItem", none);
+		Assert.Equal(asked, TrackRequests());
+		string cotton = run.Screen("click None_1054_-1_-1", "wait 1.5");
+		Assert.Contains("label: Cotton\n  label: ItemAccess\n  button: track_item_credit  [one line]\n  button: track_item_starSoul  [one line]\n"
+			+ "  button: track_item_openbox  [one line]\n  button: left_bracketcommonright_bracketscene_stage_1(10/10)  [one line]\n", cotton);
+		Assert.Equal(asked + 1, TrackRequests());
+		Assert.Contains("window UIBase/UIStarSoulTask", run.Screen("click track_item_starSoul", "wait 1.5"));
+		Back(run.Programs);
+	}
+
+	[Fact]
+	public void EnteringTheCityWithTheSignInPendingChainsIntoTheSignInScreen()
+	{
+		Programs player = new Programs(run.Programs, "notice");
+		player.ToMainScreen("Noticed");
+		// the stand-in pushes the day's sign-in once the role is in the city; the next entry into
+		// the city (here after changing role) goes on from the notice's step to the sign-in screen
+		Screen(player, "wait 2", "click None_1049_-1_-1", "wait 0.5", "click 设置", "wait 1", "click system3", "wait 3");
+		player.Send("click landing_login");
+		player.Next("CreateUI:UISelectedRole", 60);
+		player.Send("wait 2", "click landing_login");
+		string entered = player.Next("CreateUI:UIMain", 90) + Screen(player, "wait 2");
+		Assert.Contains("window UIBase/UISignin", entered);
 		player.Send("quit");
 		player.FinishPlayer();
 	}
