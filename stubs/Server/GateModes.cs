@@ -1,7 +1,7 @@
 // Stand-in for the game server's modes: purgatory road, hunt-devil cards, world boss, hero-soul
 // raid, tournament, hero-soul stage, tower and arena. Each mode answers from its own file
 // (GateModes<Mode>.cs) and keeps its state in the role; this file holds what they share: the
-// modes' schedule (Function.csv open_type Day, open_info and progress_time, on the machine's
+// modes' schedule (Function.csv open_type Day, open_info and progress_time, on the stand-in's
 // clock), the role's stage progress and the start of a mode's battle, which the battle side
 // (GateFight.cs) then fights.
 using System;
@@ -50,17 +50,17 @@ partial class GateSession
 		return times;
 	}
 
-	// whether a mode is open now, on the machine's clock
+	// whether a mode is open now, on the stand-in's clock (--clock)
 	static bool ModeOpen(int funcId)
 	{
-		double now = DateTime.Now.TimeOfDay.TotalSeconds;
+		double now = Now().TimeOfDay.TotalSeconds;
 		return ModeTimes(funcId).Exists(t => now >= t[0] && now < t[1]);
 	}
 
 	// seconds until the mode opens, or, while it is open, until it shuts
 	static uint ModeSecondsToChange(int funcId)
 	{
-		double now = DateTime.Now.TimeOfDay.TotalSeconds;
+		double now = Now().TimeOfDay.TotalSeconds;
 		double next = double.MaxValue;
 		foreach (double[] t in ModeTimes(funcId))
 		{

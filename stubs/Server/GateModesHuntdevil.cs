@@ -35,7 +35,7 @@ partial class GateSession
 	// today's board, dealt when the day begins
 	void HuntDeal()
 	{
-		if (role.huntCards != null && role.huntDay == DateTime.Today)
+		if (role.huntCards != null && role.huntDay == Now().Date)
 		{
 			return;
 		}
@@ -49,7 +49,7 @@ partial class GateSession
 				total += Tables.Int(row, "weight");
 			}
 		}
-		role.huntDay = DateTime.Today;
+		role.huntDay = Now().Date;
 		role.huntTurns = Tables.Int(Tables.Row("Function", HuntCountRow), "battle_times");
 		role.huntCards = new PHuntdevilCard[HuntCards];
 		role.huntHidden = new uint[HuntCards];
@@ -73,9 +73,10 @@ partial class GateSession
 		}
 	}
 
+	// when the stand-in's day ends, on the machine's clock (the board counts down with it)
 	static uint HuntNextDay()
 	{
-		return (uint)new DateTimeOffset(DateTime.Today.AddDays(1)).ToUnixTimeSeconds();
+		return (uint)(new DateTimeOffset(Now().Date.AddDays(1)).ToUnixTimeSeconds() - ClockOffset);
 	}
 
 	// the board opens: the turns left, then the cards
@@ -124,7 +125,7 @@ partial class GateSession
 				card.csvID = role.huntHidden[index];
 				card.creater = role.nick;
 				card.teamId = (uint)role.id * 100 + index;
-				card.startTime = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				card.startTime = (uint)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset);
 				card.state = Tables.Int(row, "scene_id") > 0 ? HuntOpened : HuntFinished;
 			}
 		}

@@ -130,7 +130,7 @@ partial class GateSession
 					r.roleId = role.id;
 					r.nick = role.nick;
 					r.level = role.level;
-					r.time = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+					r.time = (uint)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset);
 					rank.Add(r);
 				}
 			}

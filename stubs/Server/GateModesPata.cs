@@ -62,9 +62,9 @@ partial class GateSession
 	// a new day clears today's best and challenges
 	void PataToday()
 	{
-		if (role.pataDay != DateTime.Today)
+		if (role.pataDay != Now().Date)
 		{
-			role.pataDay = DateTime.Today;
+			role.pataDay = Now().Date;
 			role.pataToday = 0;
 			role.pataTries = 0;
 		}
