@@ -107,13 +107,14 @@ public enum GUILD_JOB_TYPE
 }
 
 /// <summary>
-/// Join state of a guild line in the guild list.
+/// Join state of a guild line in the guild list; YES (may apply) and NO (may cancel) index the
+/// line's two join button icons.
 /// </summary>
 public enum JOIN_STATE_TYPE
 {
-	JOIN_STATE_NULL = 0,	//未申请
-	JOIN_STATE_YES = 1,		//已申请
-	JOIN_STATE_NO = 2,		//已取消
+	JOIN_STATE_YES = 0,		//可申请
+	JOIN_STATE_NO = 1,		//已申请
+	JOIN_STATE_NULL = 2,	//无按钮
 }
 
 /// <summary>

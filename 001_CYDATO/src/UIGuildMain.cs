@@ -40,6 +40,6 @@ public class UIGuildMain : MainSingleton<UIGuildMain>
 		LUtil.Log("CScene.Instance.TransferScene+" + LSingleton<MScene>.Instance.PreScene.id.ToString());
 		// The scene transfer is requested before this UI is torn down.
 		LSingleton<CScene>.Instance.TransferScene( LSingleton<MScene>.Instance.PreScene.id );
-        OnDestoryUI();
+        DestoryUI();
 	}
 }

@@ -124,9 +124,8 @@ public class UIGuildManage : CYDATO.UISingleton<UIGuildManage>
 
         m_ListView.SelectPage(nType);
 
-        // NULL and request pages clear the group first. Member and world pages append to what is
-        // already there.
-        if (nType == GUILD_MAMAGE_PAGE.MANAGE_PAGE_NULL || nType == GUILD_MAMAGE_PAGE.MANAGE_PAGE_REQUEST)
+        // NULL, member and request pages are rebuilt whole; the world page appends what is new.
+        if (nType == GUILD_MAMAGE_PAGE.MANAGE_PAGE_NULL || nType == GUILD_MAMAGE_PAGE.MANAGE_PAGE_REQUEST || nType == GUILD_MAMAGE_PAGE.MANAGE_PAGE_MEMBER)
         {
             m_ListView.ClearScrollGroup();
         }

@@ -1,5 +1,5 @@
 // Stands in for the touch screen over the 3D world: `tap <world object name>` taps an NPC, a role or
-// another object with a collider, `tap <x>,<z>` taps the ground (the terrain's collider, layer 12)
+// another object with a collider (`name#n` the n-th of that name), `tap <x>,<z>` taps the ground (the terrain's collider, layer 12)
 // at that point. The finger goes down and up at the point's place on the screen, so the game's own
 // gestures (FingerSingleTap) see it and hand it to UIRoleInput; the gesture kit's raycaster finds
 // what was put under that point, as a ray through it would.
@@ -39,9 +39,12 @@ public static partial class PlayerMain
 		else
 		{
 			List<string> names = new List<string>();
+			int nth, hash = arg.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(arg.Substring(hash + 1), out nth)) arg = arg.Substring(0, hash);
+			else nth = 1;
 			foreach (Collider c in WorldColliders())
 			{
-				if (c.gameObject.name == arg)
+				if (c.gameObject.name == arg && --nth == 0)
 				{
 					target = c;
 					point = c.transform.position;

@@ -1,0 +1,186 @@
+using System;
+using Xunit;
+
+// Two players on one stand-in that behaves as a merged server (its guilds keep their server's
+// prefix until renamed): Alice (account player1) and Bob (player2), each in the main city.
+public sealed class GuildPlayers : IDisposable
+{
+	public readonly Programs Alice = new Programs();
+	public readonly Programs Bob;
+
+	public GuildPlayers()
+	{
+		Alice.StartServer("--merged", "--guild-war-phase", "25");
+		Bob = new Programs(Alice, "player2");
+		Alice.ToMainScreen("Alice");
+		Bob.ToMainScreen("Bob");
+	}
+
+	public void Dispose()
+	{
+		foreach (Programs p in new[] { Alice, Bob })
+		{
+			try
+			{
+				p.Send("quit");
+				p.FinishPlayer();
+			}
+			catch (Exception)
+			{
+			}
+		}
+		Alice.Dispose();
+	}
+}
+
+// The guild, its war and teams between two Players on one stand-in. The guild carries from test to
+// test, so they run in a fixed order (Step, StepOrder of SocialTests.cs).
+[TestCaseOrderer("StepOrder", "GameTests")]
+public class GuildTests : IClassFixture<GuildPlayers>
+{
+	readonly Programs alice, bob;
+
+	public GuildTests(GuildPlayers players)
+	{
+		alice = players.Alice;
+		bob = players.Bob;
+	}
+
+	// Sends the commands, then `screen`, and returns what the Player printed up to text; the rest
+	// of that screen is read past (an unknown command's usage line ends it).
+	static string Screen(Programs p, string text, params string[] commands)
+	{
+		p.Send(commands);
+		p.Send("wait 0.2", "screen", "?");
+		string shown = p.Next(text, 30).Replace("\r", "");
+		Assert.True(shown.Contains(text), "no \"" + text + "\" in:\n" + shown);
+		p.Next("commands: screen |", 30);
+		return shown;
+	}
+
+	// A GM line in the chat sets the role's level (the social side's command); the chat strip is
+	// slid out first when a screen opened before has put it away.
+	static void SetLevel(Programs p, int level)
+	{
+		string shown = Screen(p, "[None_3301_-1_-1]");
+		if (!shown.Substring(shown.LastIndexOf("window MainBase/UIMain")).Contains("[None_1010_-1_-1]"))
+		{
+			p.Send("click None_1016_1057_-1");
+		}
+		p.Send("click None_1010_-1_-1", "wait 1", "type @level " + level, "click send", "wait 1");
+		Screen(p, "window MainBase/UIMain", "click None_3222_-1_-1", "wait 0.5");
+	}
+
+	[Fact, Step(1)]
+	public void AGuildIsCreatedAndItsServerPrefixRenamedAway()
+	{
+		// Bob, at level 1, is refused a guild by the server
+		Screen(bob, "button: guild_create", "click None_1049_-1_-1", "click 公会", "wait 1");
+		Screen(bob, "label: Guild_Error_2", "click guild_create", "wait 1", "type Beta", "click chuangjian", "wait 0.5");
+		bob.Send("click None_3223_-1_-1", "wait 0.5", "click None_3222_-1_-1", "wait 0.5");
+
+		// Alice at level 18: an empty name is the client's refusal
+		SetLevel(alice, 18);
+		Screen(alice, "window UIBase/UIGuildCreate", "click None_1049_-1_-1", "click 公会", "wait 1");
+		Screen(alice, "label: error -10056", "click guild_create", "wait 1", "click chuangjian", "wait 0.3");
+		// the guild is made for 5000 gold; its name carries the merged server's prefix, so its
+		// president is asked to rename it first, where an empty name is refused too
+		Screen(alice, "label: Guild_Create_Succed S1.Alpha", "type Alpha", "click chuangjian", "wait 0.5");
+		Screen(alice, "label: change_guild_name_tips S1.Alpha", "wait 0.5");
+		Screen(alice, "button: Alice / Guild_Job_0 / 18 / 0 / Guild_Manage_OnLine");
+		Screen(alice, "label: error -10056", "click change_sure", "wait 0.3");
+		Screen(alice, "label: guild_reName_ok", "type Alphas", "click change_sure", "wait 0.5");
+		string renamed = Screen(alice, "label: Guild_Manage_Castle_Level");
+		Assert.Contains("label: Alphas\n", renamed);
+		Assert.DoesNotContain("window TipsBase/UIGuildReName", renamed);
+		alice.Send("click wodeLianmeng", "wait 0.5");
+		Screen(alice, "label: 5000\n");
+	}
+
+	[Fact, Step(2)]
+	public void AnApplicantIsAcceptedGivenAJobKickedAndInvitedBackByMail()
+	{
+		// Bob finds the guild in the world list and applies
+		Screen(bob, "button: 1 / Alphas / 1 / 1/10 / Alice  [", "click None_1049_-1_-1", "click 公会", "wait 1");
+		Screen(bob, "label: Guild_Request_Succed", "click None_3169_3170_-1", "wait 0.5");
+		// Alice accepts him from her requests
+		Screen(alice, "button: Bob / Guild_Job_5 / 1 / 100  [", "click None_1049_-1_-1", "click 公会", "wait 1", "click guideTable2", "wait 0.5");
+		Screen(alice, "label: 2/10", "click None_7033_-1_-1", "wait 1", "click guideTable1", "wait 0.5");
+		string joined = Screen(bob, "label: Guild_Manage_Castle_Level", "click None_1049_-1_-1", "click 公会", "wait 1");
+		Assert.Contains("window UIBase/UIGuildManage", joined);
+		Assert.Contains("label: Alphas\n", joined);
+
+		// Bob gives 6 thousand gold; Alice makes him vice president, then kicks him out
+		Screen(bob, "label: Guild_Present_Format 6", "click Guild_Manage_Present", "wait 1", "click 10", "type 6", "click Guild_Manage_Present", "wait 1");
+		bob.Send("click None_3223_-1_-1", "wait 0.5", "click wodeLianmeng", "wait 0.5");
+		Screen(alice, "button: Guild_Job_1  [check] (unchecked)", "click Bob", "wait 0.5", "click Guild_Op_Set_Job", "wait 0.5");
+		Screen(alice, "button: Bob / Guild_Job_1 / 1 / 6 / Guild_Manage_OnLine", "click Guild_Job_1", "click sure", "wait 1");
+		Screen(alice, "label: Guild_Confirm_KickOut_Guild Bob", "click Bob", "wait 0.5", "click Guild_Op_Kick", "wait 0.5");
+		string kicked = Screen(alice, "label: 1/10", "click 确定", "wait 1");
+		Assert.DoesNotContain("button: Bob / ", kicked.Substring(kicked.LastIndexOf("window UIBase/UIGuildManage")));
+		string alone = Screen(bob, "window MainBase/UIMain", "wait 0.5");
+		Assert.DoesNotContain("window UIBase/UIGuildManage", alone);
+
+		// at level 18 Bob has too little gold left for a guild of his own
+		SetLevel(bob, 18);
+		Screen(bob, "label: Guild_Error_3", "click None_1049_-1_-1", "click 公会", "wait 1", "click guild_create", "wait 1", "type Beta", "click chuangjian", "wait 0.5");
+		bob.Send("click None_3223_-1_-1", "wait 0.5", "click None_3222_-1_-1", "wait 0.5");
+
+		// Alice invites him from his card; the invitation comes by mail, and accepting it joins him
+		alice.Send("click wodeLianmeng", "wait 0.5");
+		Screen(alice, "button: RoleDetailText5", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText1", "wait 1", "click Bob", "wait 1");
+		alice.Send("click RoleDetailText5", "wait 0.5", "click None_3056_-1_-1", "wait 0.5");
+		Screen(bob, "label: guild_invite_text Alice Alphas", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText2", "wait 1", "click guild_invite_title", "wait 0.5");
+		Screen(bob, "label: Guild_join_Succed Alphas", "click mail_jieshou", "wait 0.5");
+		bob.Send("click None_3056_-1_-1", "wait 0.5");
+		Screen(alice, "button: Bob / Guild_Job_5 / 18 / 6 / Guild_Manage_OnLine", "click None_1049_-1_-1", "click 公会", "wait 1");
+		alice.Send("click wodeLianmeng", "wait 0.5");
+	}
+
+	[Fact, Step(3)]
+	public void DonationsGoToTheGuildWhoseBuildingsTasksSkillsAndAltarTheyPayFor()
+	{
+		// Alice gives thousands of gold: none is the client's refusal, 3 and 1 go to the guild's
+		// money and her fortune, each a line of the log
+		Screen(alice, "window UIBase/UIGuildPresent", "click None_1049_-1_-1", "click 公会", "wait 1", "click Guild_Manage_Present", "wait 1");
+		Screen(alice, "label: Guild_Error_35", "click 10", "type 0", "click Guild_Manage_Present", "wait 0.3");
+		Screen(alice, "label: Guild_Present_Format 3", "click 0", "type 3", "click Guild_Manage_Present", "wait 1");
+		string given = Screen(alice, "label: Guild_Present_Format 1", "click 3", "type 1", "click Guild_Manage_Present", "wait 1");
+		Assert.Contains("Guild_Manage_Money / 10 / Guild_Present_My_Fortue / 4 / Guild_Present_Times / 2/5", given);
+		Screen(alice, "label: 1000\n");
+
+		// the guild's scene: the camp lists the guild's tasks; the first, a donation, is done and
+		// pays out once, the second is not done yet
+		alice.Send("click None_3223_-1_-1", "wait 0.5", "click lianmengjianzhu");
+		Assert.Contains("CreateUI:UIGuildMain", alice.Next("CreateUI:UIGuildMain", 30));
+		string camp = Screen(alice, "label: guild_task_2", "wait 1", "tap Alliance_GuildCamp001", "wait 1");
+		Assert.Contains("label: guild_task_1\n  label: 1/1\n", camp);
+		Screen(alice, "label: 3/5\n");
+		Screen(alice, "label: Guild_Error_8", "click Guild_Task_Get#2", "wait 0.3");
+		Screen(alice, "label: Guild_Task_Got", "click Guild_Task_Get", "wait 1");
+
+		// the palace's skills cost fortune (4 and the task's 1): two are learnt, the third step is
+		// refused
+		Screen(alice, "button: guild_skill_1 / (1/3)", "click Guild_Build_Palace", "wait 0.3", "click upLevel", "wait 1");
+		Screen(alice, "label: Guild_Skill_Current_Level 1", "click guild_skill_2 / (0/3)", "wait 0.3", "click upLevel", "wait 1");
+		Screen(alice, "button: guild_skill_2 / (1/3)");
+		Screen(alice, "label: Guild_Error_7", "click upLevel", "wait 0.3");
+
+		// a prayer at the altar gives a buff and a line of its log; praying again while it lasts
+		// is the client's refusal
+		string prayed = Screen(alice, "label: Guild_Alter_Pary_Format guild_buff_11", "click Guild_Build_Altar", "wait 0.3", "click qiDao", "wait 1");
+		Assert.Contains("label: [Alice]", prayed);
+		Screen(alice, "label: Guild_Error_36", "click qiDao", "wait 0.3");
+
+		// the camp's title opens its upgrade: the guild's 12 pays the 8 it costs; the next level's
+		// 16 is more than the 4 left
+		alice.Send("click None_3222_-1_-1", "wait 0.5");
+		Screen(alice, "label: 12/8", "tap 14309#2", "wait 1");
+		Screen(alice, "label: Guild_Build_CampGuild_Build_Name_Format 2", "click upLevel", "wait 1", "tap 14309#2", "wait 1");
+		Screen(alice, "label: 4/16");
+		Screen(alice, "label: Guild_Error_6", "click upLevel", "wait 0.3");
+		alice.Send("click None_3222_-1_-1", "wait 0.5", "click back");
+		Assert.Contains("CreateUI:UIMain", alice.Next("CreateUI:UIMain", 30));
+		alice.Send("wait 1");
+	}
+}
