@@ -1,7 +1,7 @@
 // Stand-in for the game server's modes: purgatory road, hunt-devil cards, world boss, hero-soul
 // raid, tournament, hero-soul stage, tower and arena. Each mode answers from its own file
 // (GateModes<Mode>.cs) and keeps its state in the role; this file holds what they share: the
-// modes' schedule (Function.csv open_type Day, open_info and progress_time, on the machine's
+// modes' schedule (Function.csv open_type Day, open_info and progress_time, on the stand-in's
 // clock), the role's stage progress and the start of a mode's battle, which the battle side
 // (GateFight.cs) then fights.
 using System;
@@ -20,6 +20,7 @@ partial class GateSession
 		RegisterPurgatory();
 		RegisterHuntdevil();
 		RegisterHunter();
+		RegisterPata();
 	}
 
 	// a mode's opening times today, as the client's battle hub reads its Function.csv row: a Day
@@ -49,17 +50,17 @@ partial class GateSession
 		return times;
 	}
 
-	// whether a mode is open now, on the machine's clock
+	// whether a mode is open now, on the stand-in's clock (--clock)
 	static bool ModeOpen(int funcId)
 	{
-		double now = DateTime.Now.TimeOfDay.TotalSeconds;
+		double now = Now().TimeOfDay.TotalSeconds;
 		return ModeTimes(funcId).Exists(t => now >= t[0] && now < t[1]);
 	}
 
 	// seconds until the mode opens, or, while it is open, until it shuts
 	static uint ModeSecondsToChange(int funcId)
 	{
-		double now = DateTime.Now.TimeOfDay.TotalSeconds;
+		double now = Now().TimeOfDay.TotalSeconds;
 		double next = double.MaxValue;
 		foreach (double[] t in ModeTimes(funcId))
 		{
@@ -118,7 +119,42 @@ partial class GateSession
 			case "Hunter":
 				HunterWon(b);
 				break;
+			case "Pata":
+				PataWon(b, msg);
+				break;
 		}
+	}
+
+	// an ItemEffect.csv reward as the battle side pays it (gold, exp, items), and its diamonds
+	FightReward ModeReward(uint effectId, out int diamond)
+	{
+		Dictionary<string, string> row = Tables.Row("ItemEffect", effectId);
+		FightReward r = new FightReward();
+		float[] gold = FightNumbers(row, "gold"), exp = FightNumbers(row, "exp"), dia = FightNumbers(row, "diamond");
+		r.gold = gold.Length > 0 ? (int)gold[gold.Length - 1] : 0;
+		r.exp = exp.Length > 0 ? (int)exp[exp.Length - 1] : 0;
+		diamond = dia.Length > 0 ? (int)dia[dia.Length - 1] : 0;
+		string items = Tables.Cell(row, "items");
+		if (items.StartsWith("["))
+		{
+			foreach (LitJson.JsonData item in LitJson.JsonMapper.ToObject(items))
+			{
+				r.items.Add(new KeyValuePair<uint, int>((uint)(int)item["id"], (int)item["num"]));
+			}
+		}
+		return r;
+	}
+
+	// pays an ItemEffect.csv reward to the role
+	void ModePay(uint effectId)
+	{
+		int diamond;
+		FightReward r = ModeReward(effectId, out diamond);
+		lock (StandInState.Lock)
+		{
+			role.diamond += diamond;
+		}
+		FightGive(r);
 	}
 
 	// how many times the role has won a stage
