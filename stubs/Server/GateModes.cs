@@ -21,6 +21,7 @@ partial class GateSession
 		RegisterHuntdevil();
 		RegisterHunter();
 		RegisterPata();
+		RegisterArena();
 	}
 
 	// a mode's opening times today, as the client's battle hub reads its Function.csv row: a Day
@@ -121,6 +122,9 @@ partial class GateSession
 				break;
 			case "Pata":
 				PataWon(b, msg);
+				break;
+			case "Qualifying":
+				ArenaWon(msg);
 				break;
 		}
 	}

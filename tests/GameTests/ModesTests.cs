@@ -46,9 +46,14 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 	// runs the commands and prints the screen; what the Player printed meanwhile
 	string Screen(params string[] commands)
 	{
-		programs.Send(commands);
-		programs.Send("screen", "end");
-		return programs.Next(End, 60).Replace("\r", "");
+		return Shown(programs, commands);
+	}
+
+	static string Shown(Programs p, params string[] commands)
+	{
+		p.Send(commands);
+		p.Send("screen", "end");
+		return p.Next(End, 60).Replace("\r", "");
 	}
 
 	// fights the battle the role is in with the first skill button until the result screen opens
@@ -278,5 +283,64 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		Assert.DoesNotContain("CreateUI:UIBattle", refused);
 		programs.Send("click None_3222_-1_-1");
 		programs.Next("DestoryUI-Start:UIPata", 30);
+	}
+
+	[Fact]
+	public void TheArenaListsTheRolesAboveAndAWinTakesTheOpponentsPlaceWhileTriesLast()
+	{
+		// two more users: the rival only enters the world; the climber fights in the arena, where
+		// the roles take places in the order the server met them (Moder, Rival, Climber)
+		Programs rival = new Programs(programs, "rival");
+		rival.ToMainScreen("Rival");
+		rival.Send("quit");
+		rival.FinishPlayer();
+		Programs climber = new Programs(programs, "climb");
+		climber.ToMainScreen("Climber");
+		climber.Send("wait 2", "click 净界祈福");
+		climber.Next("CreateUI:UIQualifying", 30);
+		string arena = Shown(climber, "wait 2");
+		Assert.Contains("label: QualifyingText12 3\n  label: PracticeNum : 2/2\n", arena);
+		Assert.Contains("button: Moder  [None_3059_-1_-1]\n  button: QualifyingText12 1  [", arena);
+		Assert.Contains("button: Rival  [None_3059_-1_-1]\n  button: QualifyingText12 2  [", arena);
+
+		// the rival: beaten, it gives its place and the win's credit
+		climber.Send("click challengerObj#2", "wait 1");
+		climber.Next("CreateUI:UIQualifyingPrepare", 30);
+		climber.Send("click tiaozhan");
+		climber.Next("CreateUI:UIBattle\n", 60);
+		Assert.Contains("label: 10\n  button: go_back_city  [", Battle(climber));
+		climber.Send("click go_back_city");
+		climber.Next("CreateUI:UIQualifying", 60);
+		arena = Shown(climber, "wait 2");
+		Assert.Contains("label: QualifyingText12 2\n  label: PracticeNum : 1/2\n", arena);
+		Assert.Matches(@"label: QualifyingText17 \d\d:\d\d Climber Rival 2\n", arena);
+		Assert.Contains("button: 10  [None_1053_-1_-1]", arena);
+		Assert.DoesNotContain("button: Rival  [None_3059_-1_-1]", arena);
+
+		// the climber's own log, and the ranks' tips
+		Assert.Matches(@"window TipsBase/UIQualifyingLog \(blocks the layers behind\)\n  label: QualifyingText5 \d\d:\d\d Rival 2\n", Shown(climber, "click draggable collider", "wait 1"));
+		string tips = Shown(climber, "click UIQualifyingLog", "wait 0.5", "click QualifyingText2", "wait 1", "click RankMessage", "wait 1");
+		Assert.Contains("window TipsBase/UIQualifyingRankTips (blocks the layers behind)\n  label: QualifyingRankTips_title\n  label: QualifyingRankTips_wangzhe\n", tips);
+
+		// Moder, the first place: beaten too; the charts have the climber first
+		climber.Send("click UIQualifyingRankTips", "wait 0.5", "click QualifyingText0", "wait 2", "click challengerObj", "wait 1");
+		climber.Next("CreateUI:UIQualifyingPrepare", 30);
+		climber.Send("click tiaozhan");
+		climber.Next("CreateUI:UIBattle\n", 60);
+		Battle(climber);
+		climber.Send("click go_back_city");
+		climber.Next("CreateUI:UIQualifying", 60);
+		arena = Shown(climber, "wait 2");
+		Assert.Contains("label: QualifyingText12 1\n  label: PracticeNum : 0/2\n", arena);
+		Assert.Contains("button: 20  [None_1053_-1_-1]", arena);
+		Assert.Matches(@"button: Climber / \w+ / \d+ / \d+  \[None_10053_10042_-1\]\n  button: Moder / ", Shown(climber, "click QualifyingText1", "wait 2"));
+
+		// no try left: the code's message, nothing sent
+		int sent = Regex.Matches(programs.ServerLog(), "<- 10111 ").Count;
+		string refused = Shown(climber, "click QualifyingText0", "wait 2", "click challengerObj", "wait 1", "click tiaozhan", "wait 1");
+		Assert.Contains("label: QualifyingCountError", refused);
+		Assert.Equal(sent, Regex.Matches(programs.ServerLog(), "<- 10111 ").Count);
+		climber.Send("quit");
+		climber.FinishPlayer();
 	}
 }
