@@ -114,9 +114,12 @@ public class WorldTests : IClassFixture<WorldServer>
 		Assert.Contains("151", city);
 		Assert.DoesNotContain("2000", city);
 
-		// another player entering the city comes into sight
+		// another player coming into the city comes into sight: a new role comes from its opening, a
+		// scene transfer, which the stand-in tells the others of on the role's first move there
 		Programs other = new Programs(server.First, "watcher");
 		other.ToMainScreen("Watcher");
+		other.Send("wait 1", "tap 25,25");
+		Sync(other);
 		p.Send("wait 2");
 		Assert.True(Array.FindAll(Tappable(p), n => n.Length == 5).Length >= 2);
 		other.Send("quit");
