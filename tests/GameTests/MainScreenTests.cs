@@ -238,15 +238,11 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 	public void EnteringTheCityWithTheSignInPendingChainsIntoTheSignInScreen()
 	{
 		Programs player = new Programs(run.Programs, "notice");
-		player.ToMainScreen("Noticed");
-		// the stand-in pushes the day's sign-in once the role is in the city; the next entry into
-		// the city (here after changing role) goes on from the notice's step to the sign-in screen
-		Screen(player, "wait 2", "click None_1049_-1_-1", "wait 0.5", "click 设置", "wait 1", "click system3", "wait 3");
-		player.Send("click landing_login");
-		player.Next("CreateUI:UISelectedRole", 60);
-		player.Send("wait 2", "click landing_login");
-		string entered = player.Next("CreateUI:UIMain", 90) + Screen(player, "wait 2");
-		Assert.Contains("window UIBase/UISignin", entered);
+		// the stand-in pushes the day's sign-in once the role is in the world, here in its opening;
+		// its first entry into the city goes on from the notice's step to the sign-in screen (which
+		// the walk to the main screen closes)
+		string entered = player.ToMainScreen("Noticed");
+		Assert.Contains("CreateUI:UISignin", entered.Substring(entered.IndexOf("CreateUI:UIMain")));
 		player.Send("quit");
 		player.FinishPlayer();
 	}
