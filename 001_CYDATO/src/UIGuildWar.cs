@@ -33,7 +33,7 @@ public class UIGuildWar: UISingleton<UIGuildWar>
 		
 		FUITool.AddEvent( WindowParent, FEventType.OnUpdate, new FEventHandle( _OnUpdate ) );
 		
-		FUIButton mBtnAlloc = new FUIButton( WindowParent, 3085, LSingleton<MCsv>.Instance.Str("gw_31") );
+		FUIButton mBtnAlloc = new FUIButton( WindowParent, 3085, LSingleton<MCsv>.Instance.Str("gw_31"), 11102315 );
 		mBtnAlloc.BackSprite.LocalScal = new Vector3( mBtnAlloc.Label.LocalScal.x, 1, 1 );
 		mBtnAlloc.BackSprite.LocalPosition = new Vector3( 0, -14, 0 );
 		mBtnAlloc.SetVector2Pos( -363, +30 );
@@ -52,14 +52,14 @@ public class UIGuildWar: UISingleton<UIGuildWar>
 		FUI.Label( WindowParent, LSingleton<MCsv>.Instance.Str("gw_4") + " :", 10101815, Pivot.BottomLeft, new FVector2( -463, -113 ) );
 		mLbGuildRank = FUI.Label( WindowParent, "", 10102315, Pivot.BottomLeft, new FVector2( -363, -113 ) );
 		
-		mBtnEnterBattle = new FUIButton( WindowParent, 3072, LSingleton<MCsv>.Instance.Str("gw_29") );
+		mBtnEnterBattle = new FUIButton( WindowParent, 3072, LSingleton<MCsv>.Instance.Str("gw_29"), 11102315 );
 		mBtnEnterBattle.SetVector2Pos( -365, -240 );
 		// Entry and the best button start disabled; OnRefresh enables them from the current war
 		// state.
 		mBtnEnterBattle.Enable = false;
 		mBtnEnterBattle.AddEvent( FEventType.OnClick, new FEventHandle( _OnEnterBattle ) );
 		
-		mBtnContinue = new FUIButton( WindowParent, 3072, LSingleton<MCsv>.Instance.Str("battle_continue") );
+		mBtnContinue = new FUIButton( WindowParent, 3072, LSingleton<MCsv>.Instance.Str("battle_continue"), 11102315 );
 		mBtnContinue.SetVector2Pos( -365, -240 );
 		mBtnContinue.AddEvent( FEventType.OnClick, new FEventHandle( _OnClose ) );
 		mBtnContinue.Active = false;
@@ -73,7 +73,7 @@ public class UIGuildWar: UISingleton<UIGuildWar>
 			mBtnAlloc.Active = false;
 		}
 		
-		mBtnBest = new FUIButton( WindowParent, 3072, LSingleton<MCsv>.Instance.Str("gw_21") );
+		mBtnBest = new FUIButton( WindowParent, 3072, LSingleton<MCsv>.Instance.Str("gw_21"), 11102315 );
 		mBtnBest.SetVector2Pos( -365, -174 );
 		mBtnBest.AddEvent( FEventType.OnClick, new FEventHandle( _OnBest ) );
 		mBtnBest.Enable = false;
@@ -94,7 +94,7 @@ public class UIGuildWar: UISingleton<UIGuildWar>
 			PAGE p = ENS[i];
 			mPages[i] = new UIGuildWar_rank( p, WindowParent, 690 );
 			UIGuildWar_rank page = mPages[i];
-			page.BtnTab = new FUIButton( WindowParent, 6027, TabNames[i] );
+			page.BtnTab = new FUIButton( WindowParent, 6027, TabNames[i], 11102315 );
 			page.BtnTab.LocalScal = new Vector3( 144, 53, 1 );
 			// Tabs are 144 wide and laid side by side from x = -91: -91, 53, 197.
 			page.BtnTab.SetVector2Pos( -91+i*144, 283 );

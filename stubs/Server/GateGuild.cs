@@ -105,6 +105,7 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_GUILD_OPERATOR] = body => GuildOp(Parse<Guild_Operator_req>(body));
 		handlers[SMsgDefine.MSG_GUILD_MEM_OPERATOR] = body => GuildMemOp(Parse<Guild_Mem_Operator_req>(body));
 		handlers[SMsgDefine.MSG_ACCEPT_GUILD_INVITE_MAIL] = body => AcceptGuildInvite(Parse<MailOpenReq>(body).t);
+		handlers[SMsgDefine.MSG_CHAT_GUILD] = body => GuildChat(Parse<WorldMsg>(body).txt);
 		onEnterWorld.Add(GuildOnEnterWorld);
 		RegisterGuildBuild();
 		RegisterGuildWar();
@@ -127,6 +128,26 @@ partial class GateSession
 		else
 		{
 			SendGuildRole();
+		}
+	}
+
+	// a line of the guild channel, to every member in the world (the sender too)
+	void GuildChat(string txt)
+	{
+		StandInGuild g = role == null ? null : Guilds.Find(role.guildId);
+		if (g == null || string.IsNullOrEmpty(txt))
+		{
+			GuildError(GE_NO_GUILD);
+			return;
+		}
+		WorldMsg msg = new WorldMsg();
+		msg.id = (uint)role.id;
+		msg.nick = role.nick;
+		msg.t = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		msg.txt = txt;
+		foreach (GateSession s in GuildOnline(g))
+		{
+			s.Send(SMsgDefine.RSP_CHAT_GUILD, msg);
 		}
 	}
 

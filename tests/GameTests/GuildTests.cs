@@ -10,7 +10,7 @@ public sealed class GuildPlayers : IDisposable
 
 	public GuildPlayers()
 	{
-		Alice.StartServer("--merged", "--guild-war-phase", "25");
+		Alice.StartServer("--merged", "--guild-war-phase", "40");
 		Bob = new Programs(Alice, "player2");
 		Alice.ToMainScreen("Alice");
 		Bob.ToMainScreen("Bob");
@@ -181,6 +181,61 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		Screen(alice, "label: Guild_Error_6", "click upLevel", "wait 0.3");
 		alice.Send("click None_3222_-1_-1", "wait 0.5", "click back");
 		Assert.Contains("CreateUI:UIMain", alice.Next("CreateUI:UIMain", 30));
-		alice.Send("wait 1");
+		// back in the city the guild's screen opens again (and the day's sign-in, the first time)
+		string city = Screen(alice, "window MainBase/UIMain", "wait 1");
+		if (city.Contains("window UIBase/UISignin"))
+		{
+			alice.Send("click None_3222_-1_-1", "wait 0.5");
+		}
+		Screen(alice, "window MainBase/UIMain", "click wodeLianmeng", "wait 0.5");
+	}
+
+	// Takes screens until one shows text (the guild war's phases pass on the stand-in's clock),
+	// for at most the given seconds.
+	static string ScreenUntil(Programs p, string text, int seconds)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (true)
+		{
+			p.Send("wait 0.2", "screen", "?");
+			string shown = p.Next("commands: screen |", 30).Replace("\r", "");
+			if (shown.Contains(text) || DateTime.Now > end)
+			{
+				Assert.True(shown.Contains(text), "no \"" + text + "\" in:\n" + shown);
+				return shown;
+			}
+			p.Send("wait 2");
+		}
+	}
+
+	[Fact, Step(4)]
+	public void TheGuildWarShowsItsRoundsRankingsAndBestGuildAndAGuildTeamIsMade()
+	{
+		// the war's panel from the battle entry: the round, the role's and the guild's standing
+		Screen(alice, "button: gw_4  [", "click None_3301_-1_-1", "wait 1", "click None_3333_-1_-1", "wait 1");
+		string info = Screen(alice, "label: gw_4 :\n  label: 1\n");
+		Assert.Matches("label: gw_1 \\d+\n", info);
+		// the rankings: the guilds, all roles, the guild's own members
+		Screen(alice, "label: Alphas\n  label: 0\n  label: 0\n  label: 0\n");
+		string all = Screen(alice, "label: Bob\n", "click gw_3", "wait 1");
+		Assert.Contains("label: Alice\n  label: 0\n  label: 0\n  label: 1800\n", all);
+		Screen(alice, "label: Bob\n  label: 0\n  label: 0\n  label: 1800\n", "click gw_6", "wait 1");
+
+		// once a round is over, the best guild: its president and members
+		ScreenUntil(alice, "button: gw_21  [None_3072_-1_-1]\n", 130);
+		string best = Screen(alice, "label: gw_38 num_2", "click gw_21", "wait 1");
+		Assert.Contains("window UIBase/UIGuildWar_best", best);
+		Assert.Contains("label: Alphas\n", best);
+		Assert.Contains("button: Alice  [None_3229_-1_-1]\n  label: Guild_Job_0", best);
+		Assert.Contains("button: Bob  [None_3229_-1_-1]\n", best);
+		alice.Send("click None_3222_-1_-1", "wait 0.5");
+
+		// while the next round forms its teams, Alice makes the guild's
+		ScreenUntil(alice, "button: gw_29  [None_3072_-1_-1]\n", 130);
+		Screen(alice, "label: gw_0\n", "click gw_29", "wait 1");
+		string made = Screen(alice, "label: gw_0 Alice", "click chuangjianDuiwu", "wait 1");
+		Assert.Contains("label: team_create_ok", made);
+		// it can't fight before the round's war begins: the client's message
+		Screen(alice, "label: gw_39", "click kaishiZhandou", "wait 0.3");
 	}
 }
