@@ -87,7 +87,7 @@ namespace SoulProtocol
 		[ProtoMember(3)]
 		public int leaderForce;
 		[ProtoMember(4)]
-		public int teamId;
+		public uint teamId;
 	}
 
 	[ProtoContract]
@@ -129,7 +129,7 @@ namespace SoulProtocol
 	public class POnTeamWaitTime
 	{
 		[ProtoMember(1)]
-		public int endTime;
+		public uint endTime;
 	}
 
 	[ProtoContract]

@@ -53,7 +53,7 @@ public class CMakeTeam : LSingleton<CMakeTeam>
             LSingleton<CGateServer>.Instance.Request(null, SMsgDefine.MSG_GW_CREATETEAM, 0);
             return;
         }
-        if (LSingleton<MScene>.Instance.SceneType == ESceneType.Init || LSingleton<MScene>.Instance.SceneType == ESceneType.World)
+        if (LSingleton<MScene>.Instance.SceneType == ESceneType.Init || LSingleton<MScene>.Instance.SceneType == ESceneType.World || LSingleton<MScene>.Instance.SceneType == ESceneType.City)
         {
             CYDATO.UISingleton<UIBattleEnter>.Instance.mEnterFrom = UIBattleEnter.EnterFrom.MakeTeam;
             CYDATO.UISingleton<UIBattleEnter>.Instance.CreateUI();

@@ -168,8 +168,8 @@ public class MMakeTeam : LSingleton<MMakeTeam>
         if (GetMainTeamId() != 0)
             return false;
 
-        // Teams can only be joined from the main, world or purgatory scenes.
-        if (LSingleton<MScene>.Instance.SceneType != ESceneType.Main && LSingleton<MScene>.Instance.SceneType != ESceneType.World && LSingleton<MScene>.Instance.SceneType != ESceneType.Purgatory)
+        // Teams can only be joined from the main city, world or purgatory scenes.
+        if (LSingleton<MScene>.Instance.SceneType != ESceneType.Main && LSingleton<MScene>.Instance.SceneType != ESceneType.City && LSingleton<MScene>.Instance.SceneType != ESceneType.World && LSingleton<MScene>.Instance.SceneType != ESceneType.Purgatory)
             return false;
 
         // Types other than Huntdevil and Purgatory pass after the two checks above.

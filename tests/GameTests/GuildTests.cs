@@ -238,4 +238,39 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		// it can't fight before the round's war begins: the client's message
 		Screen(alice, "label: gw_39", "click kaishiZhandou", "wait 0.3");
 	}
+
+	[Fact, Step(5)]
+	public void ATeamFormsByInvitationAndItsLeaderStartsIt()
+	{
+		// from the main screen the team list offers the team modes to make a team in
+		Screen(bob, "label: helper_lianyu\n  button: chuangjianDuiwu", "click None_1049_-1_-1", "click 组队", "wait 1");
+		string modes = Screen(bob, "label: 竞技团队", "click chuangjianDuiwu", "wait 1");
+		Assert.Contains("window UIBase/UIBattleEnter", modes);
+		Assert.Contains("label: 晶火之路", modes);
+		bob.Send("click None_3222_-1_-1", "wait 0.5");
+
+		// Alice invites Bob from the roles nearby; he takes the invitation and both list the team
+		Screen(alice, "button: Bob / 1800  [Bob]", "click team_nearby_player", "wait 1");
+		Screen(alice, "label: team_invite_send", "click None_3169_-1_-1", "wait 0.3");
+		Screen(bob, "label: team_ivite_member Alice 1800 gw_0", "wait 0.3");
+		string joined = Screen(bob, "button: Bob  [1]", "click None_3169_-1_-1", "wait 1");
+		Assert.Contains("label: team_join_ok", joined);
+		Assert.Contains("button: Alice  [0]", joined);
+		Screen(alice, "button: Bob  [1]", "click team_main_team", "wait 1");
+		// Bob closing the team's screen is asked first, and going back keeps him in it
+		Screen(bob, "label: team_close_ui", "click None_3222_-1_-1", "wait 0.5");
+		Screen(bob, "button: Alice  [0]", "click 返回", "wait 0.5");
+
+		// when the round's war begins the leader starts: both count down, then the fight starts
+		// for both (its notice flashes for a frame; the countdown is gone)
+		ScreenUntil(alice, "label: gw_27 :", 130);
+		Screen(alice, "label: team_fight_wait", "click kaishiZhandou", "wait 0.5");
+		Screen(bob, "label: team_fight_wait", "wait 0.1");
+		alice.Send("wait 4");
+		bob.Send("wait 3");
+		Assert.DoesNotContain("label: team_fight_wait", Screen(alice, "window UIBase/UIMakeTeam"));
+		Assert.DoesNotContain("label: team_fight_wait", Screen(bob, "window UIBase/UIMakeTeam"));
+		// the stand-in sent both the start (POnTeamStart, 52028)
+		Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(alice.ServerLog(), "-> 52028 ").Count);
+	}
 }
