@@ -30,6 +30,8 @@ namespace SoulProtocol
 		public List<SoulStageReq> ons = new List<SoulStageReq>();
 		[ProtoMember(5)]
 		public List<SoulStage> stages = new List<SoulStage>();
+		[ProtoMember(6)]
+		public List<SoulStageReq> souls = new List<SoulStageReq>();
 	}
 
 	[ProtoContract]

@@ -123,6 +123,16 @@ public class CHerosoulStage : LSingleton<CHerosoulStage>
         {
             model.mSoulStageOn[on.pos] = on.id;
         }
+        // The souls' hit points in the trial (package pos -> hp; 0 = dead); a soul not listed
+        // keeps curhp -1 and is left out of the trial.
+        foreach (SoulStageReq hp in msg.souls)
+        {
+            Soul soul;
+            if (LSingleton<MHerosoul>.Instance.mSoulPackage.TryGetValue((int)hp.id, out soul))
+            {
+                soul.curhp = (int)hp.pos;
+            }
+        }
 
         UIHerosoulStage.Instance.mJustReq = true;
         UIHerosoulStage.Instance.ChooseRefresh(model.mCurIndex);

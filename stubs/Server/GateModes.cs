@@ -22,6 +22,17 @@ partial class GateSession
 		RegisterHunter();
 		RegisterPata();
 		RegisterArena();
+		RegisterSoulStage();
+		// the actors of the arena's and the hero-soul battles are the modes' own; the battle side's
+		// spawn (registered before the modes) serves every other scene
+		Action<byte[]> spawn = handlers[SMsgDefine.MSG_REQ_SPAWN_MONSTER];
+		handlers[SMsgDefine.MSG_REQ_SPAWN_MONSTER] = body =>
+		{
+			if (!ModeSpawn())
+			{
+				spawn(body);
+			}
+		};
 	}
 
 	// a mode's opening times today, as the client's battle hub reads its Function.csv row: a Day
@@ -126,6 +137,9 @@ partial class GateSession
 			case "Qualifying":
 				ArenaWon(msg);
 				break;
+			case "HeroSoulStage":
+				SoulStageWon(b, msg);
+				break;
 		}
 	}
 
@@ -159,6 +173,29 @@ partial class GateSession
 			role.diamond += diamond;
 		}
 		FightGive(r);
+	}
+
+	// the actors of a mode's scene that are not a zone's monsters; false for any other scene
+	bool ModeSpawn()
+	{
+		if (role == null)
+		{
+			return false;
+		}
+		switch (Tables.Cell(Tables.Row("Scene", role.sceneId), "type"))
+		{
+			case "Qualifying":
+				if (role.arenaFoe == 0)
+				{
+					return false;
+				}
+				ArenaSpawn();
+				return true;
+			case "HeroSoulStage":
+				SoulStageSpawn();
+				return true;
+		}
+		return false;
 	}
 
 	// how many times the role has won a stage

@@ -45,20 +45,6 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_QUALIFYING_CHARTS] = body => ArenaCharts();
 		handlers[SMsgDefine.MSG_QUALIFYING_FETCH_CREDIT] = body => ArenaFetchCredit();
 		handlers[SMsgDefine.MSG_QUALIFYING_EXCHANGE_INFO] = body => ArenaExchangeInfo();
-		// the arena scene's actors are the role and its opponent's copy, not a zone's monsters; the
-		// battle side's spawn (registered before the modes) serves every other scene
-		Action<byte[]> spawn = handlers[SMsgDefine.MSG_REQ_SPAWN_MONSTER];
-		handlers[SMsgDefine.MSG_REQ_SPAWN_MONSTER] = body =>
-		{
-			if (role != null && role.sceneId == ArenaScene && role.arenaFoe != 0)
-			{
-				ArenaSpawn();
-			}
-			else
-			{
-				spawn(body);
-			}
-		};
 	}
 
 	// the role's place (from 1), the roles the server knows that have no place yet joining at the

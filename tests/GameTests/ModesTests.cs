@@ -35,7 +35,7 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 
 	const string Skill1 = "click None_12015_1640001_12016";
 	// an unknown command makes the Player print its command list: the end of what a step printed
-	const string End = "commands: screen |";
+	const string End = "commands: screen | click <text or name> | type <text> | wait <seconds> | quit";
 	readonly Programs programs;
 
 	public ModesTests(Run run)
@@ -342,5 +342,47 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		Assert.Equal(sent, Regex.Matches(programs.ServerLog(), "<- 10111 ").Count);
 		climber.Send("quit");
 		climber.FinishPlayer();
+	}
+
+	[Fact]
+	public void TheHeroSoulStageIsFoughtStageByStageByTheSoulsOnItsSlots()
+	{
+		// three souls summoned (the hero souls' reel)
+		programs.Send("click None_1049_-1_-1", "wait 1", "click 魂侍");
+		programs.Next("CreateUI:UIHerosoulEx", 30);
+		programs.Send("wait 1", "click herosoul_text4 3", "wait 3", "click None_3056_-1_-1", "wait 1", "click soul_button_back", "wait 3");
+		string board = FromBattleHub("None_3342_-1_-1", "UIHerosoulStage");
+		Assert.Contains("button: Cave Mouth  [None_12011_3130_12012]\n  button: Dark Hall  [None_12011_3130_12012]\n  button: Bone Pit  [None_12011_3130_12012]\n  button: Evil Throne  [None_12011_3130_12012]\n", board);
+		Assert.Contains("label: 1\n  label: Cave Mouth\n  button: 200  [None_6010_1408001_-1]\n", board);
+
+		// a stage not reached, and the first stage with no soul on its slots: the code's messages
+		Assert.Contains("label: soul_stage22 Bone Pit", Screen("click Evil Throne", "wait 0.5"));
+		string stage = Screen("click Cave Mouth", "wait 1");
+		Assert.Contains("button: 1 / shade / soul_stage28 ", stage);
+		string refused = Screen("click soul_stage13", "wait 0.5");
+		Assert.Contains("label: soul_stage15", refused);
+		Assert.DoesNotContain("<- 12074 ", programs.ServerLog());
+
+		// the souls onto the slots, then the first stage and the next from its rewards screen
+		string slots = Screen("click soul_stage30", "wait 1", "click 1 / soul_7002", "wait 1", "click 1 / soul_7001#1", "wait 1", "click 1 / soul_7001#2", "wait 1");
+		Assert.Contains("soul_stage8 : / soul_7002 / hpex : / 1210/1210 / ", slots);
+		programs.Send("click soul_stage13", "wait 1", "click 确定");
+		programs.Next("CreateUI:UIHeroSoulRaidBattle", 60);
+		programs.Next("CreateUI:UIBattleFinishReward", 90);
+		string won = Screen("wait 1");
+		Assert.Contains("button: 200  [1300600000]\n    button: 2  [1300000002]\n", won);
+		programs.Send("click fight_next_soulstage");
+		programs.Next("CreateUI:UIHeroSoulRaidBattle", 60);
+		programs.Next("CreateUI:UIBattleFinishReward", 90);
+		won = Screen("wait 1");
+		Assert.Contains("button: 300  [1300600000]\n    button: 1  [1300000101]\n", won);
+
+		// back at the trial: the third stage is the one to fight
+		programs.Send("click go_back_soulstage");
+		programs.Next("CreateUI:UIHerosoulStage", 60);
+		board = Screen("wait 2");
+		Assert.Contains("label: 1\n  label: Bone Pit\n  button: 400  [None_6010_1408001_-1]\n", board);
+		programs.Send("click None_3056_-1_-1");
+		programs.Next("DestoryUI-Start:UIHerosoulStage", 30);
 	}
 }
