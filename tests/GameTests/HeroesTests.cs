@@ -120,7 +120,7 @@ public class HeroesTests : IClassFixture<HeroesRun>
 		s = run.Screen("click None_1049_-1_-1", "wait 1", "click None_1047_3314_-1", "wait 2", "click partner_table_4", "wait 1",
 			"click soul_7001 / 1 / force: / 330", "wait 0.5", "click soul_7002", "wait 0.5", "click SoulMerge", "wait 1");
 		Assert.Contains("label: herosoul_tips5 soul_7001 150", s);
-		Assert.Contains("button: soul_7001 / colon_Chain / Lv.2  [None_9050_-1_-1]", s);
+		Assert.Contains("button: soul_7001 / exp_slidercolon_Chain / herosoul_level / herosoul_level / Lv.2  [None_9050_-1_-1]", s);
 
 		s = run.Screen("click partner_table_5", "wait 1", "click soul_7001 / 1 / force: / 330", "wait 0.5", "click SoulAdvance", "wait 0.3");
 		Assert.Contains("window PanelBase/error tips\n  label: soul_stage35 2\n", s);

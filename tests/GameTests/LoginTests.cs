@@ -33,7 +33,7 @@ public class LoginTests
 			int from = selected.LastIndexOf("window UIBase/UISelectedRole"), to = selected.IndexOf("CreateUI:UIMain");
 			Assert.True(from > 0 && to > from);
 			string roles = selected.Substring(from, to - from);
-			Assert.Single(Regex.Matches(roles, "button: Hero / LV.1  \\[None_7044"));
+			Assert.Single(Regex.Matches(roles, "button: Hero / LV.1 / career1  \\[None_7044"));
 			Assert.Equal(2, Regex.Matches(roles, "button: newRole").Count);
 		}
 	}
