@@ -119,7 +119,8 @@ namespace CYDATO
 
         /// <summary>
         /// Plays UI animation animId on tran. When the id starts no tween, onFinish still runs, on
-        /// the next frame, with a null tween.
+        /// the next frame, with a null tween, unless tran is destroyed by then (as a tween on it
+        /// would be).
         /// </summary>
         public static int UIAnimation(Transform tran, uint animId = 0, UITweener.OnFinished onFinish = null, object arg = null)
         {
@@ -127,7 +128,7 @@ namespace CYDATO
             if (cydaToBase != null)
                 ret = cydaToBase.UIAnimation(tran, animId, onFinish, arg);
             if (ret == 0 && onFinish != null)
-                pendingFinish.Add(new KeyValuePair<UITweener.OnFinished, object>(onFinish, arg));
+                pendingFinish.Add(new KeyValuePair<UITweener.OnFinished, object>((t, a) => { if (tran != null) onFinish(t, a); }, arg));
             return ret;
         }
 
