@@ -74,6 +74,7 @@ partial class GateSession
 	partial void RegisterGuild();
 	partial void RegisterModes();
 	partial void RegisterDevice();
+	partial void RegisterAudit();
 
 	public GateSession(TcpClient client)
 	{
@@ -91,6 +92,7 @@ partial class GateSession
 		RegisterGuild();
 		RegisterModes();
 		RegisterDevice();
+		RegisterAudit();
 	}
 
 	public void Run()
