@@ -109,10 +109,8 @@ partial class GateSession
 
 	static long ClockArg()
 	{
-		string[] args = Environment.GetCommandLineArgs();
-		int at = Array.IndexOf(args, "--clock");
 		TimeSpan time;
-		if (at < 0 || at + 1 >= args.Length || !TimeSpan.TryParse(args[at + 1], out time))
+		if (!TimeSpan.TryParse(ServerMain.ArgAfter("--clock"), out time))
 		{
 			return 0;
 		}

@@ -23,10 +23,8 @@ static class GuildWar
 	{
 		get
 		{
-			string[] args = Environment.GetCommandLineArgs();
-			int i = Array.IndexOf(args, "--guild-war-phase");
-			int seconds;
-			if (i >= 0 && i + 1 < args.Length && int.TryParse(args[i + 1], out seconds) && seconds > 0)
+			int seconds = ServerMain.ArgAfter("--guild-war-phase", 0);
+			if (seconds > 0)
 			{
 				return seconds;
 			}

@@ -10,8 +10,7 @@ partial class StandInRole
 	public StandInRole()
 	{
 		int n;
-		int at = Array.IndexOf(Environment.GetCommandLineArgs(), "--role-exp");
-		if (at > 0 && at + 1 < Environment.GetCommandLineArgs().Length && int.TryParse(Environment.GetCommandLineArgs()[at + 1], out n))
+		if (int.TryParse(ServerMain.ArgAfter("--role-exp"), out n))
 		{
 			exp = n;
 			while ((n = Tables.Int(Tables.Row("ExpLvl", level), "role_exp")) > 0 && exp >= n)

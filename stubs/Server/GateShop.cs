@@ -53,20 +53,11 @@ partial class GateSession
 	const int SigninCycleDays = 15;
 	// the stand-in's --signin-missed N: a role's first sign-in cycle began N days before it first
 	// entered the world, and those days were not signed
-	static readonly int SigninMissed = ArgAfter("--signin-missed", 0);
+	static readonly int SigninMissed = ServerMain.ArgAfter("--signin-missed", 0);
 
 	// the stand-in's --start-ep N: roles enter the world with N stamina (a role's stamina otherwise
 	// goes down only in battles, which this group has not)
-	static readonly int StartEp = ArgAfter("--start-ep", -1);
-
-	// the number after an option of the stand-in's command line; otherwise
-	static int ArgAfter(string option, int otherwise)
-	{
-		string[] args = Environment.GetCommandLineArgs();
-		int at = Array.IndexOf(args, option);
-		int n;
-		return at >= 0 && at + 1 < args.Length && int.TryParse(args[at + 1], out n) ? n : otherwise;
-	}
+	static readonly int StartEp = ServerMain.ArgAfter("--start-ep", -1);
 
 	// the stand-in's goods: shop 1 tops up diamonds for cash (item 1300600002.. gives the icon),
 	// shop 4 sells items for gold (price type 1) or diamond (2); limit -1 = none, else per day by VIP

@@ -52,6 +52,21 @@ static class ServerMain
 		Thread.Sleep(Timeout.Infinite);
 	}
 
+	// the word after an option of the stand-in's command line; otherwise null
+	public static string ArgAfter(string option)
+	{
+		string[] args = Environment.GetCommandLineArgs();
+		int at = Array.IndexOf(args, option);
+		return at >= 0 && at + 1 < args.Length ? args[at + 1] : null;
+	}
+
+	// the number after an option of the stand-in's command line; otherwise
+	public static int ArgAfter(string option, int otherwise)
+	{
+		int n;
+		return int.TryParse(ArgAfter(option), out n) ? n : otherwise;
+	}
+
 	// walks up from the executable's folder to the folder holding Game.sln
 	static string FindRepoRoot()
 	{
