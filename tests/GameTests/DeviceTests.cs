@@ -8,32 +8,11 @@ using Xunit;
 // and the game log, each through the Player on one shared stand-in. The channel is the package's
 // (config.txt's sdkPlatform and channel.txt), set before each Player starts; each test has its own
 // accounts and device (persistent folder).
-public class DeviceTests : IClassFixture<DeviceTests.StandIn>
+public class DeviceTests : IClassFixture<TestStandIn>
 {
-	public sealed class StandIn : IDisposable
-	{
-		public readonly Programs Server = new Programs();
+	readonly TestStandIn standIn;
 
-		public StandIn()
-		{
-			Server.StartServer();
-		}
-
-		// what the stand-in printed so far (the game-log sink's lines)
-		public string Log()
-		{
-			return Server.ServerLog();
-		}
-
-		public void Dispose()
-		{
-			Server.Dispose();
-		}
-	}
-
-	readonly StandIn standIn;
-
-	public DeviceTests(StandIn standIn)
+	public DeviceTests(TestStandIn standIn)
 	{
 		this.standIn = standIn;
 	}
@@ -121,7 +100,7 @@ public class DeviceTests : IClassFixture<DeviceTests.StandIn>
 			sleeper.Send("wait 1", "click None_3222_-1_-1", "wait 1");
 		}
 		// in the city (no battle field) the notices are written, and nothing is stopped or told the server
-		int from = standIn.Log().Length;
+		int from = standIn.Server.ServerLog().Length;
 		sleeper.Send("wait 1", "pause 2", "wait 0.5", "screen", "mark");
 		string city = sleeper.Next("| quit", 60);
 		Assert.Contains("[device] preferences push_count = 7", login);
@@ -130,7 +109,7 @@ public class DeviceTests : IClassFixture<DeviceTests.StandIn>
 		Assert.Contains("[device] preferences push_count = 7", city.Substring(city.IndexOf("[device] to the background")));
 		Assert.Contains("window MainBase/UIMain", city);
 		Assert.DoesNotContain("UIBattleStop", city);
-		Assert.DoesNotContain("<- 11020 ", standIn.Log().Substring(from));
+		Assert.DoesNotContain("<- 11020 ", standIn.Server.ServerLog().Substring(from));
 
 		// in a battle (the stage door's first stage) the pause opens the battle stop menu and tells the
 		// server (MSG_PAUSE_ID); a second pause while paused opens none; continue tells it again
@@ -154,7 +133,7 @@ public class DeviceTests : IClassFixture<DeviceTests.StandIn>
 		// continue closes it: the menu is on the first screen only, the battle on both
 		Assert.Single(Regex.Matches(battle, "window UIBase/UIBattleStop"));
 		Assert.Equal(2, Regex.Matches(battle, "window MainBase/UIBattle\n").Count);
-		Assert.Equal(2, Regex.Matches(standIn.Log().Substring(from), "<- 11020 ").Count);
+		Assert.Equal(2, Regex.Matches(standIn.Server.ServerLog().Substring(from), "<- 11020 ").Count);
 		Assert.DoesNotContain("OnTimeOut", city + battle);
 	}
 
@@ -195,17 +174,17 @@ public class DeviceTests : IClassFixture<DeviceTests.StandIn>
 	public void TheGameLogReachesTheSinkWithTheRolesValuesAndLoginMilestonesOncePerDevice()
 	{
 		Programs logger = Device("logger", 202);
-		int from = standIn.Log().Length;
+		int from = standIn.Server.ServerLog().Length;
 		logger.ToMainScreen("Logger");
 		logger.Send("wait 1", "quit");
 		logger.FinishPlayer();
-		string first = standIn.Log().Substring(from);
+		string first = standIn.Server.ServerLog().Substring(from);
 		Assert.Matches("func=gameOffLog role \\d+ Logger server 1: enter_scene_start 1000", first);
 		Assert.Contains(": start_game", first);
 		Assert.Contains(": create_role_end", first);
 
 		// the same device again: the role's actions are logged, the milestones are not sent twice
-		from = standIn.Log().Length;
+		from = standIn.Server.ServerLog().Length;
 		logger.StartPlayer();
 		logger.Next("CreateUI:UILogin", 90);
 		logger.Send("wait 1", "click landing_login");
@@ -214,7 +193,7 @@ public class DeviceTests : IClassFixture<DeviceTests.StandIn>
 		logger.Next("CreateUI:UIMain", 90);
 		logger.Send("wait 1", "quit");
 		logger.FinishPlayer();
-		string again = standIn.Log().Substring(from);
+		string again = standIn.Server.ServerLog().Substring(from);
 		Assert.Matches("func=gameOffLog role \\d+ Logger server 1: enter_scene_start 1000", again);
 		Assert.DoesNotContain("func=gamePrvLog", again);
 	}
@@ -222,10 +201,7 @@ public class DeviceTests : IClassFixture<DeviceTests.StandIn>
 	// a Player with its own account and device on the shared stand-in, its package set to the channel
 	Programs Device(string account, int channel)
 	{
-		string config = Path.Combine(standIn.Server.Assets, "StreamingAssets", "config.txt");
-		File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "\"sdkPlatform\": *\\d+", "\"sdkPlatform\": " + channel));
-		string channelFile = Path.Combine(standIn.Server.Assets, "StreamingAssets", "channel.txt");
-		File.WriteAllText(channelFile, Regex.Replace(File.ReadAllText(channelFile), "\"(channelId|platformId)\": *\\d+", m => "\"" + m.Groups[1].Value + "\":" + channel));
+		standIn.SetChannel(channel);
 		return new Programs(standIn.Server, account);
 	}
 }

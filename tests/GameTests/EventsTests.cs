@@ -1,31 +1,16 @@
 using System;
-using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Fixtures;
 
 // The events: the event panel (reward tiers, CD-key, flash sale, group buy, daily discount, stone
 // sale), through the Player and one stand-in shared by the class; each test walks its own new user
 // (account and role) to UIMain.
-public class EventsTests : IClassFixture<EventsTests.StandIn>
+public class EventsTests : IClassFixture<TestStandIn>
 {
-	public sealed class StandIn : IDisposable
-	{
-		public readonly Programs Server = new Programs();
+	readonly TestStandIn standIn;
 
-		public StandIn()
-		{
-			Server.StartServer();
-		}
-
-		public void Dispose()
-		{
-			Server.Dispose();
-		}
-	}
-
-	readonly StandIn standIn;
-
-	public EventsTests(StandIn standIn)
+	public EventsTests(TestStandIn standIn)
 	{
 		this.standIn = standIn;
 	}
@@ -33,23 +18,8 @@ public class EventsTests : IClassFixture<EventsTests.StandIn>
 	// a new user on the package's channel (config.txt's sdkPlatform and channel.txt), at UIMain
 	Programs NewUser(string name, int channel = 202)
 	{
-		string assets = Path.Combine(standIn.Server.Assets, "StreamingAssets");
-		File.WriteAllText(Path.Combine(assets, "config.txt"), Regex.Replace(File.ReadAllText(Path.Combine(assets, "config.txt")), "\"sdkPlatform\": *\\d+", "\"sdkPlatform\": " + channel));
-		File.WriteAllText(Path.Combine(assets, "channel.txt"), Regex.Replace(File.ReadAllText(Path.Combine(assets, "channel.txt")), "\"(channelId|platformId)\": *\\d+", m => "\"" + m.Groups[1].Value + "\":" + channel));
-		Programs p = new Programs(standIn.Server, name.ToLowerInvariant());
-		Assert.Contains("CreateUI:UIMain", p.ToMainScreen(name));
-		p.Send("wait 2");
-		return p;
-	}
-
-	// runs the commands, then prints the screen; what the Player printed since the last call, to
-	// the end of the screen (UIMain's battle button)
-	static string Screen(Programs p, params string[] commands)
-	{
-		p.Send(commands);
-		p.Send("screen");
-		string shown = p.Next("window MainBase/UIMain", 60);
-		return (shown + p.Next("[None_3301_-1_-1]", 60)).Replace("\r", "");
+		standIn.SetChannel(channel);
+		return standIn.NewUser(name);
 	}
 
 	// the role's gold and diamonds as UIMain's purse shows them on a screen

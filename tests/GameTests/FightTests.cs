@@ -6,39 +6,16 @@ using Xunit;
 // button, its result and rewards show and are added, dying shows the die screen and relive works;
 // practice of a passed stage; the cut-boss minigame of the boss stage. The class shares one
 // stand-in; each test logs in its own account, so each starts from a new role.
-public class FightTests : IClassFixture<FightTests.Server>
+public class FightTests : IClassFixture<TestStandIn>
 {
-	public sealed class Server : IDisposable
-	{
-		public readonly Programs First = new Programs();
-
-		public Server()
-		{
-			First.StartServer();
-		}
-
-		public void Dispose()
-		{
-			First.Dispose();
-		}
-	}
-
 	const string Skill1 = "click None_12015_1640001_12016";
 	// what the Player prints for a command it does not know: the end of a screen asked for before it
 	const string End = "| wait <seconds> | quit";
-	readonly Programs first;
+	readonly TestStandIn standIn;
 
-	public FightTests(Server server)
+	public FightTests(TestStandIn standIn)
 	{
-		first = server.First;
-	}
-
-	static Programs NewRole(Programs first, string account, string name)
-	{
-		Programs p = new Programs(first, account);
-		p.ToMainScreen(name);
-		p.Send("wait 2");
-		return p;
+		this.standIn = standIn;
 	}
 
 	// screens every second until one shows the text; that screen
@@ -105,7 +82,7 @@ public class FightTests : IClassFixture<FightTests.Server>
 	[Fact]
 	public void AStageIsFoughtFromTheStageDoorItsRewardsAreAddedAndARoleThatDiesIsRelived()
 	{
-		Programs p = NewRole(first, "fight-stage", "Stager");
+		Programs p = standIn.NewUser("Stager", "fight-stage");
 		string list = OpenStage(p, "1001");
 		Assert.Contains("button: scene_stage_1  [1001]", list);
 		Assert.Contains("button: scene_stage_2  [1002]", list);
@@ -125,12 +102,7 @@ public class FightTests : IClassFixture<FightTests.Server>
 		Assert.Contains("window UIBase/UIBattleDie", die);
 		p.Send("click battle_die_relive");
 		p.Next("OnWindowParentDestory:UIBattleDie", 30);
-		for (int i = 0; i < 4; i++)
-		{
-			p.Send(Skill1, "wait 1.5");
-		}
-		p.Next("CreateUI:UIBattleDone", 90);
-		done = ScreenUntil(p, "label: battleFinishtime", 30);
+		done = FightOn(p);
 		Assert.Contains("label: 300\n  label: 80\n", done);
 		city = BackToCity(p);
 		Assert.Contains("label: 65/100", city);
@@ -151,7 +123,7 @@ public class FightTests : IClassFixture<FightTests.Server>
 	[Fact]
 	public void PracticeRepeatsAPassedStageForItsRewards()
 	{
-		Programs p = NewRole(first, "fight-practice", "Practiser");
+		Programs p = standIn.NewUser("Practiser", "fight-practice");
 		OpenStage(p, "1001");
 		Fight(p);
 		BackToCity(p);
@@ -196,35 +168,34 @@ public class FightTests : IClassFixture<FightTests.Server>
 	[Fact]
 	public void TheCutBossMinigameAddsTheCoinsOfTheSwipesThatHitTheBoss()
 	{
-		Programs p = NewRole(first, "fight-cutboss", "Cutter");
+		Programs p = standIn.NewUser("Cutter", "fight-cutboss");
 		OpenStage(p, "1001");
 		Fight(p);
 		BackToCity(p);
 
 		// a tap on the boss is no swipe: no hit is counted and no coins are asked for
-		OpenStage(p, "1002");
-		p.Send("click tiaozhan");
-		p.Next("CreateUI:UIBattle\n", 60);
-		p.Send("wait 1", Skill1);
-		p.Next("enqueue, type: CutBoss", 60);
-		p.Send("wait 1", "tap 2000001");
-		p.Next("CreateUI:UIBattleDone", 60);
-		ScreenUntil(p, "label: battleFinishtime", 30);
-		Assert.Equal(10500, Gold(BackToCity(p)));
+		Assert.Equal(10500, CutBoss(p, "tap 2000001"));
 
 		// swipes across the boss while the minigame runs: its Actor.csv row's coins for each hit
-		OpenStage(p, "1002");
-		p.Send("click tiaozhan");
-		p.Next("CreateUI:UIBattle\n", 60);
-		p.Send("wait 1", Skill1);
-		p.Next("enqueue, type: CutBoss", 60);
-		p.Send("wait 1", "swipe 2000001", "swipe 2000001");
-		p.Next("CreateUI:UIBattleDone", 60);
-		ScreenUntil(p, "label: battleFinishtime", 30);
-		int gold = Gold(BackToCity(p));
+		int gold = CutBoss(p, "swipe 2000001", "swipe 2000001");
 		Assert.True(gold > 10800 && (gold - 10800) % 10 == 0, "gold " + gold);
 		p.Send("quit");
 		p.FinishPlayer();
+	}
+
+	// the boss stage, whose cut-boss minigame gets the strokes, to its end; the gold back in the city
+	static int CutBoss(Programs p, params string[] strokes)
+	{
+		OpenStage(p, "1002");
+		p.Send("click tiaozhan");
+		p.Next("CreateUI:UIBattle\n", 60);
+		p.Send("wait 1", Skill1);
+		p.Next("enqueue, type: CutBoss", 60);
+		p.Send("wait 1");
+		p.Send(strokes);
+		p.Next("CreateUI:UIBattleDone", 60);
+		ScreenUntil(p, "label: battleFinishtime", 30);
+		return Gold(BackToCity(p));
 	}
 
 	// a new user's walk up to the opening battle a new role starts in; its screen
@@ -243,7 +214,7 @@ public class FightTests : IClassFixture<FightTests.Server>
 	public void ANewRoleStartsInTheOpeningWhoseSkipButtonOrBattleLeadsToTheMainCity()
 	{
 		// the opening's movie puts up the skip button; it leads to the main city
-		Programs skipper = new Programs(first, "fight-skip");
+		Programs skipper = new Programs(standIn.Server, "fight-skip");
 		string opening = ToOpening(skipper, "Skipper");
 		Assert.Contains("window PanelBase/pass button\n  button: skip", opening);
 		Assert.Contains("window MainBase/UIBattle", opening);
@@ -258,7 +229,7 @@ public class FightTests : IClassFixture<FightTests.Server>
 		Assert.DoesNotContain("CreateUI:", after);
 
 		// the opening's monsters fought to the end: its result, then the main city
-		Programs fighter = new Programs(first, "fight-open");
+		Programs fighter = new Programs(standIn.Server, "fight-open");
 		ToOpening(fighter, "Opener");
 		Assert.Contains("label: battleFinishtime", FightOn(fighter));
 		BackToCity(fighter);

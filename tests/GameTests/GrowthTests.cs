@@ -3,22 +3,11 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // One stand-in and one Player, walked to UIMain as a new user, shared by the growth jobs' tests.
-public sealed class GrowthRun : IDisposable
+public sealed class GrowthRun : OneUser
 {
-	public readonly Programs Programs = new Programs();
-
-	public GrowthRun()
+	public GrowthRun() : base("Grower")
 	{
-		Programs.StartServer();
-		Assert.Contains("CreateUI:UIMain", Programs.ToMainScreen("Grower"));
-		Programs.Send("wait 3");
-	}
-
-	public void Dispose()
-	{
-		Programs.Send("quit");
-		Programs.FinishPlayer();
-		Programs.Dispose();
+		Programs.Send("wait 1");
 	}
 }
 
@@ -36,9 +25,7 @@ public class GrowthTests : IClassFixture<GrowthRun>
 	// runs the commands, then prints the screen; what the Player printed up to its end
 	string Screen(params string[] commands)
 	{
-		programs.Send(commands);
-		programs.Send("screen", "-");
-		return programs.Next("commands: screen |", 60).Replace("\r", "");
+		return Fixtures.Screen(programs, commands);
 	}
 
 	static int Number(string screen, string pattern)

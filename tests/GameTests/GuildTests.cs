@@ -1,35 +1,13 @@
 using System;
 using Xunit;
+using static Fixtures;
 
 // Two players on one stand-in that behaves as a merged server (its guilds keep their server's
-// prefix until renamed): Alice (account player1) and Bob (player2), each in the main city.
-public sealed class GuildPlayers : IDisposable
+// prefix until renamed).
+public sealed class GuildPlayers : TwoPlayers
 {
-	public readonly Programs Alice = new Programs();
-	public readonly Programs Bob;
-
-	public GuildPlayers()
+	public GuildPlayers() : base("--merged", "--guild-war-phase", "40")
 	{
-		Alice.StartServer("--merged", "--guild-war-phase", "40");
-		Bob = new Programs(Alice, "player2");
-		Alice.ToMainScreen("Alice");
-		Bob.ToMainScreen("Bob");
-	}
-
-	public void Dispose()
-	{
-		foreach (Programs p in new[] { Alice, Bob })
-		{
-			try
-			{
-				p.Send("quit");
-				p.FinishPlayer();
-			}
-			catch (Exception)
-			{
-			}
-		}
-		Alice.Dispose();
 	}
 }
 
@@ -46,29 +24,9 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		bob = players.Bob;
 	}
 
-	// Sends the commands, then `screen`, and returns what the Player printed up to text; the rest
-	// of that screen is read past (an unknown command's usage line ends it).
 	static string Screen(Programs p, string text, params string[] commands)
 	{
-		p.Send(commands);
-		p.Send("wait 0.2", "screen", "?");
-		string shown = p.Next(text, 30).Replace("\r", "");
-		Assert.True(shown.Contains(text), "no \"" + text + "\" in:\n" + shown);
-		p.Next("commands: screen |", 30);
-		return shown;
-	}
-
-	// A GM line in the chat sets the role's level (the social side's command); the chat strip is
-	// slid out first when a screen opened before has put it away.
-	static void SetLevel(Programs p, int level)
-	{
-		string shown = Screen(p, "[None_3301_-1_-1]");
-		if (!shown.Substring(shown.LastIndexOf("window MainBase/UIMain")).Contains("[None_1010_-1_-1]"))
-		{
-			p.Send("click None_1016_1057_-1");
-		}
-		p.Send("click None_1010_-1_-1", "wait 1", "type @level " + level, "click send", "wait 1");
-		Screen(p, "window MainBase/UIMain", "click None_3222_-1_-1", "wait 0.5");
+		return Fixtures.ScreenUpTo(p, text, commands);
 	}
 
 	[Fact, Step(1)]

@@ -3,34 +3,14 @@ using Xunit;
 
 // One new user on one stand-in for the hero jobs: each test opens its screen from UIMain and
 // closes it again.
-public class HeroesRun : IDisposable
+public class HeroesRun : OneUser
 {
-	public readonly Programs Programs = new Programs();
-
-	public HeroesRun() : this(new string[0])
+	public HeroesRun() : base("Hero")
 	{
 	}
 
-	protected HeroesRun(string[] serverOptions)
+	protected HeroesRun(string[] serverOptions) : base("Hero", serverOptions)
 	{
-		Programs.StartServer(serverOptions);
-		Assert.Contains("CreateUI:UIMain", Programs.ToMainScreen("Hero"));
-		Programs.Send("wait 2");
-	}
-
-	// runs the commands, then prints the screen; what the Player printed meanwhile
-	public string Screen(params string[] commands)
-	{
-		Programs.Send(commands);
-		Programs.Send("screen", "end");
-		return Programs.Next("commands: screen", 60).Replace("\r", "");
-	}
-
-	public void Dispose()
-	{
-		Programs.Send("quit");
-		Programs.FinishPlayer();
-		Programs.Dispose();
 	}
 }
 

@@ -2,29 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Xunit;
+using static Fixtures;
 
 // One stand-in and one Player at UIMain, shared by the tests of the class.
-public sealed class MainScreenRun : IDisposable
+public sealed class MainScreenRun : OneUser
 {
-	public readonly Programs Programs = new Programs();
-
-	public MainScreenRun()
+	public MainScreenRun() : base("Main")
 	{
-		Programs.StartServer();
-		Programs.ToMainScreen("Main");
-		Programs.Send("wait 2");
-	}
-
-	public string Screen(params string[] commands)
-	{
-		return MainScreenTests.Screen(Programs, commands);
-	}
-
-	public void Dispose()
-	{
-		Programs.Send("quit");
-		Programs.FinishPlayer();
-		Programs.Dispose();
 	}
 }
 
@@ -38,15 +22,6 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 	{
 		this.run = run;
 		Back(run.Programs);
-	}
-
-	// Runs the commands, then `screen`, and returns what the Player printed up to its end (the
-	// usage line an unknown command prints marks it).
-	public static string Screen(Programs programs, params string[] commands)
-	{
-		programs.Send(commands);
-		programs.Send("screen", "end");
-		return programs.Next("commands: screen", 60).Replace("\r", "");
 	}
 
 	// Closes the window opened from UIMain by its close button (one of two icons).

@@ -1,22 +1,15 @@
 using System;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Fixtures;
 
 // One stand-in for the class; each test walks its own new user (account and role) to UIMain.
-public sealed class ShopStandIn : IDisposable
+public sealed class ShopStandIn : TestStandIn
 {
-	public readonly Programs Programs = new Programs();
-
-	public ShopStandIn()
+	// roles enter with 40 of 100 stamina, so that stamina can be bought, and a sign-in cycle begun
+	// the day before, not signed, so that a day can be made up
+	public ShopStandIn() : base("--start-ep", "40", "--signin-missed", "1")
 	{
-		// roles enter with 40 of 100 stamina, so that stamina can be bought, and a sign-in cycle begun
-		// the day before, not signed, so that a day can be made up
-		Programs.StartServer("--start-ep", "40", "--signin-missed", "1");
-	}
-
-	public void Dispose()
-	{
-		Programs.Dispose();
 	}
 }
 
@@ -33,19 +26,7 @@ public class ShopTests : IClassFixture<ShopStandIn>
 
 	Programs NewUser(string name)
 	{
-		Programs p = new Programs(standIn.Programs, name.ToLowerInvariant());
-		Assert.Contains("CreateUI:UIMain", p.ToMainScreen(name));
-		p.Send("wait 2");
-		return p;
-	}
-
-	// runs the commands (their last a wait, for the replies), then prints the screen; what the Player printed since the last call (a
-	// click on nothing marks the screen's end)
-	static string Screen(Programs p, params string[] commands)
-	{
-		p.Send(commands);
-		p.Send("screen", "click end-of-screen");
-		return p.Next("nothing named end-of-screen", 60).Replace("\r", "");
+		return standIn.NewUser(name);
 	}
 
 	[Fact]

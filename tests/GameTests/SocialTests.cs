@@ -5,37 +5,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
-
-// Two players on one stand-in, each in the main city: Alice (account player1) and Bob (player2).
-public sealed class SocialPlayers : IDisposable
-{
-	public readonly Programs Alice = new Programs();
-	public readonly Programs Bob;
-
-	public SocialPlayers()
-	{
-		Alice.StartServer();
-		Bob = new Programs(Alice, "player2");
-		Alice.ToMainScreen("Alice");
-		Bob.ToMainScreen("Bob");
-	}
-
-	public void Dispose()
-	{
-		foreach (Programs p in new[] { Alice, Bob })
-		{
-			try
-			{
-				p.Send("quit");
-				p.FinishPlayer();
-			}
-			catch (Exception)
-			{
-			}
-		}
-		Alice.Dispose();
-	}
-}
+using static Fixtures;
 
 // The place of a test in its class's run, for tests that share the Players' state.
 [AttributeUsage(AttributeTargets.Method)]
@@ -59,27 +29,19 @@ public sealed class StepOrder : ITestCaseOrderer
 // carry from test to test, and a GM line is refused within 10 s of a world line, so the tests run
 // in a fixed order with the world line last.
 [TestCaseOrderer("StepOrder", "GameTests")]
-public class SocialTests : IClassFixture<SocialPlayers>
+public class SocialTests : IClassFixture<TwoPlayers>
 {
 	readonly Programs alice, bob;
 
-	public SocialTests(SocialPlayers players)
+	public SocialTests(TwoPlayers players)
 	{
 		alice = players.Alice;
 		bob = players.Bob;
 	}
 
-	// Sends the commands, then `screen`, and returns what the Player printed up to text; the rest
-	// of that screen is read past (an unknown command's usage line ends it), so the next call sees
-	// only what comes after.
 	static string Screen(Programs p, string text, params string[] commands)
 	{
-		p.Send(commands);
-		p.Send("wait 0.2", "screen", "?");
-		string shown = p.Next(text, 30).Replace("\r", "");
-		Assert.Contains(text, shown);
-		p.Next("commands: screen |", 30);
-		return shown;
+		return Fixtures.ScreenUpTo(p, text, commands);
 	}
 
 	// The diamonds UIMain shows (the last of its money buttons).
@@ -90,16 +52,11 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		return int.Parse(money[money.Count - 1].Groups[1].Value);
 	}
 
-	// Opens the chat from UIMain's chat strip on the world channel, sliding the strip out first
-	// when a screen opened before has put it away.
+	// Opens the chat from UIMain's chat strip on the world channel.
 	static void OpenChat(Programs p)
 	{
-		string shown = Screen(p, "[None_3301_-1_-1]");
-		if (!shown.Substring(shown.LastIndexOf("window MainBase/UIMain")).Contains("[None_1010_-1_-1]"))
-		{
-			p.Send("click None_1016_1057_-1");
-		}
-		p.Send("click None_1010_-1_-1", "wait 1", "click hat_view_world", "wait 0.5");
+		Fixtures.OpenChat(p);
+		p.Send("click hat_view_world", "wait 0.5");
 	}
 
 	[Fact, Step(5)]
@@ -208,8 +165,7 @@ public class SocialTests : IClassFixture<SocialPlayers>
 	public void TheChartTabRanksTheRolesByLevelAndByPower()
 	{
 		// Bob goes to level 9 with a GM line
-		OpenChat(bob);
-		Screen(bob, "window MainBase/UIMain", "type @level 9", "click send", "wait 1", "click None_3222_-1_-1");
+		SetLevel(bob, 9);
 
 		// Alice's chart tab: the roles by level, then by power (100 a level), each with its rank,
 		// and her own rank among them
@@ -229,11 +185,8 @@ public class SocialTests : IClassFixture<SocialPlayers>
 		Screen(alice, "button: Challenge", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText1", "wait 1", "click Bob", "wait 1");
 		Screen(alice, "label: Challenge_Ret5", "click Challenge", "wait 0.5");
 		alice.Send("click UIRoleDetailTips", "wait 0.5", "click None_3056_-1_-1", "wait 0.5");
-		foreach (Programs p in new[] { alice, bob })
-		{
-			OpenChat(p);
-			Screen(p, "window MainBase/UIMain", "type @level 15", "click send", "wait 1", "click None_3222_-1_-1", "wait 0.5");
-		}
+		SetLevel(alice, 15);
+		SetLevel(bob, 15);
 
 		// Alice challenges Bob from his card; Bob's notice opens his answer, he refuses
 		Screen(alice, "label: Challenge_Ask", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText1", "wait 1", "click Bob", "wait 1", "click Challenge", "wait 0.5", "click None_3056_-1_-1", "wait 0.5");

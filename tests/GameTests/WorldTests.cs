@@ -2,32 +2,16 @@ using System;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// One stand-in for the world jobs' tests; each test walks a new user of its own to UIMain.
-public sealed class WorldServer : IDisposable
-{
-	public readonly Programs First = new Programs();
-
-	public WorldServer()
-	{
-		First.StartServer();
-	}
-
-	public void Dispose()
-	{
-		First.Dispose();
-	}
-}
-
 // The world from UIMain: walking and auto-path, NPC talk and story, tasks and chapter rewards,
 // the newbie guide and the unlock reveal.
-public class WorldTests : IClassFixture<WorldServer>
+public class WorldTests : IClassFixture<TestStandIn>
 {
 	const string MinMap = "None_1118_1119_-1";
 	const string Tracker = "None_1019_-1_-1";
 	const string CloseTask = "None_3056_-1_-1";
-	readonly WorldServer server;
+	readonly TestStandIn server;
 
-	public WorldTests(WorldServer server)
+	public WorldTests(TestStandIn server)
 	{
 		this.server = server;
 	}
@@ -80,7 +64,7 @@ public class WorldTests : IClassFixture<WorldServer>
 	[Fact]
 	public void WalkTheMinimapsNpcsTheWorldMapAndTheTrackersAutoPath()
 	{
-		Programs p = new Programs(server.First, "walker");
+		Programs p = new Programs(server.Server, "walker");
 		p.ToMainScreen("Walker");
 		p.Send("wait 2", "click " + MinMap);
 		string map = ScreenUntil(p, "button: [npc_gate]", 10);
@@ -116,7 +100,7 @@ public class WorldTests : IClassFixture<WorldServer>
 
 		// another player coming into the city comes into sight: a new role comes from its opening, a
 		// scene transfer, which the stand-in tells the others of on the role's first move there
-		Programs other = new Programs(server.First, "watcher");
+		Programs other = new Programs(server.Server, "watcher");
 		other.ToMainScreen("Watcher");
 		other.Send("wait 1", "tap 25,25");
 		Sync(other);
@@ -136,7 +120,7 @@ public class WorldTests : IClassFixture<WorldServer>
 	[Fact]
 	public void TalkToTheSmithAndTheGuideAcceptAndFinishHisTaskInTheDialogueAndSeeTheCutScene()
 	{
-		Programs p = new Programs(server.First, "talker");
+		Programs p = new Programs(server.Server, "talker");
 		p.ToMainScreen("Talker");
 
 		// the smith's task needs level 5: he only talks, and offers nothing to accept
@@ -170,7 +154,7 @@ public class WorldTests : IClassFixture<WorldServer>
 	[Fact]
 	public void UITaskListsTheTasksTracesTheMainOneGivesUpASideOneAndClaimsAChapterReward()
 	{
-		Programs p = new Programs(server.First, "tasker");
+		Programs p = new Programs(server.Server, "tasker");
 		p.ToMainScreen("Tasker");
 		p.Send("wait 2");
 		OpenTasks(p);
@@ -227,7 +211,7 @@ public class WorldTests : IClassFixture<WorldServer>
 	[Fact]
 	public void FinishingTheFirstTaskRevealsTheChapterTabAndTheGuideStepsAdvanceWithTheirClicks()
 	{
-		Programs p = new Programs(server.First, "learner");
+		Programs p = new Programs(server.Server, "learner");
 		p.ToMainScreen("Learner");
 		p.Send("wait 2");
 		OpenTasks(p);
