@@ -177,13 +177,7 @@ partial class GateSession
 			}
 			SendDynamicActs(SMsgDefine.PDynamicActLogin);
 			SendFlashSaleTime();
-			lock (StandInState.Lock)
-			{
-				if (!fameRoles.Contains(role))
-				{
-					fameRoles.Add(role);
-				}
-			}
+			KnownRoles.Meet(role);
 			FameCheck();
 			SendWeekly();
 			SendWeekInfo();
@@ -571,16 +565,7 @@ partial class GateSession
 				}
 			}
 		}
-		if (error != 0)
-		{
-			SendError(SMsgDefine.RSP_ERROR_CODE, error, "group box " + req.type);
-			return;
-		}
-		SendEconomy();
-		Send(SMsgDefine.RSP_GROUP_BOX, new byte[0]);
-		SendGroupInfo();
-		FameCheck();
-		WeeklyCheck();
+		Sold(error, "group box " + req.type, SMsgDefine.RSP_GROUP_BOX, SendGroupInfo);
 	}
 
 	// ---- daily discount (event 106): slot n opens on the event's day n, each with its stock ----
@@ -611,16 +596,7 @@ partial class GateSession
 		{
 			error = SlotBuy(role.discountBought, req.item_index, req.item_num, award[slot], (int)award[slot]["discount"], 0);
 		}
-		if (error != 0)
-		{
-			SendError(SMsgDefine.RSP_ERROR_CODE, error, "daily discount " + req.item_index);
-			return;
-		}
-		SendEconomy();
-		Send(SMsgDefine.RSP_DAILYDISCONT_BOX, new DailyDiscountBoxMsg());
-		SendDiscountInfo();
-		FameCheck();
-		WeeklyCheck();
+		Sold(error, "daily discount " + req.item_index, SMsgDefine.RSP_DAILYDISCONT_BOX, SendDiscountInfo);
 	}
 
 	// ---- stone sale (event 107): bags with their stock and a gift (extra_id) with each ----
@@ -650,14 +626,21 @@ partial class GateSession
 		{
 			error = SlotBuy(role.stoneBought, req.item_index, req.item_num, award[slot], (int)award[slot]["price"], (int)award[slot]["extra_id"]);
 		}
+		Sold(error, "stone sale " + req.item_index, SMsgDefine.RSP_STONESALE_BOX, SendStoneInfo);
+	}
+
+	// an event's purchase: refused with its error, or the purse, the reply (id, an empty body), the
+	// event's info, and the fame hall and weekly tasks the spending moves
+	void Sold(int error, string what, ushort id, Action sendInfo)
+	{
 		if (error != 0)
 		{
-			SendError(SMsgDefine.RSP_ERROR_CODE, error, "stone sale " + req.item_index);
+			SendError(SMsgDefine.RSP_ERROR_CODE, error, what);
 			return;
 		}
 		SendEconomy();
-		Send(SMsgDefine.RSP_STONESALE_BOX, new StoneSaleBoxMsg());
-		SendStoneInfo();
+		Send(id, new byte[0]);
+		sendInfo();
 		FameCheck();
 		WeeklyCheck();
 	}
@@ -883,10 +866,8 @@ partial class GateSession
 	}
 
 	// ---- fame hall (FameHall.csv): each honour's holder is the role that leads its measure among
-	// the roles that have been in the world (the earlier role on a tie) ----
+	// the roles that have been in the world (KnownRoles; the earlier role on a tie) ----
 
-	// the roles that have entered the world since the stand-in started, oldest first
-	static readonly List<StandInRole> fameRoles = new List<StandInRole>();
 	// the holder each honour had when last looked at, to tell the change
 	static readonly Dictionary<uint, StandInRole> fameHolders = new Dictionary<uint, StandInRole>();
 	// worships of each honour's holder, by honour and holder id
@@ -914,7 +895,7 @@ partial class GateSession
 			case "stamina": return r.ep;
 			case "exp": return r.exp;
 			case "devotee": return r.worshipsGiven;
-			case "pioneer": return fameRoles.Count - fameRoles.IndexOf(r);
+			case "pioneer": return KnownRoles.All().Count - KnownRoles.All().IndexOf(r);
 			case "spender": return r.eventSpent;
 			case "admired":
 				int n = 0;
@@ -934,7 +915,7 @@ partial class GateSession
 	{
 		StandInRole best = null;
 		int top = 0;
-		foreach (StandInRole r in fameRoles)
+		foreach (StandInRole r in KnownRoles.All())
 		{
 			int m = FameMeasure(row["honor"], r);
 			if (m > top)

@@ -6,6 +6,7 @@
 // GateGuildTeam.cs.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using SoulProtocol;
 
 // what the guild side keeps of a role
@@ -140,11 +141,7 @@ partial class GateSession
 			GuildError(GE_NO_GUILD);
 			return;
 		}
-		WorldMsg msg = new WorldMsg();
-		msg.id = (uint)role.id;
-		msg.nick = role.nick;
-		msg.t = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		msg.txt = txt;
+		WorldMsg msg = ChatLine(txt);
 		foreach (GateSession s in GuildOnline(g))
 		{
 			s.Send(SMsgDefine.RSP_CHAT_GUILD, msg);
@@ -174,21 +171,7 @@ partial class GateSession
 	// the online sessions of a guild's members
 	static List<GateSession> GuildOnline(StandInGuild g)
 	{
-		List<GateSession> list = new List<GateSession>();
-		List<int> ids;
-		lock (StandInState.Lock)
-		{
-			ids = g.members.ConvertAll(m => m.roleId);
-		}
-		foreach (int id in ids)
-		{
-			GateSession s = Online(id);
-			if (s != null)
-			{
-				list.Add(s);
-			}
-		}
-		return list;
+		return Online(g.members.Select(m => m.roleId));
 	}
 
 	// the members who manage requests: president and vice presidents
@@ -663,13 +646,9 @@ partial class GateSession
 			if (dismissed)
 			{
 				Guilds.All.Remove(g);
-				foreach (int id in g.requests)
+				foreach (StandInRole applicant in KnownRoles.Of(g.requests))
 				{
-					StandInRole applicant = KnownRoles.Find(id);
-					if (applicant != null)
-					{
-						applicant.guildRequests.Remove(g.id);
-					}
+					applicant.guildRequests.Remove(g.id);
 				}
 			}
 		}

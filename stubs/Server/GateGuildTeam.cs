@@ -99,23 +99,10 @@ partial class GateSession
 			TeamState(TS_NOT_IN_TEAM);
 			return;
 		}
-		WorldMsg msg = new WorldMsg();
-		msg.id = (uint)role.id;
-		msg.nick = role.nick;
-		msg.t = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		msg.txt = txt;
-		List<int> ids;
-		lock (StandInState.Lock)
+		WorldMsg msg = ChatLine(txt);
+		foreach (GateSession s in Online(t.members))
 		{
-			ids = new List<int>(t.members);
-		}
-		foreach (int id in ids)
-		{
-			GateSession s = Online(id);
-			if (s != null)
-			{
-				s.Send(SMsgDefine.RSP_CHAT_TEAM, msg);
-			}
+			s.Send(SMsgDefine.RSP_CHAT_TEAM, msg);
 		}
 	}
 
@@ -140,13 +127,9 @@ partial class GateSession
 			info.info.type = t.type;
 			info.info.index = t.index;
 			info.leader = (uint)t.leader;
-			foreach (int id in t.members)
+			foreach (StandInRole r in KnownRoles.Of(t.members))
 			{
-				StandInRole r = KnownRoles.Find(id);
-				if (r != null)
-				{
-					info.members.Add(TeamMember(r));
-				}
+				info.members.Add(TeamMember(r));
 			}
 		}
 		return info;
@@ -316,18 +299,7 @@ partial class GateSession
 			TeamState(refusal);
 			return;
 		}
-		List<GateSession> members = new List<GateSession>();
-		lock (StandInState.Lock)
-		{
-			foreach (int id in t.members)
-			{
-				GateSession s = Online(id);
-				if (s != null)
-				{
-					members.Add(s);
-				}
-			}
-		}
+		List<GateSession> members = Online(t.members);
 		POnTeamWaitTime wait = new POnTeamWaitTime();
 		wait.endTime = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + TeamWait;
 		foreach (GateSession s in members)

@@ -32,6 +32,21 @@ static class Challenges
 static class KnownRoles
 {
 	public static readonly Dictionary<int, StandInRole> ById = new Dictionary<int, StandInRole>();
+	// the roles in the order they first entered the world
+	static readonly List<StandInRole> met = new List<StandInRole>();
+
+	// a role entering the world
+	public static void Meet(StandInRole r)
+	{
+		lock (StandInState.Lock)
+		{
+			if (!ById.ContainsKey(r.id))
+			{
+				met.Add(r);
+			}
+			ById[r.id] = r;
+		}
+	}
 
 	public static StandInRole Find(int id)
 	{
@@ -43,11 +58,17 @@ static class KnownRoles
 		}
 	}
 
+	// the roles of these ids the stand-in knows
+	public static List<StandInRole> Of(IEnumerable<int> ids)
+	{
+		return new List<int>(ids).ConvertAll(id => Find(id)).FindAll(r => r != null);
+	}
+
 	public static List<StandInRole> All()
 	{
 		lock (StandInState.Lock)
 		{
-			return new List<StandInRole>(ById.Values);
+			return new List<StandInRole>(met);
 		}
 	}
 
@@ -94,10 +115,7 @@ partial class GateSession
 
 		onEnterWorld.Add(() =>
 		{
-			lock (StandInState.Lock)
-			{
-				KnownRoles.ById[role.id] = role;
-			}
+			KnownRoles.Meet(role);
 			FriendNotifyMsg notify = new FriendNotifyMsg();
 			notify.num = (uint)role.friends.Count;
 			notify.max = FriendMax;
@@ -146,6 +164,28 @@ partial class GateSession
 		return InWorld().Find(s => s.role.id == roleId);
 	}
 
+	// the sessions in the world of these roles (read under the state's lock)
+	static List<GateSession> Online(IEnumerable<int> roleIds)
+	{
+		List<int> ids;
+		lock (StandInState.Lock)
+		{
+			ids = new List<int>(roleIds);
+		}
+		return ids.ConvertAll(id => Online(id)).FindAll(s => s != null);
+	}
+
+	// a chat line of the role's, sent now
+	WorldMsg ChatLine(string txt)
+	{
+		WorldMsg msg = new WorldMsg();
+		msg.id = (uint)role.id;
+		msg.nick = role.nick;
+		msg.t = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		msg.txt = txt;
+		return msg;
+	}
+
 	// a line every role in the world sees, the sender too; price diamonds are taken first
 	void ChatToAll(ushort id, string txt, int price)
 	{
@@ -171,11 +211,7 @@ partial class GateSession
 			}
 			SendEconomy();
 		}
-		WorldMsg msg = new WorldMsg();
-		msg.id = (uint)role.id;
-		msg.nick = role.nick;
-		msg.t = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		msg.txt = txt;
+		WorldMsg msg = ChatLine(txt);
 		foreach (GateSession s in InWorld())
 		{
 			if (!s.role.blacks.Contains(role.id))
@@ -305,13 +341,8 @@ partial class GateSession
 		{
 			msg.friend_num = (uint)role.friends.Count;
 		}
-		foreach (int id in new List<int>(role.friends))
+		foreach (StandInRole r in KnownRoles.Of(role.friends))
 		{
-			StandInRole r = KnownRoles.Find(id);
-			if (r == null)
-			{
-				continue;
-			}
 			FriendListMsg.Friend f = new FriendListMsg.Friend();
 			f.id = (uint)r.id;
 			f.level = r.level;
@@ -327,13 +358,8 @@ partial class GateSession
 	void SendBlacks()
 	{
 		BlackListMsg msg = new BlackListMsg();
-		foreach (int id in new List<int>(role.blacks))
+		foreach (StandInRole r in KnownRoles.Of(role.blacks))
 		{
-			StandInRole r = KnownRoles.Find(id);
-			if (r == null)
-			{
-				continue;
-			}
 			BlackListMsg.Black b = new BlackListMsg.Black();
 			b.id = (uint)r.id;
 			b.level = r.level;
