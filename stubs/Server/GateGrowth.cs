@@ -225,7 +225,7 @@ partial class GateSession
 	#region attributes
 	// the role's attributes 1..16: its career's row of Actor.csv, its worn gear (base + star value x
 	// stars, a tenth column every ten stars) and each group's additions
-	float[] RoleAttrs()
+	static float[] RoleAttrs(StandInRole role)
 	{
 		float[] a = new float[17];
 		Dictionary<string, string> actor = Tables.Row("Actor", role.career);
@@ -240,7 +240,7 @@ partial class GateSession
 				AddGearAttrs(a, gear);
 			}
 		}
-		AddGrowthAttrs(a);
+		AddGrowthAttrs(a, role);
 		return a;
 	}
 
@@ -277,9 +277,9 @@ partial class GateSession
 
 	// the wing's level adds its WingLevel.csv attributes, the fashion worn its Avatar.csv ones and
 	// the suit worn its Fashion.csv ones
-	void AddGrowthAttrs(float[] a)
+	static void AddGrowthAttrs(float[] a, StandInRole role)
 	{
-		AddWingAttrs(a);
+		AddWingAttrs(a, role);
 		lock (StandInState.Lock)
 		{
 			foreach (uint id in role.fashionWorn.Values)
@@ -312,6 +312,13 @@ partial class GateSession
 		return float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : 0;
 	}
 
+	// a role's combat as the role sheet shows it (RSP_REFRESH_COMBAT); the rankings, cards and
+	// teams show it too (KnownRoles.Power)
+	public static int RoleCombat(StandInRole r)
+	{
+		return Combat(RoleAttrs(r));
+	}
+
 	static int Combat(float[] a)
 	{
 		float sum = 0;
@@ -325,7 +332,7 @@ partial class GateSession
 	// the role's attributes (RSP_ATTRS_UPDATE) and combat (RSP_REFRESH_COMBAT) as computed now
 	void SendAttrs()
 	{
-		float[] a = RoleAttrs();
+		float[] a = RoleAttrs(role);
 		PActorAttr msg = new PActorAttr();
 		msg.hpmax = msg.hp = (int)a[1];
 		msg.mpmax = msg.mp = (int)a[2];
@@ -882,7 +889,7 @@ partial class GateSession
 	#endregion
 
 	#region wing
-	void AddWingAttrs(float[] a)
+	static void AddWingAttrs(float[] a, StandInRole role)
 	{
 		Dictionary<string, string> row = Tables.Row("WingLevel", role.wingStage * 1000 + role.wingLevel);
 		for (int i = 1; row != null && row.ContainsKey("k_attr_" + i); i++)

@@ -72,10 +72,10 @@ static class KnownRoles
 		}
 	}
 
-	// the stand-in's power of a role: 100 a level and 50 for each worn piece
+	// the power of a role: its combat, as the role sheet shows it
 	public static int Power(StandInRole r)
 	{
-		return (int)r.level * 100 + r.worn.Count * 50;
+		return GateSession.RoleCombat(r);
 	}
 }
 

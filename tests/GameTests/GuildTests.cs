@@ -62,7 +62,7 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		Screen(bob, "button: 1 / Alphas / 1 / 1/10 / Alice  [", "click None_1049_-1_-1", "click 公会", "wait 1");
 		Screen(bob, "label: Guild_Request_Succed", "click None_3169_3170_-1", "wait 0.5");
 		// Alice accepts him from her requests
-		Screen(alice, "button: Bob / Guild_Job_5 / 1 / 100  [", "click None_1049_-1_-1", "click 公会", "wait 1", "click guideTable2", "wait 0.5");
+		Screen(alice, "button: Bob / Guild_Job_5 / 1 / 545  [", "click None_1049_-1_-1", "click 公会", "wait 1", "click guideTable2", "wait 0.5");
 		Screen(alice, "label: 2/10", "click None_7033_-1_-1", "wait 1", "click guideTable1", "wait 0.5");
 		string joined = Screen(bob, "label: Guild_Manage_Castle_Level", "click None_1049_-1_-1", "click 公会", "wait 1");
 		Assert.Contains("window UIBase/UIGuildManage", joined);
@@ -176,8 +176,8 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		// the rankings: the guilds, all roles, the guild's own members
 		Screen(alice, "label: Alphas\n  label: 0\n  label: 0\n  label: 0\n");
 		string all = Screen(alice, "label: Bob\n", "click gw_3", "wait 1");
-		Assert.Contains("label: Alice\n  label: 0\n  label: 0\n  label: 1800\n", all);
-		Screen(alice, "label: Bob\n  label: 0\n  label: 0\n  label: 1800\n", "click gw_6", "wait 1");
+		Assert.Contains("label: Alice\n  label: 0\n  label: 0\n  label: 545\n", all);
+		Screen(alice, "label: Bob\n  label: 0\n  label: 0\n  label: 545\n", "click gw_6", "wait 1");
 
 		// once a round is over, the best guild: its president and members
 		ScreenUntil(alice, "button: gw_21  [None_3072_-1_-1]\n", 130);
@@ -208,9 +208,9 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		bob.Send("click None_3222_-1_-1", "wait 0.5");
 
 		// Alice invites Bob from the roles nearby; he takes the invitation and both list the team
-		Screen(alice, "button: Bob / 1800  [Bob]", "click team_nearby_player", "wait 1");
+		Screen(alice, "button: Bob / 545  [Bob]", "click team_nearby_player", "wait 1");
 		Screen(alice, "label: team_invite_send", "click None_3169_-1_-1", "wait 0.3");
-		Screen(bob, "label: team_ivite_member Alice 1800 gw_0", "wait 0.3");
+		Screen(bob, "label: team_ivite_member Alice 545 gw_0", "wait 0.3");
 		string joined = Screen(bob, "button: Bob  [1]", "click None_3169_-1_-1", "wait 1");
 		Assert.Contains("label: team_join_ok", joined);
 		Assert.Contains("button: Alice  [0]", joined);

@@ -167,12 +167,12 @@ public class SocialTests : IClassFixture<TwoPlayers>
 		// Bob goes to level 9 with a GM line
 		SetLevel(bob, 9);
 
-		// Alice's chart tab: the roles by level, then by power (100 a level), each with its rank,
-		// and her own rank among them
+		// Alice's chart tab: the roles by level, then by power (the role sheet's combat), each with its
+		// rank, and her own rank among them
 		string shown = Screen(alice, "/ Bob / career1Str / nothing / nothing / 9  [", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText3", "wait 1");
 		Assert.Matches("button: [12] / Bob / career1Str / nothing / nothing / 9  \\[$", shown);
 		Assert.Contains("label: rank_main\n  label: ", shown);
-		Screen(alice, "/ Bob / career1Str / nothing / nothing / 900  [", "click Force_Rank", "wait 1");
+		Screen(alice, "/ Bob / career1Str / nothing / nothing / 545  [", "click Force_Rank", "wait 1");
 		Screen(alice, "/ Alice / career1Str / nothing / nothing / ");
 
 		alice.Send("click None_3056_-1_-1", "wait 0.5");
@@ -190,13 +190,13 @@ public class SocialTests : IClassFixture<TwoPlayers>
 
 		// Alice challenges Bob from his card; Bob's notice opens his answer, he refuses
 		Screen(alice, "label: Challenge_Ask", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText1", "wait 1", "click Bob", "wait 1", "click Challenge", "wait 0.5", "click None_3056_-1_-1", "wait 0.5");
-		Screen(bob, "button: Alice / 15 / 1500  [Item_", "click item_tips_bk", "wait 0.5");
+		Screen(bob, "button: Alice / 15 / 545  [Item_", "click item_tips_bk", "wait 0.5");
 		Screen(bob, "window MainBase/UIMain", "click Refuse", "wait 0.5");
 		Screen(alice, "label: Challenge_Ret1", "wait 0.3");
 
 		// she asks again, and he accepts
 		Screen(alice, "label: Challenge_Ask", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText1", "wait 1", "click Bob", "wait 1", "click Challenge", "wait 0.5", "click None_3056_-1_-1", "wait 0.5");
-		Screen(bob, "button: Alice / 15 / 1500  [Item_", "click item_tips_bk", "wait 0.5");
+		Screen(bob, "button: Alice / 15 / 545  [Item_", "click item_tips_bk", "wait 0.5");
 		Screen(bob, "window MainBase/UIMain", "click Accept", "wait 0.5");
 		Screen(alice, "label: Challenge_Ret3", "wait 0.3");
 	}
