@@ -1160,15 +1160,13 @@ partial class GateSession
 			accept.id = t.Key;
 			accept.time = now;
 			Send(SMsgDefine.RSP_TASK_ACCEPT, accept);
-			TaskDoneMsg msg = new TaskDoneMsg();
-			msg.id = t.Key;
 			if (t.Value == TaskFinish)
 			{
-				Send(SMsgDefine.RSP_TASK_DONE, msg);
+				SendTask(SMsgDefine.RSP_TASK_DONE, t.Key);
 			}
 			else if (t.Value == TaskDone)
 			{
-				Send(SMsgDefine.RSP_TASK_GETED, msg);
+				SendTask(SMsgDefine.RSP_TASK_GETED, t.Key);
 			}
 		}
 	}
@@ -1191,9 +1189,7 @@ partial class GateSession
 		}
 		foreach (int id in finished)
 		{
-			TaskDoneMsg msg = new TaskDoneMsg();
-			msg.id = id;
-			Send(SMsgDefine.RSP_TASK_DONE, msg);
+			SendTask(SMsgDefine.RSP_TASK_DONE, id);
 		}
 	}
 
@@ -1229,9 +1225,7 @@ partial class GateSession
 				}
 			}
 		}
-		TaskDoneMsg msg = new TaskDoneMsg();
-		msg.id = id;
-		Send(SMsgDefine.RSP_TASK_GETED, msg);
+		SendTask(SMsgDefine.RSP_TASK_GETED, id);
 		foreach (int[] item in items)
 		{
 			GiveItem(item[0], item[1]);

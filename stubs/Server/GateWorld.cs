@@ -177,9 +177,15 @@ partial class GateSession
 			}
 			role.tasks[id] = TaskFinish;
 		}
+		SendTask(SMsgDefine.RSP_TASK_DONE, id);
+	}
+
+	// a task's id (TaskDoneMsg) under the message id
+	void SendTask(ushort msgId, int task)
+	{
 		TaskDoneMsg msg = new TaskDoneMsg();
-		msg.id = id;
-		Send(SMsgDefine.RSP_TASK_DONE, msg);
+		msg.id = task;
+		Send(msgId, msg);
 	}
 
 	// hands a finished task in: its gold, exp and the career's items are added, and what its
@@ -221,9 +227,7 @@ partial class GateSession
 				}
 			}
 		}
-		TaskDoneMsg msg = new TaskDoneMsg();
-		msg.id = id;
-		Send(SMsgDefine.RSP_TASK_GETED, msg);
+		SendTask(SMsgDefine.RSP_TASK_GETED, id);
 		for (int i = 0; items != null && i < items.Count; i++)
 		{
 			GiveItem((int)items[i]["id"], (int)items[i]["num"]);
