@@ -14,16 +14,16 @@ public class HeroesRun : OneUser
 	}
 }
 
-// A new user on a stand-in whose new roles start with 11734 exp: level 15, the last of ExpLvl.csv,
+// A new user on a stand-in whose new roles start with 20234 exp: level 20, the last of ExpLvl.csv,
 // with 1234 exp over it.
 public sealed class HeroesAtTheLevelCapRun : HeroesRun
 {
-	public HeroesAtTheLevelCapRun() : base(new[] { "--role-exp", "11734" })
+	public HeroesAtTheLevelCapRun() : base(new[] { "--role-exp", "20234" })
 	{
 	}
 }
 
-// A new user on a stand-in whose new roles start with 4500 exp: level 10 of ExpLvl.csv's 15, the
+// A new user on a stand-in whose new roles start with 4500 exp: level 10 of ExpLvl.csv's 20, the
 // level the partner is trained to.
 public sealed class HeroesAtLevelTenRun : HeroesRun
 {
@@ -169,7 +169,7 @@ public class HeroesTestsAtTheLevelCap : IClassFixture<HeroesAtTheLevelCapRun>
 	}
 }
 
-// The partner on a role at level 10 (the exp exchange's run has the role at the cap, 15, which one
+// The partner on a role at level 10 (the exp exchange's run has the role at the cap, 20, which one
 // training does not reach); UIMain's gold as the exp exchange's test reads it.
 public class HeroesTestsOfThePartner : IClassFixture<HeroesAtLevelTenRun>
 {
