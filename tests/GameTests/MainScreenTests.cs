@@ -232,6 +232,17 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 		Assert.Equal(asked + 1, TrackRequests());
 		Assert.Contains("window UIBase/UIStarSoulTask", run.Screen("click track_item_starSoul", "wait 1.5"));
 		Back(run.Programs);
+
+		// the credit row: the arena's exchange tab, ExchangeTable.csv's goods, greyed for a role
+		// with no credit
+		run.Screen("click None_1049_-1_-1", "click 背包", "wait 1", "click funcFashion", "wait 0.5", "click SuitText17", "wait 0.5",
+			"click Lucky Robe", "wait 0.5", "click SuitText34", "wait 1.5", "click None_1054_-1_-1", "wait 1.5");
+		string credit = run.Screen("click track_item_credit", "wait 2");
+		Assert.Contains("button: QualifyingText2  [None_3014_-1_-1] (shows icon_3015)", credit);
+		Assert.Contains("button: Cotton / limited_price: / 10  [None_6007_100601013_-1]\n  label: Cotton\n  label: limited_price:\n  label: 10\n"
+			+ "  label: partner_duihuan\n  button: Wing Feather / limited_price: / 20 / QualifyingExchageText1  [", credit);
+		Assert.Contains("label: SelfRank:\n  label: 1\n", credit);
+		Back(run.Programs);
 	}
 
 	[Fact]
