@@ -241,8 +241,48 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 		Assert.Contains("button: QualifyingText2  [None_3014_-1_-1] (shows icon_3015)", credit);
 		Assert.Contains("button: Cotton / limited_price: / 10  [None_6007_100601013_-1]\n  label: Cotton\n  label: limited_price:\n  label: 10\n"
 			+ "  label: partner_duihuan\n  button: Wing Feather / limited_price: / 20 / QualifyingExchageText1  [", credit);
-		Assert.Contains("label: SelfRank:\n  label: 1\n", credit);
+		// the rank the stand-in's reply gives (the tab shows 0 until then)
+		Assert.Matches(@"label: SelfRank:\n  label: [1-9]\n", credit);
 		Back(run.Programs);
+	}
+
+	// The credit row's goods: a second role wins credit in the arena (10, MilitaryExploits.csv's win
+	// row), buys the cotton it can pay, the feather it cannot stays greyed and sends nothing.
+	[Fact]
+	public void TheCreditRowsGoodsAreBoughtWithArenaCreditAndTooLittleCreditLeavesOneGreyed()
+	{
+		Programs player = new Programs(run.Programs, "credit");
+		player.ToMainScreen("Creditor");
+		player.Send("wait 2", "click 净界祈福");
+		player.Next("CreateUI:UIQualifying", 30);
+		player.Send("wait 2", "click challengerObj", "wait 1");
+		player.Next("CreateUI:UIQualifyingPrepare", 30);
+		player.Send("click tiaozhan");
+		player.Next("CreateUI:UIBattle\n", 60);
+		player.Send("wait 2");
+		for (int i = 0; i < 8; i++)
+		{
+			player.Send("click None_12015_1640001_12016", "wait 1.5");
+		}
+		player.Next("CreateUI:UIBattleDone", 60);
+		player.Send("wait 8", "click go_back_city");
+		player.Next("CreateUI:UIQualifying", 60);
+		string shop = Screen(player, "wait 2", "click None_3056_-1_-1", "wait 1", "click None_1049_-1_-1", "click 背包", "wait 1", "click funcFashion", "wait 0.5",
+			"click SuitText17", "wait 0.5", "click Lucky Robe", "wait 0.5", "click SuitText34", "wait 1.5", "click None_1054_-1_-1", "wait 1.5",
+			"click track_item_credit", "wait 2");
+		Assert.Contains("label: 10\n  button: partner_duihuan  [None_3072_3075_16003]\n  button: Wing Feather", shop);
+		Assert.Contains("label: 20\n  label: QualifyingExchageText1\n  label: partner_duihuan\n", shop);
+		Assert.Contains("button: 10  [None_1053_-1_-1]", shop);
+
+		Assert.Contains("label: ExchangeText1 10 Cotton", Screen(player, "click partner_duihuan", "wait 1"));
+		string bought = Screen(player, "click 确定", "wait 2");
+		Assert.Contains("label: 10\n  label: partner_duihuan\n  button: Wing Feather", bought);
+		Assert.Contains("button: 0  [None_1053_-1_-1]", bought);
+		Assert.DoesNotContain("UIHintWindow", Screen(player, "click partner_duihuan", "wait 1"));
+		Assert.Contains("button: 1  [None_6007_100601013_6032]", Screen(player, "click None_3056_-1_-1", "wait 1", "click None_1049_-1_-1", "click 背包", "wait 1.5"));
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(run.Programs.ServerLog(), "<- 10120 "));
+		player.Send("quit");
+		player.FinishPlayer();
 	}
 
 	[Fact]
