@@ -129,6 +129,25 @@ public static class Fixtures
 		return shown;
 	}
 
+	// Takes screens, every so many seconds of the Player's time, until one shows text (a reply
+	// that comes when it comes: the guild war's phases on the stand-in's clock, another Player's
+	// answer), for at most the given seconds.
+	public static string ScreenUntil(Programs p, string text, int seconds, double every = 2)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (true)
+		{
+			p.Send("wait 0.2", "screen", "?");
+			string shown = p.Next("commands: screen |", 30).Replace("\r", "");
+			if (shown.Contains(text) || DateTime.Now > end)
+			{
+				Assert.True(shown.Contains(text), "no \"" + text + "\" in:\n" + shown);
+				return shown;
+			}
+			p.Send("wait " + every.ToString(System.Globalization.CultureInfo.InvariantCulture));
+		}
+	}
+
 	// Opens the chat from UIMain's chat strip, sliding the strip out first when a screen opened
 	// before has put it away.
 	public static void OpenChat(Programs p)

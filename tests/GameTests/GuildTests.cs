@@ -148,24 +148,6 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		Screen(alice, "window MainBase/UIMain", "click wodeLianmeng", "wait 0.5");
 	}
 
-	// Takes screens until one shows text (the guild war's phases pass on the stand-in's clock),
-	// for at most the given seconds.
-	static string ScreenUntil(Programs p, string text, int seconds)
-	{
-		DateTime end = DateTime.Now.AddSeconds(seconds);
-		while (true)
-		{
-			p.Send("wait 0.2", "screen", "?");
-			string shown = p.Next("commands: screen |", 30).Replace("\r", "");
-			if (shown.Contains(text) || DateTime.Now > end)
-			{
-				Assert.True(shown.Contains(text), "no \"" + text + "\" in:\n" + shown);
-				return shown;
-			}
-			p.Send("wait 2");
-		}
-	}
-
 	[Fact, Step(4)]
 	public void TheGuildWarShowsItsRoundsRankingsAndBestGuildAndAGuildTeamIsMade()
 	{
@@ -180,7 +162,7 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		Screen(alice, "label: Bob\n  label: 0\n  label: 0\n  label: 545\n", "click gw_6", "wait 1");
 
 		// once a round is over, the best guild: its president and members
-		ScreenUntil(alice, "button: gw_21  [None_3072_-1_-1]\n", 130);
+		Fixtures.ScreenUntil(alice, "button: gw_21  [None_3072_-1_-1]\n", 130);
 		string best = Screen(alice, "label: gw_38 num_2", "click gw_21", "wait 1");
 		Assert.Contains("window UIBase/UIGuildWar_best", best);
 		Assert.Contains("label: Alphas\n", best);
@@ -189,7 +171,7 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		alice.Send("click None_3222_-1_-1", "wait 0.5");
 
 		// while the next round forms its teams, Alice makes the guild's
-		ScreenUntil(alice, "button: gw_29  [None_3072_-1_-1]\n", 130);
+		Fixtures.ScreenUntil(alice, "button: gw_29  [None_3072_-1_-1]\n", 130);
 		Screen(alice, "label: gw_0\n", "click gw_29", "wait 1");
 		string made = Screen(alice, "label: gw_0 Alice", "click chuangjianDuiwu", "wait 1");
 		Assert.Contains("label: team_create_ok", made);
@@ -221,7 +203,7 @@ public class GuildTests : IClassFixture<GuildPlayers>
 
 		// when the round's war begins the leader starts: both count down, then the fight starts
 		// for both (its notice flashes for a frame; the countdown is gone)
-		ScreenUntil(alice, "label: gw_27 :", 130);
+		Fixtures.ScreenUntil(alice, "label: gw_27 :", 130);
 		Screen(alice, "label: team_fight_wait", "click kaishiZhandou", "wait 0.5");
 		Screen(bob, "label: team_fight_wait", "wait 0.1");
 		alice.Send("wait 4");

@@ -192,12 +192,12 @@ public class SocialTests : IClassFixture<TwoPlayers>
 		Screen(alice, "label: Challenge_Ask", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText1", "wait 1", "click Bob", "wait 1", "click Challenge", "wait 0.5", "click None_3056_-1_-1", "wait 0.5");
 		Screen(bob, "button: Alice / 15 / 545  [Item_", "click item_tips_bk", "wait 0.5");
 		Screen(bob, "window MainBase/UIMain", "click Refuse", "wait 0.5");
-		Screen(alice, "label: Challenge_Ret1", "wait 0.3");
+		Fixtures.ScreenUntil(alice, "label: Challenge_Ret1", 30, 0.1);
 
 		// she asks again, and he accepts
 		Screen(alice, "label: Challenge_Ask", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText1", "wait 1", "click Bob", "wait 1", "click Challenge", "wait 0.5", "click None_3056_-1_-1", "wait 0.5");
 		Screen(bob, "button: Alice / 15 / 545  [Item_", "click item_tips_bk", "wait 0.5");
 		Screen(bob, "window MainBase/UIMain", "click Accept", "wait 0.5");
-		Screen(alice, "label: Challenge_Ret3", "wait 0.3");
+		Fixtures.ScreenUntil(alice, "label: Challenge_Ret3", 30, 0.1);
 	}
 }
