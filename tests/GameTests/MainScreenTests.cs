@@ -215,7 +215,7 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 		string credit = run.Screen("click track_item_credit", "wait 2");
 		Assert.Contains("button: QualifyingText2  [None_3014_-1_-1] (shows icon_3015)", credit);
 		Assert.Contains("button: Cotton / limited_price: / 10  [None_6007_100601013_-1]\n  label: Cotton\n  label: limited_price:\n  label: 10\n"
-			+ "  label: partner_duihuan\n  button: Wing Feather / limited_price: / 20 / QualifyingExchageText1  [", credit);
+			+ "  label: partner_duihuan\n  button: Wing Feather / limited_price: / 20 / QualifyingExchageText1 rank3  [", credit);
 		// the rank the stand-in's reply gives (the tab shows 0 until then)
 		Assert.Matches(@"label: SelfRank:\n  label: [1-9]\n", credit);
 		Back(run.Programs);
@@ -246,7 +246,7 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 			"click SuitText17", "wait 0.5", "click Lucky Robe", "wait 0.5", "click SuitText34", "wait 1.5", "click None_1054_-1_-1", "wait 1.5",
 			"click track_item_credit", "wait 2");
 		Assert.Contains("label: 10\n  button: partner_duihuan  [None_3072_3075_16003]\n  button: Wing Feather", shop);
-		Assert.Contains("label: 20\n  label: QualifyingExchageText1\n  label: partner_duihuan\n", shop);
+		Assert.Contains("label: 20\n  label: QualifyingExchageText1 rank3\n  label: partner_duihuan\n", shop);
 		Assert.Contains("button: 10  [None_1053_-1_-1]", shop);
 
 		Assert.Contains("label: ExchangeText1 10 Cotton", Screen(player, "click partner_duihuan", "wait 1"));
