@@ -26,6 +26,8 @@ partial class GateSession
 	// HeroSoulRaidActivateOrUpgradAltarResult.errorID and HeroSoulRaidDoRaidStart.errorID
 	const int AltarMaxGrade = 1, AltarWrongId = 2, AltarMoneyType = 3, AltarLevel = 4, AltarMoney = 5, AltarActivated = 10, AltarUpgraded = 11;
 	const int RaidNoAltar = 1, RaidUnactivated = 2, RaidMyself = 3, RaidMaxCount = 4, RaidCd = 5, RaidNoSouls = 7, RaidNoTargetSouls = 8;
+	// the client's FailReason of a lost fight
+	const int RaidLost = 2;
 	// the client's SCommon.ServerMoney of gold and diamonds (SCommon.MoneyTypeToServerMoneyType)
 	const int ServerGold = 1, ServerDiamond = 2;
 	// refusals, shown from ErrorStr.csv
@@ -42,6 +44,14 @@ partial class GateSession
 		handlers[SMsgDefine.MSG_HeroSoulRaid_Requre_Records] = body => RaidSendRecords();
 		handlers[SMsgDefine.MSG_HeroSoulRaid_AddConcern] = body => RaidConcern(Parse<HeroSoulRaidAddConcern>(body).targetID, true);
 		handlers[SMsgDefine.MSG_HeroSoulRaid_CancelConcern] = body => RaidConcern(Parse<HeroSoulRaidAddConcern>(body).targetID, false);
+		// a hit in a raid may leave the role's souls all dead: the raid is lost (the battle side,
+		// registered before the modes, counts the hit)
+		Action<byte[]> hurt = handlers[SMsgDefine.REQ_Fight_CalcHurt];
+		handlers[SMsgDefine.REQ_Fight_CalcHurt] = body =>
+		{
+			hurt(body);
+			RaidLostCheck();
+		};
 	}
 
 	// a role's altars, unactivated at first
@@ -385,6 +395,38 @@ partial class GateSession
 			}
 		}
 		Send(SMsgDefine.MSG_Fight_OnInitEnter, msg);
+	}
+
+	// the role's souls all dead in a raid: the raid is lost, both records tell it
+	void RaidLostCheck()
+	{
+		FightBattle b;
+		lock (StandInState.Lock)
+		{
+			if (role == null || role.raidTarget == 0 || Tables.Cell(Tables.Row("Scene", role.sceneId), "type") != "HeroSoulRaid")
+			{
+				return;
+			}
+			b = FightCurrent();
+			if (b == null || b.over || !b.roleSent)
+			{
+				return;
+			}
+			foreach (FightActor a in b.actors.Values)
+			{
+				if (a.type == FightHero && a.hp > 0)
+				{
+					return;
+				}
+			}
+			b.over = true;
+			StandInRole target = KnownRoles.Find(role.raidTarget);
+			uint now = (uint)RaidNow();
+			role.raidRecords.Add(new HeroSoulRaidRecord { type = (int)HeroSoulRaidRecord.Type.RaidFailed, someone_id = target.id, someone_nick = target.nick, server_time = now });
+			target.raidRecords.Add(new HeroSoulRaidRecord { type = (int)HeroSoulRaidRecord.Type.RaidedFaild, someone_id = role.id, someone_nick = role.nick, server_time = now });
+			role.raidTarget = 0;
+		}
+		Send(SMsgDefine.MSG_Fight_OnResult, new ResultMsg { ret = RaidLost, passTime = (int)(DateTime.Now - b.start).TotalSeconds });
 	}
 
 	// the raid won: the altar's share (its full cooldown's exp times raidPercent) goes into the

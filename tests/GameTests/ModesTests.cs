@@ -108,9 +108,14 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 	// opens a mode from the battle hub by its icon
 	string FromBattleHub(string icon, string created)
 	{
-		programs.Send("click None_3301_-1_-1", "wait 1", "click " + icon);
-		programs.Next("CreateUI:" + created, 60);
-		return Screen("wait 2");
+		return FromBattleHub(programs, icon, created);
+	}
+
+	static string FromBattleHub(Programs p, string icon, string created)
+	{
+		p.Send("click None_3301_-1_-1", "wait 1", "click " + icon);
+		p.Next("CreateUI:" + created, 60);
+		return Shown(p, "wait 2");
 	}
 
 	[Fact]
@@ -384,5 +389,99 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		Assert.Contains("label: 1\n  label: Bone Pit\n  button: 400  [None_6010_1408001_-1]\n", board);
 		programs.Send("click None_3056_-1_-1");
 		programs.Next("DestoryUI-Start:UIHerosoulStage", 30);
+	}
+
+	[Fact]
+	public void TheHeroSoulAltarsAreBoughtAbsorbedAndRaidedWhenRipe()
+	{
+		// two more users with souls from the hero souls' reel, the prey one and the raider three: the
+		// prey activates its second altar, whose cooldown then runs; the raider works its own altars
+		// and raids it. (xunit runs a class's tests in the order of ids hashed from their names; this
+		// one runs after the arena's, whose places count the server's roles.)
+		Programs prey = new Programs(programs, "prey");
+		Programs raider = new Programs(programs, "raider");
+		prey.ToMainScreen("Prey");
+		Souls(prey, 1);
+		string altars = FromBattleHub(prey, "None_3340_-1_-1", "UIHeroSoulAltar");
+		Assert.Equal(3, Regex.Matches(altars, "label: herosoulraid_unactivatedherosoulraid_exp_altar\n  button: herosoulraid_activate  ").Count);
+		Assert.Contains("label: herosoulraid_unactivatedherosoulraid_raid_altar\n  button: herosoulraid_activate  ", altars);
+		string activate = Shown(prey, "click herosoulraid_activate#2", "wait 1");
+		Assert.Contains("label: 1herosoulraid_condition_level 1\n  label: 2herosoulraid_condition_gold 800\n  button: herosoulraid_activate_button_gold", activate);
+		string activated = Shown(prey, "click herosoulraid_activate_button_gold", "wait 1");
+		Assert.Contains("label: herosoulraid_succeeded_activate", activated);
+		Assert.Matches(@"label: cool_down_time00:00:\d\d\n  label: exp_gain : \d+/200\n  label: 1singleLvlherosoulraid_exp_altar\n  button: herosoulraid_upgrade  ", activated);
+		Assert.Equal(10000 - 800, Gold(activated));
+		prey.Send("quit");
+		prey.FinishPlayer();
+
+		raider.ToMainScreen("Raider");
+		Souls(raider, 3);
+		FromBattleHub(raider, "None_3340_-1_-1", "UIHeroSoulAltar");
+		// the first altar and the raid altar activated for their gold, the first one upgraded
+		Shown(raider, "click herosoulraid_activate", "wait 1", "click herosoulraid_activate_button_gold", "wait 1");
+		Shown(raider, "click herosoulraid_activate#3", "wait 1", "click herosoulraid_activate_button_gold", "wait 1");
+		string upgrade = Shown(raider, "click herosoulraid_upgrade", "wait 1");
+		Assert.Contains("label: 2herosoulraid_condition_gold 800", upgrade);
+		altars = Shown(raider, "click herosoulraid_upgrade", "wait 1");
+		Assert.Contains("label: herosoulraid_succeeded_upgrade", altars);
+		Assert.Contains("label: 2singleLvlherosoulraid_exp_altar\n", altars);
+		Assert.Contains("label: exp_gain : 0/100\n  label: 1singleLvlherosoulraid_raid_altar\n", altars);
+		Assert.Equal(10000 - 500 - 300 - 800, Gold(altars));
+
+		// the first altar absorbed while it cools down: the code's message, nothing sent
+		string refused = Shown(raider, "click None_5004_-1_-1", "wait 0.5");
+		Assert.Contains("label: herosoulraid_error_cd_ex", refused);
+		Assert.DoesNotContain("<- 10735 ", programs.ServerLog());
+
+		// its cooldown over, its exp into a soul, which goes up a level
+		for (int i = 0; i < 20 && !Shown(raider, "wait 2").Contains("label: exp_gain : 250\n"); i++)
+		{
+		}
+		string absorb = Shown(raider, "click None_5004_-1_-1", "wait 1", "click soul_7001 / 1 / force: / 330", "wait 0.5");
+		Assert.Contains("label: herosoulraid_absorb_hint_no_raid 250\n", absorb);
+		string absorbed = Shown(raider, "click herosoulraid_exp_absorb", "wait 1");
+		Assert.Contains("label: herosoul_tips5 soul_7001 250\n", absorbed);
+		Assert.Contains("button: soul_7001 / colon_Chain / Lv.2 / herosoulraid_absorb_hint_no_raid 250  [", absorbed);
+		Assert.Matches(@"label: exp_gain : \d+/250\n", absorbed);
+
+		// the charts: the prey's second altar, once ripe, raided with the raider's souls against its own
+		string charts = Shown(raider, "click None_3222_-1_-1", "wait 0.5", "click herosoulraid_tab_raid_altar", "wait 1");
+		string row = Regex.Match(charts, @"button: (\d / Prey / 1 / 1 / \d+)  \[").Groups[1].Value;
+		Assert.NotEqual("", row);
+		string target = Shown(raider, "click " + row, "wait 0.5");
+		for (int i = 0; i < 20 && !target.Contains("button: herosoulraid_raid  ["); i++)
+		{
+			target = Shown(raider, "wait 2", "click " + row, "wait 0.5");
+		}
+		Assert.Contains("label: Preyherosoulraid_someones_altar[2]\n  label: 1singleLvlherosoulraid_exp_altar\n", target);
+		Assert.Contains("label: herosoulraid_raid_exp_gain\n  label: 20\n  label: herosoulraid_raid_count\n  label: 0\n  button: herosoulraid_raid  [", target);
+		string confirm = Shown(raider, "click herosoulraid_raid", "wait 1");
+		Assert.Contains("label: Raider\n  label: herosoulraid_total_force : ", confirm);
+		Assert.Contains("label: Prey\n  button: herosoulraid_raid  [", confirm);
+		raider.Send("click herosoulraid_raid");
+		raider.Next("CreateUI:UIHeroSoulRaidBattle", 60);
+		raider.Next("CreateUI:UIBattleDone", 90);
+		raider.Send("wait 2", "click go_back_city");
+		raider.Next("CreateUI:UIMain", 60);
+		raider.Next("CreateUI:UIHeroSoulAltar", 30);
+
+		// back on the charts: the prey's altar counts the raid; the raid altar holds its share,
+		// and the records tell the raid and the absorb
+		Assert.Contains("label: herosoulraid_raid_count\n  label: 1\n", Shown(raider, "wait 1", "click " + row, "wait 0.5"));
+		Assert.Contains("label: exp_gain : 20/100\n  label: 1singleLvlherosoulraid_raid_altar\n", Shown(raider, "click herosoulraid_tab_exp_altar", "wait 1"));
+		string records = Shown(raider, "click herosoulraid_record", "wait 1");
+		Assert.Matches(@"label: herosoulraid_record_raid_success Prey 20\n(.*\n)*  label: herosoulraid_record_absorb 250 soul_7001\n", records);
+		raider.Send("click None_3056_-1_-1");
+		raider.Next("DestoryUI-Start:UIHeroSoulAltar", 30);
+		raider.Send("quit");
+		raider.FinishPlayer();
+	}
+
+	// souls summoned with the hero souls' reel, one or three
+	static void Souls(Programs p, int count)
+	{
+		p.Send("click None_1049_-1_-1", "wait 1", "click 魂侍");
+		p.Next("CreateUI:UIHerosoulEx", 30);
+		p.Send("wait 1", "click herosoul_text4 " + count, "wait 3", "click None_3056_-1_-1", "wait 1", "click soul_button_back", "wait 3");
 	}
 }
