@@ -3,22 +3,11 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // One stand-in and one Player, walked to UIMain as a new user, shared by the growth jobs' tests.
-public sealed class GrowthRun : IDisposable
+public sealed class GrowthRun : OneUser
 {
-	public readonly Programs Programs = new Programs();
-
-	public GrowthRun()
+	public GrowthRun() : base("Grower")
 	{
-		Programs.StartServer();
-		Assert.Contains("CreateUI:UIMain", Programs.ToMainScreen("Grower"));
-		Programs.Send("wait 3");
-	}
-
-	public void Dispose()
-	{
-		Programs.Send("quit");
-		Programs.FinishPlayer();
-		Programs.Dispose();
+		Programs.Send("wait 1");
 	}
 }
 
@@ -36,9 +25,7 @@ public class GrowthTests : IClassFixture<GrowthRun>
 	// runs the commands, then prints the screen; what the Player printed up to its end
 	string Screen(params string[] commands)
 	{
-		programs.Send(commands);
-		programs.Send("screen", "-");
-		return programs.Next("commands: screen |", 60).Replace("\r", "");
+		return Fixtures.Screen(programs, commands);
 	}
 
 	static int Number(string screen, string pattern)
@@ -213,9 +200,12 @@ public class GrowthTests : IClassFixture<GrowthRun>
 		Assert.Contains("chip_attr 0 8", lottery);
 		Assert.Contains("button: 10  [None_1053_-1_-1]", lottery);
 		lottery = Screen("click None_100601015_-1_-1", "wait 9");
+		// the wheel turns 7.5 s of the game's time, longer than 9 s on a busy machine
+		for (int i = 0; i < 20 && !lottery.Contains("chip_attr 1 8"); i++) lottery = Screen("wait 1");
 		Assert.Contains("chip_attr 1 8", lottery);
 		Assert.Contains("button: 5  [None_1053_-1_-1]", lottery);
 		lottery = Screen("click Silk Robe", "wait 0.5", "click None_100601015_-1_-1", "wait 9");
+		for (int i = 0; i < 20 && !lottery.Contains("chip_attr 1 8"); i++) lottery = Screen("wait 1");
 		Assert.Contains("chip_attr 1 8", lottery);
 		Assert.Contains("button: 0  [None_1053_-1_-1]", lottery);
 		// no cotton left: the code's message, and no draw

@@ -2,32 +2,16 @@ using System;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// One stand-in for the world jobs' tests; each test walks a new user of its own to UIMain.
-public sealed class WorldServer : IDisposable
-{
-	public readonly Programs First = new Programs();
-
-	public WorldServer()
-	{
-		First.StartServer();
-	}
-
-	public void Dispose()
-	{
-		First.Dispose();
-	}
-}
-
 // The world from UIMain: walking and auto-path, NPC talk and story, tasks and chapter rewards,
 // the newbie guide and the unlock reveal.
-public class WorldTests : IClassFixture<WorldServer>
+public class WorldTests : IClassFixture<TestStandIn>
 {
 	const string MinMap = "None_1118_1119_-1";
 	const string Tracker = "None_1019_-1_-1";
 	const string CloseTask = "None_3056_-1_-1";
-	readonly WorldServer server;
+	readonly TestStandIn server;
 
-	public WorldTests(WorldServer server)
+	public WorldTests(TestStandIn server)
 	{
 		this.server = server;
 	}
@@ -80,7 +64,7 @@ public class WorldTests : IClassFixture<WorldServer>
 	[Fact]
 	public void WalkTheMinimapsNpcsTheWorldMapAndTheTrackersAutoPath()
 	{
-		Programs p = new Programs(server.First, "walker");
+		Programs p = new Programs(server.Server, "walker");
 		p.ToMainScreen("Walker");
 		p.Send("wait 2", "click " + MinMap);
 		string map = ScreenUntil(p, "button: [npc_gate]", 10);
@@ -107,18 +91,19 @@ public class WorldTests : IClassFixture<WorldServer>
 		// the main city's building takes it back to the city and its NPCs
 		p.Send("tap 1000");
 		p.Next("CreateUI:UIMain", 60);
-		// entering the city again, the code's notice chain shows the sign-in the stand-in asked for
-		p.Next("CreateUI:UISignin", 30);
-		p.Send("click None_3222_-1_-1", "wait 2");
+		p.Send("wait 2");
 		string[] city = Tappable(p);
 		Assert.Contains("101", city);
 		Assert.Contains("150", city);
 		Assert.Contains("151", city);
 		Assert.DoesNotContain("2000", city);
 
-		// another player entering the city comes into sight
-		Programs other = new Programs(server.First, "watcher");
+		// another player coming into the city comes into sight: a new role comes from its opening, a
+		// scene transfer, which the stand-in tells the others of on the role's first move there
+		Programs other = new Programs(server.Server, "watcher");
 		other.ToMainScreen("Watcher");
+		other.Send("wait 1", "tap 25,25");
+		Sync(other);
 		p.Send("wait 2");
 		Assert.True(Array.FindAll(Tappable(p), n => n.Length == 5).Length >= 2);
 		other.Send("quit");
@@ -135,7 +120,7 @@ public class WorldTests : IClassFixture<WorldServer>
 	[Fact]
 	public void TalkToTheSmithAndTheGuideAcceptAndFinishHisTaskInTheDialogueAndSeeTheCutScene()
 	{
-		Programs p = new Programs(server.First, "talker");
+		Programs p = new Programs(server.Server, "talker");
 		p.ToMainScreen("Talker");
 
 		// the smith's task needs level 5: he only talks, and offers nothing to accept
@@ -169,7 +154,7 @@ public class WorldTests : IClassFixture<WorldServer>
 	[Fact]
 	public void UITaskListsTheTasksTracesTheMainOneGivesUpASideOneAndClaimsAChapterReward()
 	{
-		Programs p = new Programs(server.First, "tasker");
+		Programs p = new Programs(server.Server, "tasker");
 		p.ToMainScreen("Tasker");
 		p.Send("wait 2");
 		OpenTasks(p);
@@ -226,7 +211,7 @@ public class WorldTests : IClassFixture<WorldServer>
 	[Fact]
 	public void FinishingTheFirstTaskRevealsTheChapterTabAndTheGuideStepsAdvanceWithTheirClicks()
 	{
-		Programs p = new Programs(server.First, "learner");
+		Programs p = new Programs(server.Server, "learner");
 		p.ToMainScreen("Learner");
 		p.Send("wait 2");
 		OpenTasks(p);
