@@ -3,7 +3,8 @@
 // gold; an exp altar stores its grade's exp an hour until its cooldown is over, and the stored exp
 // goes into a soul; the raid charts list the server's other roles with their exp altars; a raid on a
 // ripe altar is fought by the role's souls against the owner's in the raid scene, and a win puts the
-// altar's share into the raid altar; both roles' records tell it.
+// altar's share into the raid altar (a loss ends the fight when the role's souls are all dead); both
+// roles' records tell it.
 using System;
 using System.Collections.Generic;
 using SoulProtocol;
@@ -21,7 +22,6 @@ partial class StandInRole
 partial class GateSession
 {
 	const uint RaidScene = 3601;
-	const int RaidAltarRow = 4;
 	const int RaidSouls = 4;
 	// HeroSoulRaidActivateOrUpgradAltarResult.errorID and HeroSoulRaidDoRaidStart.errorID
 	const int AltarMaxGrade = 1, AltarWrongId = 2, AltarMoneyType = 3, AltarLevel = 4, AltarMoney = 5, AltarActivated = 10, AltarUpgraded = 11;

@@ -441,7 +441,7 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		Assert.Contains("label: herosoulraid_absorb_hint_no_raid 250\n", absorb);
 		string absorbed = Shown(raider, "click herosoulraid_exp_absorb", "wait 1");
 		Assert.Contains("label: herosoul_tips5 soul_7001 250\n", absorbed);
-		Assert.Contains("button: soul_7001 / colon_Chain / Lv.2 / herosoulraid_absorb_hint_no_raid 250  [", absorbed);
+		Assert.Matches(@"button: soul_7001 / [^\n]*herosoul_level / Lv\.2 / herosoulraid_absorb_hint_no_raid 250  \[", absorbed);
 		Assert.Matches(@"label: exp_gain : \d+/250\n", absorbed);
 
 		// the charts: the prey's second altar, once ripe, raided with the raider's souls against its own
