@@ -69,7 +69,7 @@ public class UIWarFame: CYDATO.UISingleton<UIWarFame>
                     label.transform.localRotation = Quaternion.Euler(0,0,45);
                 }
                 else
-                if (fight_team.winner == fight_team.role2.id)
+                if (fight_team.role2 != null && fight_team.winner == fight_team.role2.id)
                 {
                     // When the other side won, this portrait's bottom sprite is turned off.
                     button_header.BottomSprite.Enable = false;

@@ -23,6 +23,7 @@ partial class GateSession
 		RegisterPata();
 		RegisterArena();
 		RegisterSoulStage();
+		RegisterWarFame();
 		// the actors of the arena's and the hero-soul battles are the modes' own; the battle side's
 		// spawn (registered before the modes) serves every other scene
 		Action<byte[]> spawn = handlers[SMsgDefine.MSG_REQ_SPAWN_MONSTER];
@@ -140,6 +141,9 @@ partial class GateSession
 			case "HeroSoulStage":
 				SoulStageWon(b, msg);
 				break;
+			case "RealTime":
+				WarFameFightWon();
+				break;
 		}
 	}
 
@@ -193,6 +197,9 @@ partial class GateSession
 				return true;
 			case "HeroSoulStage":
 				SoulStageSpawn();
+				return true;
+			case "RealTime":
+				WarFameSpawn();
 				return true;
 		}
 		return false;

@@ -385,4 +385,67 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		programs.Send("click None_3056_-1_-1");
 		programs.Next("DestoryUI-Start:UIHerosoulStage", 30);
 	}
+
+	[Fact]
+	public void TheTournamentSignsUpBetsOnARoundReportsItAndPaysItsRewards()
+	{
+		// another user signs up on the season's first day: the first seed, with no opponent
+		Programs fan = new Programs(programs, "fan");
+		fan.ToMainScreen("Fan");
+		fan.Send("wait 2", "click None_3301_-1_-1", "wait 1", "click None_3341_-1_-1");
+		fan.Next("CreateUI:UIHintWindow", 30);
+		Assert.Contains("label: war_fame_23 1 Round of 64\n  button: war_fame_25  [", Shown(fan, "wait 1"));
+		string signed = Shown(fan, "click war_fame_25", "wait 2");
+		Assert.Contains("button: war_fame_8  [None_3072_-1_-1]\n  button: Fan  [None_3111_-1_-1]\n", signed);
+
+		// the role: the bracket from the stand-in, a bet on the other user's fight
+		int gold = Gold(Screen());
+		programs.Send("click None_3301_-1_-1", "wait 1", "click None_3341_-1_-1");
+		programs.Next("CreateUI:UIHintWindow", 30);
+		string bracket = Screen("wait 1", "click war_fame_26", "wait 1");
+		Assert.Contains("button: Round of 64  [None_5004_-1_-1]\n  button: Round of 32  [None_5004_-1_-1] (disabled)\n", bracket);
+		Assert.Contains("button: war_fame_6  [None_3072_-1_-1]\n  button: Fan  [None_3111_-1_-1]\n", bracket);
+		string bet = Screen("click Fan", "wait 1");
+		Assert.Contains("label: war_fame_9 0\n  label: war_fame_10 7 Lucky Guess\n  label: war_fame_11 500\n", bet);
+		Assert.Contains("label: war_fame_13 3 0\n", bet);
+		bet = Screen("click war_fame_16", "wait 1");
+		Assert.Contains("label: war_fame_tip7", bet);
+		Assert.Contains("label: war_fame_13 2 0\n", bet);
+		Assert.Contains("button: war_fame_17  [None_14501_-1_-1]", bet);
+		Assert.Equal(gold - 500, Gold(bet));
+
+		// the other user enters: no opponent came, it goes on; the role's bet is right
+		Assert.Contains("label: di 1 period war_fame_27 Round of 64war_fame_28war_fame_46 32\n", Shown(fan, "click war_fame_8", "wait 1"));
+		fan.Send("quit");
+		fan.FinishPlayer();
+		string report = Screen("click UIWarFameGuess", "wait 0.5", "click war_fame_4", "wait 1");
+		Assert.Contains("label: war_fame_4\n  label: di 1 period war_fame_27 Round of 64war_fame_34 Fan 10\n", report);
+
+		// a reward not earned yet: the stand-in refuses it, nothing paid
+		int sent = Regex.Matches(programs.ServerLog(), "<- 10335 ").Count;
+		string refused = Screen("click UIWarFameReport", "wait 0.5", "click war_fame_3", "wait 1", "click activity_todone", "wait 0.5");
+		Assert.Contains("label: war_fame_tip11", refused);
+		Assert.Contains("label: di 1 period Last 32\n  button: 300  [None_6031_3022_-1]\n  button: activity_todone  [", refused);
+		Assert.Equal(gold - 500, Gold(refused));
+		Assert.Equal(sent + 1, Regex.Matches(programs.ServerLog(), "<- 10335 ").Count);
+
+		// the role signs up and enters: the second seed, no opponent either
+		programs.Send("click UIWarFameReward", "wait 0.5", "click None_3222_-1_-1", "wait 1", "click None_3301_-1_-1", "wait 1", "click None_3341_-1_-1");
+		programs.Next("CreateUI:UIHintWindow", 30);
+		string own = Screen("wait 1", "click war_fame_25", "wait 2");
+		Assert.Contains("button: war_fame_8  [None_3072_-1_-1]\n  button: Moder  [None_3111_-1_-1]\n", own);
+		own = Screen("click war_fame_8", "wait 1");
+		Assert.Contains("button: war_fame_6  [None_3072_-1_-1]\n  button: Moder / war_fame_18  [None_3111_-1_-1]\n", own);
+
+		// its two rewards: round 1 won (300 gold), the bets' 10 points (200 gold and an item)
+		string paid = Screen("click war_fame_3", "wait 1", "click activity_todone", "wait 1");
+		Assert.Contains("label: war_fame_tip12", paid);
+		Assert.Contains("label: di 1 period Last 32\n  button: 300  [None_6031_3022_-1]\n  label: activity_done\n", paid);
+		Assert.Equal(gold - 500 + 300, Gold(paid));
+		paid = Screen("click activity_todone#6", "wait 1");
+		Assert.Contains("label: di 1 period Lucky Guess\n  button: 200  [None_6031_3022_-1]\n  button: 1  [None_6007_41042_-1]\n  label: activity_done\n", paid);
+		Assert.Equal(gold - 500 + 300 + 200, Gold(paid));
+		programs.Send("click UIWarFameReward", "wait 0.5", "click None_3222_-1_-1");
+		programs.Next("DestoryUI-Start:UIWarFame", 30);
+	}
 }
