@@ -386,8 +386,10 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		programs.Next("DestoryUI-Start:UIHerosoulStage", 30);
 	}
 
+	// named so that xunit's order (by the hash of the name) runs it after the arena's test, which
+	// counts the server's roles: this test adds one
 	[Fact]
-	public void TheTournamentSignsUpBetsOnARoundReportsItAndPaysItsRewards()
+	public void TheTournamentOfFameTakesSignUpsAndBetsAndPaysItsRewardsOnce()
 	{
 		// another user signs up on the season's first day: the first seed, with no opponent
 		Programs fan = new Programs(programs, "fan");
