@@ -198,9 +198,6 @@ partial class GateSession
 			case "HeroSoulStage":
 				SoulStageSpawn();
 				return true;
-			case "RealTime":
-				WarFameSpawn();
-				return true;
 		}
 		return false;
 	}

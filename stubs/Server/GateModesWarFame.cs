@@ -37,7 +37,7 @@ partial class GateSession
 	{
 		GuessNumNotEnough = 1, GuessHasGuessTheTeam = 2, GuessIsFighting = 3, GuessHasFightWin = 4,
 		GuessHasFightFail = 5, GuessNotGuessMain = 6, GuessSucced = 7, GuessFail = 8, GuessGodNotEnough = 9,
-		RewardHasGet = 10, RewardHasNo = 11, RewardGetSucced = 12, BattleRoleLost = 13, NeedRefResh = 15,
+		RewardHasGet = 10, RewardHasNo = 11, RewardGetSucced = 12, BattleRoleLost = 13, HasToFight = 14, NeedRefResh = 15,
 	}
 
 	class WarFameTeam
@@ -415,7 +415,26 @@ partial class GateSession
 			WarFameTip(WarFameTips.NeedRefResh);
 			return;
 		}
-		ModeFight(sceneId, sceneId * 10, 0);
+		// to the round's scene (back from it, the client opens the tournament again); the real-time
+		// fight's actors come once the client has entered it (MSG_ENTERSCENE_ID sets the role's
+		// scene), where it waits for them and the start
+		WarFameTip(WarFameTips.HasToFight);
+		FightBegin(sceneId * 10);
+		TransferSceneMsg transfer = new TransferSceneMsg();
+		transfer.scene_id = sceneId;
+		transfer.pos = Pos(sceneId);
+		Send(RSP_SCENE_TRANSFER, transfer);
+		System.Threading.Tasks.Task.Run(() =>
+		{
+			for (int i = 0; i < 600 && role.sceneId != sceneId; i++)
+			{
+				System.Threading.Thread.Sleep(100);
+			}
+			if (role.sceneId == sceneId)
+			{
+				WarFameSpawn();
+			}
+		});
 	}
 
 	// the role and its opponent's copy (the career's Actor.csv row under the opponent's name) enter
