@@ -1,12 +1,13 @@
 // Stand-in for the game server's tournament (名声竞技): a season of six days, one round a day
 // (WarFame.csv rows 1-6), counted on the stand-in's clock from the day the tournament is first
-// asked for. On day 1 a role signs up by entering and takes the next of 64 seeds; round 1 pairs
-// seed i with seed 65-i, each later round the winners as the client's bracket draws them, day 6
-// the final (team 1) and the match for third place (team 3). A role's fight is fought when it
-// enters: with no opponent it goes on by a bye, else it fights the opponent's copy in the round's
-// scene. Others bet gold on a side (guess_use, three bets a day) and earn the round's points;
-// the rewards (WarFameReward.csv: type 1 by rounds won, type 2 by points) are claimed once a
-// season. A round nobody fought is settled when its day is over: the higher seed goes on.
+// asked for. On day 1 a role signs up by entering the place of the next of 64 seeds (shown to it
+// as an open team); round 1 pairs seed i with seed 65-i, each later round the winners as the
+// client's bracket draws them, day 6 the final (team 1) and the match for third place (team 3).
+// A role's fight is fought when it enters: with no opponent it goes on by a bye, else it fights
+// the opponent's copy in the round's scene. Others bet gold on a side (guess_use, three bets a
+// day) and earn the round's points; the rewards (WarFameReward.csv: type 1 by rounds won, type 2
+// by points) are claimed once a season. A round nobody fought is settled when its day is over:
+// the higher seed goes on.
 using System;
 using System.Collections.Generic;
 using SoulProtocol;
@@ -287,11 +288,25 @@ partial class GateSession
 		return msg;
 	}
 
-	// a team as the bracket shows it; state 1: the asking role's own fight, open today
+	// the team of the seed a role not yet in the bracket would take, while it can sign up (day 1,
+	// seeds left); 0: none
+	uint WarFameSignUpTeam(WarFameSeason s)
+	{
+		if (WarFameToday(s) != 1 || s.seeds.Contains(role.id) || s.seeds.Count >= WarFameSeeds)
+		{
+			return 0;
+		}
+		int seed = s.seeds.Count + 1;
+		return (uint)(seed <= WarFameSeeds / 2 ? seed : WarFameSeeds + 1 - seed);
+	}
+
+	// a team as the bracket shows it; state 1 (the client's enter button): the asking role's own
+	// fight, open today, or the place it would sign up for
 	PWarFameFightTeam WarFameTeamMsg(WarFameSeason s, uint day, uint team)
 	{
 		int[] m = WarFameMembers(s, day, team);
-		if (m[0] == 0 && m[1] == 0)
+		bool signUp = day == 1 && team == WarFameSignUpTeam(s);
+		if (m[0] == 0 && m[1] == 0 && !signUp)
 		{
 			return null;
 		}
@@ -305,23 +320,21 @@ partial class GateSession
 		{
 			msg.state = 2;
 		}
-		else if ((m[0] == role.id || m[1] == role.id) && !WarFameOver(s, day))
+		else if ((m[0] == role.id || m[1] == role.id || signUp) && !WarFameOver(s, day))
 		{
 			msg.state = 1;
 		}
 		return msg;
 	}
 
-	// the bracket of a day (0: today); on day 1, a role not signed up is asked to sign up
+	// the bracket of a day (0: today)
 	void WarFameDay(uint day)
 	{
 		PWarFameDayRsp msg = new PWarFameDayRsp();
-		bool ask = false;
-		uint today;
 		lock (StandInState.Lock)
 		{
 			WarFameSeason s = WarFameNow();
-			today = WarFameToday(s);
+			uint today = WarFameToday(s);
 			msg.today = day == 0 || day > today ? today : day;
 			msg.period = (int)s.period;
 			if (warFamePast.Count > 0)
@@ -340,16 +353,8 @@ partial class GateSession
 			{
 				msg.title = WarFameRole(WarFameWinner(s, 6, 1), null);
 			}
-			ask = day == 0 && today == 1 && !s.seeds.Contains(role.id) && s.seeds.Count < WarFameSeeds;
 		}
 		Send(SMsgDefine.PWarFameDayRsp, msg);
-		if (ask)
-		{
-			PWarFameToEnterRsp enter = new PWarFameToEnterRsp();
-			enter.period = msg.period;
-			enter.today = (int)today;
-			Send(SMsgDefine.PWarFameToEnterRsp, enter);
-		}
 	}
 
 	void WarFameTip(WarFameTips tip)
@@ -591,7 +596,7 @@ partial class GateSession
 			WarFameNow();
 			for (int i = role.warFameReports.Count - 1; i >= 0; i--)
 			{
-				if (role.warFameReports[i].Key >= since && (since == 0 || role.warFameReports[i].Key > since))
+				if (role.warFameReports[i].Key > since)
 				{
 					msg.reports.Add(role.warFameReports[i].Value);
 				}

@@ -391,22 +391,22 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 	[Fact]
 	public void TheTournamentOfFameTakesSignUpsAndBetsAndPaysItsRewardsOnce()
 	{
-		// another user signs up on the season's first day: the first seed, with no opponent
+		// another user signs up on the season's first day (the open place's enter button): the
+		// first seed, with no opponent
 		Programs fan = new Programs(programs, "fan");
 		fan.ToMainScreen("Fan");
 		fan.Send("wait 2", "click None_3301_-1_-1", "wait 1", "click None_3341_-1_-1");
-		fan.Next("CreateUI:UIHintWindow", 30);
-		Assert.Contains("label: war_fame_23 1 Round of 64\n  button: war_fame_25  [", Shown(fan, "wait 1"));
-		string signed = Shown(fan, "click war_fame_25", "wait 2");
+		fan.Next("CreateUI:UIWarFame", 30);
+		string open = Shown(fan, "wait 1");
+		Assert.Contains("button: Round of 64  [None_5004_-1_-1]\n  button: Round of 32  [None_5004_-1_-1] (disabled)\n", open);
+		Assert.Contains("label: war_fame_5\n  button: war_fame_8  [None_3072_-1_-1]\n  button: war_fame_6  [None_3072_-1_-1] (disabled)\n", open);
+		string signed = Shown(fan, "click war_fame_8", "wait 2");
 		Assert.Contains("button: war_fame_8  [None_3072_-1_-1]\n  button: Fan  [None_3111_-1_-1]\n", signed);
 
 		// the role: the bracket from the stand-in, a bet on the other user's fight
 		int gold = Gold(Screen());
-		programs.Send("click None_3301_-1_-1", "wait 1", "click None_3341_-1_-1");
-		programs.Next("CreateUI:UIHintWindow", 30);
-		string bracket = Screen("wait 1", "click war_fame_26", "wait 1");
-		Assert.Contains("button: Round of 64  [None_5004_-1_-1]\n  button: Round of 32  [None_5004_-1_-1] (disabled)\n", bracket);
-		Assert.Contains("button: war_fame_6  [None_3072_-1_-1]\n  button: Fan  [None_3111_-1_-1]\n", bracket);
+		string bracket = FromBattleHub("None_3341_-1_-1", "UIWarFame");
+		Assert.Contains("button: war_fame_6  [None_3072_-1_-1]\n  button: Fan  [None_3111_-1_-1]\n  label: Fan\n  button: war_fame_8  [None_3072_-1_-1]\n", bracket);
 		string bet = Screen("click Fan", "wait 1");
 		Assert.Contains("label: war_fame_9 0\n  label: war_fame_10 7 Lucky Guess\n  label: war_fame_11 500\n", bet);
 		Assert.Contains("label: war_fame_13 3 0\n", bet);
@@ -432,9 +432,7 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		Assert.Equal(sent + 1, Regex.Matches(programs.ServerLog(), "<- 10335 ").Count);
 
 		// the role signs up and enters: the second seed, no opponent either
-		programs.Send("click UIWarFameReward", "wait 0.5", "click None_3222_-1_-1", "wait 1", "click None_3301_-1_-1", "wait 1", "click None_3341_-1_-1");
-		programs.Next("CreateUI:UIHintWindow", 30);
-		string own = Screen("wait 1", "click war_fame_25", "wait 2");
+		string own = Screen("click UIWarFameReward", "wait 0.5", "click war_fame_8", "wait 2");
 		Assert.Contains("button: war_fame_8  [None_3072_-1_-1]\n  button: Moder  [None_3111_-1_-1]\n", own);
 		own = Screen("click war_fame_8", "wait 1");
 		Assert.Contains("button: war_fame_6  [None_3072_-1_-1]\n  button: Moder / war_fame_18  [None_3111_-1_-1]\n", own);
