@@ -1,35 +1,13 @@
 using System;
 using Xunit;
+using static Fixtures;
 
 // Two players on one stand-in that behaves as a merged server (its guilds keep their server's
-// prefix until renamed): Alice (account player1) and Bob (player2), each in the main city.
-public sealed class GuildPlayers : IDisposable
+// prefix until renamed).
+public sealed class GuildPlayers : TwoPlayers
 {
-	public readonly Programs Alice = new Programs();
-	public readonly Programs Bob;
-
-	public GuildPlayers()
+	public GuildPlayers() : base("--merged", "--guild-war-phase", "40")
 	{
-		Alice.StartServer("--merged", "--guild-war-phase", "40");
-		Bob = new Programs(Alice, "player2");
-		Alice.ToMainScreen("Alice");
-		Bob.ToMainScreen("Bob");
-	}
-
-	public void Dispose()
-	{
-		foreach (Programs p in new[] { Alice, Bob })
-		{
-			try
-			{
-				p.Send("quit");
-				p.FinishPlayer();
-			}
-			catch (Exception)
-			{
-			}
-		}
-		Alice.Dispose();
 	}
 }
 
@@ -46,29 +24,9 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		bob = players.Bob;
 	}
 
-	// Sends the commands, then `screen`, and returns what the Player printed up to text; the rest
-	// of that screen is read past (an unknown command's usage line ends it).
 	static string Screen(Programs p, string text, params string[] commands)
 	{
-		p.Send(commands);
-		p.Send("wait 0.2", "screen", "?");
-		string shown = p.Next(text, 30).Replace("\r", "");
-		Assert.True(shown.Contains(text), "no \"" + text + "\" in:\n" + shown);
-		p.Next("commands: screen |", 30);
-		return shown;
-	}
-
-	// A GM line in the chat sets the role's level (the social side's command); the chat strip is
-	// slid out first when a screen opened before has put it away.
-	static void SetLevel(Programs p, int level)
-	{
-		string shown = Screen(p, "[None_3301_-1_-1]");
-		if (!shown.Substring(shown.LastIndexOf("window MainBase/UIMain")).Contains("[None_1010_-1_-1]"))
-		{
-			p.Send("click None_1016_1057_-1");
-		}
-		p.Send("click None_1010_-1_-1", "wait 1", "type @level " + level, "click send", "wait 1");
-		Screen(p, "window MainBase/UIMain", "click None_3222_-1_-1", "wait 0.5");
+		return Fixtures.ScreenUpTo(p, text, commands);
 	}
 
 	[Fact, Step(1)]
@@ -104,7 +62,7 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		Screen(bob, "button: 1 / Alphas / 1 / 1/10 / Alice  [", "click None_1049_-1_-1", "click 公会", "wait 1");
 		Screen(bob, "label: Guild_Request_Succed", "click None_3169_3170_-1", "wait 0.5");
 		// Alice accepts him from her requests
-		Screen(alice, "button: Bob / Guild_Job_5 / 1 / 100  [", "click None_1049_-1_-1", "click 公会", "wait 1", "click guideTable2", "wait 0.5");
+		Screen(alice, "button: Bob / Guild_Job_5 / 1 / 545  [", "click None_1049_-1_-1", "click 公会", "wait 1", "click guideTable2", "wait 0.5");
 		Screen(alice, "label: 2/10", "click None_7033_-1_-1", "wait 1", "click guideTable1", "wait 0.5");
 		string joined = Screen(bob, "label: Guild_Manage_Castle_Level", "click None_1049_-1_-1", "click 公会", "wait 1");
 		Assert.Contains("window UIBase/UIGuildManage", joined);
@@ -218,8 +176,8 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		// the rankings: the guilds, all roles, the guild's own members
 		Screen(alice, "label: Alphas\n  label: 0\n  label: 0\n  label: 0\n");
 		string all = Screen(alice, "label: Bob\n", "click gw_3", "wait 1");
-		Assert.Contains("label: Alice\n  label: 0\n  label: 0\n  label: 1800\n", all);
-		Screen(alice, "label: Bob\n  label: 0\n  label: 0\n  label: 1800\n", "click gw_6", "wait 1");
+		Assert.Contains("label: Alice\n  label: 0\n  label: 0\n  label: 545\n", all);
+		Screen(alice, "label: Bob\n  label: 0\n  label: 0\n  label: 545\n", "click gw_6", "wait 1");
 
 		// once a round is over, the best guild: its president and members
 		ScreenUntil(alice, "button: gw_21  [None_3072_-1_-1]\n", 130);
@@ -250,9 +208,9 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		bob.Send("click None_3222_-1_-1", "wait 0.5");
 
 		// Alice invites Bob from the roles nearby; he takes the invitation and both list the team
-		Screen(alice, "button: Bob / 1800  [Bob]", "click team_nearby_player", "wait 1");
+		Screen(alice, "button: Bob / 545  [Bob]", "click team_nearby_player", "wait 1");
 		Screen(alice, "label: team_invite_send", "click None_3169_-1_-1", "wait 0.3");
-		Screen(bob, "label: team_ivite_member Alice 1800 gw_0", "wait 0.3");
+		Screen(bob, "label: team_ivite_member Alice 545 gw_0", "wait 0.3");
 		string joined = Screen(bob, "button: Bob  [1]", "click None_3169_-1_-1", "wait 1");
 		Assert.Contains("label: team_join_ok", joined);
 		Assert.Contains("button: Alice  [0]", joined);

@@ -3,47 +3,27 @@ using Xunit;
 
 // One new user on one stand-in for the hero jobs: each test opens its screen from UIMain and
 // closes it again.
-public class HeroesRun : IDisposable
+public class HeroesRun : OneUser
 {
-	public readonly Programs Programs = new Programs();
-
-	public HeroesRun() : this(new string[0])
+	public HeroesRun() : base("Hero")
 	{
 	}
 
-	protected HeroesRun(string[] serverOptions)
+	protected HeroesRun(string[] serverOptions) : base("Hero", serverOptions)
 	{
-		Programs.StartServer(serverOptions);
-		Assert.Contains("CreateUI:UIMain", Programs.ToMainScreen("Hero"));
-		Programs.Send("wait 2");
-	}
-
-	// runs the commands, then prints the screen; what the Player printed meanwhile
-	public string Screen(params string[] commands)
-	{
-		Programs.Send(commands);
-		Programs.Send("screen", "end");
-		return Programs.Next("commands: screen", 60).Replace("\r", "");
-	}
-
-	public void Dispose()
-	{
-		Programs.Send("quit");
-		Programs.FinishPlayer();
-		Programs.Dispose();
 	}
 }
 
-// A new user on a stand-in whose new roles start with 11734 exp: level 15, the last of ExpLvl.csv,
+// A new user on a stand-in whose new roles start with 20234 exp: level 20, the last of ExpLvl.csv,
 // with 1234 exp over it.
 public sealed class HeroesAtTheLevelCapRun : HeroesRun
 {
-	public HeroesAtTheLevelCapRun() : base(new[] { "--role-exp", "11734" })
+	public HeroesAtTheLevelCapRun() : base(new[] { "--role-exp", "20234" })
 	{
 	}
 }
 
-// A new user on a stand-in whose new roles start with 4500 exp: level 10 of ExpLvl.csv's 15, the
+// A new user on a stand-in whose new roles start with 4500 exp: level 10 of ExpLvl.csv's 20, the
 // level the partner is trained to.
 public sealed class HeroesAtLevelTenRun : HeroesRun
 {
@@ -120,7 +100,7 @@ public class HeroesTests : IClassFixture<HeroesRun>
 		s = run.Screen("click None_1049_-1_-1", "wait 1", "click None_1047_3314_-1", "wait 2", "click partner_table_4", "wait 1",
 			"click soul_7001 / 1 / force: / 330", "wait 0.5", "click soul_7002", "wait 0.5", "click SoulMerge", "wait 1");
 		Assert.Contains("label: herosoul_tips5 soul_7001 150", s);
-		Assert.Contains("button: soul_7001 / colon_Chain / Lv.2  [None_9050_-1_-1]", s);
+		Assert.Contains("button: soul_7001 / exp_slidercolon_Chain / herosoul_level / herosoul_level / Lv.2  [None_9050_-1_-1]", s);
 
 		s = run.Screen("click partner_table_5", "wait 1", "click soul_7001 / 1 / force: / 330", "wait 0.5", "click SoulAdvance", "wait 0.3");
 		Assert.Contains("window PanelBase/error tips\n  label: soul_stage35 2\n", s);
@@ -189,7 +169,7 @@ public class HeroesTestsAtTheLevelCap : IClassFixture<HeroesAtTheLevelCapRun>
 	}
 }
 
-// The partner on a role at level 10 (the exp exchange's run has the role at the cap, 15, which one
+// The partner on a role at level 10 (the exp exchange's run has the role at the cap, 20, which one
 // training does not reach); UIMain's gold as the exp exchange's test reads it.
 public class HeroesTestsOfThePartner : IClassFixture<HeroesAtLevelTenRun>
 {
