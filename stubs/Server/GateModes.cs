@@ -24,6 +24,7 @@ partial class GateSession
 		RegisterArena();
 		RegisterSoulStage();
 		RegisterRaid();
+		RegisterWarFame();
 		// the actors of the arena's and the hero-soul battles are the modes' own; the battle side's
 		// spawn (registered before the modes) serves every other scene
 		Action<byte[]> spawn = handlers[SMsgDefine.MSG_REQ_SPAWN_MONSTER];
@@ -143,6 +144,9 @@ partial class GateSession
 				break;
 			case "HeroSoulRaid":
 				RaidWon();
+				break;
+			case "RealTime":
+				WarFameFightWon();
 				break;
 		}
 	}

@@ -6,7 +6,10 @@ using Xunit;
 // boss, hero-soul raid, tournament, hero-soul stage, tower and arena, each fought through the battle
 // side. One stand-in and one Player run are shared by the class; its role passes the first stage of
 // the stage door first (the modes' entry checks read the role's stage progress). Each test starts
-// and ends at UIMain in the main city.
+// and ends at UIMain in the main city. The tests run in a fixed order (Step, StepOrder of
+// SocialTests.cs): the arena's places count the server's roles, and the tournament and the raid add
+// roles after it.
+[TestCaseOrderer("StepOrder", "GameTests")]
 public class ModesTests : IClassFixture<ModesTests.Run>
 {
 	public sealed class Run : IDisposable
@@ -118,7 +121,7 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		return Shown(p, "wait 2");
 	}
 
-	[Fact]
+	[Fact, Step(4)]
 	public void PurgatoryRoadListsItsBuildingsAndEachIsFoughtInTurnWhileRunsLast()
 	{
 		int gold = Gold(Screen());
@@ -166,7 +169,7 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		Assert.Equal(gold + 120 + 150, Gold(Screen("wait 2")));
 	}
 
-	[Fact]
+	[Fact, Step(3)]
 	public void TheHuntDevilBoardTurnsCardsWhileTurnsLast()
 	{
 		string board = FromBattleHub("None_3337_-1_-1", "UIHuntdevil");
@@ -193,7 +196,7 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		programs.Next("DestoryUI-Start:UIHuntdevil", 30);
 	}
 
-	[Fact]
+	[Fact, Step(2)]
 	public void TheWorldBossesAreFoughtAndRankedByWhoBeatThemFirst()
 	{
 		string board = FromBattleHub("None_3336_-1_-1", "UIHunter");
@@ -233,7 +236,7 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		programs.Next("DestoryUI-Start:UIHunter", 30);
 	}
 
-	[Fact]
+	[Fact, Step(1)]
 	public void TheTowerIsClimbedFloorByFloorWithItsTargetsRanksAndRankRewards()
 	{
 		string tower = FromBattleHub("None_3339_-1_-1", "UIPata");
@@ -290,7 +293,7 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		programs.Next("DestoryUI-Start:UIPata", 30);
 	}
 
-	[Fact]
+	[Fact, Step(6)]
 	public void TheArenaListsTheRolesAboveAndAWinTakesTheOpponentsPlaceWhileTriesLast()
 	{
 		// two more users: the rival only enters the world; the climber fights in the arena, where
@@ -326,6 +329,9 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		Assert.Matches(@"window TipsBase/UIQualifyingLog \(blocks the layers behind\)\n  label: QualifyingText5 \d\d:\d\d Rival 2\n", Shown(climber, "click draggable collider", "wait 1"));
 		string tips = Shown(climber, "click UIQualifyingLog", "wait 0.5", "click QualifyingText2", "wait 1", "click RankMessage", "wait 1");
 		Assert.Contains("window TipsBase/UIQualifyingRankTips (blocks the layers behind)\n  label: QualifyingRankTips_title\n  label: QualifyingRankTips_wangzhe\n", tips);
+		// the credit caps of VIP levels 1 to 15 (Vip.csv rows 0 to 14, privilege13)
+		Assert.Contains("label: QualifyingCreditTips_title\n  label: QualifyingCreditTips_max 1000\n  label: QualifyingCreditTips_max 1500\n", tips);
+		Assert.Contains("label: QualifyingCreditTips_max 7500\n  label: QualifyingCreditTips_max 8000\n", tips);
 
 		// Moder, the first place: beaten too; the charts have the climber first
 		climber.Send("click UIQualifyingRankTips", "wait 0.5", "click QualifyingText0", "wait 2", "click challengerObj", "wait 1");
@@ -349,7 +355,7 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		climber.FinishPlayer();
 	}
 
-	[Fact]
+	[Fact, Step(5)]
 	public void TheHeroSoulStageIsFoughtStageByStageByTheSoulsOnItsSlots()
 	{
 		// three souls summoned (the hero souls' reel)
@@ -391,13 +397,12 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		programs.Next("DestoryUI-Start:UIHerosoulStage", 30);
 	}
 
-	[Fact]
+	[Fact, Step(8)]
 	public void TheHeroSoulAltarsAreBoughtAbsorbedAndRaidedWhenRipe()
 	{
 		// two more users with souls from the hero souls' reel, the prey one and the raider three: the
 		// prey activates its second altar, whose cooldown then runs; the raider works its own altars
-		// and raids it. (xunit runs a class's tests in the order of ids hashed from their names; this
-		// one runs after the arena's, whose places count the server's roles.)
+		// and raids it.
 		Programs prey = new Programs(programs, "prey");
 		Programs raider = new Programs(programs, "raider");
 		prey.ToMainScreen("Prey");
@@ -483,5 +488,66 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		p.Send("click None_1049_-1_-1", "wait 1", "click 魂侍");
 		p.Next("CreateUI:UIHerosoulEx", 30);
 		p.Send("wait 1", "click herosoul_text4 " + count, "wait 3", "click None_3056_-1_-1", "wait 1", "click soul_button_back", "wait 3");
+	}
+
+	[Fact, Step(7)]
+	public void TheTournamentOfFameTakesSignUpsAndBetsAndPaysItsRewardsOnce()
+	{
+		// another user signs up on the season's first day (the open place's enter button): the
+		// first seed, with no opponent
+		Programs fan = new Programs(programs, "fan");
+		fan.ToMainScreen("Fan");
+		fan.Send("wait 2", "click None_3301_-1_-1", "wait 1", "click None_3341_-1_-1");
+		fan.Next("CreateUI:UIWarFame", 30);
+		string open = Shown(fan, "wait 1");
+		Assert.Contains("button: Round of 64  [None_5004_-1_-1]\n  button: Round of 32  [None_5004_-1_-1] (disabled)\n", open);
+		Assert.Contains("label: war_fame_5\n  button: war_fame_8  [None_3072_-1_-1]\n  button: war_fame_6  [None_3072_-1_-1] (disabled)\n", open);
+		string signed = Shown(fan, "click war_fame_8", "wait 2");
+		Assert.Contains("button: war_fame_8  [None_3072_-1_-1]\n  button: Fan  [None_3111_-1_-1]\n", signed);
+
+		// the role: the bracket from the stand-in, a bet on the other user's fight
+		int gold = Gold(Screen());
+		string bracket = FromBattleHub("None_3341_-1_-1", "UIWarFame");
+		Assert.Contains("button: war_fame_6  [None_3072_-1_-1]\n  button: Fan  [None_3111_-1_-1]\n  label: Fan\n  button: war_fame_8  [None_3072_-1_-1]\n", bracket);
+		string bet = Screen("click Fan", "wait 1");
+		Assert.Contains("label: war_fame_9 0\n  label: war_fame_10 7 Lucky Guess\n  label: war_fame_11 500\n", bet);
+		Assert.Contains("label: war_fame_13 3 0\n", bet);
+		bet = Screen("click war_fame_16", "wait 1");
+		Assert.Contains("label: war_fame_tip7", bet);
+		Assert.Contains("label: war_fame_13 2 0\n", bet);
+		Assert.Contains("button: war_fame_17  [None_14501_-1_-1]", bet);
+		Assert.Equal(gold - 500, Gold(bet));
+
+		// the other user enters: no opponent came, it goes on; the role's bet is right
+		Assert.Contains("label: di 1 period war_fame_27 Round of 64war_fame_28war_fame_46 32\n", Shown(fan, "click war_fame_8", "wait 1"));
+		fan.Send("quit");
+		fan.FinishPlayer();
+		string report = Screen("click UIWarFameGuess", "wait 0.5", "click war_fame_4", "wait 1");
+		Assert.Contains("label: war_fame_4\n  label: di 1 period war_fame_27 Round of 64war_fame_34 Fan 10\n", report);
+
+		// a reward not earned yet: the stand-in refuses it, nothing paid
+		int sent = Regex.Matches(programs.ServerLog(), "<- 10335 ").Count;
+		string refused = Screen("click UIWarFameReport", "wait 0.5", "click war_fame_3", "wait 1", "click activity_todone", "wait 0.5");
+		Assert.Contains("label: war_fame_tip11", refused);
+		Assert.Contains("label: di 1 period Last 32\n  button: 300  [None_6031_3022_-1]\n  button: activity_todone  [", refused);
+		Assert.Equal(gold - 500, Gold(refused));
+		Assert.Equal(sent + 1, Regex.Matches(programs.ServerLog(), "<- 10335 ").Count);
+
+		// the role signs up and enters: the second seed, no opponent either
+		string own = Screen("click UIWarFameReward", "wait 0.5", "click war_fame_8", "wait 2");
+		Assert.Contains("button: war_fame_8  [None_3072_-1_-1]\n  button: Moder  [None_3111_-1_-1]\n", own);
+		own = Screen("click war_fame_8", "wait 1");
+		Assert.Contains("button: war_fame_6  [None_3072_-1_-1]\n  button: Moder / war_fame_18  [None_3111_-1_-1]\n", own);
+
+		// its two rewards: round 1 won (300 gold), the bets' 10 points (200 gold and an item)
+		string paid = Screen("click war_fame_3", "wait 1", "click activity_todone", "wait 1");
+		Assert.Contains("label: war_fame_tip12", paid);
+		Assert.Contains("label: di 1 period Last 32\n  button: 300  [None_6031_3022_-1]\n  label: activity_done\n", paid);
+		Assert.Equal(gold - 500 + 300, Gold(paid));
+		paid = Screen("click activity_todone#6", "wait 1");
+		Assert.Contains("label: di 1 period Lucky Guess\n  button: 200  [None_6031_3022_-1]\n  button: 1  [None_6007_41042_-1]\n  label: activity_done\n", paid);
+		Assert.Equal(gold - 500 + 300 + 200, Gold(paid));
+		programs.Send("click UIWarFameReward", "wait 0.5", "click None_3222_-1_-1");
+		programs.Next("DestoryUI-Start:UIWarFame", 30);
 	}
 }
