@@ -250,6 +250,21 @@ partial class GateSession
 		return battle;
 	}
 
+	// the role's own actor enters a battle, dz ahead of the scene's born point (the stages and the
+	// modes' scenes); the battle has the role from then on
+	void FightRoleEnters(FightBattle b, InitEnterMsg msg, float dz)
+	{
+		b.roleSent = true;
+		float[] born = SceneTable.Born(b.sceneId);
+		FightActor r = FightFromTable(role.career, FightRole);
+		r.id = (uint)role.id;
+		r.camp = 1;
+		r.x = born[0];
+		r.z = born[1] + dz;
+		b.actors[r.id] = r;
+		msg.actors.Add(FightInfo(r, role.nick, true));
+	}
+
 	// the role (first time) and the monsters of the current zone enter the battle
 	void FightSpawn()
 	{
@@ -263,15 +278,7 @@ partial class GateSession
 		{
 			if (!b.roleSent)
 			{
-				b.roleSent = true;
-				FightActor r = FightFromTable(role.career, FightRole);
-				r.id = (uint)role.id;
-				r.camp = 1;
-				float[] born = SceneTable.Born(b.sceneId);
-				r.x = born[0];
-				r.z = born[1];
-				b.actors[r.id] = r;
-				msg.actors.Add(FightInfo(r, role.nick, true));
+				FightRoleEnters(b, msg, 0f);
 			}
 			Dictionary<string, string> zone = Tables.Row("RoadLine", b.zoneId);
 			float[] at = FightNumbers(zone, "pos");

@@ -226,27 +226,25 @@ partial class GateSession
 		InitEnterMsg msg = new InitEnterMsg();
 		lock (StandInState.Lock)
 		{
-			b.roleSent = true;
-			float[] born = SceneTable.Born(b.sceneId);
-			FightActor r = FightFromTable(role.career, FightRole);
-			r.id = (uint)role.id;
-			r.camp = 1;
-			r.x = born[0];
-			r.z = born[1];
-			b.actors[r.id] = r;
-			msg.actors.Add(FightInfo(r, role.nick, true));
-			StandInRole foe = KnownRoles.Find(role.arenaFoe);
-			FightActor o = FightFromTable(foe.career, FightMonster);
-			// the copy, an AI standing in for a player, fights with half its hit points
-			o.hp = o.hpmax = o.hpmax / 2;
-			o.id = b.nextId++;
-			o.camp = 2;
-			o.x = born[0];
-			o.z = born[1] + 3f;
-			b.actors[o.id] = o;
-			msg.actors.Add(FightInfo(o, foe.nick, false));
+			FightRoleEnters(b, msg, 0f);
+			FightCopyEnters(b, msg, KnownRoles.Find(role.arenaFoe));
 		}
 		Send(SMsgDefine.MSG_Fight_OnInitEnter, msg);
+	}
+
+	// the copy of another role (its career's Actor.csv row under its name) enters a battle facing the
+	// role: an AI standing in for a player, it fights with half its hit points
+	void FightCopyEnters(FightBattle b, InitEnterMsg msg, StandInRole foe)
+	{
+		float[] born = SceneTable.Born(b.sceneId);
+		FightActor o = FightFromTable(foe.career, FightMonster);
+		o.hp = o.hpmax = o.hpmax / 2;
+		o.id = b.nextId++;
+		o.camp = 2;
+		o.x = born[0];
+		o.z = born[1] + 3f;
+		b.actors[o.id] = o;
+		msg.actors.Add(FightInfo(o, foe.nick, false));
 	}
 
 	// the opponent beaten: the two swap places when the opponent was above, both logs and the

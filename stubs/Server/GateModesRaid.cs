@@ -369,15 +369,8 @@ partial class GateSession
 		InitEnterMsg msg = new InitEnterMsg();
 		lock (StandInState.Lock)
 		{
-			b.roleSent = true;
+			FightRoleEnters(b, msg, -6f);
 			float[] born = SceneTable.Born(b.sceneId);
-			FightActor r = FightFromTable(role.career, FightRole);
-			r.id = (uint)role.id;
-			r.camp = 1;
-			r.x = born[0];
-			r.z = born[1] - 6f;
-			b.actors[r.id] = r;
-			msg.actors.Add(FightInfo(r, role.nick, true));
 			StandInRole target = KnownRoles.Find(role.raidTarget);
 			int slot = 0;
 			foreach (HeroSoulRaidSoul s in RaidSoulsOf(role))

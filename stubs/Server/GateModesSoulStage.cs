@@ -199,15 +199,8 @@ partial class GateSession
 		InitEnterMsg msg = new InitEnterMsg();
 		lock (StandInState.Lock)
 		{
-			b.roleSent = true;
+			FightRoleEnters(b, msg, -6f);
 			float[] born = SceneTable.Born(b.sceneId);
-			FightActor r = FightFromTable(role.career, FightRole);
-			r.id = (uint)role.id;
-			r.camp = 1;
-			r.x = born[0];
-			r.z = born[1] - 6f;
-			b.actors[r.id] = r;
-			msg.actors.Add(FightInfo(r, role.nick, true));
 			foreach (KeyValuePair<uint, uint> on in role.soulStageOn)
 			{
 				StandInSoul soul;

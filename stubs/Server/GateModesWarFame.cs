@@ -456,24 +456,8 @@ partial class GateSession
 			WarFameSeason s = WarFameNow();
 			int[] m = WarFameMembers(s, WarFameToday(s), role.warFameFight);
 			StandInRole foe = KnownRoles.Find(m[0] == role.id ? m[1] : m[0]);
-			b.roleSent = true;
-			float[] born = SceneTable.Born(b.sceneId);
-			FightActor r = FightFromTable(role.career, FightRole);
-			r.id = (uint)role.id;
-			r.camp = 1;
-			r.x = born[0];
-			r.z = born[1];
-			b.actors[r.id] = r;
-			msg.actors.Add(FightInfo(r, role.nick, true));
-			FightActor o = FightFromTable(foe.career, FightMonster);
-			// the copy, an AI standing in for the absent player, fights with half its hit points
-			o.hp = o.hpmax = o.hpmax / 2;
-			o.id = b.nextId++;
-			o.camp = 2;
-			o.x = born[0];
-			o.z = born[1] + 3f;
-			b.actors[o.id] = o;
-			msg.actors.Add(FightInfo(o, foe.nick, false));
+			FightRoleEnters(b, msg, 0f);
+			FightCopyEnters(b, msg, foe);
 		}
 		Send(SMsgDefine.MSG_Fight_OnInitEnter, msg);
 		// both sides in: the real-time fight starts (the client waits for it to open its battle screen)
