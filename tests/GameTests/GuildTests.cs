@@ -67,6 +67,9 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		string joined = Screen(bob, "label: Guild_Manage_Castle_Level", "click None_1049_-1_-1", "click 公会", "wait 1");
 		Assert.Contains("window UIBase/UIGuildManage", joined);
 		Assert.Contains("label: Alphas\n", joined);
+		// his screen sets the auto-join box to the guild's flag and sends nothing (the flag is the
+		// president's)
+		Assert.DoesNotContain("Guild_Error_5", joined);
 
 		// Bob gives 6 thousand gold; Alice makes him vice president, then kicks him out
 		Screen(bob, "label: Guild_Present_Format 6", "click Guild_Manage_Present", "wait 1", "click 10", "type 6", "click Guild_Manage_Present", "wait 1");
