@@ -2191,6 +2191,9 @@ public class UIInteraction : UISingleton<UIInteraction>
     }
     public void RefreshMailInfo(EMail info)
     {
+        // The reply's mail replaced the cached one; the row holds it from now on, so what the row
+        // marks (read, taken) is what the list is rebuilt from.
+        if (lastSelected != null && lastSelected.mail.t == info.t) lastSelected.mail = info;
         this.SetContent(info);
         this.SetEnable(true);
     }

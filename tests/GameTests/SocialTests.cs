@@ -153,10 +153,13 @@ public class SocialTests : IClassFixture<TwoPlayers>
 		Screen(alice, "label: mail_welcome_text\n  label: 500\n", "click mail_welcome_title", "wait 1");
 		Screen(alice, "label: mailtip_haveitem", "click mail_shanchu", "wait 0.5");
 		Screen(alice, "label: 2/50", "click 返回", "wait 0.5");
-		// its gold and items are taken, then both mails are deleted
+		// its gold and items are taken; deleting both is asked about
 		Screen(alice, "label: 10500\n", "click mail_tiqu", "wait 1");
 		Screen(alice, "label: mailtip_multi", "click mail_quanxuan", "click mail_shanchu", "wait 0.5");
-		Screen(alice, "label: 0/50", "click 确定", "wait 1");
+		// one at a time instead: the starter mail goes at once, and in the list rebuilt after it the
+		// welcome mail's items are still taken, so it goes at once too
+		Screen(alice, "label: 1/50", "click 返回", "wait 0.5", "click mail_starter_title", "wait 1", "click mail_shanchu", "wait 1");
+		Screen(alice, "label: 0/50", "click mail_shanchu", "wait 1");
 
 		alice.Send("click None_3056_-1_-1", "wait 0.5");
 	}
