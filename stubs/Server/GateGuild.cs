@@ -162,6 +162,13 @@ partial class GateSession
 		return Merged && !g.renamed ? "S" + g.serverId + "." + g.name : g.name;
 	}
 
+	// the name of the guild a role is in, empty for a role in none
+	static string GuildName(StandInRole r)
+	{
+		StandInGuild g = Guilds.Find(r.guildId);
+		return g == null ? "" : GuildName(g);
+	}
+
 	static string RoleNick(int roleId)
 	{
 		StandInRole r = KnownRoles.Find(roleId);

@@ -521,7 +521,7 @@ partial class GateSession
 		msg.name = r.nick;
 		msg.force = KnownRoles.Power(r);
 		msg.relative = Relative(r.id);
-		msg.guildname = "";
+		msg.guildname = GuildName(r);
 		msg.online = Online(r.id) != null ? 1 : 0;
 		msg.avatar = DefaultAvatar();
 		msg.equipment.AddRange(Worn(r));
@@ -542,7 +542,7 @@ partial class GateSession
 			msg.name = r.nick;
 			msg.force = KnownRoles.Power(r);
 			msg.relative = Relative(r.id);
-			msg.guildname = "";
+			msg.guildname = GuildName(r);
 			msg.online = Online(r.id) != null ? 1 : 0;
 			msg.avatar = DefaultAvatar();
 			msg.equipment.AddRange(Worn(r));
@@ -747,7 +747,7 @@ partial class GateSession
 		i.force = KnownRoles.Power(r);
 		i.level_rank = (uint)(byLevel.IndexOf(r) + 1);
 		i.force_rank = (uint)(byPower.IndexOf(r) + 1);
-		i.guild = "";
+		i.guild = GuildName(r);
 		i.camp = "";
 		i.avatar = DefaultAvatar();
 		return i;

@@ -94,6 +94,10 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		Screen(bob, "label: guild_invite_text Alice Alphas", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText2", "wait 1", "click guild_invite_title", "wait 0.5");
 		Screen(bob, "label: Guild_join_Succed Alphas", "click mail_jieshou", "wait 0.5");
 		bob.Send("click None_3056_-1_-1", "wait 0.5");
+		// the chart tab names both roles' guild
+		string chart = Screen(alice, "/ Bob / career1Str / Alphas / nothing / 18  [", "click None_1049_-1_-1", "click 好友", "wait 1", "click InteractionText3", "wait 1");
+		Assert.Contains("/ Alice / career1Str / Alphas / nothing / 18  [", chart);
+		alice.Send("click None_3056_-1_-1", "wait 0.5");
 		Screen(alice, "button: Bob / Guild_Job_5 / 18 / 6 / Guild_Manage_OnLine", "click None_1049_-1_-1", "click 公会", "wait 1");
 		alice.Send("click wodeLianmeng", "wait 0.5");
 	}
