@@ -60,6 +60,7 @@ partial class GateSession
 	static readonly int StartEp = ServerMain.ArgAfter("--start-ep", -1);
 
 	// the stand-in's goods: shop 1 tops up diamonds for cash (item 1300600002.. gives the icon),
+	// shop 3 sells fashion (Avatar.csv rows sold for diamonds, kept as the wardrobe's, once each),
 	// shop 4 sells items for gold (price type 1) or diamond (2); limit -1 = none, else per day by VIP
 	// level (index), a price is priceNum * discount, at least 1
 	class Goods
@@ -74,6 +75,9 @@ partial class GateSession
 	{
 		new Goods { shop = 1, id = 101, index = 1, itemType = 3, itemId = 1300600002, onceNum = 60, priceNum = 6 },
 		new Goods { shop = 1, id = 102, index = 2, itemType = 3, itemId = 1300600003, onceNum = 300, priceNum = 30 },
+		new Goods { shop = 3, id = 301, index = 1, itemType = 1, itemId = 1131700012, onceNum = 1, priceType = 2, priceNum = 30 },
+		new Goods { shop = 3, id = 302, index = 2, itemType = 1, itemId = 1131700022, onceNum = 1, priceType = 2, priceNum = 80 },
+		new Goods { shop = 3, id = 303, index = 3, itemType = 1, itemId = 1131700013, onceNum = 1, priceType = 2, priceNum = 40 },
 		new Goods { shop = 4, id = 401, index = 1, itemType = 2, itemId = 1, onceNum = 1, priceType = 1, priceNum = 100 },
 		new Goods { shop = 4, id = 402, index = 2, itemType = 2, itemId = 2, onceNum = 1, priceType = 2, priceNum = 60, resetDay = 1, limitByVip = new int[] { 2, 5 } },
 	};
@@ -295,7 +299,7 @@ partial class GateSession
 
 	void ShopBuy(ShopBuyReq req)
 	{
-		Goods g = Array.Find(catalog, c => c.id == req.id && c.itemType == 2);
+		Goods g = Array.Find(catalog, c => c.id == req.id && (c.itemType == 2 || c.itemType == 1));
 		int num = (int)Math.Max(1, req.num);
 		int error = 0;
 		lock (StandInState.Lock)
@@ -322,12 +326,20 @@ partial class GateSession
 			{
 				error = ERR_SHOP_NO_GOODS;
 			}
-			else if (!GiveItem((int)g.itemId, (int)g.onceNum * num))
+			else if (g.itemType == 1 && role.fashions.Contains(g.itemId))
+			{
+				error = ERR_SHOP_LIMIT;
+			}
+			else if (g.itemType == 2 && !GiveItem((int)g.itemId, (int)g.onceNum * num))
 			{
 				error = ERR_BAG_FULL;
 			}
 			else
 			{
+				if (g.itemType == 1)
+				{
+					role.fashions.Add(g.itemId);
+				}
 				if (g.priceType == 1)
 				{
 					role.gold -= price;
@@ -354,6 +366,11 @@ partial class GateSession
 		{
 			SendEconomy();
 			DailyProgress(DailyShopping, num);
+			if (g.itemType == 1)
+			{
+				SendFashionInfo();
+				Send(SMsgDefine.RSP_FASHION_Buy, new FashionBuyMsg { id = g.itemId });
+			}
 		}
 		Send(SMsgDefine.MSG_Shop_Buy, msg);
 	}

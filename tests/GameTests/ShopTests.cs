@@ -61,6 +61,15 @@ public class ShopTests : IClassFixture<ShopStandIn>
 		string recharge = Screen(p, "click cost_judge_diamondB", "wait 1", "click Shop_Type1", "wait 0.5", "click Shop_Buy#2", "wait 1");
 		Assert.Matches(@"\[device\] SdkPay SO\d+-1-102 \| 300Shop_Diamond \| 0: unpaid", recharge);
 		Assert.Contains("label: 40", recharge);
+
+		// the fashion tab: the hats the stand-in sells for diamonds; Red Hat for 30, owned after
+		string hats = Screen(p, "wait 4", "click Shop_Type3", "wait 1", "click Shop_Avatar1", "wait 0.5");
+		Assert.Contains("button: Red Hat / hp:      30 / 30 / Shop_Buy  [Item_1]", hats);
+		Assert.Contains("button: Blue Hat / pdef:      20 / 80 / Shop_Buy  [Item_2]", hats);
+		string hat = Screen(p, "click Shop_Buy", "wait 0.5", "click Shop_Buy", "wait 1");
+		Assert.Contains("label: Shop_Suss", hat);
+		Assert.Contains("[Item_1]\n    button: Shop_Buy  [None_3073_-1_-1] (disabled)", hat);
+		Assert.Contains("label: 10\n", hat);
 		p.Send("quit");
 		p.FinishPlayer();
 	}
