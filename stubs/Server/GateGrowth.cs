@@ -275,8 +275,8 @@ partial class GateSession
 		}
 	}
 
-	// the wing's level adds its WingLevel.csv attributes, the fashion worn its Avatar.csv ones and
-	// the suit worn its Fashion.csv ones
+	// the wing's level adds its WingLevel.csv attributes, the fashion worn its Avatar.csv ones, the
+	// suit worn its Fashion.csv ones and the active VIP badges their VipBadge.csv ones
 	static void AddGrowthAttrs(float[] a, StandInRole role)
 	{
 		AddWingAttrs(a, role);
@@ -301,6 +301,14 @@ partial class GateSession
 				if (t >= 1 && t <= 16)
 				{
 					a[t] += Tables.Int(suit, "b_value" + i);
+				}
+			}
+			foreach (Dictionary<string, string> badge in Tables.Rows("VipBadge"))
+			{
+				int t = Tables.Int(badge, "attr0");
+				if (Tables.Int(badge, "id") <= VipBadgeLevel(role) && t >= 1 && t <= 16)
+				{
+					a[t] += Tables.Int(badge, "value0");
 				}
 			}
 		}

@@ -121,11 +121,13 @@ partial class GateSession
 		}
 		Send(SMsgDefine.RSP_VIP_TASTE, new TasteVipMsg { time = VipTrialLeft(), show = 1 });
 		SendVip(0);
+		// the trial's level brings badge 1
+		SendAttrs();
 	}
 
 	// badge 1 comes with VIP level 1; the badges after it are activated one by one, each once the
 	// VIP level reaches it
-	uint VipBadgeLevel()
+	static uint VipBadgeLevel(StandInRole role)
 	{
 		return (uint)Math.Max(role.vipBadge, role.vipLevel >= 1 && Tables.Row("VipBadge", 1) != null ? 1 : 0);
 	}
@@ -135,7 +137,7 @@ partial class GateSession
 		VipBadgeInfoMsg msg = new VipBadgeInfoMsg();
 		lock (StandInState.Lock)
 		{
-			msg.activelv = VipBadgeLevel();
+			msg.activelv = VipBadgeLevel(role);
 			msg.viplv = (uint)role.vipLevel;
 			foreach (Dictionary<string, string> row in Tables.Rows("VipBadge"))
 			{
@@ -152,7 +154,7 @@ partial class GateSession
 		int error = 0;
 		lock (StandInState.Lock)
 		{
-			if (row == null || lv != VipBadgeLevel() + 1)
+			if (row == null || lv != VipBadgeLevel(role) + 1)
 			{
 				error = ERR_HERO_BAD;
 			}
@@ -176,6 +178,7 @@ partial class GateSession
 			return;
 		}
 		SendEconomy();
+		SendAttrs();
 		Send(SMsgDefine.RSP_VIPBADGE_ACTIVE, new VipBadgeActiveMsg { lv = lv, viplv = (uint)role.vipLevel });
 	}
 }

@@ -267,7 +267,8 @@ public class HeroesTestsOfTheVip : IClassFixture<HeroesRun>
 
 	// The VIP icon: UIVip shows level 0 and the tiers' privileges, and offers the trial; the trial
 	// opens its button on UIMain, counting down, which opens UIVipTasteEnd; with the trial's level
-	// two badges are activated for diamonds, and the third costs more than are left
+	// two badges are activated for diamonds, the role sheet counting them, and the third costs more
+	// than are left
 	[Fact]
 	public void TheVipTrialCountsDownOnTheMainScreenAndBadgesActivate()
 	{
@@ -291,12 +292,17 @@ public class HeroesTestsOfTheVip : IClassFixture<HeroesRun>
 		s = run.Screen("click None_3222_-1_-1", "wait 1", "click None_3111_-1_-1", "wait 2", "click None_6050_6051_-1", "wait 1");
 		Assert.Contains("button: vipbadge_1 / vipbadge2 / hp : +100  [None_6050_6051_-1]", s);
 		Assert.Contains("button: vipbadge_2 / vipbadge1 / patk : +10  [None_6050_6052_-1]", s);
+		// the role sheet behind counts the active badges: badge 1's hp, then 2's patk, 3's pdef
+		Assert.Contains("label: hpcolon\n  label: 1150\n", s);
+		Assert.Contains("label: patkcolon\n  label: 105\n", s);
 		s = run.Screen("click vipbadge5", "wait 0.5");
 		Assert.Contains("label: vipbadge6 20\n", s);
 		s = run.Screen("click 确定", "wait 1");
 		Assert.Contains("button: vipbadge_2 / vipbadge2 / patk : +10  [None_6050_6052_-1]", s);
+		Assert.Contains("label: patkcolon\n  label: 115\n", s);
 		s = run.Screen("click vipbadge5", "wait 0.5", "click 确定", "wait 1");
 		Assert.Contains("button: vipbadge_3 / vipbadge2 / pdef : +10  [None_6050_6053_-1]", s);
+		Assert.Contains("label: pdefcolon\n  label: 60\n", s);
 		Assert.Contains("button: 50  [None_1053_-1_-1]", s);
 		s = run.Screen("click vipbadge5", "wait 0.5", "click 确定", "wait 1");
 		Assert.Contains("window ErrorBase/UIMessageBox (blocks the layers behind)\n  label: cost_judge_diamondA\n  label: cost_judge_diamond\n", s);
