@@ -689,7 +689,7 @@ partial class GateSession
 	// shows, 31000 + level * ((level - 1) / 5 + 1 + 300) * days
 	void Compensate(ReqCompensation req)
 	{
-		int error = 0;
+		int error = 0, exp = 0;
 		lock (StandInState.Lock)
 		{
 			int days = SigninMissedDays();
@@ -718,7 +718,7 @@ partial class GateSession
 			{
 				role.gold -= gold;
 				role.diamond -= diamond;
-				role.exp += (int)((31000 + role.level * ((role.level - 1) / 5 + 1 + 300) * days) * rate);
+				exp = (int)((31000 + role.level * ((role.level - 1) / 5 + 1 + 300) * days) * rate);
 				role.signinMadeUp += days;
 			}
 		}
@@ -727,8 +727,8 @@ partial class GateSession
 			SendError(SMsgDefine.RSP_ERROR_CODE, error, "compensation " + req.type);
 			return;
 		}
-		SendEconomy();
-		SendExp();
+		// the exp and the levels it reaches, as a stage's reward gives them
+		FightGive(new FightReward { exp = exp });
 		SendSignin();
 	}
 

@@ -166,6 +166,9 @@ public class ShopTests : IClassFixture<ShopStandIn>
 		Assert.Contains("label: get_success", madeUp);
 		Assert.Contains("button: signin_makeup  [None_3072_-1_-1] (disabled)", madeUp);
 		Assert.Contains("label: 10900", madeUp);
+		// its exp raises the level as ExpLvl.csv gives it: 31301 reach the cap, 20 (19000 exp)
+		string sheet = Screen(p, "click None_3222_-1_-1", "wait 0.5", "click None_1049_-1_-1", "wait 1", "click 背包", "wait 1", "click funcRole", "wait 1");
+		Assert.Contains("label: Signer LV.20\n", sheet);
 		p.Send("quit");
 		p.FinishPlayer();
 	}
