@@ -375,8 +375,8 @@ partial class GateSession
 		Send(SMsgDefine.RSP_SOUL_COMBINE, msg);
 	}
 
-	// the chapter souls shown and those that may be bought (no stage named, since the stand-in
-	// keeps no cleared stages), and those bought
+	// the chapter souls shown (one tied to a stage too, the client naming the stage to pass) and
+	// those that may be bought (no stage named, or the role has passed it), and those bought
 	void SendChapterSouls()
 	{
 		ChapterSoulRsp msg = new ChapterSoulRsp();
@@ -391,7 +391,7 @@ partial class GateSession
 			{
 				msg.show.Add(id);
 			}
-			if (Tables.Int(row, "InstanceID_buy") == 0)
+			if (ChapterSoulBuyable(row))
 			{
 				msg.buy.Add(id);
 			}
@@ -403,6 +403,15 @@ partial class GateSession
 		Send(SMsgDefine.RSP_SOUL_CHAPTERSOUL_INFO, msg);
 	}
 
+	// no stage named for buying it, or the role has passed that stage (the fight side's)
+	bool ChapterSoulBuyable(Dictionary<string, string> row)
+	{
+		lock (StandInState.Lock)
+		{
+			return Tables.Int(row, "InstanceID_buy") == 0 || FightStage((uint)Tables.Int(row, "InstanceID_buy")).passed;
+		}
+	}
+
 	// a chapter soul the role may buy and has not bought, for its StarSoul price: the soul's first stage
 	void ExchangeChapterSoul(uint id)
 	{
@@ -410,7 +419,7 @@ partial class GateSession
 		int error = 0;
 		lock (StandInState.Lock)
 		{
-			if (row == null || Tables.Int(row, "StarSoul") == 0 || Tables.Int(row, "InstanceID_buy") != 0 || SoulRow((int)id * 100 + 1) == null)
+			if (row == null || Tables.Int(row, "StarSoul") == 0 || !ChapterSoulBuyable(row) || SoulRow((int)id * 100 + 1) == null)
 			{
 				error = ERR_HERO_BAD;
 			}
