@@ -33,13 +33,20 @@ public static class UIScreen
 	/// <summary>
 	/// Presses and releases the front-most reachable button whose label text (or, failing that,
 	/// object name) is target: OnPress(true), OnPress(false), then OnClick. "text#n" (or "name#n")
-	/// takes the n-th button with that text (or name) in screen order, for rows whose buttons share
-	/// it. False when there is none.
+	/// takes the n-th button with that text (or name, or part of its text) in screen order, for rows
+	/// whose buttons share it. A button whose collider is disabled takes no touch, as on a device: it is named and not
+	/// pressed. False when there is none.
 	/// </summary>
 	public static bool Click(string target)
 	{
 		GameObject hit = Find(target);
 		if (hit == null) return false;
+		Collider col = hit.GetComponent<Collider>();
+		if (col != null && !col.enabled)
+		{
+			Console.WriteLine("click: " + target + " is disabled");
+			return true;
+		}
 
 		UICamera.selectedObject = hit;
 		UICamera.Notify(hit, "OnPress", true);
@@ -62,23 +69,26 @@ public static class UIScreen
 			CollectButtons(win, buttons);
 		}
 		GameObject hit = null;
+		int left = nth;
 		foreach (GameObject b in buttons)
 		{
-			if (string.Equals(ButtonText(b), want, StringComparison.OrdinalIgnoreCase) && --nth == 0) { hit = b; break; }
+			if (string.Equals(ButtonText(b), want, StringComparison.OrdinalIgnoreCase) && --left == 0) { hit = b; break; }
 		}
 		if (hit == null)
 		{
+			left = nth;
 			foreach (GameObject b in buttons)
 			{
-				if (string.Equals(b.name, want, StringComparison.OrdinalIgnoreCase) && --nth == 0) { hit = b; break; }
+				if (string.Equals(b.name, want, StringComparison.OrdinalIgnoreCase) && --left == 0) { hit = b; break; }
 			}
 		}
 		if (hit == null)
 		{
+			left = nth;
 			foreach (GameObject b in buttons)
 			{
 				string text = ButtonText(b);
-				if (text.Length > 0 && text.IndexOf(want, StringComparison.OrdinalIgnoreCase) >= 0) { hit = b; break; }
+				if (text.Length > 0 && text.IndexOf(want, StringComparison.OrdinalIgnoreCase) >= 0 && --left == 0) { hit = b; break; }
 			}
 		}
 		return hit;
