@@ -1,12 +1,13 @@
 namespace CYDATO
 {
 	/// <summary>
-	/// UI animation ids (rows of the ui animation table) the windows name. Default (0) plays no
-	/// tween; the numbered ones are the rows of their names.
+	/// UI animation ids (rows of the ui animation table) the windows name. Default is the scene
+	/// name's and the scene label's show-then-fade (row 2; 0 is FUITool.UIAnimation's default id,
+	/// which many buttons play on a press); the numbered ones are the rows of their names.
 	/// </summary>
 	public enum eUIAnimation
 	{
-		Default = 0,
+		Default = 2,
 		eUIAnimation_8 = 8,
 		eUIAnimation_9 = 9,
 		Special1 = 11,

@@ -285,7 +285,10 @@ public class EventsTests : IClassFixture<TestStandIn>
 			Assert.Contains("button: famehall_tab2  [None_3229_-1_-1]\n  button: [None_2101008_14500_14500]\n  button: strnone", own);
 			Assert.Contains("label: famehall_person_tip1\n  label: -\n", own);
 			Screen(fan, "click None_2101002_14500_14500", "click None_2101008_14500_14500", "click SuitText7", "wait 0.5");
-			string saved = Screen(fan, "click None_3222_-1_-1", "wait 0.3", "click 活动入口", "wait 1", "click None_3331_-1_-1", "wait 1", "click famehall_tab4", "wait 0.5");
+			// out of the hall, the new holders' notices (three) show three seconds each, then go
+			Assert.Contains("window PanelBase/fameHall_tip\n  label: famehall_temp_tip\n  button: famehall_enter", Screen(fan, "click None_3222_-1_-1", "wait 1.5"));
+			Assert.DoesNotContain("fameHall_tip", Screen(fan, "wait 8"));
+			string saved = Screen(fan, "click 活动入口", "wait 1", "click None_3331_-1_-1", "wait 1", "click famehall_tab4", "wait 0.5");
 			Assert.Contains("label: famehall_person_tip1\n  label: Worshipped others the most\n", saved);
 
 			// the rules
