@@ -80,6 +80,9 @@ public class CCenterServer : LSingleton<CCenterServer> {
     }
 
     public void Init() {
+        // Entering the login scene again: wait for its load to end and for the new login reply.
+        isSceneLoadEnd = false;
+        uiType = NotifyType.None;
         string defAccount = "";
         {
             // 如果上次登陆过，则获取缓存的用户信息

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 using static Fixtures;
 
@@ -127,12 +128,16 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 		player.Send("wait 2", "click landing_login");
 		player.Next("CreateUI:UIMain", 90);
 		set = Screen(player, "wait 2", "click None_1049_-1_-1", "wait 0.5", "click 设置", "wait 1");
+		// the role selection went with its scene
+		Assert.DoesNotContain("window UIBase/UISelectedRole", set);
 		foreach (string shown in new[] { "system0  [None_1047_3210_-1]", "system1  [None_1047_3211_-1]", "system4  [None_1047_3212_-1]", "system5  [None_1047_3214_-1]" })
 		{
 			Assert.Contains("button: " + shown + "\n", set);
 		}
-		// change role: back to the login screen
-		Assert.Contains("window UIBase/UILogin", Screen(player, "click system3", "wait 3"));
+		// change role: back to the login screen, made and listed once
+		string login = Screen(player, "click system3", "wait 3");
+		Assert.Single(Regex.Matches(login, "CreateUI:UILogin"));
+		Assert.Single(Regex.Matches(login, "window UIBase/UILogin"));
 		player.Send("quit");
 		player.FinishPlayer();
 	}

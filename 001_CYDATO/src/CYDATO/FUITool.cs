@@ -111,8 +111,14 @@ namespace CYDATO
                 onFingerUpdate();
         }
 
+        /// <summary>
+        /// A scene change takes the windows of the UI and tips layers away, as the level load
+        /// takes a scene's panels (the root here is kept across loads for the layers' sake).
+        /// </summary>
         public static void OnChangeScene()
         {
+            DestoryPanel(PanelType.UIPanel);
+            DestoryPanel(PanelType.TipsPanel);
             if (cydaToBase != null)
                 cydaToBase.OnChangeScene();
         }
