@@ -104,8 +104,9 @@ partial class GateSession
 	};
 
 	// the stand-in's clock runs this many seconds off the machine's (--clock HH:MM sets the time of
-	// day it starts at); the role's time stamp on entering the game carries it to the client
-	public static readonly long ClockOffset = ClockArg();
+	// day it starts at, the chat's `@day N` moves it N days on); the role's time stamp on entering the
+	// game carries it to the client
+	public static long ClockOffset = ClockArg();
 
 	static long ClockArg()
 	{

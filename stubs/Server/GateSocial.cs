@@ -253,7 +253,8 @@ partial class GateSession
 		to.Send(SMsgDefine.RSP_CHAT_PRIVATE, msg);
 	}
 
-	// GM commands typed after '@': "level N" sets the role's level
+	// GM commands typed after '@': "level N" sets the role's level, "day N" moves the stand-in's
+	// clock N days on (the client takes it on entering the game again)
 	void Command(string cmd)
 	{
 		string[] words = (cmd ?? "").Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -268,6 +269,12 @@ partial class GateSession
 				msg.curLvl = n;
 			}
 			Send(SMsgDefine.RSP_ROLE_LEVELUP, msg);
+			return;
+		}
+		if (words.Length == 2 && words[0] == "day" && int.TryParse(words[1], out n) && n >= 1)
+		{
+			System.Threading.Interlocked.Add(ref ClockOffset, n * 86400L);
+			Console.WriteLine("[gate] the clock moves " + n + " days on: " + Now());
 			return;
 		}
 		SendError(RSP_ERROR_CODE, ERR_BAD_COMMAND, "unknown command " + cmd);
