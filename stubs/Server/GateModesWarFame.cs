@@ -1,8 +1,9 @@
 // Stand-in for the game server's tournament (名声竞技): a season of six days, one round a day
 // (WarFame.csv rows 1-6), counted on the stand-in's clock from the day the tournament is first
-// asked for. On day 1 a role signs up by entering the place of the next of 64 seeds (shown to it
-// as an open team); round 1 pairs seed i with seed 65-i, each later round the winners as the
-// client's bracket draws them, day 6 the final (team 1) and the match for third place (team 3).
+// asked for (the chat's `@day N` moves that clock on). On day 1 a role signs up by entering the
+// place of the next of 64 seeds (shown to it as an open team), taken two by two so that they meet
+// in round 2; round 1 pairs seed i with seed 65-i, each later round the winners as the client's
+// bracket draws them, day 6 the final (team 1) and the match for third place (team 3).
 // A role's fight is fought when it enters: with no opponent it goes on by a bye, else it fights
 // the opponent's copy in the round's scene. Others bet gold on a side (guess_use, three bets a
 // day) and earn the round's points; the rewards (WarFameReward.csv: type 1 by rounds won, type 2
@@ -160,9 +161,26 @@ partial class GateSession
 		return new int[] { WarFameWinner(s, day - 1, team), WarFameWinner(s, day - 1, 2 * n - team + 1) };
 	}
 
+	// the role at a seed (0: none)
 	static int WarFameSeed(WarFameSeason s, int seed)
 	{
-		return seed <= s.seeds.Count ? s.seeds[seed - 1] : 0;
+		for (int k = 1; k <= s.seeds.Count; k++)
+		{
+			if (WarFameSeedOf(k) == seed)
+			{
+				return s.seeds[k - 1];
+			}
+		}
+		return 0;
+	}
+
+	// the seed of the k-th role to sign up: by twos into the round-1 teams j and 33-j, whose
+	// winners round 2 pairs; from the 33rd on, the other place of those teams
+	static int WarFameSeedOf(int k)
+	{
+		int half = WarFameSeeds / 2, j = (k - 1) % half;
+		int team = j % 2 == 0 ? j / 2 + 1 : half - j / 2;
+		return k <= half ? team : WarFameSeeds + 1 - team;
 	}
 
 	// who won a team's fight: as fought, or, once its day is over, the higher seed (the one who came)
@@ -296,7 +314,7 @@ partial class GateSession
 		{
 			return 0;
 		}
-		int seed = s.seeds.Count + 1;
+		int seed = WarFameSeedOf(s.seeds.Count + 1);
 		return (uint)(seed <= WarFameSeeds / 2 ? seed : WarFameSeeds + 1 - seed);
 	}
 
@@ -384,7 +402,7 @@ partial class GateSession
 					return;
 				}
 				s.seeds.Add(role.id);
-				Console.WriteLine("[gate] tournament " + s.period + ": " + role.nick + " signs up, seed " + s.seeds.Count);
+				Console.WriteLine("[gate] tournament " + s.period + ": " + role.nick + " signs up, seed " + WarFameSeedOf(s.seeds.Count));
 				WarFameTip(WarFameTips.NeedRefResh);
 				return;
 			}
@@ -393,9 +411,11 @@ partial class GateSession
 				WarFameTip(WarFameTips.BattleRoleLost);
 				return;
 			}
-			if (WarFameTeamOf(s, today, team).winner != 0)
+			int winner = WarFameTeamOf(s, today, team).winner;
+			if (winner != 0)
 			{
-				WarFameTip(WarFameTips.NeedRefResh);
+				// lost: the next round is closed to it
+				WarFameTip(winner == role.id ? WarFameTips.NeedRefResh : WarFameTips.BattleRoleLost);
 				return;
 			}
 			int[] m = WarFameMembers(s, today, team);
@@ -700,7 +720,8 @@ partial class GateSession
 		Send(SMsgDefine.PWarFameBeforeRsp, msg);
 	}
 
-	// a season's course: the seeds and, each round, the seeds that won
+	// a season's course: the seeds and, each round, the winners by the place they came from (round 1
+	// its seed, a later round its team of the round before; the final's, its semi-final)
 	void WarFameCourse(uint period)
 	{
 		PWarFameCourseRsp msg = new PWarFameCourseRsp();
@@ -715,7 +736,7 @@ partial class GateSession
 				{
 					PWarFameCourseRsp.Role r = new PWarFameCourseRsp.Role();
 					r.nick = KnownRoles.Find(s.seeds[i]).nick;
-					r.rank = (uint)i + 1;
+					r.rank = (uint)WarFameSeedOf(i + 1);
 					msg.players.Add(r);
 				}
 				List<uint>[] wins = { msg.win1, msg.win2, msg.win3, msg.win4, msg.win5 };
@@ -726,12 +747,12 @@ partial class GateSession
 						int w = WarFameTeamOf(s, day, team).winner;
 						if (w != 0)
 						{
-							wins[day - 1].Add((uint)s.seeds.IndexOf(w) + 1);
+							wins[day - 1].Add(day == 1 ? (uint)WarFameSeedOf(s.seeds.IndexOf(w) + 1) : WarFameTeamOfRole(s, day - 1, w));
 						}
 					}
 				}
 				int title = WarFameTeamOf(s, 6, 1).winner;
-				msg.title = title == 0 ? 0 : (uint)s.seeds.IndexOf(title) + 1;
+				msg.title = title == 0 ? 0 : WarFameTeamOfRole(s, 5, title);
 			}
 		}
 		Send(SMsgDefine.PWarFameCourseRsp, msg);

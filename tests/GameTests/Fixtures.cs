@@ -164,8 +164,14 @@ public static class Fixtures
 	// again.
 	public static void SetLevel(Programs p, int level)
 	{
+		Gm(p, "level " + level);
+	}
+
+	// A GM line typed after '@' in the chat (`level N`, `day N`); the chat is closed again.
+	public static void Gm(Programs p, string line)
+	{
 		OpenChat(p);
-		p.Send("type @level " + level, "click send", "wait 1");
+		p.Send("type @" + line, "click send", "wait 1");
 		ScreenUpTo(p, "window MainBase/UIMain", "click None_3222_-1_-1", "wait 0.5");
 	}
 }

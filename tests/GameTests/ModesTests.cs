@@ -8,7 +8,7 @@ using Xunit;
 // the stage door first (the modes' entry checks read the role's stage progress). Each test starts
 // and ends at UIMain in the main city. The tests run in a fixed order (Step, StepOrder of
 // SocialTests.cs): the arena's places count the server's roles, and the tournament and the raid add
-// roles after it.
+// roles after it; the tournament moves the stand-in's clock a week on (the raid's times are relative).
 [TestCaseOrderer("StepOrder", "GameTests")]
 public class ModesTests : IClassFixture<ModesTests.Run>
 {
@@ -508,7 +508,10 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		// the role: the bracket from the stand-in, a bet on the other user's fight
 		int gold = Gold(Screen());
 		string bracket = FromBattleHub("None_3341_-1_-1", "UIWarFame");
-		Assert.Contains("button: war_fame_6  [None_3072_-1_-1]\n  button: Fan  [None_3111_-1_-1]\n  label: Fan\n  button: war_fame_8  [None_3072_-1_-1]\n", bracket);
+		Assert.Contains("button: war_fame_6  [None_3072_-1_-1]\n  button: Fan  [None_3111_-1_-1]\n  label: Fan\n", bracket);
+		// the open place: the last team (32), whose winner meets the first seed's in round 2
+		Assert.Contains("\n  button: war_fame_8  [None_3072_-1_-1]\n  label: di1period", bracket);
+		Assert.Equal(30, Regex.Matches(bracket, @"war_fame_6  \[None_3072_-1_-1\] \(disabled\)").Count);
 		string bet = Screen("click Fan", "wait 1");
 		Assert.Contains("label: war_fame_9 0\n  label: war_fame_10 7 Lucky Guess\n  label: war_fame_11 500\n", bet);
 		Assert.Contains("label: war_fame_13 3 0\n", bet);
@@ -520,8 +523,6 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 
 		// the other user enters: no opponent came, it goes on; the role's bet is right
 		Assert.Contains("label: di 1 period war_fame_27 Round of 64war_fame_28war_fame_46 32\n", Shown(fan, "click war_fame_8", "wait 1"));
-		fan.Send("quit");
-		fan.FinishPlayer();
 		string report = Screen("click UIWarFameGuess", "wait 0.5", "click war_fame_4", "wait 1");
 		Assert.Contains("label: war_fame_4\n  label: di 1 period war_fame_27 Round of 64war_fame_34 Fan 10\n", report);
 
@@ -549,5 +550,41 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		Assert.Equal(gold - 500 + 300 + 200, Gold(paid));
 		programs.Send("click UIWarFameReward", "wait 0.5", "click None_3222_-1_-1");
 		programs.Next("DestoryUI-Start:UIWarFame", 30);
+
+		// the next day (the chat's GM line moves the stand-in's clock): the two entrants meet in
+		// round 2; the role fights the other user's copy in the round's scene and wins
+		Fixtures.Gm(programs, "day 1");
+		fan.Send("click None_3222_-1_-1");
+		fan.Next("DestoryUI-Start:UIWarFame", 30);
+		string paired = FromBattleHub(fan, "None_3341_-1_-1", "UIWarFame");
+		Assert.Contains("button: Round of 32  [None_5004_-1_-1]\n  button: Last 16  [None_5004_-1_-1] (disabled)\n", paired);
+		Assert.Contains("label: war_fame_5\n  button: war_fame_8  [None_3072_-1_-1]\n  button: Fan / Moder  [None_3111_-1_-1]\n  label: Fan\n", paired);
+		FromBattleHub("None_3341_-1_-1", "UIWarFame");
+		programs.Send("click war_fame_8");
+		programs.Next("CreateUI:UIBattle", 60);
+		Battle(programs);
+		programs.Send("click go_back_city");
+		programs.Next("CreateUI:UIWarFame", 60);
+		Assert.Contains("label: war_fame_4\n  label: di 1 period war_fame_27 Round of 32war_fame_29 Fanwar_fame_46 16\n", Screen("wait 2", "click war_fame_4", "wait 1"));
+
+		// the loser's enter button, still shown: the stand-in's refusal; the bracket has the winner
+		string refused2 = Shown(fan, "click war_fame_8", "wait 1");
+		Assert.Contains("label: war_fame_tip13", refused2);
+		Assert.Contains("button: war_fame_6  [None_3072_-1_-1]\n  button: Fan / Moder / war_fame_18  [None_3111_-1_-1]\n", refused2);
+		fan.Send("quit");
+		fan.FinishPlayer();
+
+		// past the season's days: the closed season among the past ones, and its course
+		programs.Send("click UIWarFameReport", "wait 0.5", "click None_3222_-1_-1");
+		programs.Next("DestoryUI-Start:UIWarFame", 30);
+		Fixtures.Gm(programs, "day 6");
+		FromBattleHub("None_3341_-1_-1", "UIWarFame");
+		string past = Screen("click war_fame_2", "wait 2");
+		Assert.Contains("button: di 1 period / 1/1  [None_3222_-1_-1]", past);
+		Assert.Contains("label: Moder\n  button: Moder / war_fame_40 / war_fame_41  [None_3229_-1_-1]\n", past);
+		string course = Screen("click war_fame_19", "wait 2");
+		Assert.Contains("label: war_fame_7\n  label: 1\n  label: Fan\n  label: 64\n  label: 32\n  label: Moder\n", course);
+		programs.Send("click None_3222_-1_-1", "wait 0.5", "click None_3222_-1_-1");
+		programs.Next("DestoryUI-Start:UIWarFameBefore", 30);
 	}
 }
