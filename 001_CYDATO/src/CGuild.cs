@@ -1,4 +1,5 @@
 using UnityEngine;
+using GUILD_BUILD_TYPE = UIGuildBuild.GUILD_BUILD_TYPE;
 
 /// <summary>
 /// Receives the guild's server messages into the MGuild data store and refreshes any open windows.
@@ -189,14 +190,14 @@ public class CGuild : LSingleton<CGuild>
                     {
                         tData.guild_mem_cur = param;
                         CYDATO.UISingleton<UIGuildManage>.Instance.RefreshBaseInfo();
-                        CYDATO.UISingleton<UIGuildFunction>.Instance.RefreshInfo(UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE);
+                        CYDATO.UISingleton<UIGuildFunction>.Instance.RefreshInfo(GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE);
                     }
                     break;
                 case Guild_Info_Type.GUILD_INFO_MEM_MAX:
                     {
                         tData.guild_mem_max = param;
                         CYDATO.UISingleton<UIGuildManage>.Instance.RefreshBaseInfo();
-                        CYDATO.UISingleton<UIGuildFunction>.Instance.RefreshInfo(UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE);
+                        CYDATO.UISingleton<UIGuildFunction>.Instance.RefreshInfo(GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE);
                     }
                     break;
                 case Guild_Info_Type.GUILD_INFO_PUBLIC_NOTICE:
@@ -925,9 +926,9 @@ public class CGuild : LSingleton<CGuild>
                         //关闭升级界面
                         CYDATO.UISingleton<UIGuildFunction>.Instance.DestoryUI();
                         //播放特效
-                        PlayUpgradeFx(UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE, new Vector3(8.19f, 0f, -1.29f));
+                        PlayUpgradeFx(GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE, new Vector3(8.19f, 0f, -1.29f));
                         //刷新建筑显示
-                        CYDATO.UISingleton<UIGuildFunction>.Instance.UpdateBuildName(UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE);
+                        CYDATO.UISingleton<UIGuildFunction>.Instance.UpdateBuildName(GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE);
                     }
                     break;
                 case Guild_Build_Info_Type.BUILD_INFO_CAMP_LV:
@@ -935,8 +936,8 @@ public class CGuild : LSingleton<CGuild>
                         //刷新等级
                         tData.guild_camp_lv = param;
                         CYDATO.UISingleton<UIGuildFunction>.Instance.DestoryUI();
-                        PlayUpgradeFx(UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_CAMP, new Vector3(6.33f, 0f, -0.46f));
-                        CYDATO.UISingleton<UIGuildFunction>.Instance.UpdateBuildName(UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_CAMP);
+                        PlayUpgradeFx(GUILD_BUILD_TYPE.GUILD_BUILD_CAMP, new Vector3(6.33f, 0f, -0.46f));
+                        CYDATO.UISingleton<UIGuildFunction>.Instance.UpdateBuildName(GUILD_BUILD_TYPE.GUILD_BUILD_CAMP);
                     }
                     break;
                 case Guild_Build_Info_Type.BUILD_INFO_ALTAR_LV:
@@ -946,8 +947,8 @@ public class CGuild : LSingleton<CGuild>
                         //刷新buff列表
                         tData.guild_buff_data.Clear();
                         CYDATO.UISingleton<UIGuildFunction>.Instance.DestoryUI();
-                        PlayUpgradeFx(UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_ALTAR, new Vector3(2.65f, 0f, 2.08f));
-                        CYDATO.UISingleton<UIGuildFunction>.Instance.UpdateBuildName(UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_ALTAR);
+                        PlayUpgradeFx(GUILD_BUILD_TYPE.GUILD_BUILD_ALTAR, new Vector3(2.65f, 0f, 2.08f));
+                        CYDATO.UISingleton<UIGuildFunction>.Instance.UpdateBuildName(GUILD_BUILD_TYPE.GUILD_BUILD_ALTAR);
                     }
                     break;
                 case Guild_Build_Info_Type.BUILD_INFO_PALACE_LV:
@@ -955,8 +956,8 @@ public class CGuild : LSingleton<CGuild>
                         //刷新等级
                         tData.guild_palace_lv = param;
                         CYDATO.UISingleton<UIGuildFunction>.Instance.DestoryUI();
-                        PlayUpgradeFx(UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_PALACE, new Vector3(-5.85f, 0f, -3.1f));
-                        CYDATO.UISingleton<UIGuildFunction>.Instance.UpdateBuildName(UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_PALACE);
+                        PlayUpgradeFx(GUILD_BUILD_TYPE.GUILD_BUILD_PALACE, new Vector3(-5.85f, 0f, -3.1f));
+                        CYDATO.UISingleton<UIGuildFunction>.Instance.UpdateBuildName(GUILD_BUILD_TYPE.GUILD_BUILD_PALACE);
                     }
                     break;
                 case Guild_Build_Info_Type.BUILD_INFO_TASK_NUM:
@@ -1077,25 +1078,25 @@ public class CGuild : LSingleton<CGuild>
 	/// new upgrade removes the previous effect.
 	/// </summary>
 	AssetHandler m_UpgradeFx;
-	public void PlayUpgradeFx(UIGuildBuild.GUILD_BUILD_TYPE build,Vector3 pos)
+	public void PlayUpgradeFx(GUILD_BUILD_TYPE build,Vector3 pos)
 	{
 		GameObject obj = null;
 		// These are the scene object names of the four buildings. The effect is parented to the
 		// building, so pos is relative to it. If the building is not in the scene, no effect
 		// plays.
-		if(build == UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE)
+		if(build == GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE)
 		{
 			obj = GameObject.Find("Alliance_GuildCastle001");
 		}
-		else if(build == UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_CAMP)
+		else if(build == GUILD_BUILD_TYPE.GUILD_BUILD_CAMP)
 		{
 			obj = GameObject.Find("Alliance_GuildCamp001");
 		}
-		else if(build == UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_PALACE)
+		else if(build == GUILD_BUILD_TYPE.GUILD_BUILD_PALACE)
 		{
 			obj = GameObject.Find("Alliance_GuildPalace001");
 		}
-		else if(build == UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_ALTAR)
+		else if(build == GUILD_BUILD_TYPE.GUILD_BUILD_ALTAR)
 		{
 			obj = GameObject.Find("Alliance_GuildAltar001");
 		}

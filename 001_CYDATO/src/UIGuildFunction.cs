@@ -9,6 +9,7 @@
 
 using System.Text;
 using UnityEngine;
+using GUILD_BUILD_TYPE = UIGuildBuild.GUILD_BUILD_TYPE;
 
 
 /// <summary>
@@ -114,25 +115,25 @@ public class UIGuildFunction : CYDATO.UISingleton<UIGuildFunction>
     }
 
     //按建筑等级刷新建筑模型上显示的名称
-    public void UpdateBuildName(UIGuildBuild.GUILD_BUILD_TYPE build)
+    public void UpdateBuildName(GUILD_BUILD_TYPE build)
     {
         // A type outside the four buildings leaves lv at 0, and the sBuildNames index below then
         // throws for any value of 4 or more.
         EGuild guild = LSingleton<MGuild>.Instance.GetGuildData();
         int lv = 0;
-        if (UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE == build)
+        if (GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE == build)
         {
             lv = guild.guild_castle_lv;
         }
-        else if (UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_CAMP == build)
+        else if (GUILD_BUILD_TYPE.GUILD_BUILD_CAMP == build)
         {
             lv = guild.guild_camp_lv;
         }
-        else if (UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_ALTAR == build)
+        else if (GUILD_BUILD_TYPE.GUILD_BUILD_ALTAR == build)
         {
             lv = guild.guild_altar_lv;
         }
-        else if (UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_PALACE == build)
+        else if (GUILD_BUILD_TYPE.GUILD_BUILD_PALACE == build)
         {
             lv = guild.guild_palace_lv;
         }
@@ -212,7 +213,7 @@ public class UIGuildFunction : CYDATO.UISingleton<UIGuildFunction>
         }
 
         //加设置选中距离建筑物当前建筑的改名字
-        m_tType = UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE;
+        m_tType = GUILD_BUILD_TYPE.GUILD_BUILD_CASTLE;
         GameObject obj = GameObject.Find(sBuildNames[(int)m_tType]);  //帮派建筑筑物模型对象
         if (obj != null)
         {
@@ -291,7 +292,7 @@ public class UIGuildFunction : CYDATO.UISingleton<UIGuildFunction>
         }
 
         //加设置选中距离建筑物当前建筑的改名字
-        m_tType = UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_CAMP;
+        m_tType = GUILD_BUILD_TYPE.GUILD_BUILD_CAMP;
         GameObject obj = GameObject.Find(sBuildNames[(int)m_tType]);  //帮派建筑筑物模型对象
         if (obj != null)
         {
@@ -404,7 +405,7 @@ public class UIGuildFunction : CYDATO.UISingleton<UIGuildFunction>
         }
 
         //加设置选中距离建筑物当前建筑的改名字
-        m_tType = UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_ALTAR;
+        m_tType = GUILD_BUILD_TYPE.GUILD_BUILD_ALTAR;
         GameObject obj = GameObject.Find(sBuildNames[(int)m_tType]);  //帮派建筑筑物模型对象
         if (obj != null)
         {
@@ -469,7 +470,7 @@ public class UIGuildFunction : CYDATO.UISingleton<UIGuildFunction>
         m_lbCurMoneyText.text = guild.guild_money.ToString();
 
         //加设置选中距离建筑物当前建筑的改名字
-        m_tType = UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_PALACE;
+        m_tType = GUILD_BUILD_TYPE.GUILD_BUILD_PALACE;
         if (guild.guild_money < csv1.up_palace_cost)
         {
             m_upLvMoney.text = string.Format("[10101315]{0}[-]/{1}", guild.guild_money, csv1.up_palace_cost);
@@ -568,7 +569,7 @@ public class UIGuildFunction : CYDATO.UISingleton<UIGuildFunction>
     /// Redraws only if the panel exists and nType is the building on screen. nType must be below 4
     /// to index m_SelectBuildFun.
     /// </summary>
-    public void RefreshInfo(UIGuildBuild.GUILD_BUILD_TYPE nType)
+    public void RefreshInfo(GUILD_BUILD_TYPE nType)
     {
         if (null == m_rootNode) return;
         if (nType == m_tType)
@@ -649,7 +650,7 @@ public class UIGuildFunction : CYDATO.UISingleton<UIGuildFunction>
 
     //记录用户当前选中的建筑
     protected string[] sBuildNames = new string[4];    //帮派建筑筑物模型对象名
-    protected UIGuildBuild.GUILD_BUILD_TYPE m_tType = UIGuildBuild.GUILD_BUILD_TYPE.GUILD_BUILD_MAX;
+    protected GUILD_BUILD_TYPE m_tType = GUILD_BUILD_TYPE.GUILD_BUILD_MAX;
 
     //升级提示
     protected CYDATO.FUILabel m_currentLevel = null;          //显示当前等级达到的要求   

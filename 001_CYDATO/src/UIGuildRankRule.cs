@@ -1,5 +1,6 @@
 using UnityEngine;
 using CYDATO;
+using FUIWidget = UIWidget;
 
 /// <summary>
 /// Popup showing the guild's rank grade, its point breakdown and the ranking rule text.
@@ -31,25 +32,25 @@ public class UIGuildRankRule : TipsSingleton<UIGuildRankRule>
         Vector3 scal = FUITool.GetScreenScal();
         // The backdrop spans the scaled screen size and is offset by half its width and height so
         // it stays centred on the popup root.
-        m_spBlcakBg = FUI.SpriteWithId(m_rootNode, 5010, UIWidget.Pivot.Center, new FVector4(scal.x, scal.y, -scal.x / 2, scal.y / 2));
+        m_spBlcakBg = FUI.SpriteWithId(m_rootNode, 5010, FUIWidget.Pivot.Center, new FVector4(scal.x, scal.y, -scal.x / 2, scal.y / 2));
         m_spBlcakBg.Alpha = 0.5f;
-        m_spBg = FUI.SpriteWithId(m_rootNode, 3070, UIWidget.Pivot.TopLeft, new FVector4(size.x, size.y, 0, 0));
-        m_lbRuleTile = new FUILabel(m_rootNode, MCsv.Instance.Str("Guild_Rank_Rule", null), 11111710, UIWidget.Pivot.Center, new FVector2(-74, 131));
-        m_lbCurLvl = new FUILabel(m_rootNode, MCsv.Instance.Str("Guild_Rank_Cur_Grade", null), 10101510, UIWidget.Pivot.Center, new FVector2(-282, 77));
-        m_lbCurPoint = new FUILabel(m_rootNode, MCsv.Instance.Str("Guild_Rank_Cur_Point", null), 10101510, UIWidget.Pivot.Center, new FVector2(-282, 44));
+        m_spBg = FUI.SpriteWithId(m_rootNode, 3070, FUIWidget.Pivot.TopLeft, new FVector4(size.x, size.y, 0, 0));
+        m_lbRuleTile = new FUILabel(m_rootNode, MCsv.Instance.Str("Guild_Rank_Rule", null), 11111710, FUIWidget.Pivot.Center, new FVector2(-74, 131));
+        m_lbCurLvl = new FUILabel(m_rootNode, MCsv.Instance.Str("Guild_Rank_Cur_Grade", null), 10101510, FUIWidget.Pivot.Center, new FVector2(-282, 77));
+        m_lbCurPoint = new FUILabel(m_rootNode, MCsv.Instance.Str("Guild_Rank_Cur_Point", null), 10101510, FUIWidget.Pivot.Center, new FVector2(-282, 44));
         int basePoint = MGuild.Instance.GetGuildBasePoint();
 
         // Total rank points split into the base part and the activity part, e.g. 1200 total with
         // base 800 shows "800 ... + 400 ...".
         int addPoint = data.guild_rank_point - basePoint;
-        m_lbCurPointText = new FUILabel(m_rootNode, basePoint.ToString() + MCsv.Instance.Str("Guild_Rank_Base_Point",null) +"+" +addPoint.ToString()+ MCsv.Instance.Str("Guild_Rank_Brisk_Point",null) , 10111810, UIWidget.Pivot.Center, new FVector2(-132, 37));
+        m_lbCurPointText = new FUILabel(m_rootNode, basePoint.ToString() + MCsv.Instance.Str("Guild_Rank_Base_Point",null) +"+" +addPoint.ToString()+ MCsv.Instance.Str("Guild_Rank_Brisk_Point",null) , 10111810, FUIWidget.Pivot.Center, new FVector2(-132, 37));
         // Grade is 1-based into the slash-separated title list; a grade of 0 or past the list
         // leaves the grade label uncreated.
         if (data.guild_rank_grade > 0 && data.guild_rank_grade <= m_strRankLv.Length)
         {
-            m_lbCurLvlText = new FUILabel(m_rootNode, m_strRankLv[data.guild_rank_grade - 1], 10111810, UIWidget.Pivot.Center, new FVector2(-135, 71));
+            m_lbCurLvlText = new FUILabel(m_rootNode, m_strRankLv[data.guild_rank_grade - 1], 10111810, FUIWidget.Pivot.Center, new FVector2(-135, 71));
         }
-        m_lbRuleText = new FUILabel(m_rootNode, MCsv.Instance.Str("Guild_Rank_Rule_Text", null), 10131610, UIWidget.Pivot.Center, new FVector2(-282, 2));
+        m_lbRuleText = new FUILabel(m_rootNode, MCsv.Instance.Str("Guild_Rank_Rule_Text", null), 10131610, FUIWidget.Pivot.Center, new FVector2(-282, 2));
     }
 
     protected void OnClose(object obj, object arg, object isPress)

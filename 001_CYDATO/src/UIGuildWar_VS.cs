@@ -2,6 +2,7 @@ using UnityEngine;
 using CYDATO;
 using SoulProtocol;
 using LumenWorks.Framework.IO.Csv;
+using FUIWidget = UIWidget;
 
 
 /// <summary>
@@ -54,13 +55,13 @@ public class UIGuildWar_VS : UISingleton<UIGuildWar_VS>
 	protected override void OnCreateUI()
 	{
 
-		FUISprite bg = FUI.SpriteWithId(WindowParent, 5010, UIWidget.Pivot.Center, new FVector4(FUITool.GetScreenScal().x, FUITool.GetScreenScal().y, 0, 0));
+		FUISprite bg = FUI.SpriteWithId(WindowParent, 5010, FUIWidget.Pivot.Center, new FVector4(FUITool.GetScreenScal().x, FUITool.GetScreenScal().y, 0, 0));
 		bg.Alpha = 0.5f;
 
-		FUI.SpriteWithId(Center, 5004, UIWidget.Pivot.Center, new FVector4(1028, 368, 0, 0));
-		FUI.SpriteWithId(Center, 3059, UIWidget.Pivot.Center, new FVector4(0, 0, 0, 151));
-		FUI.Label(Center, MCsv.Instance.Str("gw_32"), 11101715, UIWidget.Pivot.Center, new FVector2(0, 151));
-		FUI.SpriteWithId(Center, 10082, UIWidget.Pivot.Center);
+		FUI.SpriteWithId(Center, 5004, FUIWidget.Pivot.Center, new FVector4(1028, 368, 0, 0));
+		FUI.SpriteWithId(Center, 3059, FUIWidget.Pivot.Center, new FVector4(0, 0, 0, 151));
+		FUI.Label(Center, MCsv.Instance.Str("gw_32"), 11101715, FUIWidget.Pivot.Center, new FVector2(0, 151));
+		FUI.SpriteWithId(Center, 10082, FUIWidget.Pivot.Center);
 
 		MGuildWarSideInfo side = null;
 		// Index 0 is our guild at x = -300, index 1 is the enemy at x = 300.
@@ -70,20 +71,20 @@ public class UIGuildWar_VS : UISingleton<UIGuildWar_VS>
 
 			GameObject obj = FUITool.AddEmptyObject(Center, "side");
 			obj.transform.localPosition = new UnityEngine.Vector3(i == 0 ? -300 : 300, 0, 0);
-			FUI.Label(obj, side.GuildName, 11101115, UIWidget.Pivot.Center, new FVector2(0, 92));
-			FUI.SpriteWithId(obj, 5008, UIWidget.Pivot.Center, new FVector4(350, 5, 0, 60));
+			FUI.Label(obj, side.GuildName, 11101115, FUIWidget.Pivot.Center, new FVector2(0, 92));
+			FUI.SpriteWithId(obj, 5008, FUIWidget.Pivot.Center, new FVector4(350, 5, 0, 60));
 
-			FUI.Label(obj, MCsv.Instance.Str("ItemName"), 11101715, UIWidget.Pivot.Center, new FVector2(-95, 32));
-			FUI.Label(obj, MCsv.Instance.Str("forge_level"), 11101715, UIWidget.Pivot.Center, new FVector2(24, 32));
-			FUI.Label(obj, MCsv.Instance.Str("Combat"), 11101715, UIWidget.Pivot.Center, new FVector2(115, 32));
+			FUI.Label(obj, MCsv.Instance.Str("ItemName"), 11101715, FUIWidget.Pivot.Center, new FVector2(-95, 32));
+			FUI.Label(obj, MCsv.Instance.Str("forge_level"), 11101715, FUIWidget.Pivot.Center, new FVector2(24, 32));
+			FUI.Label(obj, MCsv.Instance.Str("Combat"), 11101715, FUIWidget.Pivot.Center, new FVector2(115, 32));
 
 			// Rows step 38 units down from y = -9: row 0 at -9, row 1 at -47, row 2 at -85.
 			for (int j = 0; j < side.mems.Count; j++)
 			{
 				GWStageMemInfo mem = side.mems[j];
-				FUI.Label(obj, mem.nick, 11102315, UIWidget.Pivot.Center, new FVector2(-95, -9 + j * -38));
-				FUI.Label(obj, mem.lv.ToString(), 11102315, UIWidget.Pivot.Center, new FVector2(24, -9 + j * -38));
-				FUI.Label(obj, mem.force.ToString(), 11102315, UIWidget.Pivot.Center, new FVector2(115, -9 + j * -38));
+				FUI.Label(obj, mem.nick, 11102315, FUIWidget.Pivot.Center, new FVector2(-95, -9 + j * -38));
+				FUI.Label(obj, mem.lv.ToString(), 11102315, FUIWidget.Pivot.Center, new FVector2(24, -9 + j * -38));
+				FUI.Label(obj, mem.force.ToString(), 11102315, FUIWidget.Pivot.Center, new FVector2(115, -9 + j * -38));
 			}
 		}
 
@@ -91,8 +92,8 @@ public class UIGuildWar_VS : UISingleton<UIGuildWar_VS>
 		// and the number left-aligned at the same x = 53, so they meet there.
 		if (MGuild.Instance.WarWinCnt > 0)
 		{
-			FUI.Label(Center, MCsv.Instance.Str("gw_33") + " : ", 12101815, UIWidget.Pivot.Right, new FVector2(53, -120));
-			FUI.Label(Center, MGuild.Instance.WarWinCnt.ToString(), 12101015, UIWidget.Pivot.Left, new FVector2(53, -120));
+			FUI.Label(Center, MCsv.Instance.Str("gw_33") + " : ", 12101815, FUIWidget.Pivot.Right, new FVector2(53, -120));
+			FUI.Label(Center, MGuild.Instance.WarWinCnt.ToString(), 12101015, FUIWidget.Pivot.Left, new FVector2(53, -120));
 		}
 	}
 

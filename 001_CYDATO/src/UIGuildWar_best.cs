@@ -4,6 +4,7 @@ using UnityEngine;
 using CYDATO;
 using SoulProtocol;
 using LumenWorks.Framework.IO.Csv;
+using FUIWidget = UIWidget;
 
 
 /// <summary>
@@ -21,8 +22,8 @@ public class UIGuildWar_best : UISingleton<UIGuildWar_best>
 	protected override void OnCreateUI()
 	{
 
-		FUI.SpriteWithId(WindowParent, 5015, UIWidget.Pivot.Center, new FVector4(1160, 718, 0, 0));
-		FUI.SpriteWithId(WindowParent, 3230, UIWidget.Pivot.Center, new FVector4(1100, 629, 0, -13));
+		FUI.SpriteWithId(WindowParent, 5015, FUIWidget.Pivot.Center, new FVector4(1160, 718, 0, 0));
+		FUI.SpriteWithId(WindowParent, 3230, FUIWidget.Pivot.Center, new FVector4(1100, 629, 0, -13));
 		FUIButton btn = FUI.OneSpriteButtonWidthId(WindowParent, 3222, new FVector4(0, 0, 547, 318));
 		btn.AddEvent(FEventType.OnClick, _OnClose);
 
@@ -47,8 +48,8 @@ public class UIGuildWar_best : UISingleton<UIGuildWar_best>
 
 		_ClearActor();
 
-		FUI.SpriteWithId(WindowParent, 1056, UIWidget.Pivot.Center, new FVector4(0, 0, 0, 246));
-		FUI.Label(WindowParent, guildName, 12111014, UIWidget.Pivot.Center, new FVector2(0, 246));
+		FUI.SpriteWithId(WindowParent, 1056, FUIWidget.Pivot.Center, new FVector4(0, 0, 0, 246));
+		FUI.Label(WindowParent, guildName, 12111014, FUIWidget.Pivot.Center, new FVector2(0, 246));
 
 
 		// Members beyond the five slots are logged and never drawn.
@@ -96,7 +97,7 @@ public class UIGuildWar_best : UISingleton<UIGuildWar_best>
 
 
 
-			FUI.Label(coverP, msg, 11101715, UIWidget.Pivot.Center, new FVector2(POS[i].x, POS[i].y - 58));
+			FUI.Label(coverP, msg, 11101715, FUIWidget.Pivot.Center, new FVector2(POS[i].x, POS[i].y - 58));
 		}
 
 

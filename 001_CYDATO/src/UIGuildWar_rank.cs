@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using CYDATO;
 using SoulProtocol;
+using FUIWidget = UIWidget;
 
 /// <summary>
 /// One page of the war rankings; the most recently created or shown instance receives ToRefresh
@@ -41,10 +42,10 @@ public class UIGuildWar_rank
 		mDefaultW = w;
 		Page = _page;
 		mObj = FUITool.AddEmptyObject(obj, Page.ToString());
-		FUI.SpriteWithId(mObj, 14010, UIWidget.Pivot.Center, new FVector4(2, 539 , -75, -12));
-		FUI.SpriteWithId(mObj, 14010, UIWidget.Pivot.Center, new FVector4(2, 539 , 89, -12));
-		FUI.SpriteWithId(mObj, 14010, UIWidget.Pivot.Center, new FVector4(2, 539 , 190, -12));
-		FUI.SpriteWithId(mObj, 14010, UIWidget.Pivot.Center, new FVector4(2, 539 , 357, -12));
+		FUI.SpriteWithId(mObj, 14010, FUIWidget.Pivot.Center, new FVector4(2, 539 , -75, -12));
+		FUI.SpriteWithId(mObj, 14010, FUIWidget.Pivot.Center, new FVector4(2, 539 , 89, -12));
+		FUI.SpriteWithId(mObj, 14010, FUIWidget.Pivot.Center, new FVector4(2, 539 , 190, -12));
+		FUI.SpriteWithId(mObj, 14010, FUIWidget.Pivot.Center, new FVector4(2, 539 , 357, -12));
 		string[] strs = null;
 		switch (Page)
 		{
@@ -52,16 +53,16 @@ public class UIGuildWar_rank
 			case UIGuildWar.PAGE.PERSONAL_OUTSIDE: strs = new string[] { "Guild_Rank", "hunter_name", "gw_11", "gw_12", "force" }; break;
 			case UIGuildWar.PAGE.PERSONAL_INSIDE: strs = new string[] { "Guild_Rank", "hunter_name", "gw_11", "gw_12", "force" }; break;
 		}
-		FUI.Label(mObj, MCsv.Instance.Str(strs[0]), 11101815, UIWidget.Pivot.Center, new FVector2(-122, 229));
-		FUI.Label(mObj, MCsv.Instance.Str(strs[1]), 11101815, UIWidget.Pivot.Center, new FVector2(8, 229));
-		FUI.Label(mObj, MCsv.Instance.Str(strs[2]), 11101815, UIWidget.Pivot.Center, new FVector2(140, 229));
-		FUI.Label(mObj, MCsv.Instance.Str(strs[3]), 11101815, UIWidget.Pivot.Center, new FVector2(268, 229));
-		FUI.Label(mObj, MCsv.Instance.Str(strs[4]), 11101815, UIWidget.Pivot.Center, new FVector2(440, 229));
+		FUI.Label(mObj, MCsv.Instance.Str(strs[0]), 11101815, FUIWidget.Pivot.Center, new FVector2(-122, 229));
+		FUI.Label(mObj, MCsv.Instance.Str(strs[1]), 11101815, FUIWidget.Pivot.Center, new FVector2(8, 229));
+		FUI.Label(mObj, MCsv.Instance.Str(strs[2]), 11101815, FUIWidget.Pivot.Center, new FVector2(140, 229));
+		FUI.Label(mObj, MCsv.Instance.Str(strs[3]), 11101815, FUIWidget.Pivot.Center, new FVector2(268, 229));
+		FUI.Label(mObj, MCsv.Instance.Str(strs[4]), 11101815, FUIWidget.Pivot.Center, new FVector2(440, 229));
 		mBtnL = FUI.OneSpriteButtonWidthId(mObj, 3062, new FVector4(0, 0, 79, -261));
 		mBtnL.AddEvent(FEventType.OnClick, _OnLeft);
 		mBtnR = FUI.OneSpriteButtonWidthId(mObj, 3063, new FVector4(0, 0, 248, -261));
 		mBtnR.AddEvent(FEventType.OnClick, _OnRight);
-		mLbPage = FUI.Label(mObj, "0", 10102315, UIWidget.Pivot.Center, new FVector2(163, -261));
+		mLbPage = FUI.Label(mObj, "0", 10102315, FUIWidget.Pivot.Center, new FVector2(163, -261));
 	}
 
 	public GameObject GetObj()
@@ -164,7 +165,7 @@ public class UIGuildWar_rank_line
 		int color = info.is_self ? 10101015 : 10102315;
 		// Rows step 51 units down from 171: row 0 at 171, row 1 at 120.
 		int Yposition = 171 + index * -51;
-		FUISprite titlebg = FUI.SpriteWithId(obj, 5002, UIWidget.Pivot.Center, new FVector4(w, 153, 173, 119));
+		FUISprite titlebg = FUI.SpriteWithId(obj, 5002, FUIWidget.Pivot.Center, new FVector4(w, 153, 173, 119));
 		titlebg.Active = false; 
 		if (info.rank == 1)
 		{
@@ -193,27 +194,27 @@ public class UIGuildWar_rank_line
 
 		if (bgid != 0)
 		{
-			FUI.SpriteWithId(obj, bgid, UIWidget.Pivot.Center, new FVector4(w, 51, 173, Yposition));
+			FUI.SpriteWithId(obj, bgid, FUIWidget.Pivot.Center, new FVector4(w, 51, 173, Yposition));
 		}
 		if (num_id != 0)
 		{
-			FUISprite icon = FUI.SpriteWithId(obj, num_id, UIWidget.Pivot.Center, new FVector4(0, 0, -164, Yposition));
+			FUISprite icon = FUI.SpriteWithId(obj, num_id, FUIWidget.Pivot.Center, new FVector4(0, 0, -164, Yposition));
 			icon.transform.localRotation = Quaternion.Euler(0, 0, 45);
 		}
 
-		FUI.Label(obj, info.rank.ToString(), color, UIWidget.Pivot.Center, new FVector2(-122, Yposition));
-		FUI.Label(obj, info.name.ToString(), color, UIWidget.Pivot.Center, new FVector2(8, Yposition));
-		FUI.Label(obj, info.win_cnt.ToString(), color, UIWidget.Pivot.Center, new FVector2(140, Yposition));
-		FUI.Label(obj, info.point.ToString(), color, UIWidget.Pivot.Center, new FVector2(268, Yposition));
+		FUI.Label(obj, info.rank.ToString(), color, FUIWidget.Pivot.Center, new FVector2(-122, Yposition));
+		FUI.Label(obj, info.name.ToString(), color, FUIWidget.Pivot.Center, new FVector2(8, Yposition));
+		FUI.Label(obj, info.win_cnt.ToString(), color, FUIWidget.Pivot.Center, new FVector2(140, Yposition));
+		FUI.Label(obj, info.point.ToString(), color, FUIWidget.Pivot.Center, new FVector2(268, Yposition));
 		switch (page)
 		{
 			case UIGuildWar.PAGE.GUILD:
-				FUI.Label(obj, info.arg.ToString(), color, UIWidget.Pivot.Center, new FVector2(440, Yposition));
-				FUI.SpriteWithId(obj, 3024, UIWidget.Pivot.Center, new FVector4(48, 48, 384, Yposition - 3));
+				FUI.Label(obj, info.arg.ToString(), color, FUIWidget.Pivot.Center, new FVector2(440, Yposition));
+				FUI.SpriteWithId(obj, 3024, FUIWidget.Pivot.Center, new FVector4(48, 48, 384, Yposition - 3));
 				break;
 			case UIGuildWar.PAGE.PERSONAL_INSIDE:
 			case UIGuildWar.PAGE.PERSONAL_OUTSIDE:
-				FUI.Label(obj, info.force.ToString(), color, UIWidget.Pivot.Center, new FVector2(440, Yposition));
+				FUI.Label(obj, info.force.ToString(), color, FUIWidget.Pivot.Center, new FVector2(440, Yposition));
 				break;
 		}
 

@@ -2,6 +2,7 @@ using CYDATO;
 using UnityEngine;
 using LumenWorks.Framework.IO.Csv;
 using System.Security.Cryptography;
+using FUIWidget = UIWidget;
 /// <summary>
 /// Base class for one help tab. The virtual properties are read inside this constructor, so
 /// subclasses must return constants that do not depend on their own fields.
@@ -37,9 +38,9 @@ public abstract class UIHelper_base
 		{
 			line = FUITool.AddEmptyObject(sg.GameObj, "line" + i);
 			line.transform.localPosition = new Vector3(0, 135.5f - i * 89);
-			if (i != LineCount - 1) FUI.SpriteWithId(line, 5008, UIWidget.Pivot.Center, new FVector4(740, 4, 31, -43.5f));
+			if (i != LineCount - 1) FUI.SpriteWithId(line, 5008, FUIWidget.Pivot.Center, new FVector4(740, 4, 31, -43.5f));
 			// Row text keys are ObjName followed by the row index, e.g. "tab0", "tab1".
-			new FUILabel(line, MCsv.Instance.Str(ObjName + i), 10101610, new FVector2(-335, 0), UIWidget.Pivot.Left);
+			new FUILabel(line, MCsv.Instance.Str(ObjName + i), 10101610, new FVector2(-335, 0), FUIWidget.Pivot.Left);
 
 			FUIButton btn = new FUIButton(line, 3072, MCsv.Instance.Str(btns[i]), 12101612);
 			btn.LocalPosition = new Vector2(363, -2.5f);
@@ -103,10 +104,10 @@ public class UIHelper : UISingleton<UIHelper>
 	private UIHelper_base mLastTab;
 	protected override void OnCreateUI()
 	{
-		FUI.SpriteWithId(WindowParent, 5009, UIWidget.Pivot.Center, new FVector4(1057, 560, -11, -10));
+		FUI.SpriteWithId(WindowParent, 5009, FUIWidget.Pivot.Center, new FVector4(1057, 560, -11, -10));
 
-		FUI.SpriteWithId(WindowParent, 5004, UIWidget.Pivot.Center, new FVector4(847, 467, 56, -43));
-		FUI.Label(WindowParent, MCsv.Instance.Str("helper_title"), 12101612, UIWidget.Pivot.Center, new FVector2(-9, 230));
+		FUI.SpriteWithId(WindowParent, 5004, FUIWidget.Pivot.Center, new FVector4(847, 467, 56, -43));
+		FUI.Label(WindowParent, MCsv.Instance.Str("helper_title"), 12101612, FUIWidget.Pivot.Center, new FVector2(-9, 230));
 
 
 		UIHelper_strong strongpage = new UIHelper_strong(WindowParent, OnChangeTab);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using CYDATO;
+using FUIWidget = UIWidget;
 /// <summary>
 /// Action menu for one guild member; which buttons appear depends on the viewer's job and on
 /// whether the target is the viewer.
@@ -53,7 +54,7 @@ public class UIMemberPopTips : TipsSingleton<UIMemberPopTips>
         m_rootNode.transform.localPosition = new Vector3(m_vPos.x,m_vPos.y,m_rootNode.transform.localPosition.z);
         m_opText = MCsv.Instance.Str("Guild_Manage_Member_Op", null).Split('/');
  
-        m_spBg = FUISprite.Create(m_rootNode, 3057, new FVector2(0, 0), UIWidget.Pivot.Center);
+        m_spBg = FUISprite.Create(m_rootNode, 3057, new FVector2(0, 0), FUIWidget.Pivot.Center);
         nNum = 0; 
         for(int i = 0; i < (int)MEM_OP_ITEM.MEM_OP_ITEM_MAX; ++i)
         {
@@ -118,7 +119,7 @@ public class UIMemberPopTips : TipsSingleton<UIMemberPopTips>
                 m_btnOpItem[i] = new FUIButton(m_rootNode, 3058, m_opText[i], 11111710);
             }
             
-            m_btnOpItem[i].Pivot = UIWidget.Pivot.Center;
+            m_btnOpItem[i].Pivot = FUIWidget.Pivot.Center;
             // Buttons stack downward 63 units apart in creation order, so hidden actions leave no
             // gaps.
             m_btnOpItem[i].transform.localPosition = new Vector3(92, -(37 + 63 * nNum), m_btnOpItem[i].transform.localPosition.z);

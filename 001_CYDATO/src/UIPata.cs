@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using CYDATO;
+using FUIPivot = UIWidget.Pivot;
 
 /// <summary>
 /// Main window of the tower challenge. It holds four tab buttons and one page object per PATA_PAGE
@@ -86,9 +87,9 @@ public class UIPata : UISingleton<UIPata>
 
     protected override void OnCreateUI()
     {
-        FUI.SpriteWithId(WindowParent, CommonTiledMapping.sprite_9, UIWidget.Pivot.Center, new FVector4(1207, 672, 0, 0));
+        FUI.SpriteWithId(WindowParent, CommonTiledMapping.sprite_9, FUIPivot.Center, new FVector4(1207, 672, 0, 0));
 
-        FUI.Label(WindowParent, MCsv.Instance.Str("pata_tab0"), 12102315,  UIWidget.Pivot.Center, new FVector2(0, 300));
+        FUI.Label(WindowParent, MCsv.Instance.Str("pata_tab0"), 12102315,  FUIPivot.Center, new FVector2(0, 300));
 
         FUIButton btnClose = FUI.OneSpriteButtonWidthId(WindowParent, CommonTiledMapping.close, new FVector4(0, 0, 571, 296));
         btnClose.AddEvent(FEventType.OnClick, _OnClose);
@@ -100,24 +101,24 @@ public class UIPata : UISingleton<UIPata>
         }
 
         // 我的排名
-        FUI.Label(WindowParent, MCsv.Instance.Str("rank_main"), 10101815,  UIWidget.Pivot.BottomLeft, new FVector2(-317, 246));
+        FUI.Label(WindowParent, MCsv.Instance.Str("rank_main"), 10101815,  FUIPivot.BottomLeft, new FVector2(-317, 246));
 
-        mMyRank = FUI.Label(WindowParent, MCsv.Instance.Str("pata_2"), FontSize.Content_Normal,  UIWidget.Pivot.Right, new FVector2(-317, 246));
+        mMyRank = FUI.Label(WindowParent, MCsv.Instance.Str("pata_2"), FontSize.Content_Normal,  FUIPivot.Right, new FVector2(-317, 246));
 
         // 最高层数
-        FUI.Label(WindowParent, MCsv.Instance.Str("highestlayer") + ":", 10101815,  UIWidget.Pivot.BottomLeft, new FVector2(-137, 246));
+        FUI.Label(WindowParent, MCsv.Instance.Str("highestlayer") + ":", 10101815,  FUIPivot.BottomLeft, new FVector2(-137, 246));
 
-        mHightestLayer = FUI.Label(WindowParent, "0", FontSize.Content_Normal,  UIWidget.Pivot.Right, new FVector2(-137, 246));
+        mHightestLayer = FUI.Label(WindowParent, "0", FontSize.Content_Normal,  FUIPivot.Right, new FVector2(-137, 246));
 
         // 通关时间
-        FUI.Label(WindowParent, MCsv.Instance.Str("passtime") + ":", 10101815,  UIWidget.Pivot.BottomLeft, new FVector2(26, 246));
+        FUI.Label(WindowParent, MCsv.Instance.Str("passtime") + ":", 10101815,  FUIPivot.BottomLeft, new FVector2(26, 246));
 
-        mTime = FUI.Label(WindowParent, "00" + MCsv.Instance.Str("min") + "00" + MCsv.Instance.Str("sec"), FontSize.Content_Normal,  UIWidget.Pivot.Right, new FVector2(26, 246));
+        mTime = FUI.Label(WindowParent, "00" + MCsv.Instance.Str("min") + "00" + MCsv.Instance.Str("sec"), FontSize.Content_Normal,  FUIPivot.Right, new FVector2(26, 246));
 
         // 昨日最高纪录
-        FUI.Label(WindowParent, MCsv.Instance.Str("pata_7") + " :", 10101815,  UIWidget.Pivot.Right, new FVector2(162, 246));
+        FUI.Label(WindowParent, MCsv.Instance.Str("pata_7") + " :", 10101815,  FUIPivot.Right, new FVector2(162, 246));
 
-        mDayHightest = FUI.Label(WindowParent, CPata.MakeLevelDesc(LSingleton<MPata>.Instance.DayHightest), FontSize.Content_Normal,  UIWidget.Pivot.Right, new FVector2(354, 246));
+        mDayHightest = FUI.Label(WindowParent, CPata.MakeLevelDesc(LSingleton<MPata>.Instance.DayHightest), FontSize.Content_Normal,  FUIPivot.Right, new FVector2(354, 246));
 
         // 创建tab
         for (int i = 0; i < (int)PATA_PAGE.SIZE; i++)

@@ -2,6 +2,7 @@ using UnityEngine;
 using ProtoBuf;
 
 using CYDATO;
+using FUIPivot = UIWidget.Pivot;
 
 /// <summary>
 /// Challenge page. It shows the details and rewards of the floor being viewed, plus the claim for
@@ -41,31 +42,31 @@ public class UIPata_challenge : UIPata_base
     {
         base._Create(WindowParent);
 
-        FUI.SpriteWithId(mObj, CommonTiledMapping.sprite_22, UIWidget.Pivot.Center, new FVector4(710, 520, -88, -37));
+        FUI.SpriteWithId(mObj, CommonTiledMapping.sprite_22, FUIPivot.Center, new FVector4(710, 520, -88, -37));
 
-        FUI.Label(mObj, MCsv.Instance.Str("challenge_info"), FontSize.CLabel_Larger,  UIWidget.Pivot.Center, new FVector2(-90, 189));
+        FUI.Label(mObj, MCsv.Instance.Str("challenge_info"), FontSize.CLabel_Larger,  FUIPivot.Center, new FVector2(-90, 189));
 
-        FUI.Label(mObj, MCsv.Instance.Str("cur_challenge_layer") + " :", 10101815,  UIWidget.Pivot.Right, new FVector2(-410, 157));
-        mCurLayer = FUI.Label(mObj, "", FontSize.Content_Normal,  UIWidget.Pivot.Right, new FVector2(-260, 157));
+        FUI.Label(mObj, MCsv.Instance.Str("cur_challenge_layer") + " :", 10101815,  FUIPivot.Right, new FVector2(-410, 157));
+        mCurLayer = FUI.Label(mObj, "", FontSize.Content_Normal,  FUIPivot.Right, new FVector2(-260, 157));
 
-        FUI.Label(mObj, MCsv.Instance.Str("recommend_force") + " :", 10101815,  UIWidget.Pivot.Right, new FVector2(-410, 126));
+        FUI.Label(mObj, MCsv.Instance.Str("recommend_force") + " :", 10101815,  FUIPivot.Right, new FVector2(-410, 126));
         mRecommendForce = new UIFontSprite(mObj, "0", EFontSpriteStyle.Hurt, EFrontSprite.None, 0);
         mRecommendForce.SetVector2Pos(-252, 126);
 
-        FUI.Label(mObj, MCsv.Instance.Str("passtime") + " :", 10101815,  UIWidget.Pivot.Right, new FVector2(-410, 95));
-        mPassTime = FUI.Label(mObj, "", FontSize.Content_Normal,  UIWidget.Pivot.Right, new FVector2(-260, 95));
+        FUI.Label(mObj, MCsv.Instance.Str("passtime") + " :", 10101815,  FUIPivot.Right, new FVector2(-410, 95));
+        mPassTime = FUI.Label(mObj, "", FontSize.Content_Normal,  FUIPivot.Right, new FVector2(-260, 95));
 
-        FUI.Label(mObj, MCsv.Instance.Str("first_pass_god") + " :", 10101815,  UIWidget.Pivot.Right, new FVector2(-410, 64));
-        mFirstGod = FUI.Label(mObj, "", FontSize.Content_Normal,  UIWidget.Pivot.Right, new FVector2(-260, 64));
+        FUI.Label(mObj, MCsv.Instance.Str("first_pass_god") + " :", 10101815,  FUIPivot.Right, new FVector2(-410, 64));
+        mFirstGod = FUI.Label(mObj, "", FontSize.Content_Normal,  FUIPivot.Right, new FVector2(-260, 64));
 
-        FUI.Label(mObj, MCsv.Instance.Str("fast_pass_god") + " :", 10101815,  UIWidget.Pivot.Right, new FVector2(-410, 33));
-        mFastGod = FUI.Label(mObj, "", FontSize.Content_Normal,  UIWidget.Pivot.Right, new FVector2(-260, 33));
+        FUI.Label(mObj, MCsv.Instance.Str("fast_pass_god") + " :", 10101815,  FUIPivot.Right, new FVector2(-410, 33));
+        mFastGod = FUI.Label(mObj, "", FontSize.Content_Normal,  FUIPivot.Right, new FVector2(-260, 33));
 
-        FUI.SpriteWithId(mObj, CommonTiledMapping.bg_3m_1, UIWidget.Pivot.Center, new FVector4(0, 0, -88, -11));
+        FUI.SpriteWithId(mObj, CommonTiledMapping.bg_3m_1, FUIPivot.Center, new FVector4(0, 0, -88, -11));
 
-        FUI.SpriteWithId(mObj, CommonTiledMapping.bg_3m_1, UIWidget.Pivot.Center, new FVector4(0, 0, -88, -165));
+        FUI.SpriteWithId(mObj, CommonTiledMapping.bg_3m_1, FUIPivot.Center, new FVector4(0, 0, -88, -165));
 
-        mLbCurLayerReward = FUI.Label(mObj, "", FontSize.Content_Smaller,  UIWidget.Pivot.Center, new FVector2(-88, -40));
+        mLbCurLayerReward = FUI.Label(mObj, "", FontSize.Content_Smaller,  FUIPivot.Center, new FVector2(-88, -40));
 
         mSelectLevel = new FUIButton(mObj,
                                     CommonTiledMapping.button_2, 
@@ -81,15 +82,15 @@ public class UIPata_challenge : UIPata_base
 
         mSGItems = new FUIScrollGroup(mObj, new Vector2(-286, -108), new Vector4(195, 0, 500, 100), new Vector2(10, 1), FUIScrollGroup.STYLE.HORIZONTAL, true);
 
-        FUI.SpriteWithId(mObj, CommonTiledMapping.sprite_22, UIWidget.Pivot.Center, new FVector4(296, 520, 419, -37));
+        FUI.SpriteWithId(mObj, CommonTiledMapping.sprite_22, FUIPivot.Center, new FVector4(296, 520, 419, -37));
 
-        FUI.SpriteWithId(mObj, CommonTiledMapping.frame_1, UIWidget.Pivot.Center, new FVector4(200, 56, 428, 190));
-        FUI.Label(mObj, MCsv.Instance.Str("pata_4"), FontSize.CLabel_Larger,  UIWidget.Pivot.Center, new FVector2(428, 190));
+        FUI.SpriteWithId(mObj, CommonTiledMapping.frame_1, FUIPivot.Center, new FVector4(200, 56, 428, 190));
+        FUI.Label(mObj, MCsv.Instance.Str("pata_4"), FontSize.CLabel_Larger,  FUIPivot.Center, new FVector2(428, 190));
 
-        FUI.Label(mObj, MCsv.Instance.Str("pata_5") + " : ", 10101815,  UIWidget.Pivot.Center, new FVector2(382, 137));
-        mLbYesterdayLayer = FUI.Label(mObj, MCsv.Instance.Str("pata_6"), FontSize.Content_Normal,  UIWidget.Pivot.Right, new FVector2(465, 137));
+        FUI.Label(mObj, MCsv.Instance.Str("pata_5") + " : ", 10101815,  FUIPivot.Center, new FVector2(382, 137));
+        mLbYesterdayLayer = FUI.Label(mObj, MCsv.Instance.Str("pata_6"), FontSize.Content_Normal,  FUIPivot.Right, new FVector2(465, 137));
 
-        FUILabel lbTip = FUI.Label(mObj, MCsv.Instance.Str("pata_challenge_tip"), FontSize.Content_Smaller,  UIWidget.Pivot.Right, new FVector2(308, -184));
+        FUILabel lbTip = FUI.Label(mObj, MCsv.Instance.Str("pata_challenge_tip"), FontSize.Content_Smaller,  FUIPivot.Right, new FVector2(308, -184));
         lbTip.MaxWidth = 220;
 
         // 领取奖励

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 
 using CYDATO;
+using FUIPivot = UIWidget.Pivot;
 
 /// <summary>
 /// Popup for choosing a floor between 1 and the player's highest floor, CurLevel. The result goes
@@ -47,7 +48,7 @@ public class UIPata_selectLayer : TipsSingleton<UIPata_selectLayer>
         FUITool.AddEvent(WindowParent, FEventType.OnPress, _OnDestory);
 
         UnityEngine.Vector3 vecScreenScal = FUITool.GetScreenScal();
-        FUISprite spMask = FUI.SpriteWithId(Center, CommonTiledMapping.bg_6, UIWidget.Pivot.Center, new FVector4(vecScreenScal.x, vecScreenScal.y, 0, 0));
+        FUISprite spMask = FUI.SpriteWithId(Center, CommonTiledMapping.bg_6, FUIPivot.Center, new FVector4(vecScreenScal.x, vecScreenScal.y, 0, 0));
         spMask.Alpha = 0.7f;
 
         new FUIPanel(
@@ -57,7 +58,7 @@ public class UIPata_selectLayer : TipsSingleton<UIPata_selectLayer>
             { LocalScal = new Vector3(500, 344)}
         .AddCollider();
 
-        FUI.Label(WindowParent, MCsv.Instance.Str("select_layer") + " :", 10101815,  UIWidget.Pivot.Right, new FVector2(-202, 72));
+        FUI.Label(WindowParent, MCsv.Instance.Str("select_layer") + " :", 10101815,  FUIPivot.Right, new FVector2(-202, 72));
         
         var btnLeft = FUI.OneSpriteButtonWidthId(WindowParent, CommonTiledMapping.button_jt_1, new FVector4(0, 0, -80, 72));
         btnLeft.AddEvent(FEventType.OnClick, _OnLeft);
@@ -65,14 +66,14 @@ public class UIPata_selectLayer : TipsSingleton<UIPata_selectLayer>
         var btnRight = FUI.OneSpriteButtonWidthId(WindowParent, CommonTiledMapping.button_jt_2, new FVector4(0, 0, 95, 72));
         btnRight.AddEvent(FEventType.OnClick, _OnRight);
 
-        FUI.SpriteWithId(WindowParent, CommonTiledMapping.sprite_22, UIWidget.Pivot.Center, new FVector4(127, 64, 5, 72));
-        mLayer = FUI.Label(WindowParent, miLayer.ToString(), FontSize.CButtonBig,  UIWidget.Pivot.Center, new FVector2(9, 72));
+        FUI.SpriteWithId(WindowParent, CommonTiledMapping.sprite_22, FUIPivot.Center, new FVector4(127, 64, 5, 72));
+        mLayer = FUI.Label(WindowParent, miLayer.ToString(), FontSize.CButtonBig,  FUIPivot.Center, new FVector2(9, 72));
 
         var btnMAX = FUI.OneSpriteButtonWidthId(WindowParent, CommonTiledMapping.max, new FVector4(0, 0, 183, 72));
         btnMAX.AddEvent(FEventType.OnClick, _OnMAX);
 
-        FUI.Label(WindowParent, MCsv.Instance.Str("cur_hightest_layer") + " :", 10101815,  UIWidget.Pivot.Right, new FVector2(-202, 11));
-        FUI.Label(WindowParent, LSingleton<MPata>.Instance.CurLevel.ToString() + " " + MCsv.Instance.Str("layer"), FontSize.Content_Normal,  UIWidget.Pivot.Right, new FVector2(12, 11));
+        FUI.Label(WindowParent, MCsv.Instance.Str("cur_hightest_layer") + " :", 10101815,  FUIPivot.Right, new FVector2(-202, 11));
+        FUI.Label(WindowParent, LSingleton<MPata>.Instance.CurLevel.ToString() + " " + MCsv.Instance.Str("layer"), FontSize.Content_Normal,  FUIPivot.Right, new FVector2(12, 11));
 
         FUIButton btnYes = new FUIButton(WindowParent,
                         CommonTiledMapping.button_2,

@@ -1,5 +1,6 @@
 using UnityEngine;
 using CYDATO;
+using FUIWidget = UIWidget;
 
 /// <summary>
 /// Popup showing a title and a wrapped description; the fields are set before CreateUI so
@@ -20,13 +21,13 @@ public class UIReadMe : TipsSingleton<UIReadMe>
 	}
 	protected override void OnCreateUI()
 	{
-		FUISprite bg = FUI.SpriteWithId(Center, 5010, UIWidget.Pivot.Center);
+		FUISprite bg = FUI.SpriteWithId(Center, 5010, FUIWidget.Pivot.Center);
 		bg.LocalScal = FUITool.GetScreenScal();
 		bg.Alpha = 0.8f;
 
-		FUI.SpriteWithId(Center, 3070, UIWidget.Pivot.Center, new FVector4(930, 550, 0, 0));
-		FUI.Label(Center, mTitle, 11111710, UIWidget.Pivot.Center, new FVector2(0, 218));
-		FUILabel l = FUI.Label(Center, mDesc, 10131610, UIWidget.Pivot.TopLeft, new FVector2(-418,190));
+		FUI.SpriteWithId(Center, 3070, FUIWidget.Pivot.Center, new FVector4(930, 550, 0, 0));
+		FUI.Label(Center, mTitle, 11111710, FUIWidget.Pivot.Center, new FVector2(0, 218));
+		FUILabel l = FUI.Label(Center, mDesc, 10131610, FUIWidget.Pivot.TopLeft, new FVector2(-418,190));
 		l.MaxWidth = 850;
 		// A scale of 0 or less keeps the label's own scale; a positive value is applied as a
 		// whole-number scale on x and y.

@@ -1,5 +1,6 @@
 using UnityEngine;
 using CYDATO;
+using FUIWidget = UIWidget;
 
 /// <summary>
 /// Popup list of numbers or strings. Only one exists at a time through the static obj, and it is
@@ -28,7 +29,7 @@ public class UISelecter
 		screenPos.y = screen.y - screenPos.y;
 		if (screenPos.y + rt.height > FUITool.GetScreenScal().y - 30) rt.y = -rt.y;
 
-		FUI.SpriteWithId(obj, 3057, UIWidget.Pivot.Center, new FVector4(rt.width, rt.height, rt.x, rt.y));
+		FUI.SpriteWithId(obj, 3057, FUIWidget.Pivot.Center, new FVector4(rt.width, rt.height, rt.x, rt.y));
 		FUIScrollGroup sg = new FUIScrollGroup(obj, new Vector2(rt.x, rt.y + rt.height / 2), new Vector4(0, -rt.height / 2, rt.width, rt.height), new Vector2(1, 10), FUIScrollGroup.STYLE.VERTICLE, true);
 		return sg;
 	}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using CYDATO;
+using FUIWidget = UIWidget;
 /// <summary>
 /// Dialog for choosing a member's guild job among six check boxes, with extra confirmation for
 /// handing over the presidency.
@@ -34,13 +35,13 @@ public class UISetJobTips : TipsSingleton<UISetJobTips>
     {
         m_rootNode = FUITool.AddEmptyObject(Center, "Guild_Set_Job_Tips");
         Vector3 scal = FUITool.GetScreenScal();
-        FUISprite mask = FUI.SpriteWithId(m_rootNode, 5010, UIWidget.Pivot.TopLeft, new FVector4(scal.x, scal.y, 0, 0));
+        FUISprite mask = FUI.SpriteWithId(m_rootNode, 5010, FUIWidget.Pivot.TopLeft, new FVector4(scal.x, scal.y, 0, 0));
         mask.Alpha = 0.5f;
 
         m_jobString = MCsv.Instance.Str("Guild_Jobs_Text", null).Split('/');
-        m_spBg = FUI.SpriteWithId(m_rootNode, 3070, UIWidget.Pivot.TopLeft, new FVector4(561, 339, 0, 0));
+        m_spBg = FUI.SpriteWithId(m_rootNode, 3070, FUIWidget.Pivot.TopLeft, new FVector4(561, 339, 0, 0));
         m_spBg.AddCollider();
-        m_btnTitle = new FUILabel(m_rootNode, MCsv.Instance.Str("Guild_Set_job", null), 12111710, null, UIWidget.Pivot.TopLeft);
+        m_btnTitle = new FUILabel(m_rootNode, MCsv.Instance.Str("Guild_Set_job", null), 12111710, null, FUIWidget.Pivot.TopLeft);
         m_btnTitle.transform.localPosition = new Vector3(0, 108, m_btnTitle.transform.localPosition.z);
         for (int i = 0; i < 6; ++i )
         {

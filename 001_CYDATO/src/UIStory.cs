@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using CYDATO;
 using UnityEngine;
+using FUIWidget = UIWidget;
 
 public class UIStory : CYDATO.UISingleton<UIStory>
 {
@@ -117,7 +118,7 @@ public class UIStory : CYDATO.UISingleton<UIStory>
             // otherwise it is only shown again.
             if (passLabel == null || passLabel.transform == null)
             {
-                passLabel = FUI.Label(Center, MCsv.Instance.Str("task_pass"), 11102010, UIWidget.Pivot.Center, new FVector2(400f, 43f));
+                passLabel = FUI.Label(Center, MCsv.Instance.Str("task_pass"), 11102010, FUIWidget.Pivot.Center, new FVector2(400f, 43f));
             }
             else if (!passLabel.Active)
             {
@@ -186,7 +187,7 @@ public class UIStory : CYDATO.UISingleton<UIStory>
 		Center.transform.localPosition = FUITool.GetAnchorPos(UIAnchor.Side.Bottom, FUITool.GetScreenScal());
 		SetPress(true);
 
-        backSprite = FUI.SpriteWithId(Center, 3070, UIWidget.Pivot.Center, new FVector4(1032,375,0,120));
+        backSprite = FUI.SpriteWithId(Center, 3070, FUIWidget.Pivot.Center, new FVector4(1032,375,0,120));
         if (CStory.Instance.Type == CStory.StoryType.Story)
         {
             // Long press to close the window is offered only for plain Story scenes, not task
@@ -200,7 +201,7 @@ public class UIStory : CYDATO.UISingleton<UIStory>
         // The close button stays hidden until the NPC's task list is shown.
         close.Active = false;
 
-        talkLabel = FUI.Label(Center, " ", storyFontId, UIWidget.Pivot.TopLeft, new FVector2(-450, 233));
+        talkLabel = FUI.Label(Center, " ", storyFontId, FUIWidget.Pivot.TopLeft, new FVector2(-450, 233));
         talkLabel.MaxWidth = 910;
         // Each story line is limited to two lines, each at most 910 wide.
         talkLabel.MaxLineCount = 2;
@@ -239,7 +240,7 @@ public class UIStory : CYDATO.UISingleton<UIStory>
 
                 if (CStory.Instance.lastTask.c_reward.Count > 0)
                 {
-                    FUI.Label(taskStoryRoot, MCsv.Instance.Str("task_reward"), taskRewardFontId, UIWidget.Pivot.Left, new FVector2(-450f, 152f));
+                    FUI.Label(taskStoryRoot, MCsv.Instance.Str("task_reward"), taskRewardFontId, FUIWidget.Pivot.Left, new FVector2(-450f, 152f));
                     FUIScrollGroup scroll = new FUIScrollGroup(taskStoryRoot, new Vector2(-458f, 70f), new Vector4(350f, 0f, 700f, 150f), new Vector2(1f, 1f), FUIScrollGroup.STYLE.HORIZONTAL, true);
                     GameObject rewards = UIBattleRefReward.Instance.CreateRewardList(scroll.GameObj, CStory.Instance.lastTask.c_reward, new Vector3(6f, 0f, 0f), 10f);
                     scroll.AddObject(rewards);
@@ -256,7 +257,7 @@ public class UIStory : CYDATO.UISingleton<UIStory>
 
                 if (CStory.Instance.lastTask.c_reward.Count > 0)
                 {
-                    FUI.Label(taskStoryRoot, MCsv.Instance.Str("task_reward"), taskRewardFontId, UIWidget.Pivot.Left, new FVector2(-450f, 152f));
+                    FUI.Label(taskStoryRoot, MCsv.Instance.Str("task_reward"), taskRewardFontId, FUIWidget.Pivot.Left, new FVector2(-450f, 152f));
                     FUIScrollGroup scroll = new FUIScrollGroup(taskStoryRoot, new Vector2(-458f, 70f), new Vector4(350f, 0f, 700f, 150f), new Vector2(1f, 1f), FUIScrollGroup.STYLE.HORIZONTAL, true);
                     GameObject rewards = UIBattleRefReward.Instance.CreateRewardList(scroll.GameObj, CStory.Instance.lastTask.c_reward, new Vector3(6f, 0f, 0f), 10f);
                     scroll.AddObject(rewards);
@@ -280,7 +281,7 @@ public class UIStory : CYDATO.UISingleton<UIStory>
                 {
                     // This branch shows the reward label and reward list even when c_reward is
                     // empty, unlike the Accept and Finish cases.
-                    FUI.Label(taskStoryRoot, MCsv.Instance.Str("task_reward"), taskRewardFontId, UIWidget.Pivot.Left, new FVector2(-450f, 152f));
+                    FUI.Label(taskStoryRoot, MCsv.Instance.Str("task_reward"), taskRewardFontId, FUIWidget.Pivot.Left, new FVector2(-450f, 152f));
                     FUIButton button = new FUIButton(taskStoryRoot, 3072, MCsv.Instance.Str("task_done"), 12101612);
                     button.LocalPosition = new Vector3(360, 48f, 0f);
                     button.AddEvent(FEventType.OnPress, OnDoneButton);
@@ -383,8 +384,8 @@ public class UIStory : CYDATO.UISingleton<UIStory>
                         Vector3 scale = button.BoxCollider.size;
                         scale.x = 1500f;
                         button.BoxCollider.size = scale;
-                        FUI.Label(button.GameObj, taskTitle, 11111710, UIWidget.Pivot.Left, new FVector2(-button.LocalScal.x / 2 + 10, 0f));
-                        FUI.Label(button.GameObj, taskState, colorId, UIWidget.Pivot.Right, new FVector2(button.LocalScal.x / 2 - 10, 0f));
+                        FUI.Label(button.GameObj, taskTitle, 11111710, FUIWidget.Pivot.Left, new FVector2(-button.LocalScal.x / 2 + 10, 0f));
+                        FUI.Label(button.GameObj, taskState, colorId, FUIWidget.Pivot.Right, new FVector2(button.LocalScal.x / 2 - 10, 0f));
 
                         // Moves the next row down by the height of this button plus 10 of spacing.
                         // For example, with rows 61 high, W goes -30, -101, -172.
