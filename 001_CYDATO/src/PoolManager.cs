@@ -310,7 +310,7 @@ public class PoolSpawner : MonoBehaviour
 
 	/// <summary>
 	/// No: every spawned instance goes back to the pool, templates stay. Yes: every instance and
-	/// template is destroyed and the pool is empty.
+	/// template is destroyed, and the pool with them, so its owner finds it null and makes it again.
 	/// </summary>
 	public void Clear(ClearCache cr)
 	{
@@ -344,6 +344,7 @@ public class PoolSpawner : MonoBehaviour
 			}
 		}
 		prefabs_.Clear();
+		Destroy(gameObject);
 	}
 
 	private Transform makeInstance(PoolPrefab p, Vector3 pos, Quaternion rot)

@@ -57,8 +57,7 @@ public class SkillManager : LSingleton<SkillManager>
 
     public void Spawn(Vector3 pos, Quaternion rot, ECsvSkillStage skillStage, EActor owner, Vector3 dest, int num = -1)
     {
-        // a scene switch that clears the pool's cache drops its prefab too
-        if (pool == null || pool.Prefab(Damage_ID) == null)
+        if (pool == null)
         {
             InitPool();
         }
