@@ -285,11 +285,6 @@ public class CYDATOEx : CYDATOBase
         return Main.AssetLoader.LoadUI(name, isLoadBack);
     }
 
-    public override UnityEngine.Object LoadLocalUI(string path, Type type)
-    {
-        return Main.AssetLoader.LoadLocalUI(path, type);
-    }
-
 	public override void OnChangeScene()
 	{
 		MainSingleton<UIMain>.Instance.DestoryUI();
