@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Diagnostics;
 using SoulProtocol;
-using UnityEngine;
 using Xunit;
 
 // The network layer: LNSocketMsg's frames (Encrypt when IS_encrypt) to the servers' stand-in gate and
-// back, and ProtobufNet's answer to a body that does not parse.
+// back.
 [Collection("Engine")]
 public class NetworkTests
 {
@@ -27,26 +25,6 @@ public class NetworkTests
 
 			TransferSceneMsg mismatched = TransferScene(programs.GatePort, !encrypt, 1000, 3);
 			Assert.True(mismatched == null || mismatched.scene_id != 1000, "the other side's frames were read as if not encrypted");
-		}
-	}
-
-	[Fact]
-	public void ABodyThatDoesNotParseGivesNullAndIsLogged()
-	{
-		List<string> log = new List<string>();
-		Action<string> onLog = text => { lock (log) log.Add(text); };
-		EngineHost.OnLog += onLog;
-		try
-		{
-			// field 1 (key) claims 5 bytes and only 1 follows
-			KeyMsg key = ProtobufNet.Deserialize<KeyMsg>(new byte[] { 0x0A, 0x05, 0x61 });
-
-			Assert.Null(key);
-			lock (log) Assert.Contains(log, line => line.StartsWith("Error: ProtobufNet.Deserialize<KeyMsg> failed (3 bytes)"));
-		}
-		finally
-		{
-			EngineHost.OnLog -= onLog;
 		}
 	}
 

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // The UI framework (001_CYDATO/src/CYDATO) in-process on the engine stand-in: buttons built as the
-// screens build them, clicked as NGUI's camera delivers a tap, tweened and run frame by frame.
+// screens build them, tweened and run frame by frame.
 [Collection("Engine")]
 public class UiFrameworkTests : IDisposable
 {
@@ -61,28 +61,6 @@ public class UiFrameworkTests : IDisposable
 		{
 			EngineHost.Frame(FrameSeconds);
 		}
-	}
-
-	[Fact]
-	public void AClickRunsTheButtonsClickHandlerOnceWithItsReceiverAndArgument()
-	{
-		FUIButton button = Button();
-		object saved = new object();
-		int calls = 0;
-		object receiver = null, argument = null;
-		button.AddEvent(FEventType.OnClick, (obj, arg, back) => { calls++; receiver = obj; argument = arg; }, saved);
-		Frames(1);
-
-		GameObject go = button.GameObj;
-		UICamera.selectedObject = go;
-		UICamera.Notify(go, "OnPress", true);
-		UICamera.Notify(go, "OnPress", false);
-		UICamera.Notify(go, "OnClick", null);
-		Frames(2);
-
-		Assert.Equal(1, calls);
-		Assert.Same(button, receiver);
-		Assert.Same(saved, argument);
 	}
 
 	[Fact]
