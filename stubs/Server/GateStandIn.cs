@@ -74,7 +74,7 @@ partial class GateSession
 	partial void RegisterGuild();
 	partial void RegisterModes();
 	partial void RegisterDevice();
-	partial void RegisterAudit();
+	partial void RegisterTips();
 
 	public GateSession(TcpClient client)
 	{
@@ -92,7 +92,7 @@ partial class GateSession
 		RegisterGuild();
 		RegisterModes();
 		RegisterDevice();
-		RegisterAudit();
+		RegisterTips();
 	}
 
 	public void Run()

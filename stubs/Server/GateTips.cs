@@ -1,4 +1,4 @@
-// Stand-in for the game server's red-dot tips: a role's tips (CTip's EN_TIP_TYPE names) as the
+// Stand-in for the game server's tips side: a role's red-dot tips (CTip's EN_TIP_TYPE names) as the
 // client sets them (MSG_SET_TIP_REQ), each answered with the tip as the role now has it (RSP_TIP),
 // and the role's tips sent once it enters the world (RSP_TIP_LIST).
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ partial class StandInRole
 
 partial class GateSession
 {
-	partial void RegisterAudit()
+	partial void RegisterTips()
 	{
 		handlers[SMsgDefine.MSG_SET_TIP_REQ] = body => SetTip(Parse<ReqSetTip>(body));
 		onEnterWorld.Add(SendTips);
