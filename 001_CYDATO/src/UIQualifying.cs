@@ -333,7 +333,7 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
 
         FUILabel mychart = new FUILabel(mChartsPanel.GameObj, LSingleton<MCsv>.Instance.Str("SelfRank") + ":", threeId, new FVector2(140, -265), UIWidget.Pivot.Center);
         LUtil.UseVariable(mychart);
-        mChartsSelfRank = new FUILabel(mChartsPanel.GameObj, "0", otherId, new FVector2(195, -265), UIWidget.Pivot.Left);
+        mChartsSelfRank = new FUILabel(mChartsPanel.GameObj, "0", otherId, new FVector2(195, -265), UIWidget.Pivot.West);
         // The data is already cached from an earlier visit, so the rows can be drawn immediately.
         if (!mFirstEnter)
             RefreshCharts();
@@ -501,7 +501,7 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
         rankPanel.LocalPosition = new Vector3(-475, 265);
 
         new FUILabel(rankPanel.GameObj, LSingleton<MCsv>.Instance.Str("SelfRank") + ":", threeId, new FVector2(-21, 0), UIWidget.Pivot.Center);
-        new FUILabel(rankPanel.GameObj, rank.ToString(), otherId, new FVector2(25, 0), UIWidget.Pivot.Left);
+        new FUILabel(rankPanel.GameObj, rank.ToString(), otherId, new FVector2(25, 0), UIWidget.Pivot.West);
 
         int rankSegment =  LSingleton<CQualifying>.Instance.GetRankSegment(LSingleton<MQualifying>.Instance.mRank);
         FUIPanel rankPanel1 = new FUIPanel(mExchangeObj, "rank", 9082);
@@ -510,7 +510,7 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
 
         new FUILabel(rankPanel1.GameObj, LSingleton<MCsv>.Instance.Str("RankLv") + ":", threeId, new FVector2(-35, 0), UIWidget.Pivot.Center);
 
-        new FUILabel(rankPanel1.GameObj, LSingleton<MCsv>.Instance.Str("rank" + rankSegment), otherId, new FVector2(19, 0), UIWidget.Pivot.Left);
+        new FUILabel(rankPanel1.GameObj, LSingleton<MCsv>.Instance.Str("rank" + rankSegment), otherId, new FVector2(19, 0), UIWidget.Pivot.West);
 
         FUIPanel rankPanelMes = new FUIPanel(mExchangePanel.GameObj, "rank", 9082);
         rankPanelMes.LocalScal = new Vector3(120, 60);
@@ -557,7 +557,7 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
         rankPanel.LocalPosition = new Vector3(-475, 265);
 
         new FUILabel(rankPanel.GameObj, LSingleton<MCsv>.Instance.Str("SelfRank") + ":", threeId, new FVector2(-21, 0), UIWidget.Pivot.Center);
-        new FUILabel(rankPanel.GameObj, rank.ToString(), otherId, new FVector2(25, 0), UIWidget.Pivot.Left);
+        new FUILabel(rankPanel.GameObj, rank.ToString(), otherId, new FVector2(25, 0), UIWidget.Pivot.West);
 
         int rankSegment = LSingleton<CQualifying>.Instance.GetRankSegment(LSingleton<MQualifying>.Instance.mRank);
         FUIPanel rankPanel1 = new FUIPanel(mExchangeObj, "rank", 9082);
@@ -566,7 +566,7 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
 
         new FUILabel(rankPanel1.GameObj, LSingleton<MCsv>.Instance.Str("RankLv") + ":", threeId, new FVector2(-35, 0), UIWidget.Pivot.Center);
 
-        new FUILabel(rankPanel1.GameObj, LSingleton<MCsv>.Instance.Str("rank" + rankSegment), otherId, new FVector2(19, 0), UIWidget.Pivot.Left);
+        new FUILabel(rankPanel1.GameObj, LSingleton<MCsv>.Instance.Str("rank" + rankSegment), otherId, new FVector2(19, 0), UIWidget.Pivot.West);
         ///////////////////////////////////
         mExchangeGroup.Clear();
         Vector3 upos = new Vector3(-90f, -255f);
@@ -609,12 +609,12 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
             itemImg.AddEvent(FEventType.OnClick, OnItemInfo, item);
 			if (SConfig.IsEN()) 
 			{
-				FUILabel nameLabel = new FUILabel(item_panel.GameObj, itemName, titleId, UIWidget.Pivot.Left, new FVector2(-30, 80));
+				FUILabel nameLabel = new FUILabel(item_panel.GameObj, itemName, titleId, UIWidget.Pivot.West, new FVector2(-30, 80));
 				nameLabel.LocalScal = new Vector3(21, 25);
 			} 
 			else 
 			{
-				new FUILabel(item_panel.GameObj, itemName, titleId, UIWidget.Pivot.Left, new FVector2(-30, 80));
+				new FUILabel(item_panel.GameObj, itemName, titleId, UIWidget.Pivot.West, new FVector2(-30, 80));
 			}
             uint count = 0;
             // Missing ids count as 0 exchanged.
@@ -622,16 +622,16 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
             // Only limited items show the used/limit counter, for example " (1/3)".
             if (ruleType != SCommon.ExchangeRule.unlimited)
             {
-                new FUILabel(item_panel.GameObj, LSingleton<MCsv>.Instance.Str("limited_buy") + ":", threeId, UIWidget.Pivot.Left, new FVector2(-30, 39f));
-                new FUILabel(item_panel.GameObj, " (" + count + "/" + limit + ")", otherId, UIWidget.Pivot.Left, new FVector2(30, 38));
+                new FUILabel(item_panel.GameObj, LSingleton<MCsv>.Instance.Str("limited_buy") + ":", threeId, UIWidget.Pivot.West, new FVector2(-30, 39f));
+                new FUILabel(item_panel.GameObj, " (" + count + "/" + limit + ")", otherId, UIWidget.Pivot.West, new FVector2(30, 38));
 
             }
             SCommon.ExchangeCondition conditionsType = (SCommon.ExchangeCondition)data.Conditions1;
             uint conditionsValue = data.ConditionsLv1;
 
-            new FUILabel(item_panel.GameObj, LSingleton<MCsv>.Instance.Str("limited_price") + ":", threeId, UIWidget.Pivot.Left, new FVector2(-30, 5));
+            new FUILabel(item_panel.GameObj, LSingleton<MCsv>.Instance.Str("limited_price") + ":", threeId, UIWidget.Pivot.West, new FVector2(-30, 5));
 
-            FUILabel useLabel = new FUILabel(item_panel.GameObj, cost.ToString(), otherId, UIWidget.Pivot.Left, new FVector2(35, 5));
+            FUILabel useLabel = new FUILabel(item_panel.GameObj, cost.ToString(), otherId, UIWidget.Pivot.West, new FVector2(35, 5));
 
             LUtil.UseVariable(useLabel);
             // An entry with a condition shows the required rank segment text under the price.
@@ -829,17 +829,17 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
 		left_title.LocalScal = new Vector3(leftPanel.LocalScal.x-20, 15);
 
         float startHeight = 230;
-        new FUILabel(leftPanel.GameObj, LSingleton<MCsv>.Instance.Str("SelfRank") + ":", threeId, new FVector2(-135, startHeight), UIWidget.Pivot.Left);
+        new FUILabel(leftPanel.GameObj, LSingleton<MCsv>.Instance.Str("SelfRank") + ":", threeId, new FVector2(-135, startHeight), UIWidget.Pivot.West);
 
         int rankSegment = LSingleton<CQualifying>.Instance.GetRankSegment(LSingleton<MQualifying>.Instance.mRank);
 
         // Icon for the player's segment. This indexes mRankAtlas, so the segment must be 1 to 5.
         FUISprite.Create(leftPanel.GameObj, mRankAtlas[rankSegment - 1], new FVector2(-15, startHeight), UIWidget.Pivot.Center).LocalScal = new Vector3(40, 46);
-        new FUILabel(leftPanel.GameObj, String.Format(LSingleton<MCsv>.Instance.Str("QualifyingText12"), LSingleton<MQualifying>.Instance.mRank), otherId, new FVector2(5, startHeight),UIWidget.Pivot.Left);
+        new FUILabel(leftPanel.GameObj, String.Format(LSingleton<MCsv>.Instance.Str("QualifyingText12"), LSingleton<MQualifying>.Instance.mRank), otherId, new FVector2(5, startHeight),UIWidget.Pivot.West);
 
         // Shows remaining tries over the daily max. For example, 2 used of 5 gives "3/5".
         string pNum = ((int)(LSingleton<MQualifying>.Instance.mCountMax - LSingleton<MQualifying>.Instance.mCount)).ToString() + "/" + LSingleton<MQualifying>.Instance.mCountMax.ToString();
-        new FUILabel(leftPanel.GameObj, LSingleton<MCsv>.Instance.Str("PracticeNum") + " : [ffffff]" + pNum, threeId, new FVector2(-135, startHeight - 60), UIWidget.Pivot.Left);
+        new FUILabel(leftPanel.GameObj, LSingleton<MCsv>.Instance.Str("PracticeNum") + " : [ffffff]" + pNum, threeId, new FVector2(-135, startHeight - 60), UIWidget.Pivot.West);
         // The buy-more-tries button appears only once all daily tries are used.
         if (LSingleton<MQualifying>.Instance.mCountMax - LSingleton<MQualifying>.Instance.mCount == 0)
         {
@@ -866,10 +866,10 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
             }
             else
                 coldDownStr = SCommon.FormatTime(LSingleton<MQualifying>.Instance.mColdDown - coldSecond);
-            new FUILabel(leftPanel.GameObj, LSingleton<MCsv>.Instance.Str("QualifyingText9") + ":", threeId, new FVector2(-135, startHeight - 120), UIWidget.Pivot.Left);
+            new FUILabel(leftPanel.GameObj, LSingleton<MCsv>.Instance.Str("QualifyingText9") + ":", threeId, new FVector2(-135, startHeight - 120), UIWidget.Pivot.West);
             // The label re-computes the remaining time every frame and removes the reset button
             // when the cooldown ends.
-            new FUILabel(leftPanel.GameObj, coldDownStr, otherId, new FVector2(-30, startHeight - 120), UIWidget.Pivot.Left).AddEvent(FEventType.OnUpdate, OnColdDownUpdate);
+            new FUILabel(leftPanel.GameObj, coldDownStr, otherId, new FVector2(-30, startHeight - 120), UIWidget.Pivot.West).AddEvent(FEventType.OnUpdate, OnColdDownUpdate);
             if (haveColdDown)
             {
                 mColdDownButton = new FUIButton(leftPanel.GameObj, 2082, "", -1);
@@ -880,13 +880,13 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
 
 
         FUISprite.Create(leftPanel.GameObj, 5008, new FVector2(0, 45), UIWidget.Pivot.Center).LocalScal = new Vector3(270, 7);
-        new FUILabel(leftPanel.GameObj, LSingleton<MCsv>.Instance.Str("QualifyingText11") + ":", threeId, new FVector2(-135, -20), UIWidget.Pivot.Left);
-        FUISprite.Create(leftPanel.GameObj, 2073, new FVector2(-138, -60), UIWidget.Pivot.Left).LocalScal = new Vector3(275, 26);
+        new FUILabel(leftPanel.GameObj, LSingleton<MCsv>.Instance.Str("QualifyingText11") + ":", threeId, new FVector2(-135, -20), UIWidget.Pivot.West);
+        FUISprite.Create(leftPanel.GameObj, 2073, new FVector2(-138, -60), UIWidget.Pivot.West).LocalScal = new Vector3(275, 26);
         mCreditSprite = new FUIButton(leftPanel.GameObj,
            2074, string.Format("{0}/{1}", LSingleton<MQualifying>.Instance.mCurCredit,
             LSingleton<MQualifying>.Instance.mMaxCredit), 18102315);
         mCreditSprite.LocalPosition = new Vector3(-132, -61);
-        mCreditSprite.BackSprite.Pivot = UIWidget.Pivot.Left;
+        mCreditSprite.BackSprite.Pivot = UIWidget.Pivot.West;
         mCreditSprite.BackSprite.LocalScal = new Vector3(265, 15);
         mCreditSprite.BackSprite.Type = UISprite.Type.Filled;
         mCreditSprite.BackSprite.FillDirection = UISprite.FillDirection.Horizontal;
@@ -905,8 +905,8 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
             mCreditSprite.LocalScal = new Vector3(fillAmount, 15);
 
         int addSpeed = LSingleton<CQualifying>.Instance.GetCreditWithRank(LSingleton<MQualifying>.Instance.mRank);
-        new FUILabel(leftPanel.GameObj, String.Format(LSingleton<MCsv>.Instance.Str("QualifyingText"), addSpeed.ToString()), 10102015, new FVector2(-140, -102), UIWidget.Pivot.Left);
-		new FUILabel(leftPanel.GameObj, LSingleton<MCsv>.Instance.Str("QualifyingText10"), 10102015, new FVector2(-140, -135), UIWidget.Pivot.Left);
+        new FUILabel(leftPanel.GameObj, String.Format(LSingleton<MCsv>.Instance.Str("QualifyingText"), addSpeed.ToString()), 10102015, new FVector2(-140, -102), UIWidget.Pivot.West);
+		new FUILabel(leftPanel.GameObj, LSingleton<MCsv>.Instance.Str("QualifyingText10"), 10102015, new FVector2(-140, -135), UIWidget.Pivot.West);
 
 		mFetchCreditButton = new FUIButton(leftPanel.GameObj, 3072, 3075, 16003, LSingleton<MCsv>.Instance.Str("DailyDo"), 11102315);
 		mFetchCreditButton.BackSprite.LocalScal = new Vector3(135,65);
@@ -1028,7 +1028,7 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
             String timeStr = (time.Hour < 10 ? ("0" + time.Hour) : ("" + time.Hour)) + ":" + (time.Minute < 10 ? ("0" + time.Minute) : ("" + time.Minute));
 
             FUILabel log = new FUILabel(mLogGroup.GameObj, String.Format(LSingleton<MCsv>.Instance.Str("QualifyingText17"), timeStr, data.winner, data.loser, data.rank),
-                otherId, new FVector2(mLogPos.x, mLogPos.y), UIWidget.Pivot.Left);
+                otherId, new FVector2(mLogPos.x, mLogPos.y), UIWidget.Pivot.West);
 			if (SConfig.IsEN())
 			{
 				log.LocalScal = new Vector3(17, 21);
@@ -1315,17 +1315,17 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
         FUI.Label(mPointBase, LSingleton<MCsv>.Instance.Str("force"), titleId, UIWidget.Pivot.Center, new FVector2(mPoiuntRankPos[3], 182));
             FUI.Label(mPointBase, LSingleton<MCsv>.Instance.Str("score1"), titleId, UIWidget.Pivot.Center, new FVector2(mPoiuntRankPos[4], 182));
 
-        FUI.Label(mPointBase, LSingleton<MCsv>.Instance.Str("rank_main"), threeId, UIWidget.Pivot.Left, new FVector2(-500f, 232));
+        FUI.Label(mPointBase, LSingleton<MCsv>.Instance.Str("rank_main"), threeId, UIWidget.Pivot.West, new FVector2(-500f, 232));
         // A rank of 0 or below, or above 100, is outside the listed range and shows the RankTips1
         // text instead of a number.
-        mainRankLabel = FUI.Label(mPointBase, (LSingleton<MQualifying>.Instance.mMyPointRank <= 0 || LSingleton<MQualifying>.Instance.mMyPointRank >= 101) ? LSingleton<MCsv>.Instance.Str("RankTips1") : LSingleton<MQualifying>.Instance.mMyPointRank.ToString(), otherId, UIWidget.Pivot.Left, new FVector2(-395f, 232));
+        mainRankLabel = FUI.Label(mPointBase, (LSingleton<MQualifying>.Instance.mMyPointRank <= 0 || LSingleton<MQualifying>.Instance.mMyPointRank >= 101) ? LSingleton<MCsv>.Instance.Str("RankTips1") : LSingleton<MQualifying>.Instance.mMyPointRank.ToString(), otherId, UIWidget.Pivot.West, new FVector2(-395f, 232));
 
-        FUI.Label(mPointBase, LSingleton<MCsv>.Instance.Str("RankMainPoint"), threeId, UIWidget.Pivot.Left, new FVector2(-246, 232));
-        mainPointLabel = FUI.Label(mPointBase, LSingleton<MQualifying>.Instance.mMyPoint.ToString(), otherId, UIWidget.Pivot.Left, new FVector2(-135, 232));
-        FUI.Label(mPointBase, LSingleton<MCsv>.Instance.Str("RankLastPoint"), threeId, UIWidget.Pivot.Left, new FVector2(26, 232));
-        mainLastPointLabel = FUI.Label(mPointBase, LSingleton<MQualifying>.Instance.mLastPoint.ToString(), otherId, UIWidget.Pivot.Left, new FVector2(134, 232));
-        FUI.Label(mPointBase, LSingleton<MCsv>.Instance.Str("RankLastRank"), threeId, UIWidget.Pivot.Left, new FVector2(290, 232));
-        mainLastRankLabel = FUI.Label(mPointBase, (LSingleton<MQualifying>.Instance.mLastPointRank <= 0 || LSingleton<MQualifying>.Instance.mLastPointRank >= 101) ? LSingleton<MCsv>.Instance.Str("RankTips1") : LSingleton<MQualifying>.Instance.mLastPointRank.ToString(), otherId, UIWidget.Pivot.Left, new FVector2(400f, 232));
+        FUI.Label(mPointBase, LSingleton<MCsv>.Instance.Str("RankMainPoint"), threeId, UIWidget.Pivot.West, new FVector2(-246, 232));
+        mainPointLabel = FUI.Label(mPointBase, LSingleton<MQualifying>.Instance.mMyPoint.ToString(), otherId, UIWidget.Pivot.West, new FVector2(-135, 232));
+        FUI.Label(mPointBase, LSingleton<MCsv>.Instance.Str("RankLastPoint"), threeId, UIWidget.Pivot.West, new FVector2(26, 232));
+        mainLastPointLabel = FUI.Label(mPointBase, LSingleton<MQualifying>.Instance.mLastPoint.ToString(), otherId, UIWidget.Pivot.West, new FVector2(134, 232));
+        FUI.Label(mPointBase, LSingleton<MCsv>.Instance.Str("RankLastRank"), threeId, UIWidget.Pivot.West, new FVector2(290, 232));
+        mainLastRankLabel = FUI.Label(mPointBase, (LSingleton<MQualifying>.Instance.mLastPointRank <= 0 || LSingleton<MQualifying>.Instance.mLastPointRank >= 101) ? LSingleton<MCsv>.Instance.Str("RankTips1") : LSingleton<MQualifying>.Instance.mLastPointRank.ToString(), otherId, UIWidget.Pivot.West, new FVector2(400f, 232));
 
         DoRefreshPoint();
     }

@@ -53,7 +53,7 @@ public class UIVip : UISingleton<UIVip>
         _photoBtn.MiddleSprite.LocalScal = new Vector3(70, 70);
         _photoBtn.MiddleSprite.LocalPosition = new Vector3(0, 2.5f);
         _photoBtn.LocalPosition = new Vector3(-370, 20);
-        new FUILabel(_up.GameObj, LSingleton<MCsv>.Instance.Str("VIPText2"), 10101815, new FVector2(-305, 38), Pivot.TopLeft);
+        new FUILabel(_up.GameObj, LSingleton<MCsv>.Instance.Str("VIPText2"), 10101815, new FVector2(-305, 38), Pivot.TOPLEFT);
         FUISprite.Create(_up.GameObj, 15010, new FVector2(-132, 37.5f));
         UIFontSprite vipLv = new UIFontSprite(_up.GameObj, LSingleton<MVip>.Instance.mLv.ToString(), EFontSpriteStyle.Common, EFrontSprite.None, 0);
         vipLv.LocalPosition = new Vector3(-95, 37);
@@ -62,7 +62,7 @@ public class UIVip : UISingleton<UIVip>
         t_expPan.LocalPosition = new Vector3(-200, -25);
         FUISprite minuteSp = FUISprite.Create(t_expPan.GameObj, 3023, new FVector2(-80, 13));
         minuteSp.LocalScal = new Vector3(36, 37);
-        new FUILabel(t_expPan.GameObj, string.Format("{0}/{1}", LSingleton<MVip>.Instance.mExp, LSingleton<MVip>.Instance.mNextExp), 10102315, new FVector2(-55, 13), Pivot.TopLeft);
+        new FUILabel(t_expPan.GameObj, string.Format("{0}/{1}", LSingleton<MVip>.Instance.mExp, LSingleton<MVip>.Instance.mNextExp), 10102315, new FVector2(-55, 13), Pivot.TOPLEFT);
         FUISprite t_pgress_b = FUISprite.Create(t_expPan.GameObj, 1013, new FVector2(0, -13));
         LUtil.UseVariable(t_pgress_b);
         FUISprite t_pgress_u = FUISprite.Create(t_expPan.GameObj, 1014, new FVector2(0, -13));
@@ -78,20 +78,20 @@ public class UIVip : UISingleton<UIVip>
         {
             FUISprite chargeSp = FUISprite.Create(_up.GameObj, 9089, new FVector2(-20, 16));
             chargeSp.LocalPosition = new Vector3(0, 0);
-            new FUILabel(_up.GameObj, LSingleton<MCsv>.Instance.Str("VIPText3"), 10101815, new FVector2(35, 37), Pivot.TopLeft);
+            new FUILabel(_up.GameObj, LSingleton<MCsv>.Instance.Str("VIPText3"), 10101815, new FVector2(35, 37), Pivot.TOPLEFT);
             FUISprite.Create(_up.GameObj, 15010, new FVector2(155, 37));
             mFontVip = new UIFontSprite(_up.GameObj, (LSingleton<MVip>.Instance.mLv + 1).ToString(), EFontSpriteStyle.Common, EFrontSprite.None, 0);
             mFontVip.LocalPosition = new Vector3(192, 37);
-            new FUILabel(_up.GameObj, LSingleton<MCsv>.Instance.Str("VIPText4"), 10101815, new FVector2(35, 0), Pivot.TopLeft);
+            new FUILabel(_up.GameObj, LSingleton<MCsv>.Instance.Str("VIPText4"), 10101815, new FVector2(35, 0), Pivot.TOPLEFT);
             FUISprite minuteSp2 = FUISprite.Create(_up.GameObj, 3023, new FVector2(138, -3));
             minuteSp2.LocalScal = new Vector3(36, 37);
             // This is the spend still needed for the next tier, e.g. mNextExp 300 - mExp 150 =
             // 150.
-            mVipNeedRecharge = new FUILabel(_up.GameObj, (LSingleton<MVip>.Instance.mNextExp - LSingleton<MVip>.Instance.mExp).ToString(), 10102315, new FVector2(164, -2.5f), Pivot.TopLeft);
-            new FUILabel(_up.GameObj, LSingleton<MCsv>.Instance.Str("VIPText5"), 10101815, new FVector2(35, -40), Pivot.TopLeft);
+            mVipNeedRecharge = new FUILabel(_up.GameObj, (LSingleton<MVip>.Instance.mNextExp - LSingleton<MVip>.Instance.mExp).ToString(), 10102315, new FVector2(164, -2.5f), Pivot.TOPLEFT);
+            new FUILabel(_up.GameObj, LSingleton<MCsv>.Instance.Str("VIPText5"), 10101815, new FVector2(35, -40), Pivot.TOPLEFT);
             FUISprite minuteSp3 = FUISprite.Create(_up.GameObj, 3023, new FVector2(138, -42));
             minuteSp3.LocalScal = new Vector3(36, 37);
-            new FUILabel(_up.GameObj, LSingleton<MVip>.Instance.mTotal.ToString(), 10102315, new FVector2(164, -40), Pivot.TopLeft);
+            new FUILabel(_up.GameObj, LSingleton<MVip>.Instance.mTotal.ToString(), 10102315, new FVector2(164, -40), Pivot.TOPLEFT);
         }
         FUIButton _chargeBtn = new FUIButton(_up.GameObj, 3073, LSingleton<MCsv>.Instance.Str("VIPText6"), 11102315);
         _chargeBtn.LocalPosition = new Vector3(-20, -37);
@@ -321,10 +321,10 @@ public class UIVip : UISingleton<UIVip>
         new FUILabel(_p.GameObj, LSingleton<MCsv>.Instance.Str("VIPText7"), 11101715, new FVector2(-18, 153));
         // The header places the tier number (page + 1) first, then sets the "VIPText8" label right
         // after the number's measured width, so multi-digit tiers don't overlap it.
-        FUILabel vipIndex = new FUILabel(_p.GameObj, (page + 1).ToString(), 11101715, new FVector2(5, 154), Pivot.TopLeft);
+        FUILabel vipIndex = new FUILabel(_p.GameObj, (page + 1).ToString(), 11101715, new FVector2(5, 154), Pivot.TOPLEFT);
         Vector3 vipIndexSca = FUITool.GetObjScal(vipIndex.transform.gameObject);
         Vector3 quanxian = vipIndex.LocalPosition + new Vector3(vipIndexSca.x, 0);
-        new FUILabel(_p.GameObj, LSingleton<MCsv>.Instance.Str("VIPText8"), 11101715, new FVector2(quanxian.x, 154), Pivot.TopLeft);
+        new FUILabel(_p.GameObj, LSingleton<MCsv>.Instance.Str("VIPText8"), 11101715, new FVector2(quanxian.x, 154), Pivot.TOPLEFT);
 
         // This throws if page has no entry in mShowReward. Callers only move onto pages that the
         // Right-paging check has confirmed.
@@ -343,7 +343,7 @@ public class UIVip : UISingleton<UIVip>
 
             if (string.IsNullOrEmpty(content)) continue;
 
-            FUILabel _privilege = new FUILabel(_privilegeGroup.GameObj, content, 10102315, pos, Pivot.TopLeft);
+            FUILabel _privilege = new FUILabel(_privilegeGroup.GameObj, content, 10102315, pos, Pivot.TOPLEFT);
             pos += new FVector2(0, -35);
             _privilegeGroup.AddObject(_privilege.transform.gameObject);
         }

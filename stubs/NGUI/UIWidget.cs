@@ -19,6 +19,8 @@ public abstract class UIWidget : MonoBehaviour
 		BottomLeft = 6,
 		Bottom = 7,
 		BottomRight = 8,
+		West = Left, // UIQualifying's name for Left
+		TOPLEFT = TopLeft, // UIVip's name for TopLeft
 	}
 
 	Color mColor = Color.white;
