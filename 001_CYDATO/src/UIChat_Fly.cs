@@ -27,17 +27,17 @@ public class UIChat_Fly : TipsSingleton<UIChat_Fly>
         Vector3 vScreen = FUITool.GetScreenScal();
 
         // Full-screen sprite at 70% alpha dims the game behind the window.
-        FUISprite sprBlack = FUI.SpriteWithId(WindowParent, 5010, UIWidget.Pivot.TopLeft, new FVector4(vScreen.x, vScreen.y, 0, 0));
+        FUISprite sprBlack = FUI.SpriteWithId(WindowParent, 5010, FUI.Pivot.LeftTop, new FVector4(vScreen.x, vScreen.y, 0, 0));
         sprBlack.Alpha = 0.7f;
-        FUISprite sprBg = FUI.SpriteWithId(WindowParent, 5016, UIWidget.Pivot.TopLeft, new FVector4(600, 300, 0, 0));
+        FUISprite sprBg = FUI.SpriteWithId(WindowParent, 5016, FUI.Pivot.LeftTop, new FVector4(600, 300, 0, 0));
         // The collider keeps clicks on the background from reaching anything underneath.
         sprBg.AddCollider();
 
         //line
-        FUISprite sprLine = FUI.SpriteWithId(WindowParent, 5004, UIWidget.Pivot.TopLeft, new FVector4(520, 80, 0, 76));
+        FUISprite sprLine = FUI.SpriteWithId(WindowParent, 5004, FUI.Pivot.LeftTop, new FVector4(520, 80, 0, 76));
 
 
-        FUI.SpriteWithId(WindowParent, 3078, UIWidget.Pivot.TopLeft, new FVector4(0, 0, -223, 76));
+        FUI.SpriteWithId(WindowParent, 3078, FUI.Pivot.LeftTop, new FVector4(0, 0, -223, 76));
 
         Vector3 vInput = new Vector3(400, 74, 1);
         mInput = new FUIInput(WindowParent, 10102315, vInput, LSingleton<MCsv>.Instance.Str("chat_input_fly"));
@@ -46,12 +46,12 @@ public class UIChat_Fly : TipsSingleton<UIChat_Fly>
         mInput.BoxColliderEx.size = new Vector3(450, 80, 0);
         mInput.InputComponent.maxChars = MAX_CHAT;
 
-        FUI.Label(WindowParent, LSingleton<MCsv>.Instance.Str("chat_fly_tips"), 10102015, UIWidget.Pivot.Center, new FVector2(-200, 0));
+        FUI.Label(WindowParent, LSingleton<MCsv>.Instance.Str("chat_fly_tips"), 10102015, FUI.Pivot.Center, new FVector2(-200, 0));
 
-        FUI.SpriteWithId(WindowParent, 3023, UIWidget.Pivot.TopLeft, new FVector4(0, 0, 110, 0));
+        FUI.SpriteWithId(WindowParent, 3023, FUI.Pivot.LeftTop, new FVector4(0, 0, 110, 0));
         // The shown price and the amount charged in OnSend both come from Cost(10021), so they
         // match.
-        FUI.Label(WindowParent, "X" + LSingleton<MCsv>.Instance.Cost(10021).ToString(), 10102315, UIWidget.Pivot.Center, new FVector2(140, 0));
+        FUI.Label(WindowParent, "X" + LSingleton<MCsv>.Instance.Cost(10021).ToString(), 10102315, FUI.Pivot.Center, new FVector2(140, 0));
 
         mBtnSend = new FUIButton(WindowParent, 3073, LSingleton<MCsv>.Instance.Str("send"), 11102315);
         mBtnSend.LocalPosition = new Vector3(0, -80, 0);

@@ -48,21 +48,21 @@ public class UIChat_PlayerMenu : TipsSingleton<UIChat_PlayerMenu>
 
             if (i == (int)EN_ITEM.CHECK_INFO)
             {
-                label = new FUILabel(btn.GameObj, LSingleton<MCsv>.Instance.Str("chat_menu_checkinfo"), 11111010, new FVector2(0, 0), UIWidget.Pivot.TopLeft);
+                label = new FUILabel(btn.GameObj, LSingleton<MCsv>.Instance.Str("chat_menu_checkinfo"), 11111010, new FVector2(0, 0), FUI.Pivot.LeftTop);
                 LUtil.UseVariable(label);
 
                 btn.Enable = true;
             }
             else if (i == (int)EN_ITEM.ATTENTION)
             {
-                FUILabel lName = new FUILabel(btn.GameObj, LSingleton<MCsv>.Instance.Str("chat_menu_attention"), 11111010, new FVector2(0, 0), UIWidget.Pivot.TopLeft);
+                FUILabel lName = new FUILabel(btn.GameObj, LSingleton<MCsv>.Instance.Str("chat_menu_attention"), 11111010, new FVector2(0, 0), FUI.Pivot.LeftTop);
 
                 // Shown but always disabled.
                 btn.Enable = false; 
             }
             else if (i == (int)EN_ITEM.INVIT_TEAM)
             {
-                FUILabel lName = new FUILabel(btn.GameObj, LSingleton<MCsv>.Instance.Str("chat_menu_invitteam"), 11111010, new FVector2(0, 0), UIWidget.Pivot.TopLeft);
+                FUILabel lName = new FUILabel(btn.GameObj, LSingleton<MCsv>.Instance.Str("chat_menu_invitteam"), 11111010, new FVector2(0, 0), FUI.Pivot.LeftTop);
               
                 // Team invite works only when the team window exists and there is a main team.
                 if (!UISingleton<UIMakeTeam>.Instance.IsDestory() && LSingleton<MMakeTeam>.Instance.GetMainTeam() != null)
@@ -76,21 +76,21 @@ public class UIChat_PlayerMenu : TipsSingleton<UIChat_PlayerMenu>
             }
             else if (i == (int)EN_ITEM.PRIVATE)
             {
-                FUILabel lPrivate = new FUILabel(btn.GameObj, LSingleton<MCsv>.Instance.Str("chat_menu_private"), 11111010, new FVector2(0, 0), UIWidget.Pivot.TopLeft);
+                FUILabel lPrivate = new FUILabel(btn.GameObj, LSingleton<MCsv>.Instance.Str("chat_menu_private"), 11111010, new FVector2(0, 0), FUI.Pivot.LeftTop);
 
                 // Private chat follows whether the Friend function is open.
                 btn.Enable = LSingleton<MTask>.Instance.FuncIsOpen(EFunction.Friend);
             }
             else if (i == (int)EN_ITEM.BLACK_LIST)
             {
-                FUILabel lPrivate = new FUILabel(btn.GameObj, LSingleton<MCsv>.Instance.Str("chat_menu_blacklist"), 11111010, new FVector2(0, 0), UIWidget.Pivot.TopLeft);
+                FUILabel lPrivate = new FUILabel(btn.GameObj, LSingleton<MCsv>.Instance.Str("chat_menu_blacklist"), 11111010, new FVector2(0, 0), FUI.Pivot.LeftTop);
 
                 // Shown but always disabled.
                 btn.Enable = false;
             }
             else if (i == (int)EN_ITEM.Challenge)
             {
-                FUILabel lPrivate = new FUILabel(btn.GameObj, LSingleton<MCsv>.Instance.Str("Challenge"), 11111010, new FVector2(0, 0), UIWidget.Pivot.TopLeft);
+                FUILabel lPrivate = new FUILabel(btn.GameObj, LSingleton<MCsv>.Instance.Str("Challenge"), 11111010, new FVector2(0, 0), FUI.Pivot.LeftTop);
 
                 btn.Enable = true;
             }

@@ -16,7 +16,7 @@ public class UIChat_recently : TipsSingleton<UIChat_recently>
 		GameObject go = FUITool.AddEmptyObject(Center, "recently");
 		go.transform.localPosition = new Vector3(0, -100, 0);
 
-        FUISprite sprBg = FUISprite.Create(go, 3057, new FVector2(0, -169), UIWidget.Pivot.Bottom);
+        FUISprite sprBg = FUISprite.Create(go, 3057, new FVector2(0, -169), FUI.Pivot.Bottom);
         float fBg = 22.8f;
         // Starting y of the first contact button; moves up when the friend-list button takes the
         // bottom spot.

@@ -42,7 +42,7 @@ public class UIMomentLoad : LSingleton<UIMomentLoad>
             // sized to the screen so it absorbs input while the spinner shows.
             MomentLoadObj.transform.localPosition = new Vector3(0, 0, -2000);
             CYDATO.FUITool.AddCollider(MomentLoadObj).size = CYDATO.FUITool.GetScreenScal();
-            m_sp = CYDATO.FUISprite.Create(MomentLoadObj, Main.AssetLoader.LoadLocalUI(IconName, typeof(UnityEngine.Texture2D)) as UnityEngine.Texture2D, UIWidget.Pivot.Center, null);
+            m_sp = CYDATO.FUISprite.Create(MomentLoadObj, Main.AssetLoader.LoadLocalUI(IconName, typeof(UnityEngine.Texture2D)) as UnityEngine.Texture2D, CYDATO.FUI.Pivot.Center, null);
             startTime = Time.time + mDeleteTime;
             lastDelatTime = Time.time;
            

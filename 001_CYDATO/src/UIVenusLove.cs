@@ -69,10 +69,10 @@ public class UIVenusLove : CYDATO.UISingleton<UIVenusLove>
         line.LocalScal = new UnityEngine.Vector3(900f, 15f);
 
         new global::CYDATO.FUILabel(mBack.GameObj, LSingleton<MCsv>.Instance.Str("VenusText1"), 10101510, new global::CYDATO.FVector2(-345f, 203f));
-        new global::CYDATO.FUILabel(mBack.GameObj, LSingleton<MCsv>.Instance.Str("VenusText2"), 10101810, new global::CYDATO.FVector2(-285f, 203f), UIWidget.Pivot.Left);
+        new global::CYDATO.FUILabel(mBack.GameObj, LSingleton<MCsv>.Instance.Str("VenusText2"), 10101810, new global::CYDATO.FVector2(-285f, 203f), CYDATO.FUI.Pivot.Left);
 
         new global::CYDATO.FUILabel(mBack.GameObj, LSingleton<MCsv>.Instance.Str("VenusText3"), 10101510, new global::CYDATO.FVector2(-345f, 165f));
-        new global::CYDATO.FUILabel(mBack.GameObj, LSingleton<MCsv>.Instance.Str("VenusText4"), 10101810, new global::CYDATO.FVector2(-285f, 165f), UIWidget.Pivot.Left);
+        new global::CYDATO.FUILabel(mBack.GameObj, LSingleton<MCsv>.Instance.Str("VenusText4"), 10101810, new global::CYDATO.FVector2(-285f, 165f), CYDATO.FUI.Pivot.Left);
 
         if (SConfig.IsOfficial)
             global::CYDATO.FUISprite.Create(mBack.GameObj, 15001, new global::CYDATO.FVector2(0f, -14f));
@@ -84,7 +84,7 @@ public class UIVenusLove : CYDATO.UISingleton<UIVenusLove>
             new global::CYDATO.FUILabel(mBack.GameObj, LSingleton<MCsv>.Instance.Str("VenusText5"), 10101510, new global::CYDATO.FVector2(-17f, -205f));
             // This label owns the countdown; its OnUpdate handler lowers mRemainTime by one on
             // every call.
-            new global::CYDATO.FUILabel(mBack.GameObj, SCommon.FormatTime(mRemainTime), 10111010, new global::CYDATO.FVector2(63f, -205f), UIWidget.Pivot.Left).AddEvent(CYDATO.FEventType.OnUpdate, OnUpdate);
+            new global::CYDATO.FUILabel(mBack.GameObj, SCommon.FormatTime(mRemainTime), 10111010, new global::CYDATO.FVector2(63f, -205f), CYDATO.FUI.Pivot.Left).AddEvent(CYDATO.FEventType.OnUpdate, OnUpdate);
         }
         else if (mType == Type.Running)
         {

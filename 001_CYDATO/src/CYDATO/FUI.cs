@@ -10,6 +10,14 @@ namespace CYDATO
     public class FUI
     {
         /// <summary>
+        /// NGUI's pivots under the names the chat windows, UIVenusLove and UIMomentLoad use.
+        /// </summary>
+        public static class Pivot
+        {
+            public const UIWidget.Pivot LeftTop = UIWidget.Pivot.TopLeft, Left = UIWidget.Pivot.Left, Center = UIWidget.Pivot.Center, Bottom = UIWidget.Pivot.Bottom;
+        }
+
+        /// <summary>
         /// Exceptions raised while creating the sprite are logged and null is returned. Callers
         /// must check for null.
         /// </summary>
