@@ -24,7 +24,7 @@ public class UIActivityEnter : CYDATO.UISingleton<UIActivityEnter> {
 	protected override void OnCreateUI()
 	{
 		CYDATO.FUI.SpriteWithId( Center , 5015 
-		,UIWidget.Pivot.TopLeft,new CYDATO.FVector4( 1024,460,0,0) );
+		,(UIWidget.Pivot)UIBaseSystem.PivotUI.TopLeft,new CYDATO.FVector4( 1024,460,0,0) );
 
 		CYDATO.FUIButton cloBut = CYDATO.FUI.OneSpriteButtonWidthId( Center , 3222 , new CYDATO.FVector4( 0 , 0 , 479 , 189 ) );
         cloBut.BoxCollider.size = new Vector3(80,80,0);

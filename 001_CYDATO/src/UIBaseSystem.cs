@@ -1435,6 +1435,11 @@ public class UIBaseSystem : UISingleton<UIBaseSystem>
         wing
     }
 
+    /// <summary>
+    /// NGUI pivots under the names UIRoleDetailTips and UIActivityEnter cast from.
+    /// </summary>
+    public enum PivotUI { MiddleCenter = (int)UIWidget.Pivot.Center, TopLeft = (int)UIWidget.Pivot.TopLeft }
+
     private FUIButton selectedPackTypeBtn;
     private UIRefreshObjects mainRefreshObj = new UIRefreshObjects();
     private UIRefreshObjects equipRefreshObj = new UIRefreshObjects();

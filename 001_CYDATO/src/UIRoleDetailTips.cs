@@ -47,7 +47,7 @@ public class UIRoleDetailTips : CYDATO.TipsSingleton<UIRoleDetailTips>
 		
 		// The cover is scaled to the screen size so it fills the whole view behind the panel.
 		mBaseCover = CYDATO.FUI.SpriteWithId( Center ,5010
-			, UIWidget.Pivot.TopLeft,new CYDATO.FVector4( oScal.x, oScal.y , 0 , 0 ) );
+			, (UIWidget.Pivot)UIBaseSystem.PivotUI.TopLeft,new CYDATO.FVector4( oScal.x, oScal.y , 0 , 0 ) );
 		mBaseCover.Alpha = 0.7f;
 		
 		mBasePanel = new CYDATO.FUIPanel( Center,"tipsPanel",3070 );
@@ -57,10 +57,10 @@ public class UIRoleDetailTips : CYDATO.TipsSingleton<UIRoleDetailTips>
 		new CYDATO.FUILabel( mBasePanel.GameObj
 			, mPlayer.nick, 11111513
 			, new CYDATO.FVector2( -260, 215.0f )
-			, UIWidget.Pivot.Center);
+			, (UIWidget.Pivot)UIBaseSystem.PivotUI.MiddleCenter);
 		
 		CYDATO.FUISprite.Create( mBasePanel.GameObj, 1052
-			, new CYDATO.FVector2( 130.0f , 213.0f ) , UIWidget.Pivot.TopLeft );
+			, new CYDATO.FVector2( 130.0f , 213.0f ) , (UIWidget.Pivot)UIBaseSystem.PivotUI.TopLeft );
 
 		UIFontSprite temp = new UIFontSprite( mBasePanel.GameObj , mPlayer.force.ToString() ,CYDATO.EFontSpriteStyle.Hurt );
 		temp.LocalPosition = new Vector3( 175.0f , 215.0f , 1f );
@@ -72,12 +72,12 @@ public class UIRoleDetailTips : CYDATO.TipsSingleton<UIRoleDetailTips>
 		stagePanel.AddEvent( CYDATO.FEventType.OnDrag , OnDarg , null );
 
 		CYDATO.FUISprite.Create( stagePanel.GameObj, 3100
-			, new CYDATO.FVector2( -115.0f, 160 ), UIWidget.Pivot.TopLeft );
+			, new CYDATO.FVector2( -115.0f, 160 ), (UIWidget.Pivot)UIBaseSystem.PivotUI.TopLeft );
 		new CYDATO.FUILabel( stagePanel.GameObj
 			, mPlayer.level.ToString()
 			, 11181610
 			, new CYDATO.FVector2( -115.0f, 160 )
-			, UIWidget.Pivot.TopLeft);
+			, (UIWidget.Pivot)UIBaseSystem.PivotUI.TopLeft);
 		eActor = new EActor( (EActor)mPlayer );		
 		AssetManager<ActorManager>.Instance.UISpawn( eActor , mBasePanel.transform );
 		
@@ -171,7 +171,7 @@ public class UIRoleDetailTips : CYDATO.TipsSingleton<UIRoleDetailTips>
 				idBk = 6041;
 			}
 
-			CYDATO.FUIButton stageButton = new CYDATO.FUIButton( mBasePanel.GetAnchor(UIWidget.Pivot.Center) , idBk , "" , -1 );
+			CYDATO.FUIButton stageButton = new CYDATO.FUIButton( mBasePanel.GetAnchor((UIWidget.Pivot)UIBaseSystem.PivotUI.MiddleCenter) , idBk , "" , -1 );
 			stageButton.LocalPosition = stageMenuPos;
 
 			uint num = 0;
@@ -207,7 +207,7 @@ public class UIRoleDetailTips : CYDATO.TipsSingleton<UIRoleDetailTips>
 			{
 				// mPlayer.relative picks the row of mText and mMenuType: 0 stranger, 1 followed, 2
 				// blocked.
-				new CYDATO.FUILabel( menuPanel.GameObj, mText[ (int)mPlayer.relative , i ] , 11101310 , new CYDATO.FVector2( 0.0f , offset ) , UIWidget.Pivot.TopLeft );
+				new CYDATO.FUILabel( menuPanel.GameObj, mText[ (int)mPlayer.relative , i ] , 11101310 , new CYDATO.FVector2( 0.0f , offset ) , (UIWidget.Pivot)UIBaseSystem.PivotUI.TopLeft );
 
 				return;
 			}
