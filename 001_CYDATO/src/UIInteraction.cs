@@ -719,21 +719,21 @@ public class UIInteraction : UISingleton<UIInteraction>
             {
                 fontId = firstId;
 
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501002, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501002, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
                 obj.transform.localRotation = quar;
             }
             else if (rank == 2)
             {
                 fontId = twoId;
 
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501003, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501003, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
                 obj.transform.localRotation = quar;
             }
             else if (rank == 3)
             {
                 fontId = threeId;
 
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501004, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501004, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
                 obj.transform.localRotation = quar;
             }
             
@@ -909,19 +909,19 @@ public class UIInteraction : UISingleton<UIInteraction>
             if (info.partner_rank == 1)
             {
                 fontId = firstId;
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501002, UIWidget.Pivot.Center, new FVector4(0,0,16,10)).GameObj;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501002, UIWidget.Pivot.Center, new FVector4(0,0,16,10)).gameObject;
                 obj.transform.localRotation = quar;
             }
             else if (info.partner_rank == 2)
             {
                 fontId = twoId;
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501003, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501003, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
                 obj.transform.localRotation = quar;
             }
             else if (info.partner_rank == 3)
             {
                 fontId = threeId;
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501004, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501004, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
                 obj.transform.localRotation = quar;
             }            
                         
@@ -1090,21 +1090,21 @@ public class UIInteraction : UISingleton<UIInteraction>
             {
                 fontId = firstId;
 
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501002, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501002, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
                 obj.transform.localRotation = quar;
             }
             else if (info.rank == 2)
             {
                 fontId = twoId;
 
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501003, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501003, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
                 obj.transform.localRotation = quar;
             }
             else if (info.rank == 3)
             {
                 fontId = threeId;
 
-                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501004, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).GameObj;
+                GameObject obj = FUI.SpriteWithId(single.GameObj, 100501004, UIWidget.Pivot.Center, new FVector4(0, 0, 16, 10)).gameObject;
                 obj.transform.localRotation = quar;
             }
             

@@ -268,6 +268,7 @@ namespace CYDATO
             }
         }
         public GameObject GameObj { get { return gameObj; } }
+        public GameObject gameObject { get { return gameObj; } }
         public void Destroy()
         {
             // Destroy handlers likewise replace the destroy call. The object survives unless a
