@@ -91,7 +91,7 @@ public class UIBattleFinishReward : UISingleton<UIBattleFinishReward>
         FUILabel DiamondLabel = new FUILabel(Center, LSingleton<MRole>.Instance.eEconomy.diamond.ToString(), itemNameFont, new FVector2(510, 320), UIWidget.Pivot.Left);
         FUI.SpriteWithId(Center, 5008, UIWidget.Pivot.Center, new FVector4(1050, 7, 0, -235));
         FUI.SpriteWithId(Center, 5008, UIWidget.Pivot.Center, new FVector4(1050, 7, 0, 158));
-        FUI.Label(Center, LSingleton<MCsv>.Instance.Str("battleFinishTitle"), battle_Die_Title_Font, pos: new FVector2(0, 230));
+        FUI.Label(Center, LSingleton<MCsv>.Instance.Str("battleFinishTitle"), battle_Die_Title_Font, new FVector2(0, 230));
         FUIButton button = null;
         if (LSingleton<MScene>.Instance.SceneType == ESceneType.HeroSoulStage)
         {

@@ -27,30 +27,30 @@ public class UIPata_rank : UIPata_base
     protected override void _Create(GameObject WindowParent)
     {
         base._Create(WindowParent);
-        FUI.SpriteWithId(mObj, 5004, scalPos: new FVector4(710, 520, -88, -37));
-        FUI.Label(mObj, LSingleton<MCsv>.Instance.Str("QualifyingRank"), 11101715, pos: new FVector2(-391, 183));
-        FUI.Label(mObj, LSingleton<MCsv>.Instance.Str("name"), 11101715, pos: new FVector2(-275, 183));
-        FUI.Label(mObj, LSingleton<MCsv>.Instance.Str("rank_career"), 11101715, pos: new FVector2(-154, 183));
-        FUI.Label(mObj, LSingleton<MCsv>.Instance.Str("highestlayer_1"), 11101715, pos: new FVector2(-38, 183));
-        FUI.Label(mObj, LSingleton<MCsv>.Instance.Str("passtime"), 11101715, pos: new FVector2(145, 183));
-        FUI.SpriteWithId(mObj, 14010, scalPos: new FVector4(2, 508, -355, -37));
-        FUI.SpriteWithId(mObj, 14010, scalPos: new FVector4(2, 508, -202, -37));
-        FUI.SpriteWithId(mObj, 14010, scalPos: new FVector4(2, 508, -109, -37));
-        FUI.SpriteWithId(mObj, 14010, scalPos: new FVector4(2, 508, 32, -37));
+        FUI.SpriteWithId(mObj, 5004, new FVector4(710, 520, -88, -37));
+        FUI.Label(mObj, LSingleton<MCsv>.Instance.Str("QualifyingRank"), 11101715, new FVector2(-391, 183));
+        FUI.Label(mObj, LSingleton<MCsv>.Instance.Str("name"), 11101715, new FVector2(-275, 183));
+        FUI.Label(mObj, LSingleton<MCsv>.Instance.Str("rank_career"), 11101715, new FVector2(-154, 183));
+        FUI.Label(mObj, LSingleton<MCsv>.Instance.Str("highestlayer_1"), 11101715, new FVector2(-38, 183));
+        FUI.Label(mObj, LSingleton<MCsv>.Instance.Str("passtime"), 11101715, new FVector2(145, 183));
+        FUI.SpriteWithId(mObj, 14010, new FVector4(2, 508, -355, -37));
+        FUI.SpriteWithId(mObj, 14010, new FVector4(2, 508, -202, -37));
+        FUI.SpriteWithId(mObj, 14010, new FVector4(2, 508, -109, -37));
+        FUI.SpriteWithId(mObj, 14010, new FVector4(2, 508, 32, -37));
         mBtnLeft = FUI.OneSpriteButtonWidthId(mObj, 3062, new FVector4(0, 0, -188, -301));
         mBtnLeft.AddEvent(FEventType.OnClick, _OnLeft);
         mBtnRight = FUI.OneSpriteButtonWidthId(mObj, 3063, new FVector4(0, 0, 11, -301));
         mBtnRight.AddEvent(FEventType.OnClick, _OnRight);
-        mlbPage = FUI.Label(mObj, miPage.ToString(), 10102315, pos: new FVector2(-89, -301));
-        msprSelected = FUI.SpriteWithId(mObj, 10042, scalPos: new FVector4(690, 51, -91, 0));
+        mlbPage = FUI.Label(mObj, miPage.ToString(), 10102315, new FVector2(-89, -301));
+        msprSelected = FUI.SpriteWithId(mObj, 10042, new FVector4(690, 51, -91, 0));
         msprSelected.Active = false;
-        FUI.SpriteWithId(mObj, 5004, scalPos: new FVector4(296, 520, 419, -37));
-        FUI.SpriteWithId(mObj, 9053, scalPos: new FVector4(296, 520, 426, -37));
-        FUI.SpriteWithId(mObj, 3059, scalPos: new FVector4(200, 56, 428, 190));
-        mLbActorNick = FUI.Label(mObj, "", 11102315, pos: new FVector2(428, 190));
+        FUI.SpriteWithId(mObj, 5004, new FVector4(296, 520, 419, -37));
+        FUI.SpriteWithId(mObj, 9053, new FVector4(296, 520, 426, -37));
+        FUI.SpriteWithId(mObj, 3059, new FVector4(200, 56, 428, 190));
+        mLbActorNick = FUI.Label(mObj, "", 11102315, new FVector2(428, 190));
         mLbActorForce = new UIFontSprite(mObj, "", EFontSpriteStyle.Hurt, EFrontSprite.None, 0);
         mLbActorForce.SetVector2Pos(428, -256);
-        FUI.SpriteWithId(mObj, 1052, scalPos: new FVector4(0, 0, 369, -256));
+        FUI.SpriteWithId(mObj, 1052, new FVector4(0, 0, 369, -256));
     }
 
     public override void Show(bool isShow)
@@ -75,7 +75,7 @@ public class UIPata_rank : UIPata_base
             GameObject.DestroyImmediate(mRankListObj);
         }
         mRankListObj = FUITool.AddEmptyObject(mObj, "ranklist");
-        FUISprite topBg = FUI.SpriteWithId(mRankListObj, 5002, scalPos: new FVector4(690, 153, -91, 71));
+        FUISprite topBg = FUI.SpriteWithId(mRankListObj, 5002, new FVector4(690, 153, -91, 71));
         // The top-three backdrop is only revealed when rank 1, 2 or 3 is on this page.
         topBg.Active = false;
         for (int i = 0, ic = playerList.Count; i < ic; i++)
@@ -116,22 +116,22 @@ public class UIPata_rank : UIPata_base
             }
             if (bgid != 0)
             {
-                FUISprite tbSpr = FUI.SpriteWithId(line, bgid, scalPos: new FVector4(690, 51, 0, 0));
+                FUISprite tbSpr = FUI.SpriteWithId(line, bgid, new FVector4(690, 51, 0, 0));
                 tbSpr.Type = UISprite.Type.Sliced;
             }
             if (rankTop != 0)
             {
-                FUISprite tbSpr = FUI.SpriteWithId(line, rankTop, scalPos: new FVector4(0, 0, -318, 27));
+                FUISprite tbSpr = FUI.SpriteWithId(line, rankTop, new FVector4(0, 0, -318, 27));
                 tbSpr.transform.localRotation = Quaternion.Euler(0, 0, 45);
             }
-            FUI.Label(line, msg.rank.ToString(), color, pos: new FVector2(-312, 0));
+            FUI.Label(line, msg.rank.ToString(), color, new FVector2(-312, 0));
             if (SConfig.IsEN())
-                FUI.Label(line, msg.nick, color, pos: new FVector2(-189, 0)).LabelScal = new Vector3(17, 20);
+                FUI.Label(line, msg.nick, color, new FVector2(-189, 0)).LabelScal = new Vector3(17, 20);
             else
-                FUI.Label(line, msg.nick, color, pos: new FVector2(-189, 0));
-            FUI.Label(line, SCommon.CareerToString((CareerType)msg.career), color, pos: new FVector2(-64, 0));
-            FUI.Label(line, msg.level.ToString(), color, pos: new FVector2(53, 0));
-            FUI.Label(line, CPata.ConvertTimeToString(msg.time), color, pos: new FVector2(234, 0));
+                FUI.Label(line, msg.nick, color, new FVector2(-189, 0));
+            FUI.Label(line, SCommon.CareerToString((CareerType)msg.career), color, new FVector2(-64, 0));
+            FUI.Label(line, msg.level.ToString(), color, new FVector2(53, 0));
+            FUI.Label(line, CPata.ConvertTimeToString(msg.time), color, new FVector2(234, 0));
             BoxCollider collider = FUITool.AddCollider(line);
             // The collider is centered vertically and 51 high, matching the row spacing so
             // neighbouring rows do not overlap.

@@ -23,10 +23,10 @@ public class UIPata_targetreward : UIPata_base
     protected override void _Create(GameObject WindowParent)
     {
         base._Create(WindowParent);
-        FUI.SpriteWithId(mObj, 5004, scalPos: new FVector4(710, 520, -88, -37));
+        FUI.SpriteWithId(mObj, 5004, new FVector4(710, 520, -88, -37));
         FUI.Label(mObj, LSingleton<MCsv>.Instance.Str("pata_target_rule_title") + " :", 11101815, UIWidget.Pivot.Left, new FVector2(-430, 192));
         FUI.Label(mObj, LSingleton<MCsv>.Instance.Str("pata_target_rule_content"), 10102315, UIWidget.Pivot.Left, new FVector2(-425, 158));
-        FUI.SpriteWithId(mObj, 5008, scalPos: new FVector4(0, 0, -88, 132));
+        FUI.SpriteWithId(mObj, 5008, new FVector4(0, 0, -88, 132));
         {//rewards
             
             Dictionary<uint, ECsvBase> dict = LSingleton<MCsv>.Instance.GetDict<ECsvPata>();
@@ -115,11 +115,11 @@ public class UIPata_targetreward : UIPata_base
         }
 
         {//right
-            FUI.SpriteWithId(mObj, 5004, scalPos: new FVector4(296, 520, 419, -37));
-            FUI.SpriteWithId(mObj, 9053, scalPos: new FVector4(296, 520, 426, -37));
-            FUI.SpriteWithId(mObj, 3059, scalPos: new FVector4(200, 56, 428, 190));
+            FUI.SpriteWithId(mObj, 5004, new FVector4(296, 520, 419, -37));
+            FUI.SpriteWithId(mObj, 9053, new FVector4(296, 520, 426, -37));
+            FUI.SpriteWithId(mObj, 3059, new FVector4(200, 56, 428, 190));
             FUI.Label(mObj, LSingleton<MRole>.Instance.eRole.nick, 11102315, UIWidget.Pivot.Center, new FVector2(428, 190));
-            FUI.SpriteWithId(mObj, 1052, scalPos: new FVector4(0, 0, 369, -256)); 
+            FUI.SpriteWithId(mObj, 1052, new FVector4(0, 0, 369, -256)); 
             mSelfForce = new UIFontSprite(mObj, LSingleton<MRole>.Instance.eActor.combat.ToString(), EFontSpriteStyle.Hurt, EFrontSprite.None);
             mSelfForce.SetVector2Pos(428, -256);
             if (mActor == null)

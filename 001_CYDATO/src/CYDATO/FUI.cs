@@ -47,6 +47,15 @@ namespace CYDATO
         {
             return new FUILabel(parent, text, fontID, pos, pivot);
         }
+        // a position with the default pivot, as the tower's pages and UIBattleFinishReward pass it
+        public static FUISprite SpriteWithId(GameObject parent, int icon, FVector4 scalPos)
+        {
+            return SpriteWithId(parent, icon, UIWidget.Pivot.TopLeft, scalPos);
+        }
+        public static FUILabel Label(GameObject parent, string text, int fontID, FVector2 pos)
+        {
+            return Label(parent, text, fontID, UIWidget.Pivot.TopLeft, pos);
+        }
 
         /// <summary>
         /// Unlike SpriteWithId, these helpers do not catch exceptions from construction.
