@@ -39,6 +39,7 @@ public class CEquipment : LSingleton<CEquipment>
     {
         role,
         partner,
+        Role = role, Partner = partner, // UIEquipment's names
     }
 
     public void Starup(int pos, ItemOwner owner = ItemOwner.role)

@@ -1461,7 +1461,7 @@ public class UIEquipment : CYDATO.UISingleton<UIEquipment>
                 CYDATO.ErrorSingleton<UIHintWindow>.Instance.CreateHintWindow(str, new CYDATO.FEventHandle(OnSureForge), obj);
                 return;
             }
-            CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.partner : CEquipment.ItemOwner.role;
+            CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.Partner : CEquipment.ItemOwner.Role;
             LSingleton<CEquipment>.Instance.Forge(packId, ownerType);
             return;
         }
@@ -1479,7 +1479,7 @@ public class UIEquipment : CYDATO.UISingleton<UIEquipment>
         Menu m = (Menu)param[0];
         int index = (int)param[1];
         uint produceId = (uint)param[2];
-        CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.partner : CEquipment.ItemOwner.role;
+        CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.Partner : CEquipment.ItemOwner.Role;
         LSingleton<CEquipment>.Instance.Forge(index, ownerType, produceId);
     }
     public void OnForgeMenuChange(object ReceiveObj, object Arguments, object backArg)
@@ -2578,7 +2578,7 @@ public class UIEquipment : CYDATO.UISingleton<UIEquipment>
             return;
         Menu m = (Menu)(mRefineItemIndex / 100000000);
         int packId = mRefineItemIndex - 100000000 * (mRefineItemIndex / 100000000);
-        CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.partner : CEquipment.ItemOwner.role;
+        CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.Partner : CEquipment.ItemOwner.Role;
         LSingleton<CEquipment>.Instance.Refine(packId, ownerType);
     }
 
@@ -2965,7 +2965,7 @@ public class UIEquipment : CYDATO.UISingleton<UIEquipment>
     {
         Menu m = (Menu)(mStarupItemIndex / 100000000);
         int packId = mStarupItemIndex - 100000000 * (mStarupItemIndex / 100000000);
-        CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.partner : CEquipment.ItemOwner.role;
+        CEquipment.ItemOwner ownerType = m == Menu.partner ? CEquipment.ItemOwner.Partner : CEquipment.ItemOwner.Role;
         LSingleton<CEquipment>.Instance.Starup(packId, ownerType);
     }
 
