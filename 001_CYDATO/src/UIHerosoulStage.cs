@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using CYDATO;
+using static UIBaseSystem;
 public class UIHerosoulStage : UISingleton<UIHerosoulStage>
 {
 	private FUIPanel mMainPanel = null;
@@ -267,7 +268,7 @@ public class UIHerosoulStage : UISingleton<UIHerosoulStage>
             ECsvItem csvItemItem = LSingleton<MCsv>.Instance.Get<ECsvItem>(csvStageMain.item);
             // The frame sprite is chosen by item colour, which must be at least 1 because of the
             // -1 offset. The amount comes from itemamount[1].
-            FUIButton btnItem = new FUIButton(mChooseRefreshObj, UIBaseSystem.EQUIPMENT_BOTTOM[csvItemItem.color - 1], csvItemItem.icon, csvStageMain.itemamount[1].ToString(), 10102315);
+            FUIButton btnItem = new FUIButton(mChooseRefreshObj, EQUIPMENT_BOTTOM[csvItemItem.color - 1], csvItemItem.icon, csvStageMain.itemamount[1].ToString(), 10102315);
             btnItem.Label.Pivot = UIWidget.Pivot.Right;
             btnItem.Label.LocalPosition = new Vector3(53, -45);
             btnItem.LocalPosition = poss[m++];
@@ -277,7 +278,7 @@ public class UIHerosoulStage : UISingleton<UIHerosoulStage>
         if (csvStageMain.box != 0)
         {
             ECsvItem csvItemBox = LSingleton<MCsv>.Instance.Get<ECsvItem>(csvStageMain.box);
-            FUIButton btnBox = new FUIButton(mChooseRefreshObj, UIBaseSystem.EQUIPMENT_BOTTOM[csvItemBox.color - 1], csvItemBox.icon, "1", 10102315);
+            FUIButton btnBox = new FUIButton(mChooseRefreshObj, EQUIPMENT_BOTTOM[csvItemBox.color - 1], csvItemBox.icon, "1", 10102315);
             btnBox.Label.Pivot = UIWidget.Pivot.Right;
             btnBox.Label.LocalPosition = new Vector3(53, -45);
             btnBox.LocalPosition = poss[m++];
@@ -452,7 +453,7 @@ public class UIHerosoulStage : UISingleton<UIHerosoulStage>
             t.LocalScal = new Vector3(bodyPanel.LocalScal.x-20, 15);
             t.LocalPosition = new Vector3(0, 2);
             
-            FUIButton itemFront = new FUIButton(bodyPanel.GameObj, UIBaseSystem.EQUIPMENT_BOTTOM[((ECsvItem)listItem[id]).color - 1], itemicon, "", -1);
+            FUIButton itemFront = new FUIButton(bodyPanel.GameObj, EQUIPMENT_BOTTOM[((ECsvItem)listItem[id]).color - 1], itemicon, "", -1);
             itemFront.LocalPosition = new Vector3(-100, 40);
             itemFront.AddEvent(FEventType.OnClick, OnItemInfo, id);
              
