@@ -10,6 +10,14 @@ namespace CYDATO
     public class FUI
     {
         /// <summary>
+        /// NGUI's pivots under the names the chat windows, UIVenusLove and UIMomentLoad use.
+        /// </summary>
+        public static class Pivot
+        {
+            public const UIWidget.Pivot LeftTop = UIWidget.Pivot.TopLeft, Left = UIWidget.Pivot.Left, Center = UIWidget.Pivot.Center, Bottom = UIWidget.Pivot.Bottom;
+        }
+
+        /// <summary>
         /// Exceptions raised while creating the sprite are logged and null is returned. Callers
         /// must check for null.
         /// </summary>
@@ -38,6 +46,15 @@ namespace CYDATO
         public static FUILabel Label(GameObject parent, string text, int fontID, UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft, FVector2 pos = null)
         {
             return new FUILabel(parent, text, fontID, pos, pivot);
+        }
+        // a position with the default pivot, as the tower's pages and UIBattleFinishReward pass it
+        public static FUISprite SpriteWithId(GameObject parent, int icon, FVector4 scalPos)
+        {
+            return SpriteWithId(parent, icon, UIWidget.Pivot.TopLeft, scalPos);
+        }
+        public static FUILabel Label(GameObject parent, string text, int fontID, FVector2 pos)
+        {
+            return Label(parent, text, fontID, UIWidget.Pivot.TopLeft, pos);
         }
 
         /// <summary>
