@@ -500,7 +500,8 @@ partial class GateSession
 		return row != null && row.TryGetValue(column, out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : 0f;
 	}
 
-	// with no monster of the zone alive: the next zone (RoadLine next_zone) opens, or the stage is won
+	// with no monster of the zone alive: the guild war's next opposing team comes, the next zone
+	// (RoadLine next_zone) opens, or the stage is won
 	void FightZoneCheck(FightBattle b)
 	{
 		lock (StandInState.Lock)
@@ -511,6 +512,10 @@ partial class GateSession
 				{
 					return;
 				}
+			}
+			if (WarTeamBeaten(b))
+			{
+				return;
 			}
 			int next = Tables.Int(Tables.Row("RoadLine", b.zoneId), "next_zone");
 			if (next != 0)

@@ -2,7 +2,8 @@
 // guild member makes, the roles nearby to invite, invitations, joining, leaving and removing
 // members, and the leader's start of the team's mode: a countdown, the start, and, for a mode whose
 // table row names a scene with a stage (Purgatory.csv, Huntdevil_team.csv scene_id), every member
-// into that stage's battle (the fight side's). The modes make their own teams through Teams.Create.
+// into that stage's battle (the fight side's); a guild war team's members into the war's battle
+// against another guild's teams (GateGuildWar.cs), none when no other guild has a team. The modes make their own teams through Teams.Create.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -307,6 +308,13 @@ partial class GateSession
 			s.Send(SMsgDefine.POnTeamWaitTime, wait);
 		}
 		uint scene = (uint)Tables.Int(row, "scene_id");
+		GuildWarFight war = null;
+		if (t.type == TeamGuildwar)
+		{
+			war = new GuildWarFight();
+			war.team = t;
+			war.foes = WarFoes(t);
+		}
 		Timer timer = null;
 		timer = new Timer(_ =>
 		{
@@ -316,6 +324,10 @@ partial class GateSession
 				try
 				{
 					s.Send(SMsgDefine.POnTeamStart, (byte[])null);
+					if (war != null && war.foes.Count > 0)
+					{
+						s.WarEnter(war);
+					}
 					if (scene != 0 && Tables.Row("Instance", scene * 10 + 1) != null)
 					{
 						s.FightBegin(scene * 10 + 1);

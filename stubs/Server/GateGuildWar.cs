@@ -2,8 +2,11 @@
 // (MAKE_TEAM), then fighting (WAR), a third of Function.csv's progress_time of the war (row 33)
 // each, counted from the stand-in's start (`--guild-war-phase <seconds>` sets the length of a
 // phase); a role's and its guild's standing, the rankings of the guilds, of all roles and of the
-// role's guild, and the best guild. Guilds and roles score by the battles their teams win; the
-// war's battle itself is not run here, so scores stay as they are.
+// role's guild, and the best guild; the battle of a guild's war team that its leader starts while
+// the round fights: the team goes to the war's scene and meets, one after another, the war teams
+// of another guild (their members as copies of their roles), fought by the battle side
+// (GateFight.cs). Each team beaten scores: each member of the winning team a win, its guild two
+// war points a member.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -12,6 +15,15 @@ using SoulProtocol;
 partial class StandInRole
 {
 	public int warWins;		// guild war battles won
+}
+
+// a war team's battle, shared by its members' sessions: the opposing guild's teams in turn, and
+// how many of them the team has beaten (each scores once, for the member who beats it first)
+class GuildWarFight
+{
+	public StandInTeam team;
+	public List<StandInTeam> foes;
+	public int beaten;
 }
 
 static class GuildWar
@@ -64,6 +76,15 @@ partial class GateSession
 	const int WarRankPage = 8;
 	// the members the best guild shows
 	const int WarBestShown = 5;
+	// the war's scene (Scene.csv type GuildWar); GWStageMemInfo.type of a fighter on the field
+	const uint WarScene = 3701;
+	const int WarFighter = 1;
+	// seconds UIGuildWar_VS shows an opposing team before its members enter
+	const int WarVsSeconds = 5;
+
+	// the war battle this session fights, and the opposing team it is at
+	GuildWarFight warFight;
+	int warFoe;
 
 	partial void RegisterGuildWar()
 	{
@@ -197,5 +218,129 @@ partial class GateSession
 			msg.guild_name = "";
 		}
 		Send(SMsgDefine.MSG_GW_ONBESTGUILD, msg);
+	}
+
+	// the war teams of the guild a team meets: the first other guild that has one
+	static List<StandInTeam> WarFoes(StandInTeam t)
+	{
+		lock (StandInState.Lock)
+		{
+			StandInTeam first = Teams.All.Find(o => o.type == TeamGuildwar && o.index != t.index && o.members.Count > 0);
+			return first == null ? new List<StandInTeam>() : Teams.All.FindAll(o => o.type == TeamGuildwar && o.index == first.index && o.members.Count > 0);
+		}
+	}
+
+	// a member of a started war team goes to the war's scene; once the client is there, the first
+	// opposing team comes
+	void WarEnter(GuildWarFight fight)
+	{
+		warFight = fight;
+		warFoe = 0;
+		FightBegin(WarScene * 10);
+		TransferSceneMsg msg = new TransferSceneMsg();
+		msg.scene_id = WarScene;
+		msg.pos = Pos(WarScene);
+		Send(RSP_SCENE_TRANSFER, msg);
+		System.Threading.Tasks.Task.Run(() =>
+		{
+			for (int i = 0; i < 600 && role.sceneId != WarScene; i++)
+			{
+				System.Threading.Thread.Sleep(100);
+			}
+			if (role.sceneId == WarScene)
+			{
+				WarNextTeam();
+			}
+		});
+	}
+
+	static GWStageMemInfo WarMember(StandInRole r)
+	{
+		GWStageMemInfo m = new GWStageMemInfo();
+		m.id = r.id;
+		m.nick = r.nick;
+		m.lv = (int)r.level;
+		m.force = KnownRoles.Power(r);
+		m.type = WarFighter;
+		return m;
+	}
+
+	// the own side's fighters, the opposing team the session is at (UIGuildWar_VS: its guild,
+	// members and the streak so far), then, once that screen is gone, the role and the opposing
+	// members' copies (as players)
+	void WarNextTeam()
+	{
+		FightBattle b = FightCurrent();
+		if (b == null || warFight == null)
+		{
+			return;
+		}
+		StandInTeam foe = warFight.foes[warFoe];
+		GWStageInfoMsg next = new GWStageInfoMsg();
+		GWSNotifySelfMemInfoMsg own = new GWSNotifySelfMemInfoMsg();
+		InitEnterMsg enter = new InitEnterMsg();
+		lock (StandInState.Lock)
+		{
+			next.guild_name = GuildName(Guilds.Find((int)foe.index));
+			next.win_cnt = (uint)warFoe;
+			foreach (StandInRole r in KnownRoles.Of(foe.members))
+			{
+				next.mem.Add(WarMember(r));
+			}
+			foreach (StandInRole r in KnownRoles.Of(warFight.team.members))
+			{
+				own.mem.Add(WarMember(r));
+			}
+			if (!b.roleSent)
+			{
+				FightRoleEnters(b, enter, 0f);
+			}
+			foreach (StandInRole r in KnownRoles.Of(foe.members))
+			{
+				FightCopyEnters(b, enter, r);
+				enter.actors[enter.actors.Count - 1].actor_type = FightRole;
+			}
+		}
+		Send(SMsgDefine.MSG_GW_ONFIGHTERENTER, own);
+		Send(SMsgDefine.MSG_GW_ONNEXTTEAM, next);
+		System.Threading.Tasks.Task.Delay(WarVsSeconds * 1000).ContinueWith(_ => Send(SMsgDefine.MSG_Fight_OnInitEnter, enter));
+	}
+
+	// the copies of an opposing team all beaten: it scores (the first time the team beats it), the
+	// side hears its streak, and the next opposing team comes; false when none is left (the battle
+	// is won)
+	bool WarTeamBeaten(FightBattle b)
+	{
+		if (warFight == null || b.sceneId != WarScene)
+		{
+			return false;
+		}
+		lock (StandInState.Lock)
+		{
+			if (warFight.beaten == warFoe)
+			{
+				warFight.beaten++;
+				StandInGuild g = Guilds.Find((int)warFight.team.index);
+				foreach (StandInRole r in KnownRoles.Of(warFight.team.members))
+				{
+					r.warWins++;
+					if (g != null)
+					{
+						g.warPoint += 2;
+					}
+				}
+			}
+			warFoe++;
+		}
+		NotifyMsg win = new NotifyMsg();
+		win.msg = warFoe.ToString();
+		Send(SMsgDefine.MSG_GW_ONWIN, win);
+		if (warFoe >= warFight.foes.Count)
+		{
+			warFight = null;
+			return false;
+		}
+		WarNextTeam();
+		return true;
 	}
 }
