@@ -210,7 +210,59 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		bob.Send("wait 3");
 		Assert.DoesNotContain("label: team_fight_wait", Screen(alice, "window UIBase/UIMakeTeam"));
 		Assert.DoesNotContain("label: team_fight_wait", Screen(bob, "window UIBase/UIMakeTeam"));
-		// the stand-in sent both the start (POnTeamStart, 52028)
+		// the stand-in sent both the start (POnTeamStart, 52028); no other guild has a war team, so
+		// no battle follows (MSG_GW_ONNEXTTEAM, 50902)
 		Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(alice.ServerLog(), "-> 52028 ").Count);
+		Assert.DoesNotContain("-> 50902 ", alice.ServerLog());
+	}
+
+	[Fact, Step(6)]
+	public void TheWarTeamBeatsAnotherGuildsTeamAndTheWinScores()
+	{
+		// Carol, a third user, makes a guild of her own and its war team while teams can be made
+		Programs carol = new Programs(alice, "player3");
+		carol.ToMainScreen("Carol");
+		SetLevel(carol, 18);
+		Screen(carol, "window UIBase/UIGuildCreate", "click None_1049_-1_-1", "click 公会", "wait 1");
+		Screen(carol, "label: change_guild_name_tips S1.Gamma", "click guild_create", "wait 1", "type Gamma", "click chuangjian", "wait 1");
+		Screen(carol, "label: guild_reName_ok", "type Gammas", "click change_sure", "wait 0.5");
+		carol.Send("click None_3222_-1_-1", "wait 0.5", "click None_3301_-1_-1", "wait 1", "click None_3333_-1_-1", "wait 1");
+		Fixtures.ScreenUntil(carol, "button: gw_29  [None_3072_-1_-1]\n", 130);
+		Screen(carol, "label: team_create_ok", "click gw_29", "wait 1", "click chuangjianDuiwu", "wait 1");
+
+		// in the round's war Alice starts: both members go to the war's scene, where the VS screen
+		// shows Carol's guild, and beat her copy
+		Fixtures.ScreenUntil(alice, "label: gw_27 :", 130);
+		alice.Send("click kaishiZhandou", "wait 4");
+		alice.Next("CreateUI:UIBattle\n", 60);
+		string vs = Fixtures.Screen(alice, "wait 1");
+		Assert.Contains("window UIBase/UIGuildWar_VS", vs);
+		Assert.Contains("label: Gammas\n", vs);
+		Assert.Contains("label: Alice\n  label: 18\n  label: 545\n  label: Bob\n", vs);
+		Assert.Contains("label: Carol\n  label: 18\n", vs);
+		foreach (Programs p in new[] { alice, bob })
+		{
+			p.Send("wait 5");
+			for (int i = 0; i < 8; i++)
+			{
+				p.Send("click None_12015_1640001_12016", "wait 1.5");
+			}
+		}
+		foreach (Programs p in new[] { alice, bob })
+		{
+			p.Next("CreateUI:UIBattleDone", 90);
+			Screen(p, "button: go_back_city", "wait 8");
+			p.Send("click go_back_city");
+			p.Next("CreateUI:UIGuildWar", 60);
+		}
+		// each side that beat the team heard its streak (MSG_GW_ONWIN, 50903)
+		Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(alice.ServerLog(), "-> 50903 ").Count);
+
+		// the win counts: each of the team a win, Alphas 4 war points, first for both guilds
+		Screen(alice, "label: Alphas\n  label: 2\n  label: 4\n", "wait 2");
+		carol.Send("click team_exit_cast", "wait 1", "click None_3222_-1_-1", "wait 0.5");
+		Screen(carol, "label: Alphas\n  label: 2\n  label: 4\n", "click None_3301_-1_-1", "wait 1", "click None_3333_-1_-1", "wait 1");
+		carol.Send("quit");
+		carol.FinishPlayer();
 	}
 }
