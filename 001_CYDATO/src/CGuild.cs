@@ -45,6 +45,7 @@ public class CGuild : LSingleton<CGuild>
 
         EGuild tData = LSingleton<MGuild>.Instance.GetGuildData();
         tData.guild_name = tRsp.name;
+        LSingleton<MGuild>.Instance.WarSelfInfo.GuildName = tRsp.name;
         UpdateGuildName();
 
         //世界公会数据修改

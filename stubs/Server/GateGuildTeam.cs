@@ -3,7 +3,8 @@
 // members, and the leader's start of the team's mode: a countdown, the start, and, for a mode whose
 // table row names a scene with a stage (Purgatory.csv, Huntdevil_team.csv scene_id), every member
 // into that stage's battle (the fight side's); a guild war team's members into the war's battle
-// against another guild's teams (GateGuildWar.cs), none when no other guild has a team. The modes make their own teams through Teams.Create.
+// against another guild's teams (GateGuildWar.cs), none when no other guild has a team. The modes
+// make their own teams through Teams.Create.
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -18,7 +18,7 @@ partial class StandInRole
 }
 
 // a war team's battle, shared by its members' sessions: the opposing guild's teams in turn, and
-// how many of them the team has beaten (each scores once, for the member who beats it first)
+// how many of them the team has beaten (each scores once, when a first member beats it)
 class GuildWarFight
 {
 	public StandInTeam team;

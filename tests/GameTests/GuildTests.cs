@@ -237,6 +237,7 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		alice.Next("CreateUI:UIBattle\n", 60);
 		string vs = Fixtures.Screen(alice, "wait 1");
 		Assert.Contains("window UIBase/UIGuildWar_VS", vs);
+		Assert.Contains("label: gw_32\n  label: Alphas\n", vs);
 		Assert.Contains("label: Gammas\n", vs);
 		Assert.Contains("label: Alice\n  label: 18\n  label: 545\n  label: Bob\n", vs);
 		Assert.Contains("label: Carol\n  label: 18\n", vs);
