@@ -1200,6 +1200,7 @@ partial class GateSession
 	{
 		Dictionary<string, string> row = Tables.Row("Task", id);
 		List<int[]> items = new List<int[]>();
+		int exp;
 		lock (StandInState.Lock)
 		{
 			WeeklyStates();
@@ -1212,7 +1213,7 @@ partial class GateSession
 			}
 			role.weekly[id] = TaskDone;
 			role.gold += Tables.Int(row, "gold");
-			role.exp += Tables.Int(row, "exp");
+			exp = Tables.Int(row, "exp");
 			JsonData reward = JsonMapper.ToObject(Tables.Cell(row, "reward" + role.career));
 			for (int i = 0; i < reward.Count; i++)
 			{
@@ -1231,7 +1232,7 @@ partial class GateSession
 		{
 			GiveItem(item[0], item[1]);
 		}
-		SendEconomy();
+		FightGive(new FightReward { exp = exp });
 	}
 
 	// the week's state and its star-soul goods (DailyTaskInfoMsg; retCode 1 = ready)

@@ -481,7 +481,6 @@ partial class GateSession
 		lock (StandInState.Lock)
 		{
 			role.gold += msg.gold;
-			role.exp += msg.exp;
 			role.diamond += msg.diamond;
 			role.ep += msg.energy;
 		}
@@ -500,6 +499,7 @@ partial class GateSession
 		SendEconomy();
 		if (msg.exp != 0)
 		{
+			FightGive(new FightReward { exp = msg.exp });
 			SendAttrs();
 		}
 	}

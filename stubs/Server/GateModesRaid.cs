@@ -260,7 +260,7 @@ partial class GateSession
 				rec.id = r.id;
 				rec.order = i + 1;
 				rec.roleName = r.nick;
-				rec.guild = "";
+				rec.guild = GuildName(r);
 				rec.partnerForce = KnownRoles.Power(r);
 				for (int k = 0; k < 3; k++)
 				{

@@ -732,21 +732,6 @@ partial class GateSession
 		SendSignin();
 	}
 
-	// the role's experience, every other attribute left as it is
-	void SendExp()
-	{
-		PActorAttr msg = new PActorAttr();
-		msg.crit = msg.darkatk = msg.darkdef = msg.dodge = msg.hit = msg.holyatk = msg.holydef = -1;
-		msg.hp = msg.hpmax = msg.level = msg.matk = msg.mdef = msg.mp = msg.mpmax = -1;
-		msg.natureatk = msg.naturedef = msg.parry = msg.patk = msg.pdef = msg.sp = msg.speed = -1;
-		msg.spmax = msg.weakatk = msg.weakdef = -1;
-		lock (StandInState.Lock)
-		{
-			msg.exp = role.exp;
-		}
-		Send(SMsgDefine.RSP_ATTRS_UPDATE, msg);
-	}
-
 	// a to-do's state as the client reads it: 1 being done, 2 done with its reward to take, 0 taken
 	uint DailyState(Dictionary<string, string> row)
 	{
@@ -821,7 +806,7 @@ partial class GateSession
 	{
 		DailyRewardMsg msg = new DailyRewardMsg();
 		DailyUpdateMsg update = new DailyUpdateMsg();
-		bool exp = false;
+		int exp = 0;
 		lock (StandInState.Lock)
 		{
 			ShopNewDay();
@@ -844,7 +829,7 @@ partial class GateSession
 					{
 						case 1: GiveItem((int)reward.reward_id, reward.reward_num); break;
 						case 2: role.gold += reward.reward_num; break;
-						case 4: role.exp += reward.reward_num; exp = true; break;
+						case 4: exp += reward.reward_num; break;
 						case 5: role.diamond += reward.reward_num; break;
 					}
 					msg.reward.Add(reward);
@@ -859,9 +844,9 @@ partial class GateSession
 			return;
 		}
 		SendEconomy();
-		if (exp)
+		if (exp > 0)
 		{
-			SendExp();
+			FightGive(new FightReward { exp = exp });
 		}
 		Send(SMsgDefine.RSP_DAILY_REWARD, msg);
 		Send(SMsgDefine.RSP_DAILY_UPDATE, update);

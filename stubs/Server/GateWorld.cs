@@ -194,6 +194,7 @@ partial class GateSession
 	{
 		Dictionary<string, string> row = Tables.Row("Task", id);
 		JsonData items;
+		int exp;
 		lock (StandInState.Lock)
 		{
 			if (row == null || TaskState(id) != TaskFinish)
@@ -203,7 +204,7 @@ partial class GateSession
 			}
 			role.tasks[id] = TaskDone;
 			role.gold += Tables.Int(row, "gold");
-			role.exp += Tables.Int(row, "exp");
+			exp = Tables.Int(row, "exp");
 			items = Json(Tables.Cell(row, "reward" + role.career));
 			foreach (JsonData todo in Todos(id))
 			{
@@ -232,7 +233,7 @@ partial class GateSession
 		{
 			GiveItem((int)items[i]["id"], (int)items[i]["num"]);
 		}
-		SendEconomy();
+		FightGive(new FightReward { exp = exp });
 	}
 
 	void OpenTask(int id, int state)
@@ -473,7 +474,7 @@ partial class GateSession
 		msg.desPos = msg.curPos;
 		msg.dir = new PVector2();
 		msg.dir.y = 1;
-		msg.guild_name = "";
+		msg.guild_name = GuildName(r);
 		return msg;
 	}
 
