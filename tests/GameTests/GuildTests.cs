@@ -209,7 +209,7 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		Screen(bob, "button: Alice  [0]", "click 返回", "wait 0.5");
 
 		// when the round's war begins the leader starts: both count down, then the fight starts
-		// for both (its notice flashes for a frame; the countdown is gone)
+		// for both (its notice, team_fight_start, shows for a few seconds; the countdown is gone)
 		Fixtures.ScreenUntil(alice, "label: gw_27 :", 130);
 		Screen(alice, "label: team_fight_wait", "click kaishiZhandou", "wait 0.5");
 		Screen(bob, "label: team_fight_wait", "wait 0.1");
@@ -240,7 +240,8 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		// in the round's war Alice starts: both members go to the war's scene, where the VS screen
 		// shows Carol's guild, and beat her copy
 		Fixtures.ScreenUntil(alice, "label: gw_27 :", 130);
-		alice.Send("click kaishiZhandou", "wait 4");
+		// (her start button stays greyed since her first start until the team tab is built again)
+		alice.Send("click team_main_team", "wait 1", "click kaishiZhandou", "wait 4");
 		alice.Next("CreateUI:UIBattle\n", 60);
 		string vs = Fixtures.Screen(alice, "wait 1");
 		Assert.Contains("window UIBase/UIGuildWar_VS", vs);
