@@ -45,15 +45,16 @@ public static class PoolManager
 	private static Dictionary<PoolType, PoolSpawner> pools_ = new Dictionary<PoolType, PoolSpawner>();
 
 	/// <summary>
-	/// The pool of this kind, made on first call (or again after its object was destroyed), as a
-	/// child of parent when one is given.
+	/// A new pool of this kind, as a child of parent when one is given. An owner asks only when it
+	/// has none, so a pool of this kind still alive is a former owner's (the managers made again on
+	/// a relogin) and is cleared with its templates, whose spawn events go to that owner.
 	/// </summary>
 	public static PoolSpawner Create(PoolType type, GameObject parent = null)
 	{
 		PoolSpawner pool;
 		if (pools_.TryGetValue(type, out pool) && pool != null && pool.Root != null)
 		{
-			return pool;
+			pool.Clear(PoolSpawner.ClearCache.Yes);
 		}
 		GameObject go = new GameObject("Pool_" + type);
 		if (parent != null)

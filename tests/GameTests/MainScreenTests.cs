@@ -138,6 +138,10 @@ public class MainScreenTests : IClassFixture<MainScreenRun>
 		string login = Screen(player, "click system3", "wait 3");
 		Assert.Single(Regex.Matches(login, "CreateUI:UILogin"));
 		Assert.Single(Regex.Matches(login, "window UIBase/UILogin"));
+		// the role selection the login opens again shows the role's model with no fault each frame
+		string select = Screen(player, "click landing_login", "wait 3");
+		Assert.Contains("window UIBase/UISelectedRole", select);
+		Assert.DoesNotContain("Exception", select);
 		player.Send("quit");
 		player.FinishPlayer();
 	}
