@@ -65,6 +65,7 @@ partial class GateSession
 	const int FightGoalRelive = 3;
 	// the client's FailReason: 1 success, 3 dead
 	const int FightSuccess = 1;
+	const int FightDead = 3;
 	// practice runs a day, and the diamonds a relive costs (MBattle.ReliveUseDiamondNum)
 	const int FightPractiseMax = 10;
 	// where a stage whose scene names no parent (Scene.csv fId) is left to: the main city
@@ -421,7 +422,8 @@ partial class GateSession
 	}
 
 	// a hit: each target loses what the skill stage's row gives against its defence; a monster at 0
-	// is dead, the last one ends the zone or the stage, the role at 0 is dead
+	// is dead, the last one ends the zone or the stage, the role at 0 is dead (and loses the guild
+	// war's battle)
 	void FightHurt(CalcHurtReq req)
 	{
 		FightBattle b = FightCurrent();
@@ -479,6 +481,10 @@ partial class GateSession
 		if (!roleDied)
 		{
 			FightZoneCheck(b);
+		}
+		else
+		{
+			WarLost(b);
 		}
 	}
 

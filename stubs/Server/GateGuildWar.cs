@@ -5,8 +5,8 @@
 // role's guild, and the best guild; the battle of a guild's war team that its leader starts while
 // the round fights: the team goes to the war's scene and meets, one after another, the war teams
 // of another guild (their members as copies of their roles), fought by the battle side
-// (GateFight.cs). Each team beaten scores: each member of the winning team a win, its guild two
-// war points a member.
+// (GateFight.cs); a member the copies kill loses its battle. Each team beaten scores: each member
+// of the winning team a win, its guild two war points a member.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -342,5 +342,19 @@ partial class GateSession
 		}
 		WarNextTeam();
 		return true;
+	}
+
+	// the role dead in the war's battle: the opposing team's copies win it and the battle ends in
+	// the client's result of a death (as the raid's loss ends in its fail result); a role's death
+	// beats no team, so it scores nothing
+	void WarLost(FightBattle b)
+	{
+		if (warFight == null || b.sceneId != WarScene)
+		{
+			return;
+		}
+		warFight = null;
+		b.over = true;
+		Send(SMsgDefine.MSG_Fight_OnResult, new ResultMsg { ret = FightDead, passTime = (int)(DateTime.Now - b.start).TotalSeconds });
 	}
 }
