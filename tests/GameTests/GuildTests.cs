@@ -237,10 +237,10 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		Fixtures.ScreenUntil(carol, "button: gw_29  [None_3072_-1_-1]\n", 130);
 		Screen(carol, "label: team_create_ok", "click gw_29", "wait 1", "click chuangjianDuiwu", "wait 1");
 
-		// in the round's war Alice starts: both members go to the war's scene, where the VS screen
-		// shows Carol's guild, and beat her copy
+		// in the round's war Alice starts (the team tab again: the last start left its button
+		// disabled): both members go to the war's scene, where the VS screen shows Carol's guild
 		Fixtures.ScreenUntil(alice, "label: gw_27 :", 130);
-		alice.Send("click kaishiZhandou", "wait 4");
+		alice.Send("click team_main_team", "wait 1", "click kaishiZhandou", "wait 4");
 		alice.Next("CreateUI:UIBattle\n", 60);
 		string vs = Fixtures.Screen(alice, "wait 1");
 		Assert.Contains("window UIBase/UIGuildWar_VS", vs);
@@ -248,23 +248,22 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		Assert.Contains("label: Gammas\n", vs);
 		Assert.Contains("label: Alice\n  label: 18\n  label: 545\n  label: Bob\n", vs);
 		Assert.Contains("label: Carol\n  label: 18\n", vs);
-		foreach (Programs p in new[] { alice, bob })
+		// Alice's skill buttons beat Carol's copy; Bob presses nothing and her copy kills him: his
+		// battle ends in the failed UIBattleDone, which takes him back to UIGuildWar by itself
+		alice.Send("wait 5");
+		for (int i = 0; i < 8; i++)
 		{
-			p.Send("wait 5");
-			for (int i = 0; i < 8; i++)
-			{
-				p.Send("click None_12015_1640001_12016", "wait 1.5");
-			}
+			alice.Send("click None_12015_1640001_12016", "wait 1.5");
 		}
-		foreach (Programs p in new[] { alice, bob })
-		{
-			p.Next("CreateUI:UIBattleDone", 90);
-			Screen(p, "button: go_back_city", "wait 8");
-			p.Send("click go_back_city");
-			p.Next("CreateUI:UIGuildWar", 60);
-		}
-		// each side that beat the team heard its streak (MSG_GW_ONWIN, 50903)
-		Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(alice.ServerLog(), "-> 50903 ").Count);
+		alice.Next("CreateUI:UIBattleDone", 90);
+		Screen(alice, "button: go_back_city", "wait 8");
+		alice.Send("click go_back_city");
+		alice.Next("CreateUI:UIGuildWar", 60);
+		bob.Next("enqueue, type: Failed", 90);
+		bob.Next("CreateUI:UIBattleDone", 10);
+		bob.Next("CreateUI:UIGuildWar", 60);
+		// only Alice, who beat the team, heard its streak (MSG_GW_ONWIN, 50903)
+		Assert.Equal(1, System.Text.RegularExpressions.Regex.Matches(alice.ServerLog(), "-> 50903 ").Count);
 
 		// the win counts: each of the team a win, Alphas 4 war points, first for both guilds
 		Screen(alice, "label: Alphas\n  label: 2\n  label: 4\n", "wait 2");
