@@ -222,6 +222,28 @@ partial class GateSession
 		battle.zoneId = stageId * 100 + 1;
 	}
 
+	// the role goes to a real-time fight's scene (its Common stage); once the client has entered it
+	// (MSG_ENTERSCENE_ID sets the role's scene) entered brings the fight's actors
+	void FightTransfer(uint sceneId, Action entered)
+	{
+		FightBegin(sceneId * 10);
+		TransferSceneMsg msg = new TransferSceneMsg();
+		msg.scene_id = sceneId;
+		msg.pos = Pos(sceneId);
+		Send(RSP_SCENE_TRANSFER, msg);
+		System.Threading.Tasks.Task.Run(() =>
+		{
+			for (int i = 0; i < 600 && role.sceneId != sceneId; i++)
+			{
+				System.Threading.Thread.Sleep(100);
+			}
+			if (role.sceneId == sceneId)
+			{
+				entered();
+			}
+		});
+	}
+
 	// the battle of the scene the role is in; a scene entered without MSG_ENTER_STAGE fights as the
 	// client counts it: a Story scene (the opening) is stage scene * 10 with first zone scene * 1000
 	// + 1, any other its Common stage

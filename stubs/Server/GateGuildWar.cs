@@ -236,22 +236,7 @@ partial class GateSession
 	{
 		warFight = fight;
 		warFoe = 0;
-		FightBegin(WarScene * 10);
-		TransferSceneMsg msg = new TransferSceneMsg();
-		msg.scene_id = WarScene;
-		msg.pos = Pos(WarScene);
-		Send(RSP_SCENE_TRANSFER, msg);
-		System.Threading.Tasks.Task.Run(() =>
-		{
-			for (int i = 0; i < 600 && role.sceneId != WarScene; i++)
-			{
-				System.Threading.Thread.Sleep(100);
-			}
-			if (role.sceneId == WarScene)
-			{
-				WarNextTeam();
-			}
-		});
+		FightTransfer(WarScene, WarNextTeam);
 	}
 
 	static GWStageMemInfo WarMember(StandInRole r)

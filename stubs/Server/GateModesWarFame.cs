@@ -444,22 +444,7 @@ partial class GateSession
 		// fight's actors come once the client has entered it (MSG_ENTERSCENE_ID sets the role's
 		// scene), where it waits for them and the start
 		WarFameTip(WarFameTips.HasToFight);
-		FightBegin(sceneId * 10);
-		TransferSceneMsg transfer = new TransferSceneMsg();
-		transfer.scene_id = sceneId;
-		transfer.pos = Pos(sceneId);
-		Send(RSP_SCENE_TRANSFER, transfer);
-		System.Threading.Tasks.Task.Run(() =>
-		{
-			for (int i = 0; i < 600 && role.sceneId != sceneId; i++)
-			{
-				System.Threading.Thread.Sleep(100);
-			}
-			if (role.sceneId == sceneId)
-			{
-				WarFameSpawn();
-			}
-		});
+		FightTransfer(sceneId, WarFameSpawn);
 	}
 
 	// the role and its opponent's copy (the career's Actor.csv row under the opponent's name) enter
