@@ -220,13 +220,12 @@ public class FightTests : IClassFixture<TestStandIn>
 		Assert.Contains("window MainBase/UIBattle", opening);
 		skipper.Send("click skip");
 		skipper.Next("CreateUI:UIMain", 90);
-		Assert.Contains("label: 100/100", ScreenUntil(skipper, "window MainBase/UIMain", 10));
-		// the skip button again, in the city: the code refuses to enter the scene it is in
-		skipper.Send("click skip", "wait 2", "quit");
-		string after = skipper.FinishPlayer();
-		after = after.Substring(after.LastIndexOf("window MainBase/UIMain"));
-		Assert.Contains("can't transfer to the same scene", after);
-		Assert.DoesNotContain("CreateUI:", after);
+		string city = ScreenUntil(skipper, "window MainBase/UIMain", 10);
+		Assert.Contains("label: 100/100", city);
+		// the skip button went with the opening's scene
+		Assert.DoesNotContain("pass button", city.Substring(city.LastIndexOf("window MainBase/UIMain")));
+		skipper.Send("quit");
+		skipper.FinishPlayer();
 
 		// the opening's monsters fought to the end: its result, then the main city
 		Programs fighter = new Programs(standIn.Server, "fight-open");

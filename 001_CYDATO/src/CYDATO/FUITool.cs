@@ -113,12 +113,16 @@ namespace CYDATO
 
         /// <summary>
         /// A scene change takes the windows of the UI and tips layers away, as the level load
-        /// takes a scene's panels (the root here is kept across loads for the layers' sake).
+        /// takes a scene's panels (the root here is kept across loads for the layers' sake); the
+        /// opening's skip button (CScene.SetSkipFirstMovie, in PanelBase) goes with its scene too.
         /// </summary>
         public static void OnChangeScene()
         {
             DestoryPanel(PanelType.UIPanel);
             DestoryPanel(PanelType.TipsPanel);
+            Transform pass = PanelBase != null ? PanelBase.transform.Find("pass button") : null;
+            if (pass != null)
+                UnityEngine.Object.DestroyImmediate(pass.gameObject);
             if (cydaToBase != null)
                 cydaToBase.OnChangeScene();
         }
