@@ -1,8 +1,9 @@
 // Stand-in for the game server's arena (净界祈福): one ranking of the server's roles (a role joins
 // at the bottom, in the order the server met it, when the arena is first opened), the roles just
 // above a role as its opponents, two challenges a day fought in the arena scene against the
-// opponent's copy, ranks swapped when the lower role wins, each role's fight log and the arena's,
-// the credit (MilitaryExploits.csv) a win or a loss gives and the credit the rank earns by the hour.
+// opponent's copy, ranks swapped when the lower role wins, a loss (the role killed) ending the
+// battle with the client's result of a death, each role's fight log and the arena's, the credit
+// (MilitaryExploits.csv) a win or a loss gives and the credit the rank earns by the hour.
 using System;
 using System.Collections.Generic;
 using SoulProtocol;
@@ -28,7 +29,7 @@ partial class GateSession
 	const int ArenaFoes = 3;
 	const int ArenaLogMax = 10;
 	// FightLogMsg.Log.logType (QualifyingText5..8) and dir (RankDir)
-	const uint ArenaWonAttack = 1, ArenaLostDefence = 3;
+	const uint ArenaWonAttack = 1, ArenaLostAttack = 2, ArenaLostDefence = 3, ArenaWonDefence = 4;
 	const uint ArenaStable = 0, ArenaUp = 1, ArenaDown = 2;
 	// MilitaryExploits.csv rows of a win and of a loss
 	const int ArenaWinRow = 100000, ArenaLoseRow = 100001;
@@ -272,21 +273,55 @@ partial class GateSession
 			int newRank = ArenaRank(role);
 			role.arenaLogs.Add(ArenaLogLine(ArenaWonAttack, foe.nick, newRank, newRank < rank ? ArenaUp : ArenaStable, now));
 			foe.arenaLogs.Add(ArenaLogLine(ArenaLostDefence, role.nick, ArenaRank(foe), foeRank < rank ? ArenaDown : ArenaStable, now));
-			QualifyingMsg.GlobalLog line = new QualifyingMsg.GlobalLog();
-			line.time = now;
-			line.winner = role.nick;
-			line.loser = foe.nick;
-			line.rank = newRank;
-			arenaLog.Add(line);
-			if (arenaLog.Count > ArenaLogMax)
-			{
-				arenaLog.RemoveAt(0);
-			}
+			ArenaLogAdd(role.nick, foe.nick, newRank, now);
 			int credit = Tables.Int(Tables.Row("MilitaryExploits", ArenaWinRow), "Militaryexploits");
 			role.arenaCredit += credit;
 			result.gold = credit;
 		}
 		SendArenaPurse();
+	}
+
+	// the role killed by the opponent's copy: the battle ends in the client's result of a death, the
+	// places stay, both logs and the arena's log tell it (the opponent the winner) and the loss's
+	// credit is added
+	void ArenaLost(FightBattle b)
+	{
+		if (b.sceneId != ArenaScene || role.arenaFoe == 0)
+		{
+			return;
+		}
+		uint now = (uint)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset);
+		b.over = true;
+		lock (StandInState.Lock)
+		{
+			StandInRole foe = KnownRoles.Find(role.arenaFoe);
+			role.arenaFoe = 0;
+			if (foe != null)
+			{
+				int foeRank = ArenaRank(foe);
+				role.arenaLogs.Add(ArenaLogLine(ArenaLostAttack, foe.nick, ArenaRank(role), ArenaStable, now));
+				foe.arenaLogs.Add(ArenaLogLine(ArenaWonDefence, role.nick, foeRank, ArenaStable, now));
+				ArenaLogAdd(foe.nick, role.nick, foeRank, now);
+			}
+			role.arenaCredit += Tables.Int(Tables.Row("MilitaryExploits", ArenaLoseRow), "Militaryexploits");
+		}
+		SendArenaPurse();
+		Send(SMsgDefine.MSG_Fight_OnResult, new ResultMsg { ret = FightDead, passTime = (int)(DateTime.Now - b.start).TotalSeconds });
+	}
+
+	// a line of the arena's log, the oldest dropped past its length
+	static void ArenaLogAdd(string winner, string loser, int rank, uint time)
+	{
+		QualifyingMsg.GlobalLog line = new QualifyingMsg.GlobalLog();
+		line.time = time;
+		line.winner = winner;
+		line.loser = loser;
+		line.rank = rank;
+		arenaLog.Add(line);
+		if (arenaLog.Count > ArenaLogMax)
+		{
+			arenaLog.RemoveAt(0);
+		}
 	}
 
 	static FightLogMsg.Log ArenaLogLine(uint type, string other, int rank, uint dir, uint time)

@@ -294,12 +294,25 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 	}
 
 	[Fact, Step(6)]
-	public void TheArenaListsTheRolesAboveAndAWinTakesTheOpponentsPlaceWhileTriesLast()
+	public void TheArenaListsTheRolesAboveAWinTakesTheOpponentsPlaceALossKeepsItWhileTriesLast()
 	{
-		// two more users: the rival only enters the world; the climber fights in the arena, where
-		// the roles take places in the order the server met them (Moder, Rival, Climber)
+		// two more users, who take places in the order the server met them (Moder, Rival, Climber);
+		// the rival challenges Moder and presses nothing: killed by her copy, the failed UIBattleDone
+		// takes it back to the arena, where its place stayed, the try counted, the loss's credit
+		// came and the arena's log has Moder the winner
 		Programs rival = new Programs(programs, "rival");
 		rival.ToMainScreen("Rival");
+		rival.Send("wait 2", "click 净界祈福");
+		rival.Next("CreateUI:UIQualifying", 30);
+		rival.Send("wait 2", "click challengerObj", "wait 1");
+		rival.Next("CreateUI:UIQualifyingPrepare", 30);
+		rival.Send("click tiaozhan");
+		rival.Next("enqueue, type: Failed", 90);
+		rival.Next("CreateUI:UIBattleDone", 10);
+		rival.Next("CreateUI:UIQualifying", 60);
+		string lost = Shown(rival, "wait 2");
+		Assert.Contains("label: QualifyingText12 2\n  label: PracticeNum : 1/2\n", lost);
+		Assert.Matches(@"label: QualifyingText17 \d\d:\d\d Moder Rival 1\n  button: 5  \[None_1053_-1_-1\]", lost);
 		rival.Send("quit");
 		rival.FinishPlayer();
 		Programs climber = new Programs(programs, "climb");
