@@ -28,8 +28,9 @@ partial class GateSession
 	const int ArenaTries = 2;
 	const int ArenaFoes = 3;
 	const int ArenaLogMax = 10;
-	// FightLogMsg.Log.logType (QualifyingText5..8) and dir (RankDir)
-	const uint ArenaWonAttack = 1, ArenaLostAttack = 2, ArenaLostDefence = 3, ArenaWonDefence = 4;
+	// FightLogMsg.Log.logType (QualifyingText5..8: a win's two sides, as EQualifyingLog names 1 and 2,
+	// then a loss's) and dir (RankDir)
+	const uint ArenaWonAttack = 1, ArenaLostDefence = 2, ArenaLostAttack = 3, ArenaWonDefence = 4;
 	const uint ArenaStable = 0, ArenaUp = 1, ArenaDown = 2;
 	// MilitaryExploits.csv rows of a win and of a loss
 	const int ArenaWinRow = 100000, ArenaLoseRow = 100001;
