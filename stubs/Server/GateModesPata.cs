@@ -188,6 +188,18 @@ partial class GateSession
 		ModePay((uint)Tables.Int(Tables.Row("Pata", floor), "reward"));
 	}
 
+	// the role dead on its floor: the battle ends in the client's result of a death; the floor is
+	// not passed and nothing is recorded (the challenge stays taken)
+	void PataLost(FightBattle b)
+	{
+		if (b.sceneId != PataScene)
+		{
+			return;
+		}
+		b.over = true;
+		Send(SMsgDefine.MSG_Fight_OnResult, new ResultMsg { ret = FightDead, passTime = (int)(DateTime.Now - b.start).TotalSeconds });
+	}
+
 	void PataTargetInfo()
 	{
 		PataTargetRewardMsg msg = new PataTargetRewardMsg();
