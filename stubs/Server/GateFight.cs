@@ -508,6 +508,7 @@ partial class GateSession
 		{
 			WarLost(b);
 			ArenaLost(b);
+			PataLost(b);
 		}
 	}
 
