@@ -244,10 +244,11 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		Assert.Contains("label: cur_challenge_layer :\n  label: 1layer\n", tower);
 		Assert.Contains("label: first_pass_god :\n  label: pata_1\n", tower);
 
-		// floor 1: passed, it opens floor 2 and the tower opens again on the floor fought, whose
-		// records now name the role
+		// floor 1: its label by number (String.csv 623) shows; passed, it opens floor 2 and the tower
+		// opens again on the floor fought, whose records now name the role
 		programs.Send("click challenge");
 		programs.Next("CreateUI:UIBattle\n", 60);
+		Assert.Contains("window CacheBase/scene name (no panel)\n  label: pata_floor 1", Screen("wait 1.5"));
 		Assert.Contains("button: go_back_city  [", Battle(programs));
 		programs.Send("click go_back_city");
 		programs.Next("CreateUI:UIPata", 60);
