@@ -507,6 +507,7 @@ partial class GateSession
 		else
 		{
 			WarLost(b);
+			FameLost(b);
 		}
 	}
 

@@ -8,9 +8,11 @@
 // the opponent's copy in the round's scene. Others bet gold on a side (guess_use, three bets a
 // day) and earn the round's points; the rewards (WarFameReward.csv: type 1 by rounds won, type 2
 // by points) are claimed once a season. A round nobody fought is settled when its day is over:
-// the higher seed goes on.
+// the higher seed goes on. A fight not won in its time, or the role's death in it, is lost: the
+// round is the opponent's.
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using SoulProtocol;
 
 partial class StandInRole
@@ -30,6 +32,8 @@ partial class GateSession
 	const int WarFameSeeds = 64;
 	const int WarFameGuessesADay = 3;
 	const float WarFameFightSeconds = 180f;
+	// the client's FailReason of a fight whose time ran out (the client sends nothing then)
+	const int FightTimeOut = 5;
 	// PReport.type and state as UIWarFameReport words them
 	const int WarFameOwn = 1, WarFameBet = 2;
 	const int WarFameWon = 1, WarFameBye = 2, WarFameLost = 5;
@@ -469,6 +473,58 @@ partial class GateSession
 		FightStartMsg start = new FightStartMsg();
 		start.time = WarFameFightSeconds;
 		Send(SMsgDefine.MSG_Fight_OnFightStart, start);
+		// the stand-in holds the fight to its time: not won by then, it is lost
+		uint team = role.warFameFight;
+		Timer timer = null;
+		timer = new Timer(_ =>
+		{
+			timer.Dispose();
+			try
+			{
+				WarFameFightLost(b, team, FightTimeOut);
+			}
+			catch (Exception)
+			{
+				// the session has closed
+			}
+		}, null, (int)(WarFameFightSeconds * 1000), Timeout.Infinite);
+	}
+
+	// the role dead in the tournament's fight: it is lost
+	void FameLost(FightBattle b)
+	{
+		if (Tables.Cell(Tables.Row("Scene", b.sceneId), "type") == "RealTime")
+		{
+			WarFameFightLost(b, role.warFameFight, FightDead);
+		}
+	}
+
+	// the fight of a team lost (its time out or the role dead): the round is the opponent's (its
+	// report, the bets), the client gets its lost report and the result of the reason
+	void WarFameFightLost(FightBattle b, uint team, int reason)
+	{
+		PWarFameFightDoneRsp msg = new PWarFameFightDoneRsp();
+		lock (StandInState.Lock)
+		{
+			if (b.over || team == 0 || role.warFameFight != team)
+			{
+				return;
+			}
+			b.over = true;
+			role.warFameFight = 0;
+			WarFameSeason s = WarFameNow();
+			uint today = WarFameToday(s);
+			if (WarFameTeamOf(s, today, team).winner != 0)
+			{
+				return;
+			}
+			int[] m = WarFameMembers(s, today, team);
+			WarFameSettle(s, today, team, m[0] == role.id ? m[1] : m[0], true);
+			msg.info = role.warFameReports[role.warFameReports.Count - 1].Value;
+			Console.WriteLine("[gate] tournament " + s.period + ": " + role.nick + " loses round " + today + (reason == FightDead ? " (dead)" : " (time out)"));
+		}
+		Send(SMsgDefine.PWarFameFightDoneRsp, msg);
+		Send(SMsgDefine.MSG_Fight_OnResult, new ResultMsg { ret = reason, passTime = (int)(DateTime.Now - b.start).TotalSeconds });
 	}
 
 	// the opponent's copy beaten: the team's fight is the role's
