@@ -445,7 +445,7 @@ partial class GateSession
 
 	// a hit: each target loses what the skill stage's row gives against its defence; a monster at 0
 	// is dead, the last one ends the zone or the stage, the role at 0 is dead (and loses the guild
-	// war's battle)
+	// war's, the arena's, the tower's or the tournament's battle)
 	void FightHurt(CalcHurtReq req)
 	{
 		FightBattle b = FightCurrent();
@@ -509,6 +509,7 @@ partial class GateSession
 			WarLost(b);
 			ArenaLost(b);
 			PataLost(b);
+			FameLost(b);
 		}
 	}
 
