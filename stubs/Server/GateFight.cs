@@ -506,10 +506,7 @@ partial class GateSession
 		}
 		else
 		{
-			WarLost(b);
-			ArenaLost(b);
-			PataLost(b);
-			FameLost(b);
+			ModeLost(b);
 		}
 	}
 
@@ -614,6 +611,12 @@ partial class GateSession
 	// a mode's own record of a won battle, which may add its own rewards to the result
 	// (GateModes*.cs)
 	partial void ModeWon(FightBattle b, ResultMsg msg);
+
+	// a lost battle's result: the client's FailReason and the time it took
+	void SendFightLost(FightBattle b, int reason)
+	{
+		Send(SMsgDefine.MSG_Fight_OnResult, new ResultMsg { ret = reason, passTime = (int)(DateTime.Now - b.start).TotalSeconds });
+	}
 
 	class FightReward
 	{

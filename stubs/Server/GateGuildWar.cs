@@ -334,12 +334,12 @@ partial class GateSession
 	// beats no team, so it scores nothing
 	void WarLost(FightBattle b)
 	{
-		if (warFight == null || b.sceneId != WarScene)
+		if (warFight == null)
 		{
 			return;
 		}
 		warFight = null;
 		b.over = true;
-		Send(SMsgDefine.MSG_Fight_OnResult, new ResultMsg { ret = FightDead, passTime = (int)(DateTime.Now - b.start).TotalSeconds });
+		SendFightLost(b, FightDead);
 	}
 }

@@ -151,6 +151,26 @@ partial class GateSession
 		}
 	}
 
+	// the role dead in a battle: the mode of its scene, where the server ends the battle, loses it
+	void ModeLost(FightBattle b)
+	{
+		switch (Tables.Cell(Tables.Row("Scene", b.sceneId), "type"))
+		{
+			case "GuildWar":
+				WarLost(b);
+				break;
+			case "Pata":
+				PataLost(b);
+				break;
+			case "Qualifying":
+				ArenaLost(b);
+				break;
+			case "RealTime":
+				WarFameFightLost(b, role.warFameFight, FightDead);
+				break;
+		}
+	}
+
 	// an ItemEffect.csv reward as the battle side pays it (gold, exp, items), and its diamonds
 	FightReward ModeReward(uint effectId, out int diamond)
 	{

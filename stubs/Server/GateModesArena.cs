@@ -287,7 +287,7 @@ partial class GateSession
 	// credit is added
 	void ArenaLost(FightBattle b)
 	{
-		if (b.sceneId != ArenaScene || role.arenaFoe == 0)
+		if (role.arenaFoe == 0)
 		{
 			return;
 		}
@@ -307,7 +307,7 @@ partial class GateSession
 			role.arenaCredit += Tables.Int(Tables.Row("MilitaryExploits", ArenaLoseRow), "Militaryexploits");
 		}
 		SendArenaPurse();
-		Send(SMsgDefine.MSG_Fight_OnResult, new ResultMsg { ret = FightDead, passTime = (int)(DateTime.Now - b.start).TotalSeconds });
+		SendFightLost(b, FightDead);
 	}
 
 	// a line of the arena's log, the oldest dropped past its length

@@ -192,12 +192,8 @@ partial class GateSession
 	// not passed and nothing is recorded (the challenge stays taken)
 	void PataLost(FightBattle b)
 	{
-		if (b.sceneId != PataScene)
-		{
-			return;
-		}
 		b.over = true;
-		Send(SMsgDefine.MSG_Fight_OnResult, new ResultMsg { ret = FightDead, passTime = (int)(DateTime.Now - b.start).TotalSeconds });
+		SendFightLost(b, FightDead);
 	}
 
 	void PataTargetInfo()

@@ -419,7 +419,7 @@ partial class GateSession
 			target.raidRecords.Add(new HeroSoulRaidRecord { type = (int)HeroSoulRaidRecord.Type.RaidedFaild, someone_id = role.id, someone_nick = role.nick, server_time = now });
 			role.raidTarget = 0;
 		}
-		Send(SMsgDefine.MSG_Fight_OnResult, new ResultMsg { ret = RaidLost, passTime = (int)(DateTime.Now - b.start).TotalSeconds });
+		SendFightLost(b, RaidLost);
 	}
 
 	// the raid won: the altar's share (its full cooldown's exp times raidPercent) goes into the

@@ -490,15 +490,6 @@ partial class GateSession
 		}, null, (int)(WarFameFightSeconds * 1000), Timeout.Infinite);
 	}
 
-	// the role dead in the tournament's fight: it is lost
-	void FameLost(FightBattle b)
-	{
-		if (Tables.Cell(Tables.Row("Scene", b.sceneId), "type") == "RealTime")
-		{
-			WarFameFightLost(b, role.warFameFight, FightDead);
-		}
-	}
-
 	// the fight of a team lost (its time out or the role dead): the round is the opponent's (its
 	// report, the bets), the client gets its lost report and the result of the reason
 	void WarFameFightLost(FightBattle b, uint team, int reason)
@@ -524,7 +515,7 @@ partial class GateSession
 			Console.WriteLine("[gate] tournament " + s.period + ": " + role.nick + " loses round " + today + (reason == FightDead ? " (dead)" : " (time out)"));
 		}
 		Send(SMsgDefine.PWarFameFightDoneRsp, msg);
-		Send(SMsgDefine.MSG_Fight_OnResult, new ResultMsg { ret = reason, passTime = (int)(DateTime.Now - b.start).TotalSeconds });
+		SendFightLost(b, reason);
 	}
 
 	// the opponent's copy beaten: the team's fight is the role's
