@@ -204,9 +204,8 @@ public class AMRNBEncoder
 		short[] altBuf;
 
 		byte[] anaData;
-		// Scratch sized at one byte per input sample is large enough, because each 160-sample
-		// frame yields only 14 bytes.
-		byte[] srcData = new byte[srcAudio.Length];
+		// Scratch is sized at 14 bytes for each started 160-sample frame.
+		byte[] srcData = new byte[((srcAudio.Length + 159) / 160) * 14];
 		byte[] outData;
 		int len = srcAudio.Length;
 		int s1;
