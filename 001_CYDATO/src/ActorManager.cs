@@ -281,8 +281,8 @@ public class ActorManager : AssetManager<ActorManager>
             CheckCreateCallBack(eAvatar, type);
             return;
         }
-        // Bones are remapped by name onto the avatar's own skeleton. Bones the avatar lacks are
-        // skipped, so the array can be shorter than the source mesh expects.
+        // Bones are remapped by name onto the avatar's own skeleton. Bones the avatar lacks keep
+        // an empty slot, so the array stays aligned with the source mesh's bone indices.
         List<Transform> bones = new List<Transform>();
         for (int i = 0; i < from.bones.Length; ++i)
         {
@@ -290,6 +290,10 @@ public class ActorManager : AssetManager<ActorManager>
             if (eAvatar.bones.TryGetValue(from.bones[i].name, out bone))
             {
                 bones.Add(bone);
+            }
+            else
+            {
+                bones.Add(null);
             }
         }
         // The mesh, bones and material are copied from the pooled prefab's renderer onto the
@@ -300,7 +304,7 @@ public class ActorManager : AssetManager<ActorManager>
         if (!string.IsNullOrEmpty(csv.material))
         {
             // Loaded means the material asset is cached and can be applied now; Loading means
-            // another handler already started the load, so nothing is done here.
+            // another handler already started the load and this one waits on it.
             CheckMaterialState materialRet = checkMaterial(hanlder);
             if (materialRet == CheckMaterialState.Loaded)
             {
@@ -381,6 +385,7 @@ public class ActorManager : AssetManager<ActorManager>
                 lists.Add(hanlder);
                 return CheckMaterialState.NotLoading;
             }
+            m_LoadingList[path].Add(hanlder);
             return CheckMaterialState.Loading;
         }
         return CheckMaterialState.Loaded;
