@@ -86,7 +86,7 @@ public class AmrnbLpc
             }
         }
         // The last computed set is also stored as the previous LP coefficients.
-        AmrnbTool.floatCp(ref state.old_A, A, 11, 0);
+        AmrnbTool.floatCp(ref state.old_A, A, 11, offset);
     }
 
     public static void lpc(CodAmrState state, ref float[] a)
