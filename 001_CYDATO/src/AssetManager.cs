@@ -274,6 +274,7 @@ public class AssetManager<T> where T : class, new()
                 // its key stays in m_LoadingList.
                 switch(hanlder.State)
                 {
+                    case AssetHandler.eState.StartSpawn:
                     case AssetHandler.eState.StartLoad:
                         TimeOut(hanlder);
                         break;
@@ -379,6 +380,12 @@ public class AssetManager<T> where T : class, new()
                     // the pool prefab; the rest reuse it.
                     if (!pool.ContainsKey(item.fid))
                     {
+                        if (pair.Value == null)
+                        {
+                            LUtil.LogError("PrefabCallback is Null:" + pair.Key, false);
+                            TimeOut(hanlder);
+                            continue;
+                        }
                         // Parked at (-100,-100,-100) so the template copy stays away from the
                         // scene origin.
                         go = (GameObject)GameObject.Instantiate(pair.Value as GameObject, Vector3.one * -100f, Quaternion.identity);
