@@ -79,9 +79,9 @@ public class AudioConverter
 				else
 					value = -1;
 			}
-			// Scales by 3267, not 32767, so a full-scale sample of 1.0 becomes 3267 and the 16-bit
-			// output uses only a tenth of the short range.
-			float value2 = value * 3267;
+			// Scales by 32767, so a full-scale sample of 1.0 becomes 32767 and the 16-bit
+			// output uses the full short range.
+			float value2 = value * 32767;
 			samples_output[i] = (short)(value2);
 		}
 		return (samples_output);
@@ -105,9 +105,9 @@ public class AudioConverter
 				else
 					value = -1;
 			}
-			// This uses the same 3267 scale as the clip overload, so ToAudioClip(short[]) can
+			// This uses the same 32767 scale as the clip overload, so ToAudioClip(short[]) can
 			// divide by it to get back the original level.
-			float value2 = value * 3267;
+			float value2 = value * 32767;
 			samples_output[i] = (short)(value2);
 		}
 		return (samples_output);
@@ -155,8 +155,8 @@ public class AudioConverter
 		for (int i = 0; i < samples.Length; ++i)
 		{
 			int value = data[i];
-			// Divides by the same 3267 used in ToShorts, so a round trip keeps the sample level.
-			samples[i] = (float)value / 3267f * gain;
+			// Divides by the same 32767 used in ToShorts, so a round trip keeps the sample level.
+			samples[i] = (float)value / 32767f * gain;
 		}
 
 		AudioClip clip = AudioClip.Create("clip", data.Length / channels, channels, frequency, is3D, false);
