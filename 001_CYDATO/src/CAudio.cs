@@ -68,13 +68,6 @@ public class CAudio : LSingleton<CAudio>
         ECsvSound csv = arg as ECsvSound;
         if (csv == null) return;
 
-        // 降低背景音乐音量
-        if (csv.IsMusicDown)
-        {
-            startTime = Time.time;
-            LSingleton<CAudio>.Instance.SetMusicVolume(0.2f);
-        }
-
         List<AudioSource> list = null;
         if (LSingleton<MAudio>.Instance.Voices.TryGetValue(csv.SoundType,out list) == false)
         {
@@ -100,14 +93,21 @@ public class CAudio : LSingleton<CAudio>
             }
             else if (source.priority > csv.PriorityLevel)
             {
-                // Returning here adds nothing, so the music volume may already have been lowered
-                // above with no sound to restore it.
+                // Returning here adds nothing, and the music volume has not been lowered yet.
                 return;
             }
         }
         
         AudioClip clip = LSingleton<MAudio>.Instance.GetAudioClip(csv.Rand());
         if (clip == null) return;
+
+        // 降低背景音乐音量
+        if (csv.IsMusicDown)
+        {
+            startTime = Time.realtimeSinceStartup;
+            LSingleton<CAudio>.Instance.SetMusicVolume(0.2f);
+        }
+
         source = LSingleton<MAudio>.Instance.AudioObj.AddComponent<AudioSource>();
         source.clip = clip;
         source.loop = false;
