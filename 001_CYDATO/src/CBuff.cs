@@ -102,6 +102,9 @@ public class CBuff : LSingleton<CBuff>
         // early.
         mTargetActor.eBuff.buffs[buff.checkSet][buff.kind].eFrom = source;
 
+        if (needFigure)
+            Figure(mTargetActor);
+
         if (LSingleton<MBattle>.Instance.IsRole(mTargetActor.id))
         {
             CYDATO.MainSingleton<UIBattle>.Instance.ShowBuffIcon(id);
@@ -114,10 +117,11 @@ public class CBuff : LSingleton<CBuff>
     }
     IEnumerator DelayAffectFx(ECsvBuffLv buff)
     {
+        EActor target = mTargetActor;
         if (buff.affectFx != 0)
         {
             var fx = LSingleton<MCsv>.Instance.Get<ECsvFx>(buff.affectFx);
-            AssetManager<FxManager>.Instance.ReqSpawnArray(buff.affectFx, mTargetActor.avatar); // Instantinate super fx
+            AssetManager<FxManager>.Instance.ReqSpawnArray(buff.affectFx, target.avatar); // Instantinate super fx
 
             // A missing or zero duration would skip the wait entirely, so it is logged and a short
             // delay is used instead.
@@ -136,14 +140,14 @@ public class CBuff : LSingleton<CBuff>
             Dictionary<uint, EBuff.BuffInfo> dict;
             // The buff may have been removed during the wait, so it is looked up again before its
             // lasting effect is attached.
-            if (mTargetActor.eBuff.buffs.TryGetValue(buff.checkSet, out dict)) {
+            if (target.eBuff.buffs.TryGetValue(buff.checkSet, out dict)) {
                 if (dict.TryGetValue(buff.kind, out buffInfo)) {
                     if (buffInfo.fxs != null) {
                         AssetManager<FxManager>.Instance.ReqDespawnArray(buffInfo.fxs);
                         buffInfo.fxs = null;
                     }
 
-                    buffInfo.fxs = AssetManager<FxManager>.Instance.ReqSpawnArray(buff.lastFx, mTargetActor.avatar, false);
+                    buffInfo.fxs = AssetManager<FxManager>.Instance.ReqSpawnArray(buff.lastFx, target.avatar, false);
                 }
             }
         }
