@@ -980,8 +980,11 @@ public class CCenterServer : LSingleton<CCenterServer> {
     }
 
     public void OnGetRecommendServer(JsonData param) {
-        if (param["retCode"].ToInt32() != 0)
+        if (param["retCode"].ToInt32() != 0) {
+            LUtil.Log("OnGetRecommendServer retCode:" + param["retCode"].ToInt32());
+            CreateUI(NotifyType.CenterReturn, null);
             return;
+        }
 
         LSingleton<MCenterServer>.Instance.SetCurServerInfo(param["recommendServer"]);
         bool autoLogin = true;
