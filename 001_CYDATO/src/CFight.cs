@@ -68,9 +68,10 @@ public class CFight : LSingleton<CFight>
         if (skillStage.HitSet(SkillHitSet.Dodge))
         {
             // Hit chance is probMax plus attacker hit minus defender dodge, all unsigned; if dodge
-            // exceeds probMax + hit the subtraction wraps to a huge value. The roll fails (a miss)
+            // reaches probMax + hit the chance is 0. The roll fails (a miss)
             // only when RandomProb rejects this value.
-            uint dodge = LUtil.probMax + attacker.FinalAttr.hit - defender.FinalAttr.dodge;
+            uint hitBase = LUtil.probMax + attacker.FinalAttr.hit;
+            uint dodge = hitBase > defender.FinalAttr.dodge ? hitBase - defender.FinalAttr.dodge : 0;
             if (!attacker.RandomProb(dodge))
             {
                 UIFlyFont.PlayFlyFontOneShot(defender.xform.position, "", EFontSpriteStyle.Common, EFrontSprite.Miss, 2.0f, -1.0f, "BattleAtlas");
