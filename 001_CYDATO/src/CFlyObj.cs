@@ -14,6 +14,7 @@ public class CFlyObj : LSingleton<CFlyObj> {
     private int ID = 1;
     private Dictionary<int, int> flyObjNum = new Dictionary<int, int>();
     private Dictionary<int, int> flyCurrentIndex = new Dictionary<int, int>();
+    private Dictionary<int, int> flyDoneNum = new Dictionary<int, int>();
     private Dictionary<int, int> flyObjIcon = new Dictionary<int, int>();
     private Dictionary<int, float> xOffset = new Dictionary<int, float>();
     private Dictionary<int, float> yOffset = new Dictionary<int, float>();
@@ -49,6 +50,7 @@ public class CFlyObj : LSingleton<CFlyObj> {
         flyAnimation.Add(ID , animation);
         IsFlyDisappear.Add(ID , disappear);
         flyCurrentIndex.Add(ID , 0);
+        flyDoneNum.Add(ID , 0);
         GameObject temp = FUITool.AddEmptyObject(anchorobj, "flyObj_parent"+ID);//用来定时器更新飞行物发射
         temp.transform.localPosition = new Vector3(xoffset , yoffest , 0f);
         IFOnUpdate timer = FUITool.AddEvent(temp,FEventType.OnUpdate,FlyObjEvent,ID) as IFOnUpdate;
@@ -99,9 +101,9 @@ public class CFlyObj : LSingleton<CFlyObj> {
         {
             return;
         }
-        // Cleanup happens on the first tween finishing after the last spawn, not necessarily after
-        // every tween has ended.
-        if (flyCurrentIndex[tempID] == flyObjNum[tempID]) //飞行物执行完毕
+        // Cleanup happens once every spawned object's tween has ended.
+        flyDoneNum[tempID]++;
+        if (flyDoneNum[tempID] == flyObjNum[tempID]) //飞行物执行完毕
         {                 
             IFOnUpdate timer = parentObj[tempID].GetComponent<IFOnUpdate>();//隔了一会儿时间再删定时器
             if (timer != null)
