@@ -90,7 +90,7 @@ public class CGameNetManager : LSingleton<CGameNetManager>
             LSingleton<CAI>.Instance.PauseAll(true);
             m_WaittingPause = true;
         }
-        else
+        else if (!isPause)
         {
             // Unpausing restores saved state only after an earlier pause; auto-attack is restored
             // only if a role with a controller existed when pausing.
