@@ -148,7 +148,7 @@ public class CGuild : LSingleton<CGuild>
             if ((((int)1 << i) & changeType) == 0)
                 continue;
 
-            if (i != 3 || i != 7)
+            if (i != 3 && i != 7)
             {
                 param = tRsp.param[idx];
                 idx++;

@@ -351,12 +351,15 @@ partial class GateSession
 	}
 
 	// a change of the guild's numbers (Guild_Info_Type bits with their values) to every member;
-	// text goes with the president's name and the notice (bits 3 and 7), which take a value too
+	// text goes with the president's name and the notice (bits 3 and 7), which take no value
 	static void GuildInfoToAll(StandInGuild g, int bit, int value, string text = "")
 	{
 		Guild_Info_rsp msg = new Guild_Info_rsp();
 		msg.type = 1 << bit;
-		msg.param.Add(value);
+		if (bit != GI_NOTICE)
+		{
+			msg.param.Add(value);
+		}
 		msg.@params = text;
 		foreach (GateSession s in GuildOnline(g))
 		{
@@ -842,7 +845,6 @@ partial class GateSession
 			Guild_Info_rsp msg = new Guild_Info_rsp();
 			msg.type = (1 << GI_PRESIDENT_ID) | (1 << GI_PRESIDENT_NAME);
 			msg.param.Add(roleId);
-			msg.param.Add(0);
 			msg.@params = RoleNick(roleId);
 			foreach (GateSession s in GuildOnline(g))
 			{
