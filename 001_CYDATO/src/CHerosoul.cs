@@ -33,6 +33,7 @@ public class CHerosoul : LSingleton < CHerosoul >
     private EActor m_eActor = null;
 
     private bool m_lastCall = false;
+    private bool m_soulMoving = false;
 
     public Queue<uint> m_soulActorID = new Queue<uint>();
     private bool mCombineInit = false;
@@ -236,8 +237,8 @@ public class CHerosoul : LSingleton < CHerosoul >
     {
         LUtil.Log("侍魂召唤成功");
         // m_lastCall true means the summon scene is already open and actors are still being shown
-        // one by one. New results are only appended to the queue, and the running chain picks them
-        // up.
+        // one by one. New results are appended to the queue, and the running chain picks them up,
+        // or a new chain starts if the previous one has finished.
         if ( m_lastCall == true )
         {
             foreach (SoulProtocol.SoulReelMsg.Soul soul in souls)
@@ -246,10 +247,22 @@ public class CHerosoul : LSingleton < CHerosoul >
                 // used for spawning.
                 m_soulActorID.Enqueue((uint)soul.id / 100);
             }
+            if (!m_soulMoving && m_soulActorID.Count > 0)
+            {
+                if (m_eActor != null)
+                {
+                    AssetManager<ActorManager>.Instance.ReqDespawn(m_eActor);
+                    m_eActor = null;
+                }
+                m_soulMoving = true;
+                EActor actor = new EActor((uint)m_soulActorID.Dequeue());
+                AssetManager<ActorManager>.Instance.ReqSpawn(actor, SoulCallBack, null);
+            }
         }
         else
         {
             m_lastCall = true;
+            m_soulMoving = false;
             LSingleton<CScene>.Instance.SwitchSoul_Scene(true);
             Main.Instance.camera.enabled = true;
             FUITool.PanelBase.SetActive(false);
@@ -269,6 +282,7 @@ public class CHerosoul : LSingleton < CHerosoul >
             }
             if (m_soulActorID.Count > 0)
             {
+				m_soulMoving = true;
 				EActor actor = new EActor((uint)m_soulActorID.Dequeue());
 				AssetManager<ActorManager>.Instance.ReqSpawn(actor,SoulCallBack,null);
 				LUtil.Log("---------------侍魂召唤------------------" + actor.actorId);
@@ -328,6 +342,10 @@ public class CHerosoul : LSingleton < CHerosoul >
             EActor actor = new EActor((uint)m_soulActorID.Dequeue());
             AssetManager<ActorManager>.Instance.ReqSpawn(actor, SoulCallBack, null);
             LUtil.Log("----------------侍魂召唤-----------------" + actor.actorId);
+        }
+        else
+        {
+            m_soulMoving = false;
         }
     }
 
@@ -939,8 +957,8 @@ public class CHerosoul : LSingleton < CHerosoul >
     {
         if (LSingleton<MHerosoul>.Instance.mAllSoulRecord == null)
             SoulRecordInit();
-        // The array is indexed with star as given.
-        return LSingleton<MHerosoul>.Instance.mAllSoulRecord[star];
+        // The array is indexed with star-1, matching AddToRecord.
+        return LSingleton<MHerosoul>.Instance.mAllSoulRecord[star - 1];
     }
 
     private void SoulRecordInit()
