@@ -1040,7 +1040,7 @@ public class CItemTips : LSingleton<CItemTips>
     }
 
     /// <summary>
-    /// Only destroys the anchor. It does not call UnClock or Show.
+    /// Destroys the anchor, unlocks the queue and moves on to the next notice.
     /// </summary>
     private void OnClick(object obj, object args, object backargs)
     {
@@ -1049,5 +1049,7 @@ public class CItemTips : LSingleton<CItemTips>
             UnityEngine.Object.Destroy(m_achor);
             m_achor = null;
         }
+        UnClock();
+        Show();
     }
 };
