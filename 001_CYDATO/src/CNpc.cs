@@ -144,6 +144,12 @@ public class CNpc:LSingleton<CNpc>
             ECsvNpc npc = (ECsvNpc)handler.CreateParam;
             doNpcShow(handler.Xform, npc);
         }
+        else
+        {
+            npcCount -= 1;
+            if (npcCount <= 0)
+                isNpcLoaded = true;
+        }
     }
     private void doNpcShow(Transform inst, ECsvNpc npc)
     {
@@ -185,8 +191,8 @@ public class CNpc:LSingleton<CNpc>
         doRefNpcState(npc.id);
 
         // Each spawn callback counts one NPC down; loading is done only when every requested NPC
-        // has been placed. An NPC that fails to load (effect handler not successful) never counts
-        // down, so isNpcLoaded stays false.
+        // has been placed. An effect NPC that fails to load (effect handler not successful) is
+        // counted down in its callback instead.
         npcCount -= 1;
         if (npcCount <= 0)
             isNpcLoaded = true;
@@ -214,10 +220,9 @@ public class CNpc:LSingleton<CNpc>
 
     public EActor GetNpcActor(uint npc_id)
     {
-        // Existence is checked in npc2Actor_, but the object is read from npc2Obj_. An actor whose
-        // model is still loading has no npc2Obj_ entry, so this indexer throws
-        // KeyNotFoundException.
-        if (npc2Actor_.ContainsKey(npc_id) == true && npc2Obj_[npc_id] != null)
+        // Existence is checked in npc2Actor_ and npc2Obj_. An actor whose model is still loading
+        // has no npc2Obj_ entry, so null is returned for it.
+        if (npc2Actor_.ContainsKey(npc_id) == true && npc2Obj_.ContainsKey(npc_id) == true && npc2Obj_[npc_id] != null)
         {
             if (npc2Obj_[npc_id].activeSelf == false)
             {
