@@ -286,11 +286,11 @@ public class COpenBox : LSingleton<COpenBox>
         for (int i = 1; i <= DISPLAYNUM; i++)
         {
             FUIPanel panel = m_panelDic[i];
-            // A slot that has scrolled to -700 or further in strip-relative terms jumps to 1260 on
-            // the right, which keeps the reel looping.
+            // A slot that has scrolled to -700 or further in strip-relative terms moves one full
+            // cycle to the right, which keeps the reel looping.
             if (panel.LocalPosition.x + UI_Panelachor.LocalPosition.x <= -700)
             {
-                m_panelDic[i].LocalPosition = new Vector3(1260, 0);
+                m_panelDic[i].LocalPosition = new Vector3(panel.LocalPosition.x + DISPLAYNUM * STEP, 0);
             }
             // All slots advance together, so their counters stay equal. The check on slot 1
             // therefore decides the stop on the very first pass.
