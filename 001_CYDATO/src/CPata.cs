@@ -361,12 +361,16 @@ public class CPata : LSingleton<CPata>
 
         LUtil.SetTransformMaterialParamF(mAthena.xform, "_EmissionLM", 0);
         // Starts the fade at 1. Each step subtracts 0.1 before use.
-        UpdateAthenaAlpha(1f);
+        UpdateAthenaAlpha(new object[] { mAthena, 1f });
     }
 
     private void UpdateAthenaAlpha(System.Object arg)
     {
-        float newA = (float)arg;
+        object[] args = (object[])arg;
+        EActor actor = (EActor)args[0];
+        if (actor != mAthena)
+            return;
+        float newA = (float)args[1];
         newA -= 0.1f;
         if (newA <= 0.0f)
         {
@@ -378,7 +382,7 @@ public class CPata : LSingleton<CPata>
             // Maps the remaining alpha to the shader range: 0.9 gives 0.8, 0.5 gives 0 and 0.1
             // gives -0.8. Steps come every 0.1 s until the helper is despawned.
             LUtil.SetTransformMaterialParamF(mAthena.xform, "_A", newA / 0.5f - 1f);
-            iTimer.Delay(0.1f, UpdateAthenaAlpha, newA);
+            iTimer.Delay(0.1f, UpdateAthenaAlpha, new object[] { actor, newA });
         }
     }
 
