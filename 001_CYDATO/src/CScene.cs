@@ -52,10 +52,6 @@ public partial class CScene : LSingleton<CScene>
             return;
         }
 		
-		// The grid belongs to the scene being left, so it is dropped here and rebuilt by
-		// InitPathFinder after the new scene loads; until then CalcPath falls back to a straight
-		// two-point path.
-		pathFinder = null;
 		ECsvScene scene = LSingleton<MCsv>.Instance.Get<ECsvScene>(id);
 		// An id with no scene row stops here, before any request is sent or any load starts.
 		if (!LUtil.Verify(scene != null)) return;
@@ -71,9 +67,9 @@ public partial class CScene : LSingleton<CScene>
         {
             if (LSingleton<MRole>.Instance.eActor != null)
             {
-                // The comparison is inclusive: a limit equal to the actor's level also blocks
-                // entry, so level 10 is refused a scene whose limit is 10.
-                if (scene.level_limit >= LSingleton<MRole>.Instance.eActor.level)
+                // The comparison is exclusive: a limit equal to the actor's level allows
+                // entry, so level 10 may enter a scene whose limit is 10.
+                if (scene.level_limit > LSingleton<MRole>.Instance.eActor.level)
                 {
                     //玩家等级不够 不让进入
                     LUtil.LogWarning("Level limit");
@@ -349,6 +345,10 @@ public partial class CScene : LSingleton<CScene>
             return;
         }
 		Main.Instance.SetPause(false);
+		// The grid belongs to the scene being left, so it is dropped here and rebuilt by
+		// InitPathFinder after the new scene loads; until then CalcPath falls back to a straight
+		// two-point path.
+		pathFinder = null;
 		LSingleton<MScene>.Instance.UpdateScene(sceneId);
 		// isEnter stays false until MScene.Enter runs in LoadCallBackOnLoadOver.
 		LSingleton<MScene>.Instance.isEnter = false;
@@ -560,7 +560,7 @@ public partial class CScene : LSingleton<CScene>
 
                 CYDATO.MainSingleton<UIMain>.Instance.CreateUI();
                 //进入主场景检测公会War阅兵
-                if (LSingleton<MScene>.Instance.PreScene.type == ESceneType.Guild)
+                if (LSingleton<MScene>.Instance.PreScene != null && LSingleton<MScene>.Instance.PreScene.type == ESceneType.Guild)
                 {
                     if (LSingleton<MGuild>.Instance.IsInGuild())
                     {
