@@ -449,7 +449,7 @@ public class CShop : LSingleton<CShop>
         }
         else if (SConfig.sdktype == 112)
         {
-            SdkFunc.Instance.ReCharge(billNo, productPrice, 1, waresId);
+            SdkFunc.Instance.ReCharge(orderId, productPrice, 1, waresId);
         }
 
         else if (SConfig.IsEN())
