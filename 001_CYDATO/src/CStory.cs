@@ -130,8 +130,8 @@ public class CStory : LSingleton<CStory>
                                 break;
 
                             case EStoryType.Partner:
-                                // Checks the battle partner but moves to the role's partner.
-                                if (LSingleton<MBattle>.Instance.ePartner != null)
+                                // Checks and moves to the role's partner.
+                                if (LSingleton<MRole>.Instance.ePartner != null)
                                 {
                                     obj = LSingleton<MRole>.Instance.ePartner.obj;
                                 }
