@@ -366,7 +366,7 @@ public class CWarFame : LSingleton<CWarFame>
         if (actor != null && actor.obj != null && actor.obj.activeSelf)
         {
             UIHPBar bar = actor.obj.GetComponent<UIHPBar>();
-            if (null != bar && bar.enabled)
+            if (null != bar)
             {
                 // The old bar is destroyed and a new one added, so the bar is built again with the
                 // role's current rank.
