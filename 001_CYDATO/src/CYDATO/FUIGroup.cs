@@ -26,6 +26,7 @@ namespace CYDATO
         {
             mType = groupType;
             gameObj = FUITool.AddEmptyObject(parent, name);
+            gameObj.transform.localPosition = pos;
             goMembers = FUITool.AddEmptyObject(gameObj, "members");
 
             mBtnTitle = new FUIButton(gameObj, buttonSprID);
@@ -69,8 +70,8 @@ namespace CYDATO
 
         public int index = 0;
         /// <summary>
-        /// Only the member objects are destroyed; the list still holds the destroyed entries, so
-        /// positions from GetNewPos and GetNewY read them afterwards.
+        /// The member objects are destroyed and the list is emptied, so new entries start again
+        /// below the title.
         /// </summary>
         public void Clear()
         {
@@ -78,6 +79,7 @@ namespace CYDATO
             {
                 UnityEngine.GameObject.DestroyImmediate(m);
             }
+            mMembers.Clear();
         }
 
         public void AddMember(GameObject obj, float xOffset = 0)
