@@ -61,8 +61,8 @@ namespace CYDATO
 
 
         /// <summary>
-        /// The groups are destroyed but stay in the list, so later AddGroup calls would place new
-        /// groups after destroyed ones.
+        /// The groups are destroyed and removed from the list, so later AddGroup calls start a new
+        /// stack.
         /// </summary>
         public void Clear()
         {
@@ -70,6 +70,8 @@ namespace CYDATO
             {
                 UnityEngine.GameObject.DestroyImmediate(g.GameObj);
             }
+            mGroup.Clear();
+            mLastActiveGroup = null;
         }
 
         private void OnGroupTitle(FUIGroup g, bool isEnable)
