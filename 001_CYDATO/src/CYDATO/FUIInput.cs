@@ -84,6 +84,7 @@ namespace CYDATO
 				if (inputCom != null && label != null)
 				{
 					label.MaxWidth = getLabelWidth();
+					label.LocalPosition = defaultTextLabel.LocalPosition = getLabelPos();
 				}
 				// The collider is made again on every resize so its size follows the new box.
 				UnityEngine.Object.DestroyImmediate(mboxCollider);
