@@ -386,7 +386,7 @@ namespace CYDATO
                 int begin = Mathf.RoundToInt(width / LabelScal.x);
                 
                 
-                for (int i = begin - 1, len = label.text.Length; i < len; i++)
+                for (int i = begin - 1, len = label.text.Length; i <= len; i++)
                 {
                     // Cuts the raw text, while StringWidth strips symbols, so a cut can fall
                     // inside symbol markup.
@@ -397,12 +397,16 @@ namespace CYDATO
                         
                         
                         // The prefix drops the character that overflowed, so it is the longest
-                        // prefix that fits; the rest, starting at that character, is split again
-                        // recursively.
-                        FUILabel newLabel = new FUILabel(transform.parent.gameObject, label.text.Substring(0, i - 1), mStyle, Pivot);
+                        // prefix that fits, but holds at least one character; the rest is split
+                        // again recursively.
+                        int cut = Mathf.Max(i - 1, 1);
+                        FUILabel newLabel = new FUILabel(transform.parent.gameObject, label.text.Substring(0, cut), mStyle, Pivot);
                         list.Add(newLabel);
-                        FUILabel remainLabel = new FUILabel(transform.parent.gameObject, label.text.Substring(i - 1), mStyle, Pivot);
-                        remainLabel.SubLabel(list, width);
+                        if (cut < len)
+                        {
+                            FUILabel remainLabel = new FUILabel(transform.parent.gameObject, label.text.Substring(cut), mStyle, Pivot);
+                            remainLabel.SubLabel(list, width);
+                        }
                         Destroy();
                         break;
                     }
@@ -427,7 +431,7 @@ namespace CYDATO
             {
                 int begin = Mathf.RoundToInt(width / LabelScal.x);
                 
-                for (int i = begin - 1, len = label.text.Length; i < len; i++)
+                for (int i = begin - 1, len = label.text.Length; i <= len; i++)
                 {
                     string tempStr = label.text.Substring(0, i);
                     if (StringWidth(tempStr, LabelScal.x) > width)
