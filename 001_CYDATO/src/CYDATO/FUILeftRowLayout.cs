@@ -295,7 +295,7 @@ namespace CYDATO
                         // Fills the rest of the current row first; the leftover pieces each start
                         // their own row and are cut again until they fit maxWidth.
                         FUILabel mOtherLabel = ((FUILabel)(object)child).SubLabel(mMaxWidth - (nextPos.x + mPadding.x));
-                        Add(false, child);
+                        Add(isNextLine, child);
                         if (mOtherLabel != null)
                         {
                             FUILabel childLabel = mOtherLabel;
