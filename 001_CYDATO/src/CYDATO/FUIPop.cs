@@ -129,7 +129,7 @@ namespace CYDATO
 		/// </summary>
 		public void Remove(string index)
 		{
-			indexs.Remove(index);
+			indexs.RemoveAll(s => s == index);
 			mList.Remove(index);
 		}
 		/// <summary>
