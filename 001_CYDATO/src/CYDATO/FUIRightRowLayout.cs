@@ -122,7 +122,7 @@ namespace CYDATO
                             gameObj.transform.localPosition = new UnityEngine.Vector3(0, 0, 0);
                             break;
                         case UIWidget.Pivot.TopLeft:
-                            gameObj.transform.localPosition = new UnityEngine.Vector3(localScal.x / 2f, localScal.y / 2f, 0);
+                            gameObj.transform.localPosition = new UnityEngine.Vector3(localScal.x / 2f, -localScal.y / 2f, 0);
                             break;
                         case UIWidget.Pivot.Center:
                             gameObj.transform.localPosition = new UnityEngine.Vector3(localScal.x, -localScal.y / 2f, 0);
@@ -369,8 +369,8 @@ namespace CYDATO
                         // The first part is taken to fit the remaining room. The returned label
                         // holds the rest, or null when nothing remains.
                         FUILabel stemp = ((FUILabel)(object)areavalid).SubLabel(mMaxWidth - (-nextPos.x + mPadding.x));
-                        // The first part stays on the current row.
-                        Add(false, areavalid);
+                        // The first part stays on the current row unless a new row is required.
+                        Add(isNextLine, areavalid);
                         if (stemp != null)
                         {
                             FUILabel lab = stemp;
