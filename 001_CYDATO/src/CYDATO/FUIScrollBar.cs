@@ -95,14 +95,14 @@ namespace CYDATO
                         }
                         BottomRight.transform.localPosition = new UnityEngine.Vector3(localScal.x, -localScal.y / 2f, 0);
                         return BottomRight;
-                    case UIWidget.Pivot.TopLeft:
+                    case UIWidget.Pivot.Center:
                         if (Center == null)
                         {
                             Center = FUITool.AddEmptyObject(gameObj, "Center");
                         }
                         Center.transform.localPosition = new UnityEngine.Vector3(localScal.x / 2f, 0, 0);
                         return Center;
-                    case UIWidget.Pivot.Center:
+                    case UIWidget.Pivot.Left:
                         if (Left == null)
                         {
                             Left = FUITool.AddEmptyObject(gameObj, "Left");
@@ -116,21 +116,21 @@ namespace CYDATO
                         }
                         Right.transform.localPosition = new UnityEngine.Vector3(localScal.x, 0, 0);
                         return Right;
-                    case UIWidget.Pivot.TopRight:
+                    case UIWidget.Pivot.Top:
                         if (Top == null)
                         {
                             Top = FUITool.AddEmptyObject(gameObj, "Top");
                         }
                         Top.transform.localPosition = new UnityEngine.Vector3(localScal.x / 2f, localScal.y / 2f, 0);
                         return Top;
-                    case UIWidget.Pivot.Top:
+                    case UIWidget.Pivot.TopLeft:
                         if (TopLeft == null)
                         {
                             TopLeft = FUITool.AddEmptyObject(gameObj, "TopLeft");
                         }
                         TopLeft.transform.localPosition = new UnityEngine.Vector3(0, localScal.y / 2f, 0);
                         return TopLeft;
-                    case UIWidget.Pivot.Left:
+                    case UIWidget.Pivot.TopRight:
                         if (TopRight == null)
                         {
                             TopRight = FUITool.AddEmptyObject(gameObj, "TopRight");
@@ -164,14 +164,14 @@ namespace CYDATO
                         }
                         BottomRight.transform.localPosition = new UnityEngine.Vector3(localScal.x / 2f, -localScal.y, 0);
                         return BottomRight;
-                    case UIWidget.Pivot.TopLeft:
+                    case UIWidget.Pivot.Center:
                         if (Center == null)
                         {
                             Center = FUITool.AddEmptyObject(gameObj, "Center");
                         }
                         Center.transform.localPosition = new UnityEngine.Vector3(0, -localScal.y / 2f, 0);
                         return Center;
-                    case UIWidget.Pivot.Center:
+                    case UIWidget.Pivot.Left:
                         if (Left == null)
                         {
                             Left = FUITool.AddEmptyObject(gameObj, "Left");
@@ -185,26 +185,26 @@ namespace CYDATO
                         }
                         Right.transform.localPosition = new UnityEngine.Vector3(localScal.x / 2f, - localScal.y / 2f, 0);
                         return Right;
-                    case UIWidget.Pivot.TopRight:
+                    case UIWidget.Pivot.Top:
                         if (Top == null)
                         {
                             Top = FUITool.AddEmptyObject(gameObj, "Top");
                         }
                         Top.transform.localPosition = UnityEngine.Vector3.zero;
                         return Top;
-                    case UIWidget.Pivot.Top:
+                    case UIWidget.Pivot.TopLeft:
                         if (TopLeft == null)
                         {
                             TopLeft = FUITool.AddEmptyObject(gameObj, "TopLeft");
                         }
                         TopLeft.transform.localPosition = new UnityEngine.Vector3(-localScal.x / 2f, 0, 0);
                         return TopLeft;
-                    case UIWidget.Pivot.Left:
+                    case UIWidget.Pivot.TopRight:
                         if (TopRight == null)
                         {
                             TopRight = FUITool.AddEmptyObject(gameObj, "TopRight");
                         }
-                        TopRight.transform.localPosition = new UnityEngine.Vector3(localScal.x, 0, 0);
+                        TopRight.transform.localPosition = new UnityEngine.Vector3(localScal.x / 2f, 0, 0);
                         return TopRight;
                 }
             }
