@@ -116,6 +116,8 @@ namespace CYDATO
 
                 RunAnimation();
             }
+            else
+                mPanel.gameObject.GetComponent<IFOnUpdate>().enabled = false;
         }
 
         void RunAnimation()
