@@ -139,7 +139,7 @@ namespace CYDATO
             set
             {
                 if (gameObj != null)
-                    gameObj.transform.localPosition += value;
+                    gameObj.transform.localPosition = value;
             }
         }
         /// <summary>
@@ -172,7 +172,7 @@ namespace CYDATO
                 if (gameObj == null)
                     return null;
                 // Scans the scene only while the list is empty. Cells added with CreateCell stop
-                // it, and the pivot list is not filled from scanned children.
+                // it, and scanned children get a TopLeft pivot each.
                 if (mChildren.Count == 0)
                 {
                     Transform myTrans = gameObj.transform;
@@ -181,7 +181,10 @@ namespace CYDATO
                     {
                         Transform t = myTrans.GetChild(i);
                         if (t && t.gameObject && (!hideInactive || NGUITools.GetActive(t.gameObject)))
+                        {
                             mChildren.Add(t);
+                            mChildrenPivot.Add(UIWidget.Pivot.TopLeft);
+                        }
                     }
                     if (sorted)
                         mChildren.Sort(SortByName);
@@ -235,9 +238,9 @@ namespace CYDATO
                 containerWidth += rowbounds[i].size.x + padding.x;
             }
             containerWidth = containerWidth < 0 ? 0 : containerWidth;
-            // Only full rows count. A trailing partial row adds no height, and neither does one
-            // row of fewer cells than columns.
-            for (int i = 0; i < c; i++)
+            // Full rows count, and so does a trailing partial row.
+            int maxRow = r > 0 ? c + 1 : c;
+            for (int i = 0; i < maxRow; i++)
             {
                 containerHeight += colbounds[i].size.y + padding.y;
             }
