@@ -787,6 +787,7 @@ public class ECsvSkillStage : ECsvBase
         atkAnim = other.atkAnim;
         m_atkAnimName = other.atkAnimName;
         atkPost = other.atkPost;
+        m_atkAnimPost = other.atkAnimPost;
 
         // Zero means no buff, so it is not put in the list. An empty list then means no buffs at
         // all.
