@@ -246,7 +246,7 @@ public abstract class FingerEvent : MonoBehaviour
             }
             try
             {
-                if (callBack.Target.GetType() == typeof(MonoBehaviour))
+                if (callBack.Target is MonoBehaviour)
                 {
                     MonoBehaviour monoBehaviour = callBack.Target as MonoBehaviour;
                     if (monoBehaviour != null && monoBehaviour.transform != null) callBack(this);
