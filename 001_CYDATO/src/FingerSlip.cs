@@ -61,6 +61,7 @@ public class FingerSlip : FingerEvent
                     state = State.End;
                     CallBack();
                     Reset();
+                    break;
                 }
                 pressTime += Time.deltaTime * (1 / T_timeScale);
                 passTime += Time.deltaTime * (1 / T_timeScale);
