@@ -119,8 +119,11 @@ public class IFOnLongClick : IFOnEvent
             isStart = true;
             startTime = Time.time + gap;
 
-            OnEvent(ReceiveObj, Arguments, true);
-            AfterEventCallBack(true);
+            if (OnEvent != null)
+            {
+                OnEvent(ReceiveObj, Arguments, true);
+                AfterEventCallBack(true);
+            }
         }
         else
         {
@@ -188,8 +191,11 @@ public class IFOnLongAndClick: IFOnEvent
                 changePos = changePosAnchor.localPosition;
             }
 
-            OnEvent(ReceiveObj, Arguments, LongAndClickType.Down);
-            AfterEventCallBack(LongAndClickType.Down);
+            if (OnEvent != null)
+            {
+                OnEvent(ReceiveObj, Arguments, LongAndClickType.Down);
+                AfterEventCallBack(LongAndClickType.Down);
+            }
         }
         else
         {
@@ -210,8 +216,11 @@ public class IFOnLongAndClick: IFOnEvent
                     return;
             }
 
-            OnEvent(ReceiveObj, Arguments, LongAndClickType.Up);
-            AfterEventCallBack(LongAndClickType.Up);
+            if (OnEvent != null)
+            {
+                OnEvent(ReceiveObj, Arguments, LongAndClickType.Up);
+                AfterEventCallBack(LongAndClickType.Up);
+            }
         }
     }
 
@@ -646,17 +655,19 @@ public class IFOnCoroutine : IFOnEvent
     }
 
     private string coroName = "";
+    private Coroutine coro = null;
 
     public void OnStart(FEventCoroutine coroutine)
     {
         coroName = coroutine.Method.Name;
 
         // For coroutine callbacks, backArg is always null.
-        StartCoroutine(coroutine(ReceiveObj, Arguments, null));
+        coro = StartCoroutine(coroutine(ReceiveObj, Arguments, null));
     }
 
     public void OnStop()
     {
-        StopCoroutine(coroName);
+        if (coro != null)
+            StopCoroutine(coro);
     }
 }
