@@ -129,6 +129,7 @@ public class LogCatch : MonoBehaviour
             str += CYDATO.FUIManage.mLastUI.UIName + "\n";
 
         str = str.Replace("\n", "<br>");
+        str = str.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r", "\\r").Replace("\t", "\\t");
 
         // Only Exception and Error entries reach the server; the callback still gets the raw
         // condition and stack.
