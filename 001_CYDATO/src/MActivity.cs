@@ -81,10 +81,10 @@ public class MActivity : LSingleton<MActivity>
     /// <param name="state"></param>
     public void RefreshOneActivityState(int id, int index, EActivityShowState state)
     {
-        // Ids of 100 or more are ignored. An id or index never seen in InitActivityInfo throws
-        // KeyNotFoundException at the outer lookup.
-        if (id < 100)
-            activitys[id][index] = state;
+        // Ids of 100 or more are ignored, as are ids never seen in InitActivityInfo.
+        Dictionary<int, EActivityShowState> one;
+        if (id < 100 && activitys.TryGetValue(id, out one))
+            one[index] = state;
     }
 
     public Dictionary<int, Dictionary<int, EActivityShowState>> Activies
