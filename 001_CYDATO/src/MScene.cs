@@ -585,7 +585,8 @@ public class MScene : LSingleton<MScene>
             if (isNeedCheckDead && t.isActive == true)
                 continue;
 
-            t.ctrl.CancelSkill();
+            if (t.ctrl != null)
+                t.ctrl.CancelSkill();
             t.eBuff.Clear();
             // Despawn is requested here and again inside Del for the same actor.
             AssetManager<ActorManager>.Instance.ReqDespawn(t);
