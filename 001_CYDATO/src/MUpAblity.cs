@@ -483,9 +483,9 @@ public class MUpAblity : LSingleton<MUpAblity>
 					upLevel = upLine.toLevel;
 				}
 				//上一级为0或角色等级大于等于上一级需要的等级时代表开启上一级升级项
-				if(upLevel == 0)
+				if(upLevel == 0 && line.type == upLine.type)
 				{
-					return line;
+					return upLine;
 				}
 				// The fallback row is used only when it is of the same type as the line.
 				if(line.type == upLine.type && LSingleton<MRole>.Instance.eActor.level >= upLevel)
