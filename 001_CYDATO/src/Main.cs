@@ -450,6 +450,7 @@ public class Main : MonoBehaviour
 
 		if (Input.GetKeyUp(KeyCode.Escape))
 		{
+			preIsPause = isPause;
 			LPhoneUtil.ConfirmationBox("Main Camera", "message", LoadString.exitTitle, LoadString.quit_game, LoadString.sure, LoadString.continueOk);
 		}
 
