@@ -90,8 +90,8 @@ public class MainDownloadProcess : MonoBehaviour
 		yield return StartCoroutine(downloadFiles(checkVersionType, localVer, serverVer));
 		
 		// The larger of the two versions is written back, so a local build newer than the server
-		// keeps its version.
-		string versionToCheck = (localVer > serverVer) ? localVer.ToString() : serverVer.ToString();
+		// keeps its version. If a file list could not be read, the local version is kept.
+		string versionToCheck = (fileListFailed_ || localVer > serverVer) ? localVer.ToString() : serverVer.ToString();
 		if (checkVersionAfterDownloadedAll(versionToCheck))
 		{
 			DownloadReferencesHolder.Instance.OnEndCheckVersion(checkVersionType, serverVerString);	
@@ -166,6 +166,7 @@ public class MainDownloadProcess : MonoBehaviour
 	IEnumerator downloadFiles(DownloadType checkVersionType, long localVer, long serverVer)
 	{
 		Debug.Log ("############" + localVer + ", " + serverVer);
+		fileListFailed_ = false;
 		if (!downloadFilesNeedDownload(checkVersionType, localVer, serverVer))
 		{
 			updateUIProgressWithLimit(1f);
@@ -188,11 +189,13 @@ public class MainDownloadProcess : MonoBehaviour
 		if (!dc.ServerFileList.IsValid)
 		{
 			doLogError("Cant read local server file list");
+			fileListFailed_ = true;
 			yield break;
 		}
 		yield return yieldObject;
 		if (!downloadFilesReadLocalFileList(ref dc))
 		{
+			fileListFailed_ = true;
 			yield break;
 		}
 		
@@ -954,7 +957,7 @@ public class MainDownloadProcess : MonoBehaviour
 		string obbPath =getPersistentDir();
 		obbPath = obbPath.Replace("Android/data","Android/obb");
 		obbPath = obbPath.Replace("files/","");
-		string[] filesTemp = Directory.GetFiles(obbPath, "*.obb");
+		string[] filesTemp = Directory.Exists(obbPath) ? Directory.GetFiles(obbPath, "*.obb") : null;
 		if(filesTemp != null && filesTemp.Length > 0 && filesTemp[0] != null)
 			obbPath = filesTemp[0];
 		else
@@ -1323,6 +1326,7 @@ public class MainDownloadProcess : MonoBehaviour
 	int downloadedCount_ = 0;
 	bool downloadErrorReported_ = false;
 	bool boostZipAvailable_ = false;
+	bool fileListFailed_ = false;
 	
 	struct DownloadContext
 	{
