@@ -343,12 +343,14 @@ public class UIMessageBox : ErrorSingleton<UIMessageBox>
 	{
 		if(!(bool)isPress)
 		{
-			if(mSureCallBack != null)
-			{
-				mSureCallBack(this, mCallBackParm, isPress);
-				mSureCallBack = null;
-			}
+			FEventHandle sureCallBack = mSureCallBack;
+			object callBackParm = mCallBackParm;
+			mSureCallBack = null;
 			DestoryUI();
+			if(sureCallBack != null)
+			{
+				sureCallBack(this, callBackParm, isPress);
+			}
 		}
 	}
 	protected override void OnCreateUI()
@@ -397,7 +399,7 @@ public class UIMessageBox : ErrorSingleton<UIMessageBox>
 		if(mMultiLineWidth > 0)
 		{
 			// With a TopLeft pivot, moving left by half the wrap width centres the text block.
-			message.LocalPosition = new Vector3(-mMultiLineWidth/2, 0);
+			message.LocalPosition = new Vector3(-mMultiLineWidth/2, hightAdd.Y);
 		}
 		
 		hightAdd.Y -= Math.Abs(objScal.y) + 55;
