@@ -18,12 +18,13 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>,new()
     private static int version = 0;
     public static T GetInstance()
     {
-        // Raising Version.version discards the cached instance once, so a later lookup finds or
-        // adds T on Main's camera object.
+        // Raising Version.version discards the cached instance once and adds a fresh T on Main's
+        // camera object; without a cached instance, the lookup below finds or adds T there.
         if (version != Version.version)
         {
             version = Version.version;
             UnityEngine.Object.Destroy(instance_);
+            if (instance_ != null) instance_ = Main.Instance.camera.gameObject.AddComponent<T>();
         }
 
         if (null == instance_)
