@@ -213,6 +213,15 @@ public class SceneLoader : MonoBehaviour
 							foreach (KeyValuePair<string, TexMatData> current3 in value.TexsMap)
 							{
 								UnityEngine.Texture obj = value.Req.assetBundle.Load(current3.Key) as UnityEngine.Texture;
+								if (obj == null)
+								{
+									UnityEngine.Debug.LogError("assetBundle texture error!!! " + current3.Key);
+									this.errorTexSet_.Add(current3.Value);
+								}
+								else
+								{
+									this.errorTexSet_.Remove(current3.Value);
+								}
 								for (int j = 0; j < current3.Value.MatPropArray.Length; j++)
 								{
 									MatProp matProp = current3.Value.MatPropArray[j];
@@ -358,7 +367,7 @@ public class SceneLoader : MonoBehaviour
 				// still missing.
 				for (int i = waitData.DepsTex.Count - 1; i >= 0; i--)
 				{
-					if (waitData.DepsTex[i].TexObj == null)
+					if (waitData.DepsTex[i].TexObj == null && !this.errorTexSet_.Contains(waitData.DepsTex[i]))
 					{
 						return false;
 					}
@@ -855,10 +864,9 @@ public class SceneLoader : MonoBehaviour
 	private IEnumerator clearLevelOnRelogin()
 	{
 		this.m_SceneCache.Clear(SceneLoader.SceneBasicObjects.ClearReason.SwitchScene);
-		// Unlike loadSceneCoroutine, this waits a single frame at most and does not loop until the
-		// level load is done.
+		// Like loadSceneCoroutine, this loops until the level load is done.
 		AsyncOperation ao = Application.LoadLevelAsync("emptyScene");
-		if (!ao.isDone)
+		while (!ao.isDone)
 		{
 			yield return SceneLoader.yieldObject_;
 		}
@@ -877,6 +885,7 @@ public class SceneLoader : MonoBehaviour
 	private static string yieldObject_ = "";
 	private Queue<SceneLoader.WaitData> m_msgQueue = new Queue<SceneLoader.WaitData>();
 	private Queue<SceneLoader.WaitData> m_waitList = new Queue<SceneLoader.WaitData>();
+	private HashSet<TexMatData> errorTexSet_ = new HashSet<TexMatData>();
 	private Dictionary<string, AssetBundleCreateRequest> assetBundleReqDic = new Dictionary<string, AssetBundleCreateRequest>();
 	private static GameObject openSceneRainObj = null;
 	private static bool needRefreshProgress_ = false;
