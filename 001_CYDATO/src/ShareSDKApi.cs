@@ -49,13 +49,22 @@ public class ShareSDKApi : MonoBehaviour
     /// </summary>
     public void ShowWeChatMuneWithContent(string content_, string title, string des, ContentType type, string site,string siteUrl,string defaultTex,bool isScreenShot = false)
     {
+        StartCoroutine(ShowWeChatMuneRoutine(content_, title, des, type, site, siteUrl, defaultTex, isScreenShot));
+    }
+
+    private IEnumerator ShowWeChatMuneRoutine(string content_, string title, string des, ContentType type, string site, string siteUrl, string defaultTex, bool isScreenShot)
+    {
         string parnet_path = Application.persistentDataPath + "/";
         // Example: defaultTex "share" gives persistentDataPath + "/share.png".
         string screenShot = parnet_path + defaultTex + ".png";
         if (isScreenShot)
         {
-            this.CaptureScreenShot();
             screenShot = parnet_path + "screenShot.png";
+            File.Delete(screenShot);
+            this.CaptureScreenShot();
+            // The screenshot is written at the end of the frame.
+            yield return new WaitForEndOfFrame();
+            yield return null;
         }
         else
         {
