@@ -44,6 +44,9 @@ public class Speaker
 	{
 		AudioClip audioClip;
 
+		if (RecordingClip == null)
+			return null;
+
 		int position = Microphone.GetPosition(null);
 		// If GetPosition returns 0, the whole clip length in samples is used instead.
 		if (position == 0)
