@@ -22,10 +22,11 @@ public class TexMove : MonoBehaviour
         for (int i = 0,imax=TexSpeeds.Count; i < imax; ++i)
         {
             v = TexSpeeds[i];
+            tv = new Vector2();
             if (v.x != 0.0f)
-                tv.x = Mathf.Repeat(v.x * Time.time, v.x < 0.0f ? -1.0f : 1.0f);
+                tv.x = v.x < 0.0f ? -Mathf.Repeat(-v.x * Time.time, 1.0f) : Mathf.Repeat(v.x * Time.time, 1.0f);
             if (v.y != 0.0f)
-                tv.y = Mathf.Repeat(v.y * Time.time, v.y < 0.0f ? -1.0f : 1.0f);
+                tv.y = v.y < 0.0f ? -Mathf.Repeat(-v.y * Time.time, 1.0f) : Mathf.Repeat(v.y * Time.time, 1.0f);
             mat.SetTextureOffset(texStartName + i.ToString(), tv);
         }
     }
