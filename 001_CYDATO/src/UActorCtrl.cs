@@ -1832,9 +1832,11 @@ public class UActorCtrl : UMecAnimCtrl
 			xform.forward = dir;
 		}
 
-		// Flattens both the cast point and the direction to the actor's own height, so the range
-		// clamp below and the path search compare only horizontal distance.
-		dir.y = pos.y = xform.position.y;
+		// Flattens the cast point to the actor's own height and the direction to the horizontal
+		// plane, so the range clamp below and the path search compare only horizontal distance.
+		pos.y = xform.position.y;
+		dir.y = 0;
+		dir.Normalize();
 		// A position skill aimed beyond its first stage's cast range is pulled back onto the
 		// facing line at exactly that range. For example, with castRange 6 and a target 10 away,
 		// pos becomes position + forward * 6.
