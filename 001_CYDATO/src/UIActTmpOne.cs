@@ -7,6 +7,9 @@ public class UIActTmpOne : UISingleton<UIActTmpOne> {
 
     public uint m_getNum = 0;
 
+    private uint m_diamond = 50;
+    private uint m_exchangeMax = 200;
+
     private FUIPanel UI_BK = null;
     private EActor mActor = null;
     private FUILabel UI_ExchangeNum = null;
@@ -137,6 +140,8 @@ public class UIActTmpOne : UISingleton<UIActTmpOne> {
         // 50 per box and 120 diamonds that gives 2 and 30.
         uint getNum = m_currentDiamond / diamond;
         uint leftNum = diamond - m_currentDiamond % diamond;
+        m_diamond = diamond;
+        m_exchangeMax = exchangeMax;
         UI_ExchangeInfo = new FUILabel(UI_BK.GameObj, string.Format(LSingleton<MCsv>.Instance.Str("act_tmp_one_tip1"), leftNum, activityName), 10102015,new FVector2(-135,-145),UIWidget.Pivot.Center);
         UI_ExistNum = new FUILabel(UI_BK.GameObj, string.Format(LSingleton<MCsv>.Instance.Str("national_tip3"), getNum), 10101815,new FVector2(-24,-250),UIWidget.Pivot.Center);
         UI_GetBox = new FUIButton(UI_BK.GameObj, 3073, LSingleton<MCsv>.Instance.Str("national_get"),11102315);
@@ -205,23 +210,22 @@ public class UIActTmpOne : UISingleton<UIActTmpOne> {
 
     public void RefreshUI() {
         EDynamicActInfo actInfo = LSingleton<MDynamicAct>.Instance.Get(EDynamicActType.Act_Tmp_One);
-        // Uses fixed values of 200 exchanges and 50 diamonds per box, not the values read from the
-        // event info in OnCreateUI.
-        UI_ExchangeNum.text = string.Format("{0}/{1}", m_exchangeNum, 200);
-        uint getNum = m_currentDiamond / 50;
-        // Exactly 100 diamonds shows 50 left, not 0, because the remainder is 0.
-        uint leftNum = 50 - m_currentDiamond % 50;
+        // Uses the exchange maximum and diamonds per box read from the event info in OnCreateUI.
+        UI_ExchangeNum.text = string.Format("{0}/{1}", m_exchangeNum, m_exchangeMax);
+        uint getNum = m_currentDiamond / m_diamond;
+        // An exact multiple of the box price shows a full box price left, not 0, because the remainder is 0.
+        uint leftNum = m_diamond - m_currentDiamond % m_diamond;
         UI_ExchangeInfo.text = string.Format(LSingleton<MCsv>.Instance.Str("act_tmp_one_tip1"), leftNum, actInfo.jsonOfInfo["act_name"].ToString());
         UI_ExistNum.text = string.Format(LSingleton<MCsv>.Instance.Str("national_tip3"), getNum);
-        // Hides the "diamonds still needed" line once the exchange count reaches 200.
-        if(m_exchangeNum >= 200) {
+        // Hides the "diamonds still needed" line once the exchange count reaches the maximum.
+        if(m_exchangeNum >= m_exchangeMax) {
             UI_ExchangeInfo.Active = false;
         }
         else {
             UI_ExchangeInfo.Active = true;
         }
-        // Claiming needs at least one whole box and is turned off when the count is exactly 200.
-        if(getNum <= 0 || (m_exchangeNum == 200)) {
+        // Claiming needs at least one whole box and is turned off when the count is exactly the maximum.
+        if(getNum <= 0 || (m_exchangeNum == m_exchangeMax)) {
             UI_GetBox.Enable = false;
         }
         else {
