@@ -238,6 +238,7 @@ public class UIBanner :LSingleton<UIBanner> {
                 // ends.
                 if (lv == EN_LEVEL.SUPER_HIGH && mCurBanner.Lv != EN_LEVEL.SUPER_HIGH)
                 {
+                    mCurBanner.Destory();
                     DestoryUI();
                     CreateUI();
                 } 
