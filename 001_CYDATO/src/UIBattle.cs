@@ -147,9 +147,8 @@ public class UIBattle : MainSingleton<UIBattle>
         TweenAlpha tweenAlpha;
         if(eActor.eBuff.buffs.Count < 1)
         {
-            // With no active buffs, icons are cleared only when more than one is present, so a
-            // single leftover icon stays on screen until a later call finds buffs again.
-            if(needShowBuffIconList.Count > 1)
+            // With no active buffs, every icon still present is cleared.
+            if(needShowBuffIconList.Count > 0)
             {
                 foreach (uint key2 in needShowBuffIconList.Keys)
                 {
