@@ -31,6 +31,10 @@ public class UIBattleDoorCtrl : LSingleton<UIBattleDoorCtrl>
 
     private Vector3 target = new Vector3();
 
+    // Set while one finish-open pass has already moved the zone on, so further gates in the same
+    // pass only play their effects.
+    bool keepZone = false;
+
     uint currentZoneId = 0;
     public uint CurrentZoneId
     {
@@ -303,27 +307,34 @@ public class UIBattleDoorCtrl : LSingleton<UIBattleDoorCtrl>
                     {
                         forward = -forward;
                     }
-                        // Called once for every finish-open gate found, and each call advances the
-                        // zone through NextZone.
+                        // Called once for every finish-open gate found, but only the first call
+                        // advances the zone through NextZone.
                         OnMoveCameraCB(fx);
+                        keepZone = true;
                 }
             }
+            keepZone = false;
         }
     }
 
     /// <summary>
-    /// Toggling the close effect off and then on restarts it. Both effect children must be
-    /// non-null, which holds only for gates named with "T".
+    /// Toggling the close effect off and then on restarts it. The effect children exist only for
+    /// gates named with "T"; for other gates the effect steps are skipped.
     /// </summary>
     public void OnMoveCameraCB(FXObject doorObj)
     {
-        doorObj.closeDoorObj.SetActive(false);
-        doorObj.closeDoorObj.SetActive(true);
-        doorObj.doorObj.SetActive(false);
+        if (doorObj.closeDoorObj != null)
+        {
+            doorObj.closeDoorObj.SetActive(false);
+            doorObj.closeDoorObj.SetActive(true);
+        }
+        if (doorObj.doorObj != null)
+            doorObj.doorObj.SetActive(false);
         ECsvFx fxCsv = LSingleton<MCsv>.Instance.Get<ECsvFx>(45);
         // The zone advances before the close effect is removed later, so the next zone's arrow and
         // triggers appear while the effect is still playing.
-        NextZone();
+        if (!keepZone)
+            NextZone();
         // Once the duration from effects row 45 has passed, the gate and its close effect are
         // hidden.
         AssetManager<FxManager>.Instance.DoAfterSeconds(doorObj, fxCsv.dura, OndestoryCloseDoorFx);
@@ -343,7 +354,8 @@ public class UIBattleDoorCtrl : LSingleton<UIBattleDoorCtrl>
         Main.Instance.SetFingerActive(true);
         FXObject curObj = arg as FXObject;
         curObj.parent.SetActive(false);
-        curObj.closeDoorObj.SetActive(false);
+        if (curObj.closeDoorObj != null)
+            curObj.closeDoorObj.SetActive(false);
     }
 
     UINavigationArrows script = null;
