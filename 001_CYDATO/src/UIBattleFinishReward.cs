@@ -252,6 +252,7 @@ public class UIBattleFinishReward : UISingleton<UIBattleFinishReward>
     {
         if(hanlder.IsSucc())
         {
+            m_FxHanlder = hanlder;
             hanlder.Xform.localScale =Vector3.one;
             hanlder.Xform.localPosition = new Vector3(0,0,-10);
         }
