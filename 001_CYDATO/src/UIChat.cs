@@ -564,6 +564,7 @@ public class UIChat : UISingleton<UIChat>
         else
         {
             mInput.Active = true;
+            mInput.Enable = true;
             mInput.InputComponent.defaultText = LSingleton<MCsv>.Instance.Str("chat_input_tip");
             mBtnFace.Enable = true;
         }
@@ -586,14 +587,14 @@ public class UIChat : UISingleton<UIChat>
     }
 
     /// <summary>
-    /// For a message the player sent, c.id is the player's own id, yet it is still stored as
-    /// mTargetID. The badge taken is the recipient's (tovipbadgelv) rather than the player's.
+    /// For a message the player sent, c.id is the player's own id, so the recipient's toID is
+    /// stored as mTargetID. The badge taken is the recipient's (tovipbadgelv) rather than the player's.
     /// </summary>
     public void SetTalkTo(EChat c)
     {
         mTargetTxt = c.nick;
         mTargetID = c.id;
-        if (c.id == LSingleton<MRole>.Instance.eActor.id) mTargetVipBadgeLv = c.tovipbadgelv;
+        if (c.id == LSingleton<MRole>.Instance.eActor.id) { mTargetID = c.toID; mTargetVipBadgeLv = c.tovipbadgelv; }
         else mTargetVipBadgeLv = c.vipbadgelv;
 
         SetTalkTo(c.txt);
@@ -769,9 +770,10 @@ public class UIChat : UISingleton<UIChat>
                 {
                     if (strs[0] == "v")
                     {
-                        // A token with the wrong field count falls back to literal text, so
-                        // malformed markup from other players still shows up.
-                        if (strs.Length == 4)
+                        // A token with the wrong field count or non-numeric ids falls back to
+                        // literal text, so malformed markup from other players still shows up.
+                        uint voiceSpeaker = 0, voiceLen = 0;
+                        if (strs.Length == 4 && UInt32.TryParse(strs[1], out voiceSpeaker) && UInt32.TryParse(strs[2], out voiceLen))
                         {
                             if (isChatUI)
                             {
@@ -782,10 +784,9 @@ public class UIChat : UISingleton<UIChat>
                                 // the message has been read.
                                 object[] args = new object[5];
                                 args[0] = "voice";
-                                // Convert.ToUInt32 throws on non-numeric fields, and this parsing
-                                // runs while the line is being built.
-                                args[1] = Convert.ToUInt32(strs[1]);
-                                args[2] = Convert.ToUInt32(strs[2]);
+                                // The fields were parsed while checking the token above.
+                                args[1] = voiceSpeaker;
+                                args[2] = voiceLen;
                                 args[3] = info;
                                 FUISprite spr = null;
                                 if (info.isRead == false)
