@@ -41,10 +41,14 @@ public class UICountry : UISingleton<UICountry>
     {
         Int32 selectId = (Int32)args;
         // A confirmation is shown only when a different region is already stored; when nothing is
-        // stored, no prompt appears and nothing is saved.
+        // stored, the choice is saved without a prompt.
         if (PlayerPrefs.HasKey("country") && PlayerPrefs.GetInt("country") != selectId)
         {
             ErrorSingleton<UIHintWindow>.Instance.CreateHintWindow(MCsv.Instance.Str("selCountry"), OnOKButton, selectId);
+        }
+        else if (!PlayerPrefs.HasKey("country"))
+        {
+            PlayerPrefs.SetInt("country", selectId);
         }
         // The picker closes right away while the confirmation stays open on its own.
         DestoryUI();
