@@ -392,6 +392,7 @@ public class UIDaily : UISingleton<UIDaily>
 
 
         progressBarNode = FUITool.AddEmptyObject(root, "refresh");
+        _taskItem["refresh"] = progressBarNode;
 
         new FUILabel(progressBarNode, string.Format("{0}/{1}", task.count, task.total), 10102315, new FVector2(63, 23), UIWidget.Pivot.Center);
         FUISprite bg = FUISprite.Create(progressBarNode, 1014, new FVector2(270, 25));
