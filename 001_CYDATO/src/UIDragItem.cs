@@ -188,16 +188,16 @@ public class UIDragItem
         {
             CYDATO.FUIButton currentButton = this.buttons[this.lastDragIndex];
 
-            currentButton.TweenPosition(UnityEngine.Vector3.zero, this.oneSetp, 0, null, null, UITweener.Style.Loop);
-            currentButton.TweenScale(new UnityEngine.Vector3(this.CurrentScal, this.CurrentScal, 1), this.oneSetp, 0, null, null, UITweener.Style.Loop);
+            currentButton.TweenPosition(UnityEngine.Vector3.zero, this.oneSetp, 0, null, null, UITweener.Style.Once);
+            currentButton.TweenScale(new UnityEngine.Vector3(this.CurrentScal, this.CurrentScal, 1), this.oneSetp, 0, null, null, UITweener.Style.Once);
 
             // Gap to the left of the enlarged centre: half its width plus Offset times the scale.
             UnityEngine.Vector3 nextPos = new UnityEngine.Vector3(-currentScalX / 2 - this.Offset * CurrentScal, 0, 0);
             for (int i = this.lastDragIndex - 1; i >= 0; i--)
             {
                 nextPos.x -= this.buttons[i].LocalScal.x / 2;
-                this.buttons[i].TweenPosition(nextPos, this.oneSetp, 0, null, null, UITweener.Style.Loop);
-                this.buttons[i].TweenScale(UnityEngine.Vector3.one, this.oneSetp, 0, null, null, UITweener.Style.Loop);
+                this.buttons[i].TweenPosition(nextPos, this.oneSetp, 0, null, null, UITweener.Style.Once);
+                this.buttons[i].TweenScale(UnityEngine.Vector3.one, this.oneSetp, 0, null, null, UITweener.Style.Once);
                 nextPos.x -= this.buttons[i].LocalScal.x / 2;
                 nextPos.x -= this.Offset;
             }
@@ -205,8 +205,8 @@ public class UIDragItem
             for (int i = this.lastDragIndex + 1; i < this.button_count; i++)
             {
                 nextPos.x += this.buttons[i].LocalScal.x / 2;
-                this.buttons[i].TweenPosition(nextPos, this.oneSetp, 0, null, null, UITweener.Style.Loop);
-                this.buttons[i].TweenScale(UnityEngine.Vector3.one, this.oneSetp, 0, null, null, UITweener.Style.Loop);
+                this.buttons[i].TweenPosition(nextPos, this.oneSetp, 0, null, null, UITweener.Style.Once);
+                this.buttons[i].TweenScale(UnityEngine.Vector3.one, this.oneSetp, 0, null, null, UITweener.Style.Once);
                 nextPos.x += this.buttons[i].LocalScal.x / 2;
                 nextPos.x += this.Offset;
             }
