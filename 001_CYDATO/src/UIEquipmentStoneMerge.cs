@@ -234,7 +234,16 @@ public class UIEquipmentStoneMerge :   TipsSingleton<UIEquipmentStoneMerge>
     {
         DestoryUI();
         uint id = (uint)args;
-        TipsSingleton<UIEquipmentStoneMerge>.Instance.CreateUI(id, 0, false);
+        int pos = 0;
+        foreach (EItem item in LSingleton<MPackage>.Instance.pack.Values)
+        {
+            if (item.typeId == id)
+            {
+                pos = item.packageId;
+                break;
+            }
+        }
+        TipsSingleton<UIEquipmentStoneMerge>.Instance.CreateUI(id, pos, false);
     }
     
     /// <summary>
