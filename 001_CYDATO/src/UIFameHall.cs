@@ -206,10 +206,10 @@ internal class UIFameHall : UISingleton<UIFameHall>
         {
             mOpenLabel = false;
             // The int overload of Random.Range leaves out the upper bound, so this gives 1, 2 or
-            // 3. The check below falls back to 1. If the category has fewer pages than the pick,
-            // SlectPage rejects the page and nothing is drawn.
+            // 3. The check below falls back to 1 when the category has fewer pages than the pick.
             temPage = UnityEngine.Random.Range(1, 4);
-            if (temPage < 1 || temPage > 3)
+            int maxPage = LSingleton<MFameHall>.Instance.GetPageNum((uint) mIndex);
+            if (temPage < 1 || temPage > maxPage)
                 temPage = 1;
         }
         SlectPage(temPage);
