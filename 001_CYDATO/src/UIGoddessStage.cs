@@ -354,7 +354,7 @@ public class UIGoddessStage : UIGoddessPageBase
                 mObjInfoML.SetActive(!isfullStar);
                 // Hides the multi-train checkbox at full stars, even though its text was set
                 // above.
-                mCbInfo10FullHeart.Active = !isfullStar;
+                mCbInfo10FullHeart.Active = !isfullStar && mCbInfo10FullHeart.text != "";
                 
                 if (isfullStar)
                 {
@@ -629,11 +629,11 @@ public class UIGoddessStage : UIGoddessPageBase
     private void OnML(object ReceiveObj, object Arguments, object backArg)
     {
   
-        // When ticked, 10 is requested even though the label shows the affordable count, which is
-        // capped at 10.
+        // When ticked, the affordable count shown on the label is requested, which is capped at
+        // 10.
         if(mCbInfo10FullHeart.Active && mCbInfo10FullHeart.CheckBoxCom.isChecked)
         {
-            LSingleton<CGoddess>.Instance.ML(mISelectedGoddess, 10);
+            LSingleton<CGoddess>.Instance.ML(mISelectedGoddess, GetMutilMLCount(mISelectedGoddess));
         }
         else
             LSingleton<CGoddess>.Instance.ML(mISelectedGoddess, 1);
