@@ -641,10 +641,17 @@ public class UIGuildBuild : UISingleton<UIGuildBuild>
 
             EGuild tEGuild = LSingleton<MGuild>.Instance.GetGuildData ();
 
-            // Every task in the guild data is tested against the target of tSet.
+            // Every task in the guild data is tested against the target of its own table row.
             foreach ( guild_task_data tDataTmp in tEGuild.guild_task_data.Values )
             {
-                if ( tDataTmp.target_num >= tSet.target_num )
+                ECsvGuildTask tSetTmp = LSingleton<MCsv>.Instance.Get<ECsvGuildTask> ( (uint)tDataTmp.task_id, true );
+
+                if ( tSetTmp == null )
+                {
+                    continue;
+                }
+
+                if ( tDataTmp.target_num >= tSetTmp.target_num )
                 {
                     ++m_nFinishNum;
 
