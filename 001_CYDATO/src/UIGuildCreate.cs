@@ -333,6 +333,8 @@ public class UIGuildCreate : UISingleton<UIGuildCreate>
     {
         if (m_rootNode == null) return;
 
+		if (m_spSelect != null && m_spSelect.GameObj != null)
+			UnityEngine.Object.Destroy(m_spSelect.GameObj);
 		m_spSelect = FUISprite.Create(Center, 10042,null,UIWidget.Pivot.TopLeft);
 		m_spSelect.transform.localScale = new Vector3(796, 76, 1);
 		m_spSelect.Active = false;
