@@ -52,7 +52,10 @@ public class UIHPBarUIStructure : MonoBehaviour
             // The bubble is rebuilt lazily in DisplayWordFrameContent, because its label font is
             // fixed when it is created.
             if (wordFontID_ != value)
+            {
                 Destroy(wordPanel_);
+                wordPanel_ = null;
+            }
             wordFontID_ = value;
         }
     }
