@@ -116,9 +116,9 @@ public class UIHelper_res : UIHelper_base
         switch (i)
         {
             case 0:
-                // Unlike the other tabs, this passes the level group (CurLevel / 10, so 37 gives
-                // 3) straight through, without GetTheLastScene.
-                LSingleton<CFindPath>.Instance.GoToScene(CYDATO.UISingleton<UIHelper>.Instance, UIHelper.EN_PAGE.RES, (uint)(LSingleton<MBattle>.Instance.CurLevel / 10), EStageDegree.None);
+                // Like the other tabs, this goes to the last scene of the level group (CurLevel / 10,
+                // so 37 gives 3) through GetTheLastScene.
+                LSingleton<CFindPath>.Instance.GoToScene(CYDATO.UISingleton<UIHelper>.Instance, UIHelper.EN_PAGE.RES, LSingleton<MBattle>.Instance.GetTheLastScene((uint)LSingleton<MBattle>.Instance.CurLevel / 10), EStageDegree.None);
                 CYDATO.UISingleton<UIHelper>.Instance.DestoryUI();
                 break;
             case 1:
@@ -141,7 +141,7 @@ public class UIHelper_res : UIHelper_base
                 CYDATO.UISingleton<UIQualifying>.Instance.CreateUI(CYDATO.UISingleton<UIHelper>.Instance, UIHelper.EN_PAGE.RES);
                 break;
             case 5:
-                LSingleton<CFindPath>.Instance.GoToScene(CYDATO.UISingleton<UIHelper>.Instance, UIHelper.EN_PAGE.RES, (uint)(LSingleton<MBattle>.Instance.CurLevel / 10), EStageDegree.None);
+                LSingleton<CFindPath>.Instance.GoToScene(CYDATO.UISingleton<UIHelper>.Instance, UIHelper.EN_PAGE.RES, LSingleton<MBattle>.Instance.GetTheLastScene((uint)LSingleton<MBattle>.Instance.CurLevel / 10), EStageDegree.None);
                 CYDATO.UISingleton<UIHelper>.Instance.DestoryUI();
                 break;
         }
