@@ -118,9 +118,8 @@ internal class UIHeroSoulRaidExpAltar
       
         for (int i = 0; i < altarUIElements_.Length; ++i)
         {
-            // This reads altarFx without checking for a null slot, so it needs all four slots to
-            // have been created.
-            if (altarUIElements_[i].altarFx != null)
+            // Slots that were never created, or were already cleared, are skipped.
+            if (altarUIElements_[i] != null && altarUIElements_[i].altarFx != null)
                 AssetManager<FxManager>.Instance.Despawn(altarUIElements_[i].altarFx.Xform);
             altarUIElements_[i] = null;
         }
