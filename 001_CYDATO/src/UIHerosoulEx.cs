@@ -2019,8 +2019,8 @@ public class UIHerosoulEx : UISingleton<UIHerosoulEx>
         int counttemp = 0;
 
         List<int> viewsoul = LSingleton<CHerosoul>.Instance.GetViewSoul(index, page, out counttemp);
-        // Zero pages leaves the view empty, without arrows or a page label.
-        if (counttemp == 0)
+        // An empty list leaves the view empty, without arrows or a page label.
+        if (viewsoul == null || viewsoul.Count == 0)
             return;
 
         //pre button and next button
@@ -2028,7 +2028,10 @@ public class UIHerosoulEx : UISingleton<UIHerosoulEx>
         {
             FUIButton next = new FUIButton(mViewObj, 3063, "");
             next.LocalPosition = new Vector3(100, -240);
-            next.AddEvent(FEventType.OnPress, OnChangePage, index * 100 + page + 1);
+            if (counttemp > 0)
+                next.AddEvent(FEventType.OnPress, OnChangePage, index * 100 + page + 1);
+            else
+                next.Enable = false;
             FUIButton pre = new FUIButton(mViewObj, 3062, "");
             pre.LocalPosition = new Vector3(-100, -240);
             pre.Enable = false;
