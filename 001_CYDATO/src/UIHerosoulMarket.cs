@@ -230,9 +230,9 @@ public class UIBuyNum : CYDATO.TipsSingleton<UIBuyNum>
         {
             return;
         }
-        // The typed count is read straight from the field; the validator has already kept typed
-        // text within m_maxNum.
-        uint maxbuynum = Convert.ToUInt32(mInputNum.text);
+        // The typed count is read from the field, an empty field counting as 1; the validator has
+        // already kept typed text within m_maxNum.
+        uint maxbuynum = mInputNum.text == "" ? 1 : Convert.ToUInt32(mInputNum.text);
         uint money = maxbuynum * m_info.m_price;
 
         // A request is sent only when the total diamond cost can be paid. The dialog closes either
