@@ -149,7 +149,7 @@ public class UIHerosoulStage : UISingleton<UIHerosoulStage>
 		}
 		else if (direction.x > 0.2f)
 		{
-			if (mPageIndex == 1)
+			if (mPageIndex <= 1)
 			{
 				return;
 			}
@@ -444,6 +444,7 @@ public class UIHerosoulStage : UISingleton<UIHerosoulStage>
 			LUtil.UseVariable(usemoney);
 
             SCommon.ExchangeRule rule = (SCommon.ExchangeRule)exchangeInfo.rule;
+            if (rule != SCommon.ExchangeRule.unlimited) continue;
 
             FUIPanel bodyPanel = new FUIPanel(mExchangeGroup.GameObj, "itemPanel" + exchangeID, 5004);
             bodyPanel.LocalScal = new Vector3(342, 244);
