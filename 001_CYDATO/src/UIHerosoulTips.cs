@@ -27,6 +27,7 @@ public class UIHerosoulTips : TipsSingleton<UIHerosoulTips>
     /// </summary>
     public void Show(int id)
     {
+        mflag = 0;
         mIndex = -1;
         mSoul = id;
         CreateUI();
@@ -38,6 +39,7 @@ public class UIHerosoulTips : TipsSingleton<UIHerosoulTips>
     /// </summary>
     public void ShowWithIndex(int index, int equipindex = -1)
     {
+        mflag = 0;
         mSoul = -1;
         mEquipIndex = equipindex;
         LUtil.UseVariable(mEquipIndex);
