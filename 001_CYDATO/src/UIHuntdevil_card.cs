@@ -20,14 +20,14 @@ public class UIHuntdevil_card
     private uint mIndex;
 
     /// <summary>
-    /// Only the model held in actor is released. Models spawned into the local eactor in Update are
-    /// not tracked here.
+    /// Only the model held in actor is released. Models spawned in Update are also held in actor.
     /// </summary>
     public void DespActor()
     {
         if (actor != null)
         {
             AssetManager<ActorManager>.Instance.ReqDespawn(actor);
+            actor = null;
         }
     }
 
@@ -150,8 +150,9 @@ public class UIHuntdevil_card
                     // OnDelay2CreateModel.
                     if (!isShowFX)
                     {
-                        // This model is not stored in actor, so DespActor does not release it.
+                        // This model is stored in actor, so DespActor releases it.
                         EActor eactor = new EActor(teamData.model, true);
+                        actor = eactor;
                         AssetManager<ActorManager>.Instance.UISpawn(eactor, goInst.transform, new Vector2(0, -226), new Vector3(0, 145, 0));
                     }
                     else
