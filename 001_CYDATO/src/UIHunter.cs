@@ -248,6 +248,7 @@ public class UIHunter : UISingleton<UIHunter>
 		{
 			BeforeDestoryUI();
 		}
+		CanHitCachedPanel.Clear();
 
 		firstPage = FUITool.AddEmptyObject(Center, "firstPage");
 		twoPage = FUITool.AddEmptyObject(Center, "twoPage");
@@ -274,6 +275,11 @@ public class UIHunter : UISingleton<UIHunter>
 		{
 			leftBtn.Active = false;
 			rightBtn.Active = false;
+		}
+		else
+		{
+			leftBtn.Active = true;
+			rightBtn.Active = true;
 		}
 
 		// The second page starts hidden and OnRight reveals it.
