@@ -113,9 +113,9 @@ public class UIHunterRank : TipsSingleton<UIHunterRank>
 
         ICollection<uint> hunterList = LSingleton<MHunter>.Instance.MyHunters();
 
-        // The chooser and the rows appear only when there is more than one boss. With one boss or
-        // none, only the empty frame and headers are built.
-        if (hunterList.Count > 1)
+        // The chooser and the rows appear only when there is at least one boss. With none, only
+        // the empty frame and headers are built.
+        if (hunterList.Count > 0)
         {
             mBtnChooseBoss = FUI.TwoSpriteButtonWidthId(Center, 13004, 3065, new FVector4(0, 0, -362, -312));
             mBtnChooseBoss.MiddleSprite.LocalPosition = new Vector3(91, 0);
