@@ -2147,6 +2147,7 @@ public class UIInteraction : UISingleton<UIInteraction>
         if (mSGMails == null || mSGMails.GameObj == null) return;
         mSGMails.Clear();
         mMailLines.Clear();
+        lastSelected = null;
 
         // The count is shown against a fixed 50, matching the "0/50" label made in ShowMailbox.
         mLbMailCount.text = LSingleton<MMail>.Instance.mails.Count.ToString() + "/" + 50;
