@@ -211,6 +211,7 @@ public class UIItemCostBatch : TipsSingleton<UIItemCostBatch>
     {
         bool isClick = (bool)backargs;//如果是FALSE那么就是按下，我们只需要抬起
         if (!isClick) return;
+        if (mInputNum.text == "") mInputNum.text = "1"; 
         CPackage.Instance.UseItemWithNum(mItem.packageId, Convert.ToInt32(mInputNum.text));
         DestoryUI();
     }
