@@ -304,8 +304,14 @@ public class UILogin : UISingleton<UILogin>
             }
             else
             {
-                // Needs a current server; GetCurServerInfo() returning null would throw here.
-                LSingleton<CCenterServer>.Instance.GetServerStatus(LSingleton<MCenterServer>.Instance.GetCurServerInfo().id, true, Arguments);
+                // Needs a current server; without one the user is asked to choose a server.
+                EServerInfo curSer = LSingleton<MCenterServer>.Instance.GetCurServerInfo();
+                if (curSer == null)
+                {
+                    ErrorSingleton<UIMessageBox>.Instance.CreateMessageBox(LSingleton<MCsv>.Instance.Str("click_server"), QuitAppOnPress, null, "", "", 0);
+                    return;
+                }
+                LSingleton<CCenterServer>.Instance.GetServerStatus(curSer.id, true, Arguments);
             }
         }
         else
