@@ -2047,7 +2047,7 @@ EN_TIP_TYPE.equip_8_6,
         Dictionary<uint, ECsvBase> csv = LSingleton<MCsv>.Instance.GetDict<ECsvItem>();
 
         // Orders the slot's candidates by item level, highest first. Items of equal level are
-        // ordered by color ascending, and list[0] becomes the one offered.
+        // ordered by color descending, and list[0] becomes the one offered.
         list.Sort(
             delegate(EItem i1, EItem i2) {
                 ECsvItem s1 = (ECsvItem)csv[(uint)i1.typeId];
@@ -2063,7 +2063,7 @@ EN_TIP_TYPE.equip_8_6,
                     return 1;
                 }
                 else {
-                    return c1.CompareTo(c2);
+                    return c2.CompareTo(c1);
                 }
             });
 
@@ -2138,11 +2138,7 @@ EN_TIP_TYPE.equip_8_6,
         int args = equipment.packageId * 10 + index;
 
         putOnButton.AddEvent(FEventType.OnPress, OnPutonEquipment, args);
-
-        int packageId = args / 10;
         
-        LSingleton<CPackage>.Instance.PutOnEquipment(packageId);
-
         return true;
     }
     
@@ -2157,6 +2153,8 @@ EN_TIP_TYPE.equip_8_6,
         // index 372 - 370 = 2.
         int packageId = arg / 10;
         int index = arg - (packageId * 10);
+
+        LSingleton<CPackage>.Instance.PutOnEquipment(packageId);
 
         // Resumes the scan at the slot after the one just shown and stops at the first slot that
         // produces a panel. When none is left, the panel is removed below.
