@@ -334,6 +334,8 @@ public class UIMoviePlayer
             // CALL BACK
             if (movieCallback != null)
                 movieCallback(movieCallbackArg);
+            if (movieShots.Count != 0)
+                return;
 
             // AI 恢复
             if (autoRestoreAi)
