@@ -325,6 +325,7 @@ public class UIMovieShot : MonoBehaviour
         vfxStartPos = Vector3.zero;
         vfxEndPos = Vector3.zero;
         vfxCreateOk = false;
+        vfxAlias = null;
 
 		// 补偿脚底下往上面移动1
 		if (args.Contains("start"))
@@ -340,9 +341,9 @@ public class UIMovieShot : MonoBehaviour
 			}
 			else
 			{
-				// This branch looks up curNpcId, the NPC from an earlier shot, and not the id read
-				// just above, unlike the "endInActor" branch below.
-				var objId = CurNpcObjId(curNpcId);
+				// This branch looks up the NPC by the id read just above, like the "endInActor"
+				// branch below.
+				var objId = CurNpcObjId((uint)id);
 				curNpc = MScene.Instance.Get(objId);
 				vfxStartPos = curNpc.ctrl.transform.position;
 			}
@@ -395,9 +396,10 @@ public class UIMovieShot : MonoBehaviour
 
 			// 保存创建特效的句柄
 			var keyStr = (string)hanlder.CreateParam;
-			// Handles are stored under the handler's create parameter. VfxMove and VfxDel look
-			// them up by alias, and a repeated key replaces the older handle.
-			vfxTbl[keyStr] = hanlder;
+			// Handles are stored under the handler's create parameter, when one is given. VfxMove
+			// and VfxDel look them up by alias, and a repeated key replaces the older handle.
+			if (keyStr != null)
+				vfxTbl[keyStr] = hanlder;
 
             vfxCreateOk = true;
         }
@@ -590,7 +592,7 @@ public class UIMovieShot : MonoBehaviour
         parm["pos"]["y"] = to.y;
         parm["pos"]["z"] = to.z;
 
-        parm["moveType"] = (int)moveType;
+        parm["moveType"] = (int)moveType + 1;
 
         return parm;
     }
