@@ -36,7 +36,12 @@ public class UINavigationArrows : MonoBehaviour
         // Angles are kept in (0, 360] so they can be compared with mPreDegree.
         targetDegree = targetDegree > 0 ? targetDegree : targetDegree + 360;
 
-        if (targetDegree == mPreDegree) return;
+        if (targetDegree == mPreDegree)
+        {
+            if (forward.magnitude < distance && QueuePoints.Count > 0)
+                mTarget = QueuePoints.Dequeue();
+            return;
+        }
 
         float deltaRotation = targetDegree - mPreDegree;
 
