@@ -154,6 +154,7 @@ public class UIOpenBox : UISingleton<UIOpenBox>
     protected override void OnDestoryUI()
     {
         m_isOpenBox = false;
+        m_check = false;
         UI_BoxGroup = null;
         UI_SelectBtn = null;
         UI_BoxName = null;
