@@ -144,6 +144,8 @@ public class UIPartner : UISingleton<UIPartner> {
 		foreach(EActor e in mPartnerActors)
 			AssetManager<ActorManager>.Instance.ReqDespawn(e);
 		mPartnerActors.Clear();
+		if(mActor != null)
+			AssetManager<ActorManager>.Instance.ReqDespawn(mActor);
 	}
 	public List<AssetHandler>	mEquipmentFx = new List<AssetHandler>();
 	
@@ -498,6 +500,8 @@ public class UIPartner : UISingleton<UIPartner> {
 	
 	GameObject mWeaponRoot = null;
 	public void WeaponShow() {
+		AssetManager<FxManager>.Instance.ReqDespawnArray(mEquipmentFx.ToArray(), 0);
+		mEquipmentFx.Clear();
 		if(mWeaponRoot != null)
 			GameObject.DestroyImmediate(mWeaponRoot);
 		mWeaponRoot = FUITool.AddEmptyObject(mMainPanel.GameObj, "weapon");
