@@ -100,13 +100,16 @@ public class UIPartnerFollow : UMecAnimCtrl
         pos2.y = 0;
         dist = Vector3.Distance(pos1, pos2);
 
-        // Each check over 1.5 restarts Follow with followTime 0, so the speed curve begins again
-        // from its first key.
+        // A check over 1.5 starts Follow with followTime 0 unless it is already running, so the
+        // speed curve keeps advancing while the owner stays away.
         if (dist > dist2meet)
         {
             SetDest(LUtil.RingPos(owner.xform.position, dist2meet));
-            PlayMove();
-            followTime = 0;
+            if (mAction == null)
+            {
+                PlayMove();
+                followTime = 0;
+            }
             mAction = Follow;
         }
     }
@@ -125,12 +128,12 @@ public class UIPartnerFollow : UMecAnimCtrl
         followTime += Time.deltaTime;
         var pos1 = eActor.xform.position;
         pos1.y = 0;
-        var pos2 = owner.xform.position;
+        var pos2 = eActor.desPos;
         pos2.y = 0;
         dist = Vector3.Distance(pos1, pos2);
 
-        // Distance is measured to the owner, not to desPos, so the companion snaps to desPos and
-        // idles only once it is within 0.1 of the owner on the ground plane.
+        // Distance is measured to desPos, so the companion snaps to desPos and
+        // idles once it is within 0.1 of it on the ground plane.
         if (dist < 0.1f)
         {
             eActor.xform.position = eActor.desPos;
