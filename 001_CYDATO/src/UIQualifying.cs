@@ -414,6 +414,8 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
             }
             mCharts = null;
         }
+        if (firstRank == null)
+            return;
         // The rank-1 player is previewed by default, and the header shows that player's rankex.
         mCharts = new EActor(firstRank);
         Vector2 pos1 = new Vector2(-420f, -100f);
@@ -902,7 +904,7 @@ public class UIQualifying : CYDATO.UISingleton<UIQualifying>
         if (fillAmount < 10)
             mCreditSprite.BackSprite.Active = false;
         else
-            mCreditSprite.LocalScal = new Vector3(fillAmount, 15);
+            mCreditSprite.BackSprite.LocalScal = new Vector3(fillAmount, 15);
 
         int addSpeed = LSingleton<CQualifying>.Instance.GetCreditWithRank(LSingleton<MQualifying>.Instance.mRank);
         new FUILabel(leftPanel.GameObj, String.Format(LSingleton<MCsv>.Instance.Str("QualifyingText"), addSpeed.ToString()), 10102015, new FVector2(-140, -102), UIWidget.Pivot.West);
