@@ -645,7 +645,8 @@ public class UIRoleCamera : MonoBehaviour
         pos = CalculatePosition(rotateX, rotateY, distance, heightOffset_afterCal);
         pos.y -= ySub;
 
-        look = getTarget().position;
+        Transform target = getTarget();
+        look = target != null ? target.position : Vector3.zero;
 
         look.y += cameraRotateX;
     }
