@@ -365,6 +365,7 @@ public class UIRoleInput : MonoBehaviour
             }
             // When delayed stop is on, the skill is cast automatically after the delay unless the
             // player starts a press first.
+            StopCoroutine("DelayStopSkillAssist");
             if (isDelayStop)
             {
                 StartCoroutine("DelayStopSkillAssist");
@@ -380,14 +381,15 @@ public class UIRoleInput : MonoBehaviour
     public IEnumerator DelayStopSkillAssist()
     {
         // The counter is snapshotted before waiting. A press started during the wait bumps it, so
-        // the assist then closes without firing and the release in OnPress casts instead.
+        // the assist is then left open and the release in OnPress casts instead.
         uint thisTimes = castSkillTimes;
         // Must be longer than the skill's cast delay.
         yield return new WaitForSeconds(1.25f);//需大于技能释放延时时间
 
         // This also fires nothing if the assist was already stopped, since that resets castSkillId
         // to 0.
-        StopSkillAssist(thisTimes == castSkillTimes && castSkillId != 0);
+        if (thisTimes == castSkillTimes && castSkillId != 0)
+            StopSkillAssist(true);
     }
 
     /// <summary> 停止固定技能辅助 </summary>
@@ -436,7 +438,7 @@ public class UIRoleInput : MonoBehaviour
     void OnPress(FingerEvent e)
     {
         // 设定玩家逻辑（玩家，宠物）
-        if (eActor == null || eActor.ctrl == null || skillDirXform == null || eActor.ctrl.IsDie)
+        if (eActor == null || eActor.ctrl == null || (castType == SkillCastType.Dir && skillDirXform == null) || eActor.ctrl.IsDie)
         {
             StopSkillAssist(false);
             return;
