@@ -80,7 +80,7 @@ public class UIRoleSkill_Active : LSingleton<UIRoleSkill_Active>
         // entries.
         mBtnSkills = new CYDATO.FUIButton[5];
         {
-            for (int count = 5; i < count; i++)
+            for (int count = skills.Count; i < count; i++)
             {
                 skillID = skills[i];
                 mBtnSkills[i] = new CYDATO.FUIButton(mGo, 12015, "");
@@ -471,7 +471,11 @@ public class UIRoleSkill_Active : LSingleton<UIRoleSkill_Active>
                     mBtnUpgradeSkillLvs[i].Text = selectLvId.ToString();
 
                     uint spirit;
-                    if (IsOk2Upgrade(skillLvId, selectLvId + 1, out spirit) == 0)
+                    int selIndex = mISelectedSkillLvIndex;
+                    mISelectedSkillLvIndex = i;
+                    int upgradeState = IsOk2Upgrade(skillLvId, selectLvId + 1, out spirit);
+                    mISelectedSkillLvIndex = selIndex;
+                    if (upgradeState == 0)
                     {
                         // The arrow's Name carries four '&'-joined fields: stage skill id, its
                         // current level, the currency cost and the upgrade slot index.
@@ -694,6 +698,7 @@ public class UIRoleSkill_Active : LSingleton<UIRoleSkill_Active>
         CYDATO.FUIButton btn = mBtnSkills[index];
         // Reparenting moves the highlight onto the chosen skill button.
         mSprSelectedSkill.Parent = btn.GameObj;
+        mSprSelectedSkill.Active = true;
         mCsvSelectedSkill = LSingleton<MCsv>.Instance.Get<ECsvSkill>(Convert.ToUInt32(btn.Name));
         if (!mGoUpgrade.activeSelf)
             mGoUpgrade.SetActive(true);
@@ -758,6 +763,7 @@ public class UIRoleSkill_Active : LSingleton<UIRoleSkill_Active>
         // index must be 0 to 2, matching the three upgrade slots.
         CYDATO.FUIButton btn = mBtnUpgradeSkills[mISelectedSkillLvIndex];
         mSprSelectedUpgradeSkill.Parent = btn.GameObj;
+        mSprSelectedUpgradeSkill.Active = true;
         SetInfo();
     }
 
