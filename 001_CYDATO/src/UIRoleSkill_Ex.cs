@@ -88,6 +88,7 @@ public class UIRoleSkill_Ex : LSingleton<UIRoleSkill_Ex>
             mBtnEquips[i] = new FUIButton(mGo, 12015, " ",10102315);
             mBtnEquips[i].LocalPosition = new Vector3(-455 + 375 * (i % 2), 120 - 265 * (i / 2));
             mBtnEquips[i].Label.LocalPosition = new Vector3(0, -70);
+            mBtnEquips[i].AddEvent(FEventType.OnClick, OnClickEquipRune);
         }
         //-----------------------------------升级
 
