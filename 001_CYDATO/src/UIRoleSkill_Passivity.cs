@@ -72,8 +72,7 @@ public class UIRoleSkill_Passivity : LSingleton<UIRoleSkill_Passivity>
             csvTalent = listTalentId[i];
 
             skillId = csvTalent.id;
-            // A talent row with id 0 gets no button. Its index i is still used for layout and
-            // passed as the click argument.
+            // A talent row with id 0 gets no button. Its index i is still used for layout.
             if(0 == skillId)
                 continue;
 
@@ -81,6 +80,7 @@ public class UIRoleSkill_Passivity : LSingleton<UIRoleSkill_Passivity>
             // gives row 1, column 1, so it sits at (140,-170).
             row = i / 4;
             col = i % 4;
+            startX = 10;
             // The fourth row is moved to the top of a panel 440 units further right.
             if (row == 3)
             {
@@ -94,9 +94,9 @@ public class UIRoleSkill_Passivity : LSingleton<UIRoleSkill_Passivity>
             btSkill.Pivot = UIWidget.Pivot.Top;
             btSkill.LocalPosition = new Vector3(startX + col * 130, -10 -row * 160);
             btSkill.Label.LocalPosition = new Vector3(0, -76);
-            // The list index i is passed as the click argument. OnClickSkill uses it to index
+            // The button's position in mBtnSkills is passed as the click argument. OnClickSkill uses it to index
             // mBtnSkills.
-            btSkill.AddEvent(FEventType.OnClick, OnClickSkill, i);
+            btSkill.AddEvent(FEventType.OnClick, OnClickSkill, mBtnSkills.Count);
             mSGSkills.AddObject(btSkill.GameObj);
             mBtnSkills.Add(btSkill);
         }
