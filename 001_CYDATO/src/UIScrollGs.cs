@@ -51,7 +51,7 @@ public class UIScrollGs : CYDATO.ErrorSingleton<UIScrollGs>
 	public void Show(int preValue, int curValue)
 	{
 		// Clock here is matched by UnClock in OnUpdate; an equal value returns below after this
-		// call without building the UI, so the unclock never runs on that path.
+		// call without building the UI, so it unclocks on that path itself.
 		LSingleton<CItemTips>.Instance.Clock();
 		this.mPreText = preValue.ToString();
 		this.mCurText = curValue.ToString();
@@ -67,6 +67,7 @@ public class UIScrollGs : CYDATO.ErrorSingleton<UIScrollGs>
 		}
 		else
 		{
+			LSingleton<CItemTips>.Instance.UnClock();
 			return;
 		}
 		// A previous counter still on screen is destroyed at once so only one set of digit columns
