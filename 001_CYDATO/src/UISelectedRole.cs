@@ -117,6 +117,11 @@ public class UISelectedRole : UISingleton<UISelectedRole>
         if (roleListRefreshObj.refreshObjs.TryGetValue("roleListObj", out scrollObj))
         {
             roleListRefreshObj.refreshObjs.Clear();
+            if (btnDelete != null)
+            {
+                btnDelete.Parent = WindowParent;
+                btnDelete.Active = false;
+            }
             UnityEngine.Object.DestroyImmediate((UnityEngine.Object)scrollObj);
         }
 		
@@ -368,6 +373,10 @@ public class UISelectedRole : UISingleton<UISelectedRole>
         if(mCurAct != null && mCurAct != eActor)
         {
             AssetManager<ActorManager>.Instance.ReqDespawn(mCurAct);
+            for (int i = 0; i < actors.Length; ++i)
+            {
+                if (actors[i] == mCurAct) actors[i] = null;
+            }
         }
 
         //null有时候发生在mui切换的时候
@@ -560,7 +569,10 @@ public class UISelectedRole : UISingleton<UISelectedRole>
             {
                 continue;
             }
-            AssetManager<ActorManager>.Instance.ReqDespawn(actors[i]);
+            if (actors[i] != mCurAct)
+            {
+                AssetManager<ActorManager>.Instance.ReqDespawn(actors[i]);
+            }
             actors[i] = null;
         }
 
