@@ -172,7 +172,11 @@ public class UISellItem : CYDATO.TipsSingleton<UISellItem>
 		{
 			return;
 		}
-		// The typed quantity is sent as is; an empty box would fail to parse here.
+		// The typed quantity is sent as is; an empty box counts as one item, as the label shows.
+		if (this.mInputNum.text == "")
+		{
+			this.mInputNum.text = "1";
+		}
 		LSingleton<CPackage>.Instance.SellItem(this.mItem.packageId, Convert.ToInt32(this.mInputNum.text));
 		base.DestoryUI();
 	}
