@@ -513,6 +513,7 @@ public class UIShop : UISingleton<UIShop>
 
         //名字
         string str = csvFunc.title;
+        Button_Buys[eItem.index] = button_Buy;
         Label_ItemTitles[eItem.index] = new FUILabel(panel.GameObj, str, 10102315, new FVector2(-245, 30), UIWidget.Pivot.Left);
         Label_ItemTitles[eItem.index].color = CPackage.GetItemColor(1);
         Label_ItemDescs[eItem.index] = new FUILabel(panel.GameObj, desc, 10101015, new FVector2(-245, -17), UIWidget.Pivot.Left);
@@ -735,7 +736,7 @@ public class UIShop : UISingleton<UIShop>
                 // is never enabled again here.
                 if (shopItem.limit != -1)
                 {
-                    if (shopItem.limit == 0)
+                    if (shopItem.limit == 0 && Button_Buys.ContainsKey(shopItem.index))
                     {
                         Button_Buys[shopItem.index].Enable = false;
                     }
