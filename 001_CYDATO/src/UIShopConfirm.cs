@@ -143,8 +143,12 @@ public class UIShopConfirm : TipsSingleton<UIShopConfirm>
     void customRefresh()
     {
         //按数量计算
-        int num = (int)Mathf.Floor(shopItem.priceNum * shopItem.discount);
-        num = num > 0 ? num : 1;
+        int num = 0;
+        foreach (EShopItem item in selectItems)
+        {
+            int unit = (int)Mathf.Floor(item.priceNum * item.discount);
+            num += unit > 0 ? unit : 1;
+        }
         mTotalCost = num * mItemNum;
         if (Label_Price != null)
         {
