@@ -96,7 +96,7 @@ public class UISignin : UISingleton<UISignin>
 
             // btnItem is null when the entry has none of the four reward keys, so this marker
             // needs one of them present.
-            if (csvSignin.vip != 0)
+            if (csvSignin.vip != 0 && btnItem != null)
             {
                 FUI.SpriteWithId(btnItem.GameObj, 2089, Pivot.Left, new FVector4(70, 70, -23.7f, 23.7f));
                 FUILabel vipLabel = FUI.Label(btnItem.GameObj, MCsv.Instance.Str("signin_vip", csvSignin.vip.ToString()), 10101415, Pivot.Left, new FVector2(-31f, 33));
