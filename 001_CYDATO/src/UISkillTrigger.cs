@@ -209,10 +209,10 @@ public class UISkillTrigger : MonoBehaviour
         switch (skillStage.rType)
         {
             case SkillRange.Rect:
-            // Query sphere radius is 0.71 of rLen (about half of root two) centered 0.71·rLen
-            // ahead, a rough outer bound; the box bounds test below then filters the results.
-            float v = rLen * 0.71f;
-            Vector3 pos = xform.position + m_GO.transform.forward * v;
+            // Query sphere is centered on the box and its radius is half the box diagonal, an outer
+            // bound; the box bounds test below then filters the results.
+            float v = 0.5f * Mathf.Sqrt(rWidth * rWidth + rLen * rLen + 4f);
+            Vector3 pos = xform.TransformPoint(box.center);
             cols = Physics.OverlapSphere(pos, v, layermask);
             // Box is enabled only for the bounds test, then turned off again so it does not also
             // fire OnTriggerEnter.
@@ -517,7 +517,7 @@ public class UISkillTrigger : MonoBehaviour
     /// </summary>
     public IEnumerator UpToEnter()
     {
-        if (sphere.enabled)
+        if (skillStage.rType == SkillRange.Cone || skillStage.rType == SkillRange.Cycl)
         {
             yield return new WaitForSeconds(LUtil.InvokeGap);
             sphere.center += Vector3.up;
