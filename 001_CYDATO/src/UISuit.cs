@@ -74,7 +74,7 @@ public class UISuit : LSingleton<UISuit> {
     //  菜单选择时用
     private int                                     mMenu               = 0;
     /// <summary>
-    /// Last id shown by MenuChange, so Refresh can rebuild the same tab with the same item
+    /// Last id selected on the current tab, so Refresh can rebuild the same tab with the same item
     /// selected.
     /// </summary>
     private uint                                    mChoose             = 0;
@@ -511,6 +511,7 @@ public class UISuit : LSingleton<UISuit> {
         FUIButton curButton = mDressCacheButton[id];
         curButton.MiddleSprite.Active = true;
         mDressSelectIndex = id;
+        mChoose = id;
         // The last digit picks the Menu: 1 DRESS, 2 HEAD, 3 WEAPON. A default row id of 2 or 3
         // gives itself.
         uint mask = id - (id / 10) * 10;
@@ -674,6 +675,7 @@ public class UISuit : LSingleton<UISuit> {
         FUIButton curButton = mModelCacheButton[id];
         curButton.MiddleSprite.Active = true;
         mModelSelectIndex = id;
+        mChoose = id;
         RefreshMiddle(Menu.MODEL, id);
     }
     /// <summary>
