@@ -49,6 +49,8 @@ public class UITaskButton : LSingleton<UITaskButton>
 
         WindowParent = FUITool.AddEmptyObject(FUITool.MainBase, "task button");
 
+        SetMoveEnable(false);
+
         OnCreate();
     }
 
