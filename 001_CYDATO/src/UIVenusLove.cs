@@ -154,6 +154,7 @@ public class UIVenusLove : CYDATO.UISingleton<UIVenusLove>
     public void OnHeartPress(object obj, object args, object backargs)
     {
         if ((bool)backargs) return;
+        if (mFinished) return;
         
         CYDATO.FUISprite heart = (CYDATO.FUISprite)obj;
 
