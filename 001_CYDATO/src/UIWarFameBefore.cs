@@ -31,14 +31,17 @@ public class UIWarFameBefore : UISingleton<UIWarFameBefore>
             if (mRole1 != null)
             {
                 AssetManager<ActorManager>.Instance.ReqDespawn(mRole1);
+                mRole1 = null;
             }
             if (mRole2 != null)
             {
                 AssetManager<ActorManager>.Instance.ReqDespawn(mRole2);
+                mRole2 = null;
             }
             if (mRole3 != null)
             {
                 AssetManager<ActorManager>.Instance.ReqDespawn(mRole3);
+                mRole3 = null;
             }
             if (mRoleBase != null)
             {
@@ -67,6 +70,7 @@ public class UIWarFameBefore : UISingleton<UIWarFameBefore>
         }
         protected override void BeforeDestoryUI()
         {
+            DespawnRole();
             base.BeforeDestoryUI();
         }
         protected override void OnCreateUI()
@@ -236,7 +240,7 @@ public class UIWarFameBefore : UISingleton<UIWarFameBefore>
                         mRoleBase,
                         new Vector3(0, 1000, 0), Vector3.zero,
                         true, null, null, 0.5f,
-                        UITweener.Method.BounceIn, UITweener.Style.Loop, 0);
+                        UITweener.Method.BounceIn, UITweener.Style.Once, 0);
                 }
             }
         }
