@@ -37,7 +37,8 @@ public class UIWheel
             mSprWheel.Active = true;
 
             // Offsets are half the 400x250 collider, centring the wheel sprite on the touch point.
-            mSprWheel.transform.localPosition = new Vector3(Input.mousePosition.x -200.0f, Input.mousePosition.y-125, mSprWheel.LocalPosition.z);
+            Vector3 local = mSprWheel.transform.parent.InverseTransformPoint(FUITool.Camera.ScreenToWorldPoint(Input.mousePosition));
+            mSprWheel.transform.localPosition = new Vector3(local.x -200.0f, local.y+125, mSprWheel.LocalPosition.z);
 		}
 		else
 		{
