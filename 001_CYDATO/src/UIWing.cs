@@ -768,7 +768,7 @@ public class UIWing : LSingleton<UIWing>
                 {
                     // mAttr is set to the attributes of the level being left, so the attribute
                     // step below counts up from the old values toward the new level's values.
-                    mAttr = mCsvWingLevel.attr;
+                    mAttr = mCsvWingLevel.attr != null ? new Dictionary<CsvKey, int>(mCsvWingLevel.attr) : null;
                     mIsShowAttr = true;
 
                     if (mCurEWing.level < mCsvWingStage.lvMax)
@@ -908,7 +908,7 @@ public class UIWing : LSingleton<UIWing>
         {
             mUi.Button_Select.BoxCollider.enabled = true;
             mUi.Button_Select.MiddleSprite.Active = false;
-            mUi.Button_Select.Enable = csvWingStage.id <= mCurEWing.stage;
+            mUi.Button_Select.Enable = csvWingStage.id <= mTmpEWing.stage;
         }
     }
 
@@ -983,7 +983,7 @@ public class UIWing : LSingleton<UIWing>
             level = isAuto ? mCostTotal : mCostNum;
 
             //材料小于消耗材料数量 跳转
-            if (mCostTotal < level)
+            if (mCostTotal < level || level == 0)
             {
                 LSingleton<CTrackItem>.Instance.Track(mTrackArg.trackId);
                 return;
