@@ -22,7 +22,7 @@ public class UIWingTips : TipsSingleton<UIWingTips>
 		          11111710, Pivot.Center, new FVector2(0, 218));
 		
 		FUI.Label(Center, LSingleton<MCsv>.Instance.Str("Wing_Rule"), 
-		          10131610, Pivot.Right, new FVector2(-354, 180)).MaxWidth = 720;
+		          10131610, Pivot.Left, new FVector2(-354, 180)).MaxWidth = 720;
 
 		
 	}
