@@ -83,6 +83,6 @@ public class WebViewFuc : MonoBehaviour
             Debug.Log("error:webview is Null!");
             return;
         }
-        webview.SetVisibility(false);
+        webview.SetVisibility(isShow);
     }
 }
