@@ -92,7 +92,7 @@ public class GUICountry : MonoBehaviour {
                 ResourcePath = buttIcononName,
                 DepthZ = 3,
                 X = (float)(1280 - 360) / 2f,
-                Y = 200 + 80 * i,
+                Y = 440 - 80 * i,
                 Width = 360,
                 Height = 70,
             };
