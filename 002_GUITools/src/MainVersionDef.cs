@@ -99,6 +99,7 @@ public class MainVersionDef
             data_json["downloadIconExVersion"] = mv.DownloadIconExVersion;
             data_json["mainIconExVersion"] = mv.MainIconExVersion;
             data_json["dllNames"] = new JsonData();
+            data_json["dllNames"].SetJsonType(JsonType.Array);
             foreach (string name in mv.DllNames)
             {
                 data_json["dllNames"].Add(new JsonData(name));
