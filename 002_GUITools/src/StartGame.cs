@@ -15,6 +15,7 @@ public class StartGame : MonoBehaviour {
 	public static JsonData StrChinese = null;
 	static int downLoadTotalCount = 5;
 	static int downLoadedCount = 0;
+	static bool extractFailed = false;
 	
 	public string dllPath = string.Empty;
 	static string[] dllNames = { "ProtoModel.a", "ProtoSerializer.a", "GameLib.a"};	
@@ -445,6 +446,11 @@ public class StartGame : MonoBehaviour {
 					using (MemoryStream ms = new MemoryStream (tmpDownLoadData.bytes)) {
 						yield return StartCoroutine (ExtractZipFile (ms, string.Empty, AppConf.PersistentDataPath, null));
 					}
+					if (extractFailed) {
+						Debug.LogError("Dll zip extract error");
+						Application.Quit ();
+						yield break;
+					}
 					
 					downLoadedCount++;
 					
@@ -592,6 +598,7 @@ public class StartGame : MonoBehaviour {
 	public static IEnumerator ExtractZipFile(Stream fs, string password, string outFolder, UpdatePercent updatePercent)
 	{
 		ZipFile zf = null;
+		extractFailed = false;
 		using (zf = new ZipFile (fs)) {
 			if (!string.IsNullOrEmpty (password))
 			{
@@ -640,6 +647,7 @@ public class StartGame : MonoBehaviour {
 				catch (Exception ex)
 				{
 					Debug.LogError(ex.ToString());
+					extractFailed = true;
 					break;
 				}
 
