@@ -31,6 +31,7 @@ public class FingerPress : FingerEvent
 					raycaster.Raycast(Input.mousePosition, out hit);
                     CallBack();
                     Reset();
+                    break;
                 }
                 passTime += Time.deltaTime;
                 if (passTime > clickGap)
