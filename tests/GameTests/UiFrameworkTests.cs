@@ -23,6 +23,12 @@ public class UiFrameworkTests : IDisposable
 		{
 			return Loader.LoadUI(name, isLoadBack);
 		}
+
+		// Each font style draws letters 20 wide, without the font table.
+		public override void SetLabel(ref UILabel label, Transform transform, int style)
+		{
+			transform.localScale = new Vector3(20, 20, 1);
+		}
 	}
 
 	public UiFrameworkTests()
@@ -84,5 +90,30 @@ public class UiFrameworkTests : IDisposable
 		{
 			Assert.Equal(0f, w.alpha);
 		}
+	}
+
+	// Half a scale a letter: "abcde" at 20 is 50 wide, so at 45 only its last letter overflows.
+	[Fact]
+	public void ALabelThatOnlyItsLastLetterOverflowsIsSplitNotLost()
+	{
+		var pieces = new System.Collections.Generic.List<FUILabel>();
+		new FUILabel(window, "abcde", 10102315).SubLabel(pieces, 45);
+		Assert.Equal(new[] { "abcd", "e" }, pieces.ConvertAll(l => l.text).ToArray());
+
+		FUILabel label = new FUILabel(window, "abcde", 10102315);
+		FUILabel rest = label.SubLabel(45);
+		Assert.Equal("abcd", label.text);
+		Assert.Equal("e", rest.text);
+	}
+
+	[Fact]
+	public void ATableLaysOutTheObjectsAlreadyUnderIt()
+	{
+		FUITable table = new FUITable(window, "table", Vector2.zero, 2);
+		FUITool.AddEmptyObject(table.GameObj, "a");
+		FUITool.AddEmptyObject(table.GameObj, "b");
+		FUITool.AddEmptyObject(table.GameObj, "c");
+		Assert.Equal(3, table.children.Count);
+		table.Reposition();
 	}
 }
