@@ -86,6 +86,13 @@ public class GrowthTests : IClassFixture<GrowthRun>
 		Assert.Equal(gold + 450, Gold(bag));
 		Assert.Equal(fangs - 2, Number(bag, "button: (\\d+)  \\[None_6031_41014_6032\\]"));
 
+		// an emptied amount box counts as one: one pouch used, one fang sold
+		bag = Screen("click None_6007_41011_6032", "wait 0.5", "click useBtn", "wait 0.5", "type", "click useBtn", "wait 1.5",
+			"click None_6031_41014_6032", "wait 0.5", "click sellBtn", "wait 0.5", "type", "click sellBtn", "wait 1.5");
+		Assert.Equal(gold + 675, Gold(bag));
+		Assert.Equal(pouches - 3, Number(bag, "button: (\\d+)  \\[None_6007_41011_6032\\]"));
+		Assert.Equal(fangs - 3, Number(bag, "button: (\\d+)  \\[None_6031_41014_6032\\]"));
+
 		// open a bronze box with a key: one box and one key fewer, and its reward shown
 		string box = Screen("click None_6007_41021_6032", "wait 0.5", "click useBtn", "wait 1");
 		Assert.Contains("window UIBase/UIOpenBox", box);
