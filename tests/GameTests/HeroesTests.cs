@@ -118,6 +118,9 @@ public class HeroesTests : IClassFixture<HeroesRun>
 		s = run.Screen("click None_3063_-1_-1", "wait 1");
 		Assert.Contains("button: cs_exchange  [None_3072_-1_-1] (disabled)", s);
 		Assert.Contains("label: cs_exchange_level_notpass chapter_3 scene_stage_1(common)", s);
+		// the view tab: the 1-star souls, on its one page
+		s = run.Screen("click herosoul_text15", "wait 1");
+		Assert.Contains("label: 1/1", s);
 		run.Screen("click None_3056_-1_-1", "wait 0.5");
 	}
 }
