@@ -133,6 +133,9 @@ public class UIHeroSoulAltar : CYDATO.UISingleton<UIHeroSoulAltar>
     protected override void OnDestoryUI()
     {
         MainSingleton<UIMain>.Instance.RealActive = true;
+        // A window opened while the function was locked built nothing.
+        if (pages_ == null)
+            return;
         uiExpAltar_.DestroyUI();
         uiRaidCharts_.DestroyUI();
         uiRecord_.DestroyUI();
