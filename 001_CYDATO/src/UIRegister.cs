@@ -97,10 +97,13 @@ public class UIRegister : UISingleton<UIRegister>
             {
                 LSingleton<UIErrorTips>.Instance.CreateMessageWindow(LSingleton<MCsv>.Instance.Str("error_two_pwd_not_the_same"), true, 1.5f);
             }
+            else if (LSingleton<MCenterServer>.Instance.GetCurServerInfo() == null)
+            {
+                LSingleton<UIErrorTips>.Instance.CreateMessageWindow(LSingleton<MCsv>.Instance.Str("click_server"), true, 1.5f);
+            }
             else
             {
                 UILandingCommon.UILoginArg arg = Arguments as UILandingCommon.UILoginArg;
-                // Needs a current server, because its id is read with no null check.
                 if (arg != null) LSingleton<CCenterServer>.Instance.Regist(arg.accountInput.text, arg.pwdInput.text, LSingleton<MCenterServer>.Instance.GetCurServerInfo().id);
             }
         }
