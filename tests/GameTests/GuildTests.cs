@@ -123,6 +123,9 @@ public class GuildTests : IClassFixture<GuildPlayers>
 		Screen(alice, "label: 3/5\n");
 		Screen(alice, "label: Guild_Error_8", "click Guild_Task_Get#2", "wait 0.3");
 		Screen(alice, "label: Guild_Task_Got", "click Guild_Task_Get", "wait 1");
+		// the totals count each task against its own target: one done, none left to take
+		string totals = Fixtures.Screen(alice, "wait 0.1");
+		Assert.Contains("label: Guild_Task_Get_Can\n  label: 1\n  label: 0\n", totals);
 
 		// the palace's skills cost fortune (4 and the task's 1): two are learnt, the third step is
 		// refused
