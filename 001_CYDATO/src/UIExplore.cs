@@ -900,7 +900,7 @@ public class UIExplore : UISingleton<UIExplore>
             // = (-208, -100).
             if (param.OriginItemCount > 10)
             {
-                UITweener.BeginTweenScale(itemButton.GameObj, Vector3.zero, new Vector3(0.64f, 0.64f, 1), true, null, null, 0.1f, UITweener.Method.EaseIn, UITweener.Style.Loop, false, 0, false, 0);
+                UITweener.BeginTweenScale(itemButton.GameObj, Vector3.zero, new Vector3(0.64f, 0.64f, 1), true, null, null, 0.1f, UITweener.Method.EaseIn, UITweener.Style.Once, false, 0, false, 0);
 
                 Vector3 targetPos = Vector3.zero;
 
@@ -917,11 +917,11 @@ public class UIExplore : UISingleton<UIExplore>
                     targetPos = new Vector3(-290 + (param.itemFlayIndex - 16) * 82, 0, 0);
                 }
 
-                UITweener.BeginTweenPosition(itemButton.GameObj, Vector3.zero, targetPos, true, OnShowReward, param, 0.08f, UITweener.Method.EaseIn, UITweener.Style.Loop, 0.1f, false, 0);
+                UITweener.BeginTweenPosition(itemButton.GameObj, Vector3.zero, targetPos, true, OnShowReward, param, 0.08f, UITweener.Method.EaseIn, UITweener.Style.Once, 0.1f, false, 0);
             }
             else
             {
-                UITweener.BeginTweenScale(itemButton.GameObj, Vector3.zero, new Vector3(0.8f, 0.8f, 1), true, null, null, 0.1f, UITweener.Method.EaseIn, UITweener.Style.Loop, false, 0, false, 0);
+                UITweener.BeginTweenScale(itemButton.GameObj, Vector3.zero, new Vector3(0.8f, 0.8f, 1), true, null, null, 0.1f, UITweener.Method.EaseIn, UITweener.Style.Once, false, 0, false, 0);
 
                 // Up to 10 items use 5 per row, 100 apart: indexes 0-4 go to y 100 and 5-9 to y
                 // -100. For example, index 6 goes to (-100, -100).
@@ -932,7 +932,7 @@ public class UIExplore : UISingleton<UIExplore>
                     OnShowReward, param, 
                     0.1f, 
                     UITweener.Method.EaseIn, 
-                    UITweener.Style.Loop, 
+                    UITweener.Style.Once, 
                     0.12f, 
                     false, 
                     0);
