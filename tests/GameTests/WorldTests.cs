@@ -113,6 +113,20 @@ public class WorldTests : IClassFixture<TestStandIn>
 		p.Send("click " + Tracker, "screen");
 		Assert.Contains("label: Finding the way...", p.Next("Finding the way...", 30));
 		Assert.Contains("button: task_get", ScreenUntil(p, "npc_guidecolon_ChainI have a task for you", 20) + p.Next("window MainBase", 10));
+
+		// the guide's offer has no close, so it is taken; at level 10 (a GM line) the city 2000 lets the role in
+		p.Send("click task_get", "wait 1", "click UIStory", "wait 1", "click UIStory", "wait 1", "click task_done");
+		Fixtures.ScreenUntil(p, "button: sure", 30);
+		p.Send("click sure", "wait 1", "click sure", "wait 1");
+		Fixtures.OpenChat(p);
+		p.Send("type @level 10", "click send", "wait 1");
+		Assert.Contains("lv up to 10", p.Next("lv up to 10", 30));
+		p.Send("click None_3222_-1_-1", "wait 0.5", "click " + MinMap, "wait 1", "click npc_gate");
+		p.Next("CreateUI:UIMain", 60);
+		p.Send("wait 2", "tap 25,25", "wait 2", "tap 2000");
+		Assert.Contains("CreateUI:UIMain", p.Next("CreateUI:UIMain", 60));
+		p.Send("wait 2");
+		Assert.DoesNotContain("2000", Tappable(p));
 		p.Send("quit");
 		p.FinishPlayer();
 	}
