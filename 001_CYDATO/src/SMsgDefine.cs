@@ -75,7 +75,7 @@ public partial class SMsgDefine
 
     /// <summary>
     /// Activity replies run from 50610 to 50630, next to the dynamic-activity codes 50620 to 50622
-    /// in DynamicActRef.cs.
+    /// in SMsgDefine.DynamicAct.cs.
     /// </summary>
     public const ushort RSP_ACTIVITY_INFO = 50610;
     public const ushort RSP_ACTIVITY_REWARD = 50611;

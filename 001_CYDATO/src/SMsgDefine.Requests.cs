@@ -26,7 +26,7 @@ public partial class SMsgDefine
     public static ushort MSG_BUYEP_ID = 10007;
     public static ushort MSG_FirstEnter_ID = 10008;
     /// <summary>
-    /// The heartbeat request is 10009. The server's heartbeat is 50004 in RspSystem.cs.
+    /// The heartbeat request is 10009. The server's heartbeat is 50004 in SMsgDefine.SystemReplies.cs.
     /// </summary>
     public static ushort REQ_HeartBeat = 10009;   //心跳
     public static ushort REQ_SYNC_DELAY = 10014;  //同步时间
@@ -43,7 +43,7 @@ public partial class SMsgDefine
 
     /// <summary>
     /// Pack requests are 10030 to 10036. Their replies are the RSP_PACK_ block at 50030 in
-    /// RspPack.cs.
+    /// SMsgDefine.PackReplies.cs.
     /// </summary>
     public static ushort MSG_PACK_MOVE = 10030;
     public static ushort MSG_PACK_INIT = 10031;
@@ -82,7 +82,7 @@ public partial class SMsgDefine
     public static ushort MSG_PARTNER_MODELCHANGE = 10067; // 圣器换装
 
     /// <summary>
-    /// Equipment requests are 1007x. Replies are 5014x in RspEquipment.cs.
+    /// Equipment requests are 1007x. Replies are 5014x in SMsgDefine.EquipmentReplies.cs.
     /// </summary>
     public static ushort MSG_EQUIP_STARUP = 10070;
     public static ushort MSG_EQUIP_INLAY = 10071;
@@ -243,7 +243,7 @@ public partial class SMsgDefine
     public static ushort MSG_DAILYTASK_INFO = 10511;  //日常任务请求
     public static ushort MSG_DAILYTASK_ITEM = 10512;  //日常任务蛋物品
     /// <summary>
-    /// In-fight client events use 110xx, the same block as the fight requests in FightMsg.cs.
+    /// In-fight client events use 110xx, the same block as the fight requests in SMsgDefine.Fight.cs.
     /// </summary>
     public static ushort MSG_PAUSE_ID = 11020;  //出现暂停界面
     public static ushort MSG_REQ_SPAWN_MONSTER = 11021;  //召唤章节无尽怪物

@@ -3,7 +3,7 @@ using UnityEngine;
 public partial class SMsgDefine
 {
 	/// <summary>
-	/// Shop requests use 120xx. The replies in the other SMsgDefine.cs add 40000, so 12000 becomes
+	/// Shop requests use 120xx. The replies in SMsgDefine.ShopReplies.cs add 40000, so 12000 becomes
 	/// 52000.
 	/// </summary>
 	public static ushort REQ_Shop_Get = 12000;             // 获取商店相关信息

@@ -1,7 +1,7 @@
 public partial class SMsgDefine
 {
     /// <summary>
-    /// Chat requests are 200xx. Chat replies are the 5005x block in the other SMsgDefine.cs.
+    /// Chat requests are 200xx. Chat replies are the 5005x block in SMsgDefine.cs.
     /// </summary>
     public static ushort MSG_COMMAND = 20000;
     public static ushort MSG_EXIT = 60002;
