@@ -54,9 +54,9 @@ public class AmrnbLpc
 
         // Prediction error energy is clamped to 0.01, so later divisions never use zero or a
         // negative value.
-        if (c2 <= (double)0)
+        if (c2 <= 0)
         {
-            c2 = (float)0.01f;
+            c2 = 0.01f;
         }
 
         for (i = 2; i <= 10; i++)

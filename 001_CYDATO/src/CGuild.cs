@@ -145,7 +145,7 @@ public class CGuild : LSingleton<CGuild>
         // The loop stops early once every entry in param has been consumed.
         for (int i = 0; i < 32; ++i)
         {
-            if ((((int)1 << i) & changeType) == 0)
+            if (((1 << i) & changeType) == 0)
                 continue;
 
             if (i != 3 && i != 7)
@@ -305,7 +305,7 @@ public class CGuild : LSingleton<CGuild>
         for (int i = 0; i < 32; ++i)
         {
             // 不是该位
-            if ((((int)1 << i) & changeType) == 0)
+            if (((1 << i) & changeType) == 0)
                 continue;
 
             // 获取改变参数
@@ -616,7 +616,7 @@ public class CGuild : LSingleton<CGuild>
 
         for (int i = 0; i < 32; ++i)
         {
-            if ((((int)1 << i) & changeType) == 0)
+            if (((1 << i) & changeType) == 0)
                 continue;
 
             param = tRsp.param[idx];
@@ -827,7 +827,7 @@ public class CGuild : LSingleton<CGuild>
 
         for (int i = 0; i < 32; ++i)
         {
-            if ((((int)1 << i) & changeType) == 0)
+            if (((1 << i) & changeType) == 0)
                 continue;
 
             GUILD_WORLD_INFO_TYPE type = (GUILD_WORLD_INFO_TYPE)i;
@@ -911,7 +911,7 @@ public class CGuild : LSingleton<CGuild>
         for (int i = 0; i < 32; ++i)
         {
             // 不是该位
-            if ((((int)1 << i) & changeType) == 0)
+            if (((1 << i) & changeType) == 0)
                 continue;
 
             // 获取改变参数

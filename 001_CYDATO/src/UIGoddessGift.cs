@@ -81,7 +81,7 @@ public class UIGoddessGift : TipsSingleton<UIGoddessGift>
         mBtnGift.TopSprite.Active = false;
         // The argument 0 marks the free or helper-item gift and 1 marks the diamond gift. OnGift
         // branches on this value.
-        mBtnGift.AddEvent(FEventType.OnClick, OnGift, (int)0);
+        mBtnGift.AddEvent(FEventType.OnClick, OnGift, 0);
 
         mBtnSure = new FUIButton(WindowParent, 3072, LSingleton<MCsv>.Instance.Str("sure_qr"), 11102315);
         mBtnSure.LocalScal = new Vector3(160 * 1, 68 * 1);
@@ -105,7 +105,7 @@ public class UIGoddessGift : TipsSingleton<UIGoddessGift>
 
         mBtnGiftDiamond = new FUIButton(mObjDiamond, 3072, LSingleton<MCsv>.Instance.Str("gd_gift_button_diamond"), 11102315);
         mBtnGiftDiamond.SetVector2Pos(80, -130);
-        mBtnGiftDiamond.AddEvent(FEventType.OnClick, OnGift, (int)1);
+        mBtnGiftDiamond.AddEvent(FEventType.OnClick, OnGift, 1);
     }
 
     /// <summary>

@@ -104,7 +104,7 @@ public class UIShopConfirm : TipsSingleton<UIShopConfirm>
 
         FUIButton up = new FUIButton(panel.GameObj, 3137, "", -1);
         up.LocalPosition = new Vector3(150, 7, down.LocalPosition.z);
-        up.AddEvent(FEventType.OnPress, OnAlterNum, (int)1);
+        up.AddEvent(FEventType.OnPress, OnAlterNum, 1);
         up.AddEvent(FEventType.OnLongPress, OnAlterNum, 10);
 
         // Only items with itemType 0 may change quantity; the steppers stay visible but disabled
