@@ -375,7 +375,7 @@ public class MainDownloadProcess : MonoBehaviour
 		doLog("Boost zip exist, downloading: " + boostZipUrl);
 		serverMd5String = boostZipMd5Downloader.Text;
 		
-		updateUIProgressWithLimit(0.2f * 0.1f);
+		updateUIProgressWithLimit(boostZipPercent_ * 0.1f);
 		
 		boostZipMd5Downloader.Dispose();
 		
@@ -383,7 +383,7 @@ public class MainDownloadProcess : MonoBehaviour
 		boostZipDownloader.EnableErrorReport = false;
 		yield return boostZipDownloader.StartCoroutine();
 		
-		updateUIProgressWithLimit(0.2f * 0.2f);
+		updateUIProgressWithLimit(boostZipPercent_ * 0.2f);
 		
 		if (!boostZipDownloader.IsValid)
 		{
@@ -397,7 +397,7 @@ public class MainDownloadProcess : MonoBehaviour
 
 		yield return LUtil.MD5.Compute(this, boostZipDownloader.Bytes, out md5Result, onMd5Done = new LUtil.MD5.OnMD5(onBoostMd5Computing) );
 		
-		updateUIProgressWithLimit(0.2f * 0.6f);
+		updateUIProgressWithLimit(boostZipPercent_ * 0.6f);
 		
 		yield return yieldObject;
 		
@@ -446,7 +446,7 @@ public class MainDownloadProcess : MonoBehaviour
 	{
 		// Boost sub-steps are fractions of the 20% share: md5 0–2%, zip 2–4%, md5 check 4–12%,
 		// extraction 12–20%.
-		updateUIProgressWithLimit(0.2f * 0.1f * www.progress);
+		updateUIProgressWithLimit(boostZipPercent_ * 0.1f * www.progress);
 	}
 	
 	void onBoostZipDownloading(WWW w)

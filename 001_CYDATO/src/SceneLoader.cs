@@ -1194,7 +1194,7 @@ public class SceneLoader : MonoBehaviour
 		{
 			if (this.CallGodScene == null)
 			{
-				this.CallGodScene = new SceneLoader.SceneBasicObjects(3u);
+				this.CallGodScene = new SceneLoader.SceneBasicObjects(godCallSceneID_);
 			}
 		}
 		public void SwitchToLastScene()

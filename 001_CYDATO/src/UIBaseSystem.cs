@@ -400,7 +400,7 @@ public class UIBaseSystem : UISingleton<UIBaseSystem>
         }
 
         // Marks the selected page among the six page buttons by showing its top sprite.
-        for (int k = 1; k <= 6; k++)
+        for (int k = 1; k <= gridPageNum; k++)
         {
             object d;
             if (packPageRefrshObj.refreshObjs.TryGetValue(k.ToString(), out d))
@@ -770,7 +770,7 @@ public class UIBaseSystem : UISingleton<UIBaseSystem>
         // A swipe to the left moves to the next page.
         if (direction.x < -0.2f)
         {
-            if (currentPackPageIndex >= 6) return;
+            if (currentPackPageIndex >= gridPageNum) return;
             currentPackPageIndex++;
             refreshPack();
         }
@@ -801,7 +801,7 @@ public class UIBaseSystem : UISingleton<UIBaseSystem>
         FUI.SpriteWithId(packObj, 5006, UIWidget.Pivot.Center, new FVector4(600, 15, 0, -271));
         FUI.SpriteWithId(packObj, 5007, UIWidget.Pivot.Center, new FVector4(600, 15, 0, -265));
 
-        for (int i = 1; i <= 6; i = i + 1)
+        for (int i = 1; i <= gridPageNum; i = i + 1)
         {
             // Six page buttons spaced 50 apart. The collider is enlarged by 20 in x and y to make
             // tapping easier.

@@ -205,7 +205,7 @@ public class UIBattleIconChoose : LSingleton<UIBattleIconChoose> {
         createNum = 0;
         dargPosX = 0;
         pressAllDelta = 0;
-        lastLoopDeltas = new float[10];
+        lastLoopDeltas = new float[loopDeltaCount];
         lastLoopDeltasIndex = 0;
     }
     public void DoRef() {

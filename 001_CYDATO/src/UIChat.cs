@@ -212,7 +212,7 @@ public class UIChat : UISingleton<UIChat>
         mInputBG.Type = UISprite.Type.Sliced;
         mInputBG.LocalScal = new Vector3(790, 74, 1);
 
-        mInput = new FUIInput(mGoBase, 11101510, new Vector3(637, 74, 1), LSingleton<MCsv>.Instance.Str("chat_input_tip"));
+        mInput = new FUIInput(mGoBase, 11101510, new Vector3(INPUT_WIDTH, 74, 1), LSingleton<MCsv>.Instance.Str("chat_input_tip"));
         mInput.LocalPosition = new Vector3(INPUT_X_A, -301, 0);
         // The validator does not filter characters. It only keeps the send button's enabled state
         // in step with the input.
@@ -359,7 +359,7 @@ public class UIChat : UISingleton<UIChat>
                         // same width. For a 200-wide label: x = -40 + 200 + 10 = 170, width = 637
                         // - 200 = 437.
                         mInput.SetVector2Pos(-40 + mBtnTalkTo.Label.LocalScal.x + 10, mInput.transform.localPosition.y);
-                        mInput.LocalScal = new Vector3(637 - mBtnTalkTo.Label.LocalScal.x, 74, 1);
+                        mInput.LocalScal = new Vector3(INPUT_WIDTH - mBtnTalkTo.Label.LocalScal.x, 74, 1);
                         mBtnFace.Enable = true;
                     }
                     // Keeps send disabled when nothing has been typed, since the earlier layout
@@ -403,7 +403,7 @@ public class UIChat : UISingleton<UIChat>
         {
             case CChat.CHANNEL_TYPE.world:
                 mInput.transform.localPosition = new Vector3(INPUT_X_A, -301f, mInput.LocalPosition.z);
-                mInput.LocalScal = new Vector3(637, 74, 1);
+                mInput.LocalScal = new Vector3(INPUT_WIDTH, 74, 1);
                 mBtnTalkType.Enable = false;
                 mBtnTalkTo.Active = false;
                 mBtnTalkTo.Text = "";
@@ -455,7 +455,7 @@ public class UIChat : UISingleton<UIChat>
                 break;
             case CChat.CHANNEL_TYPE.union:
                 mInput.transform.localPosition = new Vector3(INPUT_X_A, -301f, mInput.LocalPosition.z);
-                mInput.LocalScal = new Vector3(637, 74, 1);
+                mInput.LocalScal = new Vector3(INPUT_WIDTH, 74, 1);
                 mBtnTalkType.Enable = false;
                 mBtnTalkTo.Active = false;
                 mBtnTalkTo.Text = "";
@@ -480,7 +480,7 @@ public class UIChat : UISingleton<UIChat>
                 break;
 			case CChat.CHANNEL_TYPE.team:
                 mInput.transform.localPosition = new Vector3(INPUT_X_A, -301f, mInput.LocalPosition.z);
-                mInput.LocalScal = new Vector3(637, 74, 1);
+                mInput.LocalScal = new Vector3(INPUT_WIDTH, 74, 1);
                 mBtnTalkType.Enable = false;
                 mBtnTalkTo.Active = false;
                 mBtnTalkTo.Text = "";
@@ -550,7 +550,7 @@ public class UIChat : UISingleton<UIChat>
         if (mInput.Active)
         {
             mInput.SetVector2Pos(-40 + mBtnTalkTo.Label.LocalScal.x + 10, mInput.transform.localPosition.y);
-            mInput.LocalScal = new Vector3(637 - mBtnTalkTo.Label.LocalScal.x, 74, 1);
+            mInput.LocalScal = new Vector3(INPUT_WIDTH - mBtnTalkTo.Label.LocalScal.x, 74, 1);
         }
 
         // The caption always contains the "to" and "say" strings, so this branch runs only when

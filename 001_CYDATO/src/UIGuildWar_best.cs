@@ -53,7 +53,7 @@ public class UIGuildWar_best : UISingleton<UIGuildWar_best>
 
 
 		// Members beyond the five slots are logged and never drawn.
-		if (memList.Count > 5)
+		if (memList.Count > MAX_POS)
 		{
 			LUtil.LogWarning("guild war mem count more than pos count, mem count = " + memList.Count);
 		}

@@ -325,7 +325,7 @@ class UIHeroSoulRaidCharts : UIChart.LineData
 
     public int GetMaxLineCount()
     {
-        return 8;
+        return maxLineCount_;
     }
 
     public int GetContentLineCount()

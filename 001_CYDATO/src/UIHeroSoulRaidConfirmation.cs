@@ -86,7 +86,7 @@ internal class UIHeroSoulRaidConfirmation : CYDATO.TipsSingleton<UIHeroSoulRaidC
     void createUI(List<HeroSoulRaidSoul> l, float posXSign)
     {
         // At most four souls are drawn, one per slot in iconPoses; any extra souls are ignored.
-        for (int i = 0; i < Math.Min(4, l.Count); ++i)
+        for (int i = 0; i < Math.Min(soulCount_, l.Count); ++i)
         {
             HeroSoulRaidSoul currentSoul = l[i];
             Soul souldata = CHerosoul.InitSoul(currentSoul.id, currentSoul.pos, currentSoul.level, currentSoul.exp);
