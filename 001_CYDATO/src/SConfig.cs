@@ -379,8 +379,7 @@ public class SConfig
     {
         get
         {
-            string temp = "jar:" + "file://" + UnityEngine.Application.dataPath + "!/assets/";
-            return temp;
+            return "jar:" + "file://" + UnityEngine.Application.dataPath + "!/assets/";
         }
     }
 

@@ -98,8 +98,7 @@ public class Soul : IComparable
 	{
 		// This gives the last two decimal digits of id for a non-negative id. Example: id 1203405
 		// gives stage 5.
-		int temp = id - (id / 100) * 100;
-		return temp;
+		return id - (id / 100) * 100;
 	}
 
 	public int GetCareer()
@@ -127,8 +126,7 @@ public class Soul : IComparable
 	public int GetSoulType()
 	{
 		// This drops the last two digits. Example: id 1203405 gives type 12034.
-		int temp = id / 100;
-		return temp;
+		return id / 100;
 	}
 
 	/// <summary>
