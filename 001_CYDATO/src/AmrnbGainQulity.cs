@@ -233,7 +233,7 @@ class AmrnbGainQulity
         int exp1;
         int i, tmp;
 
-        var tmp111 = 0;
+        var fractionQ16 = 0;
         // Non-positive input gives exponent 0 and fraction 0.
         if (x <= 0)
         {
@@ -246,11 +246,11 @@ class AmrnbGainQulity
             exp1 = tmp - 32;
             tmp = (x >> 9);
             i = (tmp & 0xFFFE);
-            tmp111 = AmrnbConst.log2_table[exp1] << 16;
+            fractionQ16 = AmrnbConst.log2_table[exp1] << 16;
             L_y = AmrnbConst.log2_table[exp1] - AmrnbConst.log2_table[exp1 + 1];
             L_y *= i;
-            tmp111 -= L_y;
-            fraction = tmp111 >> 16;
+            fractionQ16 -= L_y;
+            fraction = fractionQ16 >> 16;
             exponent = 30 - exp;
         }
     }
