@@ -4,7 +4,7 @@ using CYDATO;
 using UnityEngine;
 using Xunit;
 
-// The UI framework (001_CYDATO/src/CYDATO) in-process on the engine stand-in: buttons built as the
+// The UI framework (GameLib/src/CYDATO) in-process on the engine stand-in: buttons built as the
 // screens build them, tweened and run frame by frame.
 [Collection("Engine")]
 public class UiFrameworkTests : IDisposable
