@@ -475,11 +475,11 @@ class UIHeroSoulRaidCharts : UIChart.LineData
             altarDesc_.MainPicture = null;
         }
 
-        bool gray = false;
+        bool enable = false;
 
-        int mainPictureID = UIHeroSoulAltarConfig.GetAltarMainPictureID(altar, out gray);
+        int mainPictureID = UIHeroSoulAltarConfig.GetAltarMainPictureID(altar, out enable);
         altarDesc_.MainPicture = FUISprite.Create(rightRoot_, mainPictureID, new FVector2(418, 57));
-        altarDesc_.MainPicture.Enable = gray;
+        altarDesc_.MainPicture.Enable = enable;
 
 
         altarDesc_.Desc.text = string.Format("{0}{1}{2}", altar.grade, LSingleton<MCsv>.Instance.Str("singleLvl"), LSingleton<MCsv>.Instance.Str("herosoulraid_exp_altar"));
