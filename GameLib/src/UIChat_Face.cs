@@ -8,7 +8,7 @@ using CYDATO;
 public class UIChat_Face : TipsSingleton<UIChat_Face>
 {
     /// <summary>
-    /// Invoked with the face sprite id (8101 to 8147) chosen by the player; null means clicks only
+    /// Invoked with the index (0 to 46) of the face chosen by the player, its sprite id less 8101; null means clicks only
     /// close the picker.
     /// </summary>
     public OnFace onSelected = null;

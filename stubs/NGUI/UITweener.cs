@@ -18,9 +18,8 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Once and Loop both play one way and then finish (the callers use Loop for one-way moves
-	/// that hand on to a finish callback: UIExplore, UIDragItem, UIWarFameBefore); PingPong goes
-	/// to and fro until it is disabled and never finishes.
+	/// Once and Loop both play one way and then finish; PingPong goes to and fro until it is
+	/// disabled and never finishes.
 	/// </summary>
 	public enum Style
 	{
