@@ -98,12 +98,8 @@ public class ActorManager : AssetManager<ActorManager>
                 {
                     if (!pool.ContainsKey(hanlder.ID))
                     {
-                        if (kvp.Value == null)
-                        {
-                            LUtil.LogError("PrefabCallback is Null:" + kvp.Key, false);
-                            TimeOut(hanlder);
+                        if (PrefabMissing(kvp, hanlder))
                             continue;
-                        }
                         // Instantiated at (-100,-100,-100), out of view, so the copy kept as the
                         // pool's prefab template never shows in the scene.
                         GameObject xform = UnityEngine.Object.Instantiate(kvp.Value as GameObject, Vector3.one * -100, Quaternion.identity) as GameObject;

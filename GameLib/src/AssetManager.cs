@@ -225,6 +225,17 @@ public class AssetManager<T> where T : class, new()
         }
         Del_Index2Hanlders(hanlder);
     }
+    // A prefab the loader could not find times its handler out instead of being instantiated.
+    protected bool PrefabMissing(KeyValuePair<string, UnityEngine.Object> pair, AssetHandler hanlder)
+    {
+        if (pair.Value != null)
+        {
+            return false;
+        }
+        LUtil.LogError("PrefabCallback is Null:" + pair.Key, false);
+        TimeOut(hanlder);
+        return true;
+    }
     protected void OpenDelayFunc()
     {
         // Batches pending spawns into one coroutine per frame; the flag stops duplicate
@@ -380,12 +391,8 @@ public class AssetManager<T> where T : class, new()
                     // the pool prefab; the rest reuse it.
                     if (!pool.ContainsKey(item.fid))
                     {
-                        if (pair.Value == null)
-                        {
-                            LUtil.LogError("PrefabCallback is Null:" + pair.Key, false);
-                            TimeOut(hanlder);
+                        if (PrefabMissing(pair, hanlder))
                             continue;
-                        }
                         // Parked at (-100,-100,-100) so the template copy stays away from the
                         // scene origin.
                         go = (GameObject)GameObject.Instantiate(pair.Value as GameObject, Vector3.one * -100f, Quaternion.identity);

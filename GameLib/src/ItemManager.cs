@@ -54,12 +54,8 @@ public class ItemManager : AssetManager<ItemManager>
                     // created once and later handlers only spawn from it.
                     if (!pool.ContainsKey(csv.fid))
                     {
-                        if (tmp.Value == null)
-                        {
-                            LUtil.LogError("PrefabCallback is Null:" + tmp.Key, false);
-                            TimeOut(info);
+                        if (PrefabMissing(tmp, info))
                             continue;
-                        }
                         // The template is placed at (-100,-100,-100), away from the play area,
                         // while it serves as the pool source.
                         GameObject obj = (GameObject)GameObject.Instantiate(tmp.Value, Vector3.one * -100f, Quaternion.identity);
