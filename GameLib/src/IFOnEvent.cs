@@ -654,13 +654,10 @@ public class IFOnCoroutine : IFOnEvent
         get { return FEventType.OnCoroutine; }
     }
 
-    private string coroName = "";
     private Coroutine coro = null;
 
     public void OnStart(FEventCoroutine coroutine)
     {
-        coroName = coroutine.Method.Name;
-
         // For coroutine callbacks, backArg is always null.
         coro = StartCoroutine(coroutine(ReceiveObj, Arguments, null));
     }
