@@ -11,5 +11,5 @@ public partial class SMsgDefine
     public static ushort RSP_CREATE_NAME = 3;
     public static ushort RSP_LOGIN_ERROR = 4;
     public static ushort RSP_ENTER_GAME = 50001;
-    public static ushort RSP_SUCCESS = 50011;
+    public static ushort RSP_SUCCESS = 50012;
 }

@@ -12,7 +12,7 @@ public partial class SMsgDefine
     public static ushort RSP_RESET_LOCATION = 50008; //重置位置
     public static ushort RSP_REFRESH_COMBAT = 50009; //刷新战斗力
     public static ushort RSP_SYNC_DELAY = 50021; //刷新时间
-    public static ushort RSP_PUSH = 50010;  //Push通知
+    public static ushort RSP_PUSH = 50003;  //Push通知
     public static ushort RSP_UPDATE_ECONONMY = 50019;  //更新经济数据
     public static ushort RSP_ATTRS_UPDATE = 50104;     //生命更新信息，暂时只用于boss的扣血
 

@@ -174,7 +174,7 @@ public partial class SMsgDefine
     /// Team replies use the 5006x to 5007x block. Any new code must fit inside ushort, so it can be
     /// at most 65535.
     /// </summary>
-    public const ushort RSP_TEAM_RESULT = 50060;
+    public const ushort RSP_TEAM_RESULT = 50079;
     public const ushort RSP_TEAM_INFO = 50061;
     public const ushort RSP_TEAM_OTHER_IN = 50062;
     public const ushort RSP_TEAM_OTHER_OUT = 50063;

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
 using SoulProtocol;
 using Xunit;
 
@@ -26,6 +28,20 @@ public class NetworkTests
 			TransferSceneMsg mismatched = TransferScene(programs.GatePort, !encrypt, 1000, 3);
 			Assert.True(mismatched == null || mismatched.scene_id != 1000, "the other side's frames were read as if not encrypted");
 		}
+	}
+
+	// MessageDispatcher keeps one handler an id, so a reply shared by two names reaches only the one
+	// registered last (RSP_PUSH went to CScene's OnMove, RSP_SUCCESS to NotifyUpdate).
+	[Fact]
+	public void NoTwoRepliesShareAnId()
+	{
+		string[] shared = typeof(SMsgDefine).GetFields(BindingFlags.Public | BindingFlags.Static)
+			.Where(f => f.Name.StartsWith("RSP_") && f.FieldType == typeof(ushort))
+			.GroupBy(f => (ushort)f.GetValue(null))
+			.Where(g => g.Count() > 1)
+			.Select(g => g.Key + ": " + string.Join(", ", g.Select(f => f.Name)))
+			.ToArray();
+		Assert.Empty(shared);
 	}
 
 	// Connects as CGateServer does (LNSocketMsg starts on the default key's box), sends TransferSceneReq
