@@ -116,4 +116,14 @@ public class UiFrameworkTests : IDisposable
 		Assert.Equal(3, table.children.Count);
 		table.Reposition();
 	}
+
+	// An id the icon table lacks: Create refuses it, and Reset logs it and keeps the picture.
+	[Fact]
+	public void ASpriteResetToAnUnknownIconKeepsItsPicture()
+	{
+		Assert.Null(FUISprite.Create(window, 999999));
+		FUISprite sprite = FUISprite.Create(window, 3072);
+		sprite.Reset(999999);
+		Assert.Equal("icon_3072", ((UITexture)sprite.Sprite).mainTexture.name);
+	}
 }

@@ -268,12 +268,18 @@ namespace CYDATO
 
 		/// <summary>
 		/// Rebuilds the picture in place for a new id. It assumes the existing widget type matches
-		/// the new icon's kind, because the casts in doReset throw otherwise.
+		/// the new icon's kind, because the casts in doReset throw otherwise. An id unknown to the
+		/// icon table is logged and leaves the picture as it is.
 		/// </summary>
 		public void Reset(int id,FVector2 pos=null,UIWidget.Pivot mPivot=UIWidget.Pivot.TopLeft)
 		{
 			mIconId = id;
 			AtlasIcon icon = FUITool.cydaToBase.GetAtlasIcon(id);
+			if (icon == null)
+			{
+				Debug.LogError("icon id error !!!" + id);
+				return;
+			}
 			if (icon.atlas != null && icon.atlas != "")
 			{
 				Object PrefabObj = FUITool.cydaToBase.LoadUI(icon.atlas, false);
