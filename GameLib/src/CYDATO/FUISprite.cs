@@ -269,7 +269,7 @@ namespace CYDATO
 		/// <summary>
 		/// Rebuilds the picture in place for a new id. It assumes the existing widget type matches
 		/// the new icon's kind, because the casts in doReset throw otherwise. An id unknown to the
-		/// icon table is logged and leaves the picture as it is.
+		/// icon table, or a sprite name its atlas lacks, is logged and leaves the picture as it is.
 		/// </summary>
 		public void Reset(int id,FVector2 pos=null,UIWidget.Pivot mPivot=UIWidget.Pivot.TopLeft)
 		{
@@ -312,9 +312,12 @@ namespace CYDATO
 			int depth = NGUITools.CalculateNextDepth(trans.gameObject);
 			float MidZ = GetWidgetZ(trans, WidgetType.UISprite, atlas.name);
 			UIAtlas.Sprite spri = atlas.GetSprite(spriteName);
-			// The error is only logged. spri.outer is still read below, which throws for a missing
-			// sprite name.
-			if(spri == null)	Debug.LogError("There is no sprite in " + atlas.name + " atlas!!!!!!!" + spriteName);
+			// A missing sprite name is logged and leaves the picture as it is.
+			if(spri == null)
+			{
+				Debug.LogError("There is no sprite in " + atlas.name + " atlas!!!!!!!" + spriteName);
+				return;
+			}
 			UISprite UISprite = (UISprite)sprite;
 			// The atlas is only reassigned when its name differs, which avoids resetting the atlas
 			// when it has not changed.
