@@ -126,4 +126,21 @@ public class UiFrameworkTests : IDisposable
 		sprite.Reset(999999);
 		Assert.Equal("icon_3072", ((UITexture)sprite.Sprite).mainTexture.name);
 	}
+
+	// A picture given its own height moves the row after it by that height, either way the popup
+	// opens (5 padding before the first row, none after a picture).
+	[Fact]
+	public void APopupPlacesTheRowAfterAResizedPictureByItsNewHeight()
+	{
+		foreach (Direction direction in new[] { Direction.Down, Direction.Up })
+		{
+			FUIButton button = Button();
+			FUIPop pop = new FUIPop(button, 3072, -1, 200f, 5f, null, direction);
+			pop.AddSprite("picture", 3222, FUIPop.Side.Center, new FVector2(100, 10));
+			pop.AddTextTittle("title", "abc", 10102315, FUIPop.Side.Center);
+			pop.Refresh(button, null, false);
+			Transform title = Array.Find(button.GameObj.GetComponentsInChildren<Transform>(), t => t.name == "title");
+			Assert.Equal(direction == Direction.Down ? -15f : 15f, title.localPosition.y);
+		}
+	}
 }

@@ -354,16 +354,14 @@ namespace CYDATO
 					{
 						FUISprite temp = FUISprite.Create(parent, item.backSprite, pivot, vPos);
 
-						// Unlike buttons, a sprite's advance is read before its custom scal is
-						// applied, so the layout uses the sprite's default height.
-						pos.y += temp.LocalScal.y;
-
 						temp.Name = index;
 						
 						if (item.scal != null)
 						{
 							temp.LocalScal = new Vector3(item.scal.X, item.scal.Y, 1);
 						}
+						// As for buttons, the advance is read after any custom scal is applied.
+						pos.y += temp.LocalScal.y;
 					}
 					else
 					{
@@ -502,13 +500,13 @@ namespace CYDATO
 					{
 						FUISprite temp = FUISprite.Create(parent, item.backSprite, pivot, vPos);
 						
-						pos.y -= temp.LocalScal.y;
 						temp.Name = index;
 						
 						if (item.scal != null)
 						{
 							temp.LocalScal = new Vector3(item.scal.X, item.scal.Y, 1);
 						}
+						pos.y -= temp.LocalScal.y;
 					}
 					else
 					{
