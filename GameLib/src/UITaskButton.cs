@@ -81,7 +81,7 @@ public class UITaskButton : LSingleton<UITaskButton>
         showBase.SetActive(false);
 
         //fx   
-        fxHanlder = AssetManager<FxManager>.Instance.ReqEasySpawn((uint)UIFxModelId.TaskButtonStar, Vector3.zero, Vector3.zero, WindowParent.transform);
+        fxHanlder = AssetManager<FxManager>.Instance.ReqEasySpawn((uint)UIFxModelId.TaskButtonStar, Vector3.zero, Vector3.zero, WindowParent.transform, OnFxShow);
 
         //黑背景
         darkIcon.TweenAlpha(0.8f, 0.8f, 0, OnDark, null, UITweener.Style.Once);
@@ -107,7 +107,7 @@ public class UITaskButton : LSingleton<UITaskButton>
         isDarkAndFxShow = true;
     }
 
-    void OnFxShow(Transform inst, object param)
+    void OnFxShow(AssetHandler hanlder)
     {
         if (isDarkAndFxShow)
         {
@@ -115,7 +115,7 @@ public class UITaskButton : LSingleton<UITaskButton>
         }
         else
         {
-            fxHanlder.GO.SetActive(false);
+            hanlder.GO.SetActive(false);
 
             isDarkAndFxShow = true;
         }
