@@ -20,11 +20,10 @@ public class UIFindPath : LSingleton<UIFindPath>
     
     public void CreateUI()
     {
-        // The flag is set before the rebuild. The inner DestoryUI clears it again, so it ends
-        // false after a rebuild.
-        isFindingPath = true;
+        // The flag is set after the rebuild's inner DestoryUI, which clears it.
         if (null != WindowParent)
             DestoryUI();
+        isFindingPath = true;
         WindowParent = FUITool.AddEmptyObject(FUITool.CacheBase, "find path");
         WindowParent.transform.localPosition = new Vector3(0, 200, 0);
         OnCreateUI();
