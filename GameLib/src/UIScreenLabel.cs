@@ -52,8 +52,9 @@ public class UIScreenLabel : UISingleton<UIScreenLabel>
 
         CreateUI();
 
-        // Set after CreateUI, so UISceneName sees the flag only once this caption has started.
-        isSharding = true;
+        // Set after CreateUI, so UISceneName sees the flag only once this caption has started, and
+        // only while its panel stands: a caption with no data is torn down within CreateUI.
+        isSharding = WindowParent != null;
     }
 
     public void Show(JsonData param)
