@@ -13,7 +13,10 @@ public class LoginTests
 			ToCreateOrSelect(programs, "CreateUI:UICreateRole");
 			// an empty name gets the client's own message and is not sent
 			programs.Send("type ", "click landing_login", "wait 0.3", "screen");
-			Assert.Contains("window PanelBase/error tips\n  label: error -10016", programs.PlayerLogOnce("label: error -10016", 30).Replace("\r", ""));
+			string created = programs.PlayerLogOnce("label: error -10016", 30).Replace("\r", "");
+			Assert.Contains("window PanelBase/error tips\n  label: error -10016", created);
+			// the class's star rows are named after InitRole.csv's columns they show: hp, att, def
+			Assert.Contains("  label: hpcolon\n  label: attackColoncolon\n  label: defenseColoncolon\n  label: Knight_describe\n", created);
 			programs.Send("type Hero", "click landing_login");
 			// the new role starts in the opening battle; its skip button leads to the main city
 			Assert.Contains("CreateUI:UIBattle", programs.PlayerLogOnce("CreateUI:UIBattle", 90));

@@ -366,9 +366,9 @@ public class UICreateRole: UISingleton<UICreateRole>
         float starNameStart = -563, starStart = 40, starValStart = -506; 
 
         ECsvInitRole classData = LSingleton<MCsv>.Instance.Get<ECsvInitRole>(careerId);
-        string attKey = LSingleton<MCsv>.Instance.Str("attackColon") + LSingleton<MCsv>.Instance.Str("colon");
-        FUILabel attackLb = new FUILabel(roleInfoObj, attKey, 11101815, null, UIWidget.Pivot.TopLeft);
-        attackLb.LocalPosition = new Vector3(starNameStart, 110, 0);
+        string hpKey = LSingleton<MCsv>.Instance.Str("hp") + LSingleton<MCsv>.Instance.Str("colon");
+        FUILabel hpLb = new FUILabel(roleInfoObj, hpKey, 11101815, null, UIWidget.Pivot.TopLeft);
+        hpLb.LocalPosition = new Vector3(starNameStart, 110, 0);
         // Each row draws maxStar sprites, filled for the first starVal and empty for the rest;
         // values above 5 show five stars, zero or negative show none.
         int starVal = classData.hpStar;
@@ -384,9 +384,9 @@ public class UICreateRole: UISingleton<UICreateRole>
             }   
         }
 
-        string defKey = LSingleton<MCsv>.Instance.Str("defenseColon") + LSingleton<MCsv>.Instance.Str("colon");
-        FUILabel defLb = new FUILabel(roleInfoObj, defKey, 11101815, null, UIWidget.Pivot.TopLeft);
-        defLb.LocalPosition = new Vector3(starNameStart, 62, 0); 
+        string attKey = LSingleton<MCsv>.Instance.Str("attackColon") + LSingleton<MCsv>.Instance.Str("colon");
+        FUILabel attackLb = new FUILabel(roleInfoObj, attKey, 11101815, null, UIWidget.Pivot.TopLeft);
+        attackLb.LocalPosition = new Vector3(starNameStart, 62, 0); 
         starVal = classData.attStar;
         for (int i = 0; i < maxStar; i++)
         {
@@ -400,9 +400,9 @@ public class UICreateRole: UISingleton<UICreateRole>
             } 
         }
 
-        string spdKey = LSingleton<MCsv>.Instance.Str("speedColon") + LSingleton<MCsv>.Instance.Str("colon");
-        FUILabel spdLb = new FUILabel(roleInfoObj, spdKey, 11101815, null, UIWidget.Pivot.TopLeft);  
-        spdLb.LocalPosition = new Vector3(starNameStart, 15, 0);
+        string defKey = LSingleton<MCsv>.Instance.Str("defenseColon") + LSingleton<MCsv>.Instance.Str("colon");
+        FUILabel defLb = new FUILabel(roleInfoObj, defKey, 11101815, null, UIWidget.Pivot.TopLeft);  
+        defLb.LocalPosition = new Vector3(starNameStart, 15, 0);
         starVal = classData.defStar;
         for (int i = 0; i < maxStar; i++)
         {
