@@ -389,8 +389,8 @@ public class UIChat : UISingleton<UIChat>
 
     /// <summary>
     /// Puts the bottom bar into the state for the channel being spoken in. world, union and team
-    /// reset identically and clear the private target. all and system are read-only, so input, face
-    /// and send are turned off.
+    /// reset identically and clear the private target. all, friend and system are read-only (OnSend
+    /// has no way to send on them), so input, face and send are turned off.
     /// </summary>
     public void SetTalkChannel(CChat.CHANNEL_TYPE type)
     {
@@ -471,6 +471,7 @@ public class UIChat : UISingleton<UIChat>
                 break;
             // Reading-only channels. The talk type is left as it was, and send stays disabled.
             case CChat.CHANNEL_TYPE.all:
+            case CChat.CHANNEL_TYPE.friend:
             case CChat.CHANNEL_TYPE.system:
                 mInput.Active = false;
                 mBtnTalkTo.Active = false;

@@ -78,6 +78,11 @@ public class SocialTests : IClassFixture<TwoPlayers>
 		// a world line: both players show it
 		Screen(alice, "label: hello world", "type hello world", "click send", "wait 1");
 		Screen(bob, "label: hello world");
+		// the friend tab has no line to send: its input is closed and its send button greyed
+		string friendTab = Fixtures.Screen(alice, "click hat_view_friend", "wait 0.5", "type hello friends");
+		Assert.Contains("  button: send  [None_3072_-1_-1] (disabled)\n", friendTab);
+		Assert.DoesNotContain("input: \"hello friends\"", friendTab);
+		alice.Send("click hat_view_world", "wait 0.5");
 		// a horn line costs diamonds (Cost.csv 10021); an empty one gets the code's message
 		Screen(alice, "label: chat_input_before", "click None_3078_-1_-1", "wait 0.5", "click send", "wait 0.3");
 		int diamonds = Diamonds(alice);
