@@ -233,6 +233,9 @@ public class SCommon
             case SCommon.Money.gold:
                 if ((long)eco.gold < num) { s1 = LSingleton<MCsv>.Instance.Str("cost_judge_goldA"); s2 = LSingleton<MCsv>.Instance.Str("cost_judge_gold"); s3 = LSingleton<MCsv>.Instance.Str("cost_judge_goldB"); break; }
                 else return true;
+            case SCommon.Money.coupon:
+                if ((long)eco.coupon < num) break;
+                else return true;
             case SCommon.Money.diamond:
                 if ((long)eco.diamond < num) { s1 = LSingleton<MCsv>.Instance.Str("cost_judge_diamondA"); s2 = LSingleton<MCsv>.Instance.Str("cost_judge_diamond"); s3 = LSingleton<MCsv>.Instance.Str("cost_judge_diamondB"); break; }
                 else return true;
@@ -272,8 +275,8 @@ public class SCommon
                 }
                 else return true;
         }
-        // Reached only after a shortfall break. Types without a case (coupon, soulsp) also get
-        // here and open a box with empty texts.
+        // Reached only after a shortfall break. A coupon shortfall, which has no texts, and soulsp,
+        // which has no case, open a box with empty texts.
         UIMessageBox.Instance.CreateMessageBox(s2, OnSurePress, type, s1, s3, 0);
         return false;
     }
