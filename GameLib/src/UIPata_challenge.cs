@@ -156,12 +156,12 @@ public class UIPata_challenge : UIPata_base
                 }
                 if (eItemEffect.achievement != null && eItemEffect.achievement.Length > 0)
                 {
-                    CYDATOEx.ButtonRes(SCommon.Money.diamond, mObjYesterdayReward, new Vector2(index % 3 * 78 + 340, -(index / 3) * 90 + 69), 0.6f, (int)eItemEffect.achievement[eItemEffect.achievement.Length - 1]);
+                    CYDATOEx.ButtonItem(1901601001, mObjYesterdayReward, new Vector2(index % 3 * 78 + 340, -(index / 3) * 90 + 69), 0.6f, (int)eItemEffect.achievement[eItemEffect.achievement.Length - 1]);
                     index++; 
                 }
                 if (eItemEffect.integral != null && eItemEffect.integral.Length > 0)
                 {
-                    CYDATOEx.ButtonRes(SCommon.Money.diamond, mObjYesterdayReward, new Vector2(index % 3 * 78 + 340, -(index / 3) * 90 + 69), 0.6f, (int)eItemEffect.integral[eItemEffect.integral.Length - 1]);
+                    CYDATOEx.ButtonRes(SCommon.Money.credit, mObjYesterdayReward, new Vector2(index % 3 * 78 + 340, -(index / 3) * 90 + 69), 0.6f, (int)eItemEffect.integral[eItemEffect.integral.Length - 1]);
                     index++; 
                 }
                 ECsvWItems[] items = eItemEffect.items;
@@ -272,13 +272,13 @@ public class UIPata_challenge : UIPata_base
         }
         if (eItemEffect.achievement != null && eItemEffect.achievement.Length > 0)
         {
-            FUIButton btnShow = CYDATOEx.ButtonRes(SCommon.Money.diamond, mSGItems.GameObj, new Vector2(100 * index, 0), 0.75f, (int)eItemEffect.achievement[eItemEffect.achievement.Length - 1]);
+            FUIButton btnShow = CYDATOEx.ButtonItem(1901601001, mSGItems.GameObj, new Vector2(100 * index, 0), 0.75f, (int)eItemEffect.achievement[eItemEffect.achievement.Length - 1]);
             index++;
             mSGItems.AddObject(btnShow.GameObj);
         }
         if (eItemEffect.integral != null && eItemEffect.integral.Length > 0)
         {
-            FUIButton btnShow = CYDATOEx.ButtonRes(SCommon.Money.diamond, mSGItems.GameObj, new Vector2(100 * index, 0), 0.75f, (int)eItemEffect.integral[eItemEffect.integral.Length - 1]);
+            FUIButton btnShow = CYDATOEx.ButtonRes(SCommon.Money.credit, mSGItems.GameObj, new Vector2(100 * index, 0), 0.75f, (int)eItemEffect.integral[eItemEffect.integral.Length - 1]);
             index++;
             mSGItems.AddObject(btnShow.GameObj);
         }

@@ -191,16 +191,22 @@ partial class GateSession
 		return r;
 	}
 
-	// pays an ItemEffect.csv reward to the role
+	// pays an ItemEffect.csv reward to the role (its integral to the arena's credit)
 	void ModePay(uint effectId)
 	{
 		int diamond;
 		FightReward r = ModeReward(effectId, out diamond);
+		float[] integral = FightNumbers(Tables.Row("ItemEffect", effectId), "integral");
 		lock (StandInState.Lock)
 		{
 			role.diamond += diamond;
+			role.arenaCredit += integral.Length > 0 ? (int)integral[integral.Length - 1] : 0;
 		}
 		FightGive(r);
+		if (integral.Length > 0)
+		{
+			SendArenaPurse();
+		}
 	}
 
 	// the actors of a mode's scene that are not a zone's monsters; false for any other scene

@@ -271,14 +271,19 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		Assert.Contains("label: highestlayer:\n  label: 3\n", chosen);
 		Assert.Contains("label: pata_7 :\n  label: 2layer\n", chosen);
 
-		// the target reward of floor 1, the ranking and the rank reward of its first place
+		// the target reward of floor 1, the ranking and the rank reward of its first place; floor 3's
+		// target and the rank reward of places 2 to 10 show their mystery points (achievement) by the
+		// achievement item's icon and their arena points (integral) by the credit's, not as diamonds
 		int gold = Gold(chosen);
-		string target = Screen("click pata_tab3", "wait 1", "click partner_get", "wait 1");
+		string target = Screen("click pata_tab3", "wait 1", "click partner_get", "wait 1", "sprites line3");
 		Assert.Contains("label: pass_level 1\n  label: 300\n  label: 5\n  label: activity_done\n", target);
+		Assert.Contains("label: pass_level 3\n  label: 500\n  label: 10\n  label: 30\n  label: 25\n", target);
+		Assert.Contains("sprites line3: 6031 3022 6031 3023 6031 3025 6031 16003 3072\n", target);
 		Assert.Equal(gold + 300, Gold(target));
 		Assert.Matches(@"button: 1 / Moder / \w+ / 2 / 0min\d+sec  \[line0\]", Screen("click pata_tab1", "wait 1"));
-		string rank = Screen("click pata_tab2", "wait 1", "click partner_get", "wait 1");
+		string rank = Screen("click pata_tab2", "wait 1", "click partner_get", "wait 1", "sprites line2");
 		Assert.Contains("label: RankNum  1  :\n  label: 1000\n  label: 30\n  label: activity_done\n", rank);
+		Assert.Contains("sprites line2: 6031 3022 6031 3023 6031 3025 6031 16003 3072\n", rank);
 		Assert.Equal(gold + 300 + 1000, Gold(rank));
 
 		// the third challenge of the day, then a fourth: the stand-in refuses it
@@ -290,6 +295,14 @@ public class ModesTests : IClassFixture<ModesTests.Run>
 		string refused = Screen("wait 2", "click challenge", "wait 1");
 		Assert.Contains("label: error -15011", refused);
 		Assert.DoesNotContain("CreateUI:UIBattle", refused);
+		programs.Send("click None_3222_-1_-1");
+		programs.Next("DestoryUI-Start:UIPata", 30);
+
+		// opened again, floor 3 viewed: its reward's mystery and arena points by their own icons too
+		FromBattleHub("None_3339_-1_-1", "UIPata");
+		string third = Screen("click select_layer", "wait 0.5", "click None_3076_-1_-1", "click sure", "wait 1", "sprites new scroll group");
+		Assert.Contains("label: pata_8 3\n", third);
+		Assert.Contains("sprites new scroll group: 6031 3022 6031 3025 6031 16003\n", third);
 		programs.Send("click None_3222_-1_-1");
 		programs.Next("DestoryUI-Start:UIPata", 30);
 	}
