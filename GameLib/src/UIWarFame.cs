@@ -88,7 +88,7 @@ public class UIWarFame: CYDATO.UISingleton<UIWarFame>
                     label.transform.localRotation = Quaternion.Euler(0,0,45);
                 }
                 else
-                if (fight_team.winner == fight_team.role1.id)
+                if (fight_team.role1 != null && fight_team.winner == fight_team.role1.id)
                 {
                     button_header.BottomSprite.Enable = false;
                 }
