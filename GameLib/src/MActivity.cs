@@ -18,7 +18,7 @@ public class MActivity : LSingleton<MActivity>
     const uint gold = 1300600000;
     const uint exp = 1300600001;
     const uint integral = 1300800001;
-    const uint achievement = 1901601001;
+    public const uint achievement = 1901601001;
     const uint diamond = 1300600007;
     const string updateContent = "UpdateContent.txt";
 

@@ -156,7 +156,7 @@ public class UIPata_challenge : UIPata_base
                 }
                 if (eItemEffect.achievement != null && eItemEffect.achievement.Length > 0)
                 {
-                    CYDATOEx.ButtonItem(1901601001, mObjYesterdayReward, new Vector2(index % 3 * 78 + 340, -(index / 3) * 90 + 69), 0.6f, (int)eItemEffect.achievement[eItemEffect.achievement.Length - 1]);
+                    CYDATOEx.ButtonItem(MActivity.achievement, mObjYesterdayReward, new Vector2(index % 3 * 78 + 340, -(index / 3) * 90 + 69), 0.6f, (int)eItemEffect.achievement[eItemEffect.achievement.Length - 1]);
                     index++; 
                 }
                 if (eItemEffect.integral != null && eItemEffect.integral.Length > 0)
@@ -272,7 +272,7 @@ public class UIPata_challenge : UIPata_base
         }
         if (eItemEffect.achievement != null && eItemEffect.achievement.Length > 0)
         {
-            FUIButton btnShow = CYDATOEx.ButtonItem(1901601001, mSGItems.GameObj, new Vector2(100 * index, 0), 0.75f, (int)eItemEffect.achievement[eItemEffect.achievement.Length - 1]);
+            FUIButton btnShow = CYDATOEx.ButtonItem(MActivity.achievement, mSGItems.GameObj, new Vector2(100 * index, 0), 0.75f, (int)eItemEffect.achievement[eItemEffect.achievement.Length - 1]);
             index++;
             mSGItems.AddObject(btnShow.GameObj);
         }

@@ -83,7 +83,7 @@ public class UIPata_rankreward : UIPata_base
                     }
                     if (csvReward.achievement != null && csvReward.achievement.Length > 0)
                     {//神秘点
-                        FUIButton btnDiamond = CYDATOEx.ButtonItem(1901601001, childObj, new Vector2(count * 78 - 45, 0), 0.6f, (int)csvReward.achievement[csvReward.achievement.Length - 1]);
+                        FUIButton btnDiamond = CYDATOEx.ButtonItem(MActivity.achievement, childObj, new Vector2(count * 78 - 45, 0), 0.6f, (int)csvReward.achievement[csvReward.achievement.Length - 1]);
                         count++;
                     }
                     if (csvReward.integral != null && csvReward.integral.Length > 0)

@@ -79,7 +79,7 @@ public class UIPata_targetreward : UIPata_base
                     }
                     if (csvEffect.achievement != null && csvEffect.achievement.Length > 0)
                     {//神秘点
-                        FUIButton btnDiamond = CYDATOEx.ButtonItem(1901601001, childObj, new Vector2(count * 78 + 40, 0), 0.6f, (int)csvEffect.achievement[csvEffect.achievement.Length - 1]);
+                        FUIButton btnDiamond = CYDATOEx.ButtonItem(MActivity.achievement, childObj, new Vector2(count * 78 + 40, 0), 0.6f, (int)csvEffect.achievement[csvEffect.achievement.Length - 1]);
                         count++;
                     }
                     if (csvEffect.integral != null && csvEffect.integral.Length > 0)
