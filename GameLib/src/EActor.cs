@@ -314,12 +314,12 @@ public class EActor
         return index;
     }
 
-    public void Move2BornPos()
+    public void Move2BornPos(StopMoveCallBack cb = null)
     {
         if (ctrl == null)
             return;
 
-        ctrl.StartMoveTo(aiBorn, IMove.Run, null, false);
+        ctrl.StartMoveTo(aiBorn, IMove.Run, cb, false);
     }
 
     public void UpdateBornPosForGuildwar()

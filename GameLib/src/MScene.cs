@@ -687,7 +687,7 @@ public class MScene : LSingleton<MScene>
 
             // NEUTRAL means every live actor with a controller walks back to its spawn point.
             if (camp == SCommon.CAMP.NEUTRAL || (int)eActor.camp == (int)camp)
-                eActor.ctrl.StartMoveTo(eActor.aiBorn, IMove.Run, cb, false);
+                eActor.Move2BornPos(cb);
         }
     }
 
